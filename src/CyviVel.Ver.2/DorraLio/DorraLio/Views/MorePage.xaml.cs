@@ -1,0 +1,208 @@
+using System;
+
+using DorraLio.Common;
+using DorraLio.CustomControl;
+using DorraLio.DependencyInterface;
+using Rg.Plugins.Popup.Extensions;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace DorraLio.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class MorePage : ContentPage, IAppRating
+    {
+        public MorePage()
+        {
+            try
+            {
+                Constant.Product_Page = "false";
+                InitializeComponent();
+                lbl_version.Text = DependencyService.Get<IPlatformAPIs>().GetVersionNumber();
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandling.writeExceptionData(ex.ToString());
+            }
+        }
+        protected override void OnAppearing()
+        {
+            try
+            {
+                base.OnAppearing();
+                Constant.Product_Page = "false";
+                if (Device.RuntimePlatform == "iOS")
+                {
+                    bgiOSSafeAreaTop.HeightRequest = HomePage.safeAreaInset.Top;
+                    Padding = new Thickness(0, 0, 0, HomePage.safeAreaInset.Bottom);
+                }
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandling.writeExceptionData(ex.ToString());
+            }
+        }
+        void SearchTapped(System.Object sender, System.EventArgs e)
+        {
+            try
+            {
+                Navigation.PushAsync(new SearchPage());
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandling.writeExceptionData(ex.ToString());
+            }
+        }
+        async void MakePaymentClicked(System.Object sender, System.EventArgs e)
+        {
+            try
+            {
+                Constant.Product_Page = "false";
+                var accText = Application.Current.Resources["cta_make_a_payment"].ToString();
+                await Launcher.OpenAsync(new Uri(Constant.payment_url));
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+        }
+        async void FavProductsTapped(System.Object sender, System.EventArgs e)
+        {
+            try
+            {
+                var accText = Application.Current.Resources["cta_favourite_products"].ToString();
+                await Navigation.PushAsync(new FavoritePage(accText));
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+        }
+        async void FavGalleryTapped(System.Object sender, System.EventArgs e)
+        {
+            try
+            {
+                var accText = Application.Current.Resources["cta_favourite_galleries"].ToString();
+                await Navigation.PushAsync(new FavoritePage(accText));
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+        }
+        async void OnlineSlabYardTapped(System.Object sender, System.EventArgs e)
+        {
+            try
+            {
+                var accText = Application.Current.Resources["cta_online_slab_yard"].ToString();
+                await Launcher.OpenAsync(new Uri(Constant.slab_yard_url));
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+        }
+        async void JustDesignTapped(System.Object sender, System.EventArgs e)
+        {
+            try
+            {
+                var accText = Application.Current.Resources["cta_just_design"].ToString();
+                await Launcher.OpenAsync(new Uri(Constant.just_design_url));
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+        }
+        async void JustImagineTapped(System.Object sender, System.EventArgs e)
+        {
+            try
+            {
+                var accText = Application.Current.Resources["cta_just_imagine"].ToString();
+                await Launcher.OpenAsync(new Uri(Constant.just_imagine_url));
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+        }
+        async void GetSocialTapped(System.Object sender, System.EventArgs e)
+        {
+            try
+            {
+                await Navigation.PushAsync(new GetSocial());
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+        }
+        async void ContactUsTapped(System.Object sender, System.EventArgs e)
+        {
+            try
+            {
+                var accText = Application.Current.Resources["cta_contact_us"].ToString();
+                await Launcher.OpenAsync(new Uri(Constant.contact_us_url));
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+        }
+        void RateOurAppTapped(System.Object sender, System.EventArgs e)
+        {
+            RateUs();
+        }
+        async void PrivacyPolicyTapped(System.Object sender, System.EventArgs e)
+        {
+            try
+            {
+                var accText = Application.Current.Resources["cta_privacy_policy"].ToString();
+                await Launcher.OpenAsync(new Uri(Constant.PRIVACY_POLICY_URL));
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+        }
+        async void TermsofUseTapped(System.Object sender, System.EventArgs e)
+        {
+            try
+            {
+                var accText = Application.Current.Resources["cta_terms_of_use"].ToString();
+                await Launcher.OpenAsync(new Uri(Constant.TERMS_OF_USET_URL));
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+        }
+        async void AccessbiltyTapped(System.Object sender, System.EventArgs e)
+        {
+            try
+            {
+                var accText = Application.Current.Resources["cta_accessibility"].ToString();
+                await Launcher.OpenAsync(new Uri(Constant.ACCESSIBILITY_URL));
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+        }
+        public void RateApp()
+        {
+        }
+        async void DoNotSellTapped(System.Object sender, System.EventArgs e)
+        {
+            try
+            {
+                var accText = Application.Current.Resources["cta_donotsell"].ToString();
+                await Launcher.OpenAsync(new Uri(Constant.DO_NOT_SELL_URL));
+            }
+            catch (Exception)
+            {
+            }
+        }
+    }
+}

@@ -1,0 +1,108 @@
+using DorraLio.BO;
+using DorraLio.Common;
+using DorraLio.ViewModels;
+using FFImageLoading.Forms;
+using System;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace DorraLio.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ProductDetailPage : ContentPage
+    {
+        ProductDetailViewModel productDetailViewModel = null;
+        private void Fav_related_products_iconTapped(object sender, EventArgs e)
+		{
+			try
+			{
+				Grid s = (Grid)sender;
+
+				if (s != null)
+				{
+					var x = (RelatedProduct)s.BindingContext;
+					if (x.isFav)
+					{
+						TableCreation tbc = new TableCreation();
+						tbc.DeleteFavItem(x.relatedProductId.TrimStart('{', ' ').TrimEnd('}', ' '));
+					}
+					else
+					{
+						FavoriteBO fvBo = new FavoriteBO();
+						fvBo.displayName = x.key; fvBo.key = x.key; fvBo.isGallery = false;
+						fvBo.productId = x.relatedProductId; fvBo.productCategory = x.relatedProductType; fvBo.Product_Image_hight = 0;
+						fvBo.newProducts = x.newProduct;
+						fvBo.url = fvBo.Image_url = x.squareImage.imageUrl;
+						fvBo.media_url = x.squareImage.src;
+						TableCreation addfavouriteItems = new TableCreation();
+						addfavouriteItems.DB_storeFavProducts(fvBo);
+
+					}
+
+					productDetailViewModel.relatedProducts.ForEach(related =>
+					{
+						related.isFav = new TableCreation().CheckFavBO(related.relatedProductId);
+					});
+				}
+			}
+			catch (Exception ex)
+			{
+				ExceptionHandling.writeExceptionData(ex.ToString());
+			}
+		}
+
+		private async void TapGestureRecognizer_Tapped(object sender, EventArgs e)
+        {
+            try
+            {
+                if (!string.IsNullOrWhiteSpace(productDetailViewModel.VideoID))
+                {
+                    Uri uri = new Uri("https://www.youtube.com/watch?v=" + productDetailViewModel.VideoID);
+                    await OpenBrowser(uri);
+                }
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandling.writeExceptionData(ex.ToString());
+            }
+
+        }
+        public async Task OpenBrowser(Uri uri)
+        {
+            try
+            {
+                await Xamarin.Essentials.Launcher.OpenAsync(uri);
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandling.writeExceptionData(ex.ToString());
+            }
+        }
+
+        private void cta_show_more_tapped(object sender, EventArgs e)
+        {
+            try
+            {
+                if (productDetailViewModel != null)
+                {
+                    if (Navigation.ModalStack.Count > 0)
+                    {
+                        Navigation.PushModalAsync(new InformationSheetPage(productDetailViewModel.ProductDetails.moreDetails, Application.Current.Resources["cta_more_info"].ToString(), null, App.site_url + productDetailViewModel.ProductDetails.url));
+                    }
+                    else
+                    {
+
+                        Navigation.PushAsync(new InformationSheetPage(productDetailViewModel.ProductDetails.moreDetails, Application.Current.Resources["cta_more_info"].ToString(), null, App.site_url + productDetailViewModel.ProductDetails.url));
+                    }
+                }
+                
+                
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandling.writeExceptionData(ex.ToString());
+            }
+        }
+    }
+}

@@ -1,0 +1,89 @@
+using System;
+using Xamarin.Forms;
+using DorraLio.BO;
+using System.Linq;
+using DorraLio.ViewModels;
+using DorraLio.Enums;
+using Rg.Plugins.Popup.Services;
+using DorraLio.Common;
+using FFImageLoading.Forms;
+using Stormlion.PhotoBrowser;
+
+namespace DorraLio.Views
+{
+    public partial class GallerySublistScreen : ContentPage
+    {
+        DataTemplate CreateBannerImageTemplate()
+        {
+            return new DataTemplate(() =>
+            {
+                var grid = new Grid();
+                var tapGesture = new TapGestureRecognizer();
+                tapGesture.Tapped += BannerImageTapped;
+                grid.GestureRecognizers.Add(tapGesture);
+
+                var imgitems = new CachedImage
+                {
+                    StyleId = "imgitems",
+                    Margin = new Thickness(-2),
+                    Aspect = Aspect.AspectFill,
+                    CacheDuration = TimeSpan.FromDays(50),
+                    DownsampleToViewSize = true,
+                    ErrorPlaceholder = "loading",
+                    LoadingPlaceholder = "loading",
+                    HorizontalOptions = LayoutOptions.FillAndExpand,
+                    VerticalOptions = LayoutOptions.FillAndExpand,
+                    RetryCount = 3,
+                    RetryDelay = 600
+                };
+                imgitems.SetBinding(CachedImage.SourceProperty, "squareImage.imageUrl");
+                grid.Children.Add(imgitems);
+
+                return grid;
+            });
+        }
+
+        async void BannerImageTapped(object sender, EventArgs e)
+        {
+            try
+            {
+                 
+                if (sender as Grid is Grid grid)
+                {
+                    ProductBO photoobj = (ProductBO)grid.BindingContext;
+                    var ProductsList = (BindingContext as GallerySublistScreenVM)?.ProductsList;
+                    var index = viewModel.ProductsList.IndexOf(photoobj);
+                    var photos = ProductsList.Select(product => new Photo()
+                    {
+                        Title = product.displayName,
+                        URL = product.squareImage.imageUrl,
+                        Subtitle = ""
+                    }).ToList();
+                     new PhotoBrowser
+                    {
+                        Photos = photos,
+                        StartIndex = index,
+                        iOS_ZoomPhotosToFill = false,
+                        PageTitle = "PHOTO GALLERY",
+                        PageTitleFont = (OnPlatform<string>)Application.Current.Resources["Montserrat-Medium"],
+                        PageTitleFontSize = 17,
+                        ImageTitleFont = (OnPlatform<string>)Application.Current.Resources["Arial-Bold"],
+                        ImageTitleFontSize = 17,
+                        ImageSubtitleFont = (OnPlatform<string>)Application.Current.Resources["Arial-Regular"],
+                        ImageSubtitleFontSize = 17,
+                        CountSummaryFont = (OnPlatform<string>)Application.Current.Resources["Arial-Regular"],
+                        CountSummaryFontSize = 12,
+                        EnableGrid = false,
+                        ActionButtonPressed = (pressedIndex) => PhotoBrowser.Close()
+               
+                    }.Show();
+                }
+             
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandling.writeExceptionData(ex.ToString());
+            }
+        }
+    }
+}

@@ -1,0 +1,221 @@
+using System;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Xamarin.Forms.Internals;
+
+namespace DorraLio.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class HomePage : ContentPage
+    {
+        private DataTemplate LoadDataTemplate
+        {
+            get
+            {
+                return new DataTemplate(() =>
+                {
+                    Grid rootGrid = new Grid();
+                    global::FFImageLoading.Forms.CachedImage ffimg = new global::FFImageLoading.Forms.CachedImage();
+                    INameScope nameScope = new NameScope();
+                    NameScope.SetNameScope(rootGrid, nameScope);
+                    nameScope.RegisterName("ffimg", ffimg);
+                    if (ffimg.StyleId == null)
+                        ffimg.StyleId = "ffimg";
+                    rootGrid.Padding = new Thickness(5, 0);
+                    rootGrid.RowSpacing = 0;
+                    rootGrid.RowDefinitions.Add(new RowDefinition() { Height = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("Auto") });
+                    rootGrid.RowDefinitions.Add(new RowDefinition() { Height = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("Auto") });
+                    rootGrid.RowDefinitions.Add(new RowDefinition() { Height = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("Auto") });
+                    TapGestureRecognizer tapGestureRecognizer = new TapGestureRecognizer();
+                    tapGestureRecognizer.NumberOfTapsRequired = 1;
+                    tapGestureRecognizer.Tapped += TrendingNowTappedEvent;
+                    rootGrid.GestureRecognizers.Add(tapGestureRecognizer);
+
+                    Grid.SetRow(ffimg, 0);
+                    ffimg.Aspect = Aspect.AspectFill;
+                    ffimg.CacheDuration = TimeSpan.FromDays(50);
+                    ffimg.ErrorPlaceholder = (Xamarin.Forms.ImageSource)new ImageSourceConverter().ConvertFromInvariantString("loading");
+                    ffimg.SetBinding(VisualElement.HeightRequestProperty, "Product_Image_hight");
+                    ffimg.HorizontalOptions = LayoutOptions.FillAndExpand;
+                    ffimg.LoadingPlaceholder = (Xamarin.Forms.ImageSource)new ImageSourceConverter().ConvertFromInvariantString("loading");
+                    ffimg.RetryCount = 3;
+                    ffimg.RetryDelay = 600;
+                    ffimg.SetBinding(global::FFImageLoading.Forms.CachedImage.SourceProperty, "squareImage.imageUrl");
+                    ffimg.VerticalOptions = LayoutOptions.FillAndExpand;
+                    ffimg.SetBinding(VisualElement.WidthRequestProperty, "Product_Image_hight");
+                    rootGrid.Children.Add(ffimg);
+
+                    global::Xamarin.Forms.Label displayName = new global::Xamarin.Forms.Label();
+                    Grid.SetRow(displayName, 1);
+                    displayName.Margin = new Thickness(0, 6, 0, 2);
+                    displayName.FontFamily = (System.String)Application.Current.Resources[(string)"Montserrat-SemiBold"];
+                    displayName.FontSize = 14;
+                    displayName.LineBreakMode = LineBreakMode.TailTruncation;
+                    displayName.MaxLines = 2;
+                    displayName.SetBinding(Label.TextProperty, new Binding("displayName",
+                        converter: (IValueConverter)Application.Current.Resources[(string)"LowerToUpper"],
+                        converterParameter: "u"));
+                    displayName.TextColor = (Color)Application.Current.Resources[(string)"az_black_text_color"];
+                    displayName.SetBinding(VisualElement.WidthRequestProperty, "Product_Image_hight");
+                    rootGrid.Children.Add(displayName);
+
+                    global::Xamarin.Forms.Label categoryName = new global::Xamarin.Forms.Label();
+                    Grid.SetRow(categoryName, 2);
+                    categoryName.FontFamily = (System.String)Application.Current.Resources[(string)"Arial-Regular"];
+                    categoryName.FontSize = 10;
+                    categoryName.LineBreakMode = LineBreakMode.TailTruncation;
+                    categoryName.SetBinding(Label.TextProperty, new Binding("categoryName",
+                        converter: (IValueConverter)Application.Current.Resources[(string)"LowerToUpper"],
+                        converterParameter: "u"));
+                    categoryName.TextColor = (Color)Application.Current.Resources[(string)"az_black_text_color"];
+                    categoryName.SetBinding(VisualElement.WidthRequestProperty, "Product_Image_hight");
+                    rootGrid.Children.Add(categoryName);
+
+                    {
+                        global::Xamarin.Forms.Grid NewTag = new global::Xamarin.Forms.Grid();
+                        NewTag.HorizontalOptions = Xamarin.Forms.LayoutOptions.Start;
+                        NewTag.SetBinding(VisualElement.IsVisibleProperty, "newProduct");
+                        NewTag.VerticalOptions = Xamarin.Forms.LayoutOptions.Start;
+                        {
+                            global::Xamarin.Forms.Image NewImage = new global::Xamarin.Forms.Image();
+                            NewImage.Aspect = Aspect.AspectFill;
+                            NewImage.SetBinding(VisualElement.HeightRequestProperty, "NewicHeight");
+                            NewImage.HorizontalOptions = Xamarin.Forms.LayoutOptions.Start;
+                            NewImage.Source = (Xamarin.Forms.ImageSource)new ImageSourceConverter().ConvertFromInvariantString("ic_new");
+                            NewImage.VerticalOptions = Xamarin.Forms.LayoutOptions.Start;
+                            NewImage.SetBinding(VisualElement.WidthRequestProperty, "NewicHeight");
+                            NewTag.Children.Add(NewImage);
+                        }
+                        {
+                            global::Xamarin.Forms.Label NewText = new global::Xamarin.Forms.Label();
+                            NewText.Margin = new OnIdiom<Thickness>
+                            {
+                                Phone = new Thickness(4, 8, 0, 0),
+                                Tablet = new Thickness(6, 15, 0, 0),
+                            };
+                            NewText.FontFamily = (System.String)Application.Current.Resources[(string)"Montserrat-SemiBold"];
+                            NewText.FontSize = new OnIdiom<double>
+                            {
+                                Phone = 9,
+                                Tablet = 15,
+                            };
+                            NewText.Text = "NEW";
+                            NewText.TextColor = Color.White;
+                            NewTag.Children.Add(NewText);
+                        }
+                        rootGrid.Children.Add(NewTag);
+                    }
+                    {
+                        global::Xamarin.Forms.Grid Fav_Grid = new global::Xamarin.Forms.Grid();
+                        Fav_Grid.SetBinding(VisualElement.HeightRequestProperty, new Binding("Width", source: ffimg));
+                        Fav_Grid.HorizontalOptions = Xamarin.Forms.LayoutOptions.FillAndExpand;
+                        Fav_Grid.VerticalOptions = Xamarin.Forms.LayoutOptions.StartAndExpand;
+                        Fav_Grid.RowDefinitions.Add(new RowDefinition() { Height = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString(".22*") });
+                        Fav_Grid.RowDefinitions.Add(new RowDefinition() { Height = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString(".78*") });
+
+                        global::Xamarin.Forms.Grid Fav_topGrid = new global::Xamarin.Forms.Grid();
+                        Grid.SetRow(Fav_topGrid, 0);
+                        Fav_topGrid.Padding = new Thickness(0, 4, 4, 0);
+                        Fav_topGrid.HorizontalOptions = Xamarin.Forms.LayoutOptions.EndAndExpand;
+                        Fav_topGrid.VerticalOptions = Xamarin.Forms.LayoutOptions.Start;
+                        {
+                            TapGestureRecognizer favTapGestureRecognizer = new TapGestureRecognizer();
+                            favTapGestureRecognizer.Tapped += Fav_Trending_iconTapped;
+                            Fav_topGrid.GestureRecognizers.Add(favTapGestureRecognizer);
+                        }
+                        {
+                            global::Xamarin.Forms.Image Fav_WishList = new global::Xamarin.Forms.Image();
+                            Fav_WishList.HorizontalOptions = Xamarin.Forms.LayoutOptions.FillAndExpand;
+                            Fav_WishList.VerticalOptions = Xamarin.Forms.LayoutOptions.FillAndExpand;
+                            {
+                                global::Xamarin.Forms.FontImageSource Fav_WishList_NotFav = new global::Xamarin.Forms.FontImageSource();
+                                Fav_WishList_NotFav.FontFamily = (System.String)Application.Current.Resources[(string)"Font-Awesome-5-Pro-Solid"];
+                                Fav_WishList_NotFav.Glyph = ((string)"\uF111");
+                                Fav_WishList_NotFav.Color = ((Xamarin.Forms.Color)Application.Current.Resources[(string)"dorralio_blue"]);
+                                Fav_WishList.Source = Fav_WishList_NotFav;
+                            }
+                            {
+                                global::Xamarin.Forms.DataTrigger DataTrigger = new global::Xamarin.Forms.DataTrigger(typeof(global::Xamarin.Forms.Image));
+                                DataTrigger.Binding = new Binding("isFav");
+                                DataTrigger.Value = ((System.Object)"True");
+                                {
+                                    global::Xamarin.Forms.Setter Setter = new global::Xamarin.Forms.Setter();
+                                    Setter.Property = Xamarin.Forms.Image.SourceProperty;
+                                    {
+                                        global::Xamarin.Forms.FontImageSource Fav_WishList_IsFav = new global::Xamarin.Forms.FontImageSource();
+                                        Fav_WishList_IsFav.FontFamily = (System.String)Application.Current.Resources[(string)"Font-Awesome-5-Pro-Solid"];
+                                        Fav_WishList_IsFav.Glyph = ((string)"\uF111");
+                                        Fav_WishList_IsFav.Color = ((Xamarin.Forms.Color)Application.Current.Resources[(string)"dorralio_blue"]);
+                                        Setter.Value = Fav_WishList_IsFav;
+                                    }
+                                    DataTrigger.Setters.Add(Setter);
+                                }
+                                {
+                                    global::Xamarin.Forms.Setter Setter = new global::Xamarin.Forms.Setter();
+                                    Setter.Property = Xamarin.Forms.VisualElement.OpacityProperty;
+                                    Setter.Value = 1.0;
+                                    DataTrigger.Setters.Add(Setter);
+                                }
+                                Fav_WishList.Triggers.Add(DataTrigger);
+                            }
+                            {
+                                global::Xamarin.Forms.DataTrigger DataTrigger = new global::Xamarin.Forms.DataTrigger(typeof(global::Xamarin.Forms.Image));
+                                DataTrigger.Binding = new Binding("isFav");
+                                DataTrigger.Value = ((System.Object)"False");
+                                {
+                                    global::Xamarin.Forms.Setter Setter = new global::Xamarin.Forms.Setter();
+                                    Setter.Property = Xamarin.Forms.Image.SourceProperty;
+                                    {
+                                        global::Xamarin.Forms.FontImageSource Fav_WishList_NotFavGray = new global::Xamarin.Forms.FontImageSource();
+                                        Fav_WishList_NotFavGray.FontFamily = (System.String)Application.Current.Resources[(string)"Font-Awesome-5-Pro-Solid"];
+                                        Fav_WishList_NotFavGray.Glyph = ((string)"\uF111");
+                                        Fav_WishList_NotFavGray.Color = Color.FromHex("#9B9B9B");
+                                        Setter.Value = Fav_WishList_NotFavGray;
+                                    }
+                                    DataTrigger.Setters.Add(Setter);
+                                }
+                                {
+                                    global::Xamarin.Forms.Setter Setter = new global::Xamarin.Forms.Setter();
+                                    Setter.Property = Xamarin.Forms.VisualElement.OpacityProperty;
+                                    Setter.Value = 0.35;
+                                    DataTrigger.Setters.Add(Setter);
+                                }
+                                Fav_WishList.Triggers.Add(DataTrigger);
+                            }
+                            Fav_topGrid.Children.Add(Fav_WishList);
+                        }
+                        {
+                            global::Xamarin.Forms.Image Fav_WishList_Bg = new global::Xamarin.Forms.Image();
+                            Fav_WishList_Bg.HorizontalOptions = Xamarin.Forms.LayoutOptions.FillAndExpand;
+                            Fav_WishList_Bg.Opacity = 0.9;
+                            Fav_WishList_Bg.VerticalOptions = Xamarin.Forms.LayoutOptions.FillAndExpand;
+                            {
+                                global::Xamarin.Forms.FontImageSource Fav_WishList_Bg1 = new global::Xamarin.Forms.FontImageSource();
+                                Fav_WishList_Bg1.FontFamily = (System.String)Application.Current.Resources[(string)"Font-Awesome-5-Pro-Light"];
+                                Fav_WishList_Bg1.Glyph = ((string)"\uF111");
+                                Fav_WishList_Bg1.Color = Color.White;
+                                Fav_WishList_Bg.Source = Fav_WishList_Bg1;
+                            }
+                            Fav_topGrid.Children.Add(Fav_WishList_Bg);
+                        }
+                        {
+                            global::Xamarin.Forms.Label Fav_Tick = new global::Xamarin.Forms.Label();
+                            Fav_Tick.FontFamily = (System.String)Application.Current.Resources[(string)"Font-Awesome-5-Pro-Solid"];
+                            Fav_Tick.FontSize = 11;
+                            Fav_Tick.HorizontalOptions = Xamarin.Forms.LayoutOptions.FillAndExpand;
+                            Fav_Tick.HorizontalTextAlignment = Xamarin.Forms.TextAlignment.Center;
+                            Fav_Tick.Text = "\uF004";
+                            Fav_Tick.TextColor = Color.White;
+                            Fav_Tick.VerticalOptions = Xamarin.Forms.LayoutOptions.FillAndExpand;
+                            Fav_Tick.VerticalTextAlignment = Xamarin.Forms.TextAlignment.Center;
+                            Fav_topGrid.Children.Add(Fav_Tick);
+                        }
+                        Fav_Grid.Children.Add(Fav_topGrid);
+                        rootGrid.Children.Add(Fav_Grid);
+                    }
+                    return rootGrid;
+                });
+            }
+        }
+    }
+}

@@ -1,0 +1,329 @@
+using System;
+using System.Runtime.CompilerServices;
+using DorraLio.CustomControl;
+using DorraLio.Helpers;
+using DorraLio.Interface;
+using DorraLio.Model;
+using DorraLio.ViewModels;
+using Rg.Plugins.Popup.Events;
+using Rg.Plugins.Popup.Extensions;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace DorraLio.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ProductsPage : ContentPage
+    {
+        private ProductsPage productsPage;
+        private StackLayout bgiOSSafeAreaTop;
+        private StackLayout CloseBtn;
+        private Label lbl_Title;
+        private CollectionView ProductCategoryListView;
+        private StackLayout BannerStack;
+        private CarouselView ProductBannerCarousel;
+        private Grid Tabs;
+        private StackLayout FooterSpace;
+        private Frame ProductFinder;
+
+        public int Isvisited;
+        public ProductsPage()
+        {
+            InitializeComponent();
+            if (Device.RuntimePlatform == Device.iOS)
+            {
+                bgiOSSafeAreaTop.IsVisible = false;
+            }
+            else if (Device.RuntimePlatform == Device.Android)
+            {
+                bgiOSSafeAreaTop.IsVisible = false;
+            }
+        }
+        void CloseClick_Tapped(System.Object sender, System.EventArgs e)
+        {
+            App.ScrollingVideoHandler((int)VideoTypeEnum.BUILDER);
+            App.Current.MainPage.Navigation.PopAsync();
+        }
+
+        void SearchTapped(System.Object sender, System.EventArgs e)
+        {
+        }
+
+        private void InitializeComponent()
+        {
+            productsPage = this;
+            BackgroundColor = Color.White;
+            NavigationPage.SetHasNavigationBar(this, false);
+
+            var rootGrid = new Grid
+            {
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                RowSpacing = 0,
+                ColumnSpacing = 0,
+                Padding = new Thickness(0),
+                Margin = new Thickness(0)
+            };
+            rootGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            rootGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            rootGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
+
+            // Top safe area strip
+            bgiOSSafeAreaTop = new StackLayout
+            {
+                HeightRequest = 15,
+                Orientation = StackOrientation.Horizontal,
+                VerticalOptions = LayoutOptions.Start,
+                BackgroundColor = Color.Black,
+                IsVisible = Device.RuntimePlatform == Device.iOS
+            };
+            Grid.SetRow(bgiOSSafeAreaTop, 0);
+            rootGrid.Children.Add(bgiOSSafeAreaTop);
+
+            // Header
+            var headerGrid = new Grid
+            {
+                BackgroundColor = Color.Black,
+                VerticalOptions = LayoutOptions.Start
+            };
+            Grid.SetRow(headerGrid, 1);
+            headerGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(54) });
+
+            CloseBtn = new StackLayout
+            {
+                VerticalOptions = LayoutOptions.Center,
+                HorizontalOptions = LayoutOptions.Start,
+                HeightRequest = 44,
+                WidthRequest = 44
+            };
+            Grid.SetRow(CloseBtn, 0);
+            var closeTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
+            closeTap.Tapped += CloseClick_Tapped;
+            CloseBtn.GestureRecognizers.Add(closeTap);
+            CloseBtn.Children.Add(new Label
+            {
+                FontFamily = GetStaticResource<string>("Font-Awesome-5-Pro-Light"),
+                Margin = new Thickness(16, 0, 0, 0),
+                Text = GetStaticResource<string>("close_icon_font"),
+                VerticalTextAlignment = TextAlignment.Center,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                HorizontalOptions = LayoutOptions.Start,
+                FontSize = 20,
+                TextColor = Color.White
+            });
+            headerGrid.Children.Add(CloseBtn);
+
+            lbl_Title = new Label
+            {
+                Text = "PRODUCTS",
+                FontSize = 17,
+                Margin = new Thickness(44, 0, 44, 0),
+                FontFamily = GetStaticResource<string>("Arial-Regular"),
+                VerticalOptions = LayoutOptions.Center,
+                TextColor = Color.White,
+                HorizontalOptions = LayoutOptions.CenterAndExpand
+            };
+            Grid.SetRow(lbl_Title, 0);
+            headerGrid.Children.Add(lbl_Title);
+
+            var searchStack = new StackLayout
+            {
+                WidthRequest = 44,
+                HeightRequest = 44,
+                HorizontalOptions = LayoutOptions.End
+            };
+            Grid.SetRow(searchStack, 0);
+            var searchTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
+            searchTap.Tapped += SearchTapped;
+            searchStack.GestureRecognizers.Add(searchTap);
+            searchStack.Children.Add(new Image
+            {
+                Source = "ic_search",
+                VerticalOptions = LayoutOptions.CenterAndExpand,
+                Margin = new Thickness(0, 8, 16, 8),
+                HeightRequest = 18,
+                HorizontalOptions = LayoutOptions.End,
+                WidthRequest = 18
+            });
+            headerGrid.Children.Add(searchStack);
+            rootGrid.Children.Add(headerGrid);
+
+            // Product category list
+            ProductCategoryListView = new CollectionView
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                ItemSizingStrategy = ItemSizingStrategy.MeasureAllItems,
+                VerticalScrollBarVisibility = ScrollBarVisibility.Never,
+                HorizontalScrollBarVisibility = ScrollBarVisibility.Never,
+                VerticalOptions = LayoutOptions.FillAndExpand
+            };
+            Grid.SetRow(ProductCategoryListView, 2);
+            ProductCategoryListView.SetBinding(ItemsView.ItemsSourceProperty, "productCategoryList");
+
+            BannerStack = new StackLayout
+            {
+                Spacing = 0,
+                Margin = new Thickness(0),
+                Padding = new Thickness(0, 0, 0, 24)
+            };
+
+            ProductBannerCarousel = new CarouselView
+            {
+                Margin = new Thickness(-1),
+                HorizontalOptions = LayoutOptions.Start,
+                VerticalOptions = LayoutOptions.Start
+            };
+            ProductBannerCarousel.SetBinding(ItemsView.ItemsSourceProperty, "slides");
+            ProductBannerCarousel.ItemTemplate = new DataTemplate(LoadBannerTemplate);
+            BannerStack.Children.Add(ProductBannerCarousel);
+
+            Tabs = new Grid
+            {
+                BackgroundColor = Color.White,
+                ColumnSpacing = 0,
+                Margin = new Thickness(0, 20, 0, 0),
+                IsVisible = false
+            };
+            Grid.SetRow(Tabs, 0);
+            Tabs.RowDefinitions.Add(new RowDefinition { Height = new GridLength(40) });
+
+            var tabsFrame = new Frame
+            {
+                HasShadow = false,
+                Padding = new Thickness(2),
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                Margin = new Thickness(8, 0, 8, 0)
+            };
+            Grid.SetRow(tabsFrame, 0);
+
+            var tabsGrid = new Grid { HorizontalOptions = LayoutOptions.FillAndExpand };
+            tabsGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+            tabsGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+            tabsGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+
+            tabsGrid.Children.Add(CreateTab(0, "TILE", "SelectTileCommand", "TileTabTextColor", "IsTileSelected", "IsBoxView1", LayoutOptions.CenterAndExpand, LineBreakMode.WordWrap));
+            tabsGrid.Children.Add(CreateTab(1, "SLAB", "SelectSlabCommand", "SlabTabtextColor", "IsSlabSelected", "IsBoxView2", LayoutOptions.Center, LineBreakMode.WordWrap));
+            tabsGrid.Children.Add(CreateTab(2, "OUTER LIMITS", "SelectOuterCommand", "OuterLimitTabtextColor", "IsOuterLimitSelected", "IsBoxView3", LayoutOptions.Center, LineBreakMode.TailTruncation));
+
+            tabsFrame.Content = tabsGrid;
+            Tabs.Children.Add(tabsFrame);
+            BannerStack.Children.Add(Tabs);
+            ProductCategoryListView.Header = BannerStack;
+
+            FooterSpace = new StackLayout { HeightRequest = 48 };
+            ProductCategoryListView.Footer = FooterSpace;
+
+            var itemsLayout = new GridItemsLayout(ItemsLayoutOrientation.Vertical)
+            {
+                VerticalItemSpacing = 0,
+                HorizontalItemSpacing = 0
+            };
+            itemsLayout.SetBinding(GridItemsLayout.SpanProperty, "SpanValue");
+            ProductCategoryListView.ItemsLayout = itemsLayout;
+            ProductCategoryListView.ItemTemplate = new DataTemplate(LoadProductCategoryTemplate);
+            rootGrid.Children.Add(ProductCategoryListView);
+
+            // Product finder button
+            ProductFinder = new Frame
+            {
+                HorizontalOptions = LayoutOptions.Center,
+                IsClippedToBounds = true,
+                WidthRequest = 170,
+                HasShadow = true,
+                HeightRequest = 48,
+                Padding = new Thickness(0),
+                Margin = new Thickness(0, 0, 0, 18),
+                CornerRadius = 24,
+                VerticalOptions = LayoutOptions.End,
+                BackgroundColor = Color.White
+            };
+            Grid.SetRow(ProductFinder, 0);
+            Grid.SetRowSpan(ProductFinder, 3);
+            var finderTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
+            finderTap.Tapped += ProductFinder_Tapped;
+            ProductFinder.GestureRecognizers.Add(finderTap);
+
+            var finderStack = new StackLayout
+            {
+                Orientation = StackOrientation.Horizontal,
+                Spacing = 10,
+                Margin = new Thickness(0),
+                VerticalOptions = LayoutOptions.Center,
+                HorizontalOptions = LayoutOptions.CenterAndExpand
+            };
+            finderStack.Children.Add(new Image
+            {
+                Source = "ic_filter",
+                HeightRequest = 14,
+                WidthRequest = 12
+            });
+            finderStack.Children.Add(new Label
+            {
+                Text = GetStaticResource<string>("product_finder"),
+                TextColor = GetStaticResource<Color>("dorralio_blue"),
+                FontSize = 12,
+                LineHeight = 1.16,
+                FontFamily = GetStaticResource<string>("Montserrat-SemiBold")
+            });
+            ProductFinder.Content = finderStack;
+            rootGrid.Children.Add(ProductFinder);
+
+            Content = rootGrid;
+        }
+
+        private StackLayout CreateTab(int column, string text, string commandPath, string textColorPath, string selectedPath, string boxViewPath, LayoutOptions labelHorizontalOptions, LineBreakMode lineBreakMode)
+        {
+            var tab = new StackLayout();
+            Grid.SetColumn(tab, column);
+
+            var tap = new TapGestureRecognizer();
+            tap.SetBinding(TapGestureRecognizer.CommandProperty, commandPath);
+            tab.GestureRecognizers.Add(tap);
+
+            var label = new Label
+            {
+                Margin = new Thickness(0),
+                VerticalOptions = LayoutOptions.CenterAndExpand,
+                HorizontalOptions = labelHorizontalOptions,
+                LineBreakMode = lineBreakMode,
+                Text = text,
+                FontFamily = GetStaticResource<string>("Montserrat-Bold")
+            };
+            label.SetBinding(Label.TextColorProperty, textColorPath);
+            label.SetBinding(Label.FontSizeProperty, "ProductCategoryFontSize");
+            tab.Children.Add(label);
+
+            var selectedLine = new BoxView
+            {
+                HeightRequest = 1.5,
+                CornerRadius = 1,
+                BackgroundColor = GetStaticResource<Color>("dorralio_blue"),
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.End
+            };
+            selectedLine.SetBinding(VisualElement.IsVisibleProperty, selectedPath);
+            tab.Children.Add(selectedLine);
+
+            var borderLine = new CustomBoxView
+            {
+                Margin = new Thickness(0),
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                BackgroundColor = GetStaticResource<Color>("az_border_color")
+            };
+            borderLine.SetBinding(VisualElement.IsVisibleProperty, boxViewPath);
+            tab.Children.Add(borderLine);
+
+            return tab;
+        }
+
+        private static T GetStaticResource<T>(string key)
+        {
+            var value = Application.Current.Resources[key];
+            if (value is OnPlatform<T> onPlatform)
+            {
+                return onPlatform;
+            }
+            return (T)value;
+        }
+    }
+}

@@ -1,0 +1,197 @@
+using DorraLio.BO;
+using DorraLio.Common;
+using DorraLio.DB;
+using DorraLio.ViewControls;
+using DorraLio.ViewModels;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using Rg.Plugins.Popup.Extensions;
+using Stormlion.PhotoBrowser;
+using Microsoft.AppCenter.Crashes;
+using static DorraLio.Common.ExceptionHandling;
+using System.Threading.Tasks;
+using Xamarin.Forms.Xaml;
+using System.Runtime.CompilerServices;
+using System.CodeDom.Compiler;
+using Xamarin.Essentials;
+using DorraLio.MVVMModel;
+using Color = System.Drawing.Color;
+using Xamarin.Forms;
+
+namespace DorraLio.Views
+{
+    public partial class GalleryDetailsPage : ContentPage
+    {
+        #region Dummy Photo Mapper class Object
+        Photo getGalleryPhotoMapper(Variation photoobj)
+        {
+            return new Stormlion.PhotoBrowser.Photo
+            {
+                Title = HTMLToText(photoobj.displayName),
+                URL = (Convert.ToString(photoobj.squareImage.src).Contains("http")) ? photoobj.squareImage?.src : App.site_url + photoobj.squareImage?.src,
+                Subtitle = string.Empty,
+            };
+        }
+        Photo getGalleryPhotoMapperItem(GalleryPhoto photoobj)
+        {
+            return new Stormlion.PhotoBrowser.Photo
+            {
+                Subtitle = "",
+                URL = photoobj.imageUrl,
+                Title = HTMLToText(!string.IsNullOrWhiteSpace(photoobj.mediaAlt) ? photoobj.mediaAlt : photoobj.mediaTitle),
+            };
+        }
+        #endregion Dummy Photo Mapper class Object
+
+        #region Available Color item template
+        private DataTemplate getAvailableColorItemTemplate()
+        {
+            return new DataTemplate(() =>
+            {
+                var itemGrid = new Grid
+                {
+                    Margin = new Thickness(-2),
+                };
+
+                var tapGesture = new TapGestureRecognizer();
+                tapGesture.Tapped += BannerImageTapped;
+                itemGrid.GestureRecognizers.Add(tapGesture);
+
+                var colorImage = new FFImageLoading.Forms.CachedImage
+                {
+                    Margin = new Thickness(-2),
+                    Aspect = Aspect.AspectFill,
+                    CacheDuration = TimeSpan.FromDays(50),
+                    DownsampleToViewSize = true,
+                    HorizontalOptions = LayoutOptions.FillAndExpand,
+                    RetryCount = 3,
+                    RetryDelay = 600,
+                    VerticalOptions = LayoutOptions.FillAndExpand,
+                };
+                colorImage.SetBinding(FFImageLoading.Forms.CachedImage.SourceProperty, "imageUrl");
+                itemGrid.Children.Add(colorImage);
+
+                return itemGrid;
+            });
+        }
+        #endregion Available Color item template
+
+        #region Available Color Popup function
+        private async void BannerImageTapped(object sender, EventArgs e)
+        {
+            try
+            {
+                if (sender is Grid tappedItem)
+                {
+                    Variation screenshottedPhoto = (Variation)(tappedItem).BindingContext;
+
+                    // If Image has zero available colors, add it's own image to options.
+                    if (screenshottedPhoto.variations == null || screenshottedPhoto.variations.Count == 0)
+                    {
+                        screenshottedPhoto.variations = new List<Variation>();
+                        screenshottedPhoto.variations.Add(screenshottedPhoto);
+                        screenshottedPhoto.variations.ToList().ForEach(x => x.imageUrl = (Convert.ToString(x.squareImage.src).Contains("http")) ? x.squareImage?.src : App.site_url + x.squareImage?.src);
+                    }
+
+                    //image url direct fetch from main object
+                    screenshottedPhoto.variations.ToList().ForEach(x => x.imageUrl = (Convert.ToString(x.squareImage.src).Contains("http")) ? x.squareImage?.src : App.site_url + x.squareImage?.src);
+
+                    var photoBrowser = new Stormlion.PhotoBrowser.PhotoBrowser
+                    {
+                        Photos = screenshottedPhoto.variations.Select(getGalleryPhotoMapper).ToList(),
+                        StartIndex = 0,
+                        iOS_ZoomPhotosToFill = false
+                        ,
+                        PageTitle = "AVAILABLE COLORS",
+                        PageTitleFont = (string)(OnPlatform<string>)Application.Current.Resources["Montserrat-Medium"],
+                        PageTitleFontSize = 17,
+                        ImageTitleFont = (string)(OnPlatform<string>)Application.Current.Resources["Arial-Bold"],
+                        ImageTitleFontSize = 17,
+                        ImageSubtitleFont = (string)(OnPlatform<string>)Application.Current.Resources["Arial-Regular"],
+                        ImageSubtitleFontSize = 17,
+                        CountSummaryFont = (string)(OnPlatform<string>)Application.Current.Resources["Arial-Regular"],
+                        CountSummaryFontSize = 12,
+                        EnableGrid = false
+                        ,
+                        ActionButtonPressed = index =>
+                        {
+                            Stormlion.PhotoBrowser.PhotoBrowser.Close();
+                        },
+                    };
+
+                    photoBrowser.Show();
+                }
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandling.writeExceptionData(Convert.ToString(ex));
+            }
+        }
+        #endregion Available Color Popup function
+
+        #region Gallery PopUp Function
+        async void BannerImageCarouselTapped(object sender, EventArgs e)
+        {
+            try
+            {
+                if (sender is Grid tappedItem)
+                {
+                    var screenshottedPhoto = (GalleryPhoto)(tappedItem).BindingContext;
+                    var photoList = (BindingContext as GalleryDetailPageVM).galleryPhotos;
+
+                    var photoBrowser = new Stormlion.PhotoBrowser.PhotoBrowser
+                    {
+                        Photos = photoList.Select(getGalleryPhotoMapperItem).ToList(),
+                        StartIndex = (BindingContext as GalleryDetailPageVM).galleryPhotos.IndexOf(screenshottedPhoto),
+                        iOS_ZoomPhotosToFill = false
+                        ,
+                        PageTitle = "PHOTO GALLERY",
+                        PageTitleFont = (string)(OnPlatform<string>)Application.Current.Resources["Montserrat-Medium"],
+                        PageTitleFontSize = 17,
+                        ImageTitleFont = (string)(OnPlatform<string>)Application.Current.Resources["Arial-Bold"],
+                        ImageTitleFontSize = 17,
+                        ImageSubtitleFont = (string)(OnPlatform<string>)Application.Current.Resources["Arial-Regular"],
+                        ImageSubtitleFontSize = 17,
+                        CountSummaryFont = (string)(OnPlatform<string>)Application.Current.Resources["Arial-Regular"],
+                        CountSummaryFontSize = 12,
+                        EnableGrid = false,
+                        ActionButtonPressed = index =>
+                        {
+                            Stormlion.PhotoBrowser.PhotoBrowser.Close();
+                        },
+                    };
+
+                    photoBrowser.Show();
+                }
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandling.writeExceptionData(Convert.ToString(ex));
+            }
+        }
+        #endregion Gallery PopUp Function
+
+        #region On Share tap fuctionality
+        private async Task OnShareButtonTaped(string uri)
+        {
+            try
+            {
+                ShareTextRequest shareTextRequest = new ShareTextRequest();
+
+                shareTextRequest.Uri = uri;
+
+                shareTextRequest.PresentationSourceBounds = (DeviceInfo.Platform == DevicePlatform.iOS && DeviceInfo.Idiom == DeviceIdiom.Tablet) ?
+                new System.Drawing.Rectangle(Convert.ToInt32(App.screen_width / 2), Convert.ToInt32(App.screen_height), 0, 0) : System.Drawing.Rectangle.Empty;
+
+                await Share.RequestAsync(shareTextRequest);
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandling.writeExceptionData(Convert.ToString(ex));
+            }
+        }
+        #endregion On Share tap fuctionality
+    }
+}

@@ -1,0 +1,195 @@
+using System;
+using System.Linq;
+using System.Net.Http;
+using System.Web.Services;
+using System.Web.Services.Protocols;
+using System.Data;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using DorraLio.Interfaces;
+using Xamarin.Forms;
+using DorraLio.ViewModels;
+using DorraLio.BO;
+using DorraLio.Common;
+using DorraLio.Controls;
+using DorreVio.Controls;
+using Xamarin.Essentials;
+using System.Drawing;
+using Stormlion.PhotoBrowser;
+
+namespace DorraLio.Views
+{
+    public partial class ProductDetailPage : ContentPage
+    {
+        private async void SclPDPVariations_tapped(object sender, DetailMyEventArgs args)
+        {
+            LoadProdDetailsCol1(args.detailsStack);
+        }
+        private async void Frame_1_Variations_tapped(object sender, DetailMyEventArgs args)
+        {
+            LoadProdDetailsCol1(args.detailsStack);
+        }
+        private async void fr_Variations_tapped(object sender, DetailMyEventArgs args)
+        {
+            LoadProdDetailsCol1(args.detailsStack);
+        }
+        private async void Grid_1_tapped(object sender, EventArgs e)
+        {
+                try
+                {
+                    var grid = sender as Grid;
+
+                    if (grid != null)
+                    {
+                        var photoobj = (Variation)grid.BindingContext;
+                        if (photoobj.variations == null || photoobj.variations.Count == 0)
+                        {
+                            photoobj.variations = new List<Variation>();
+                            photoobj.variations.Add(photoobj);
+                            photoobj.variations.ToList().ForEach(x => x.imageUrl = Convert.ToString(x.squareImage.src).Contains("http") ? x.squareImage?.src : App.site_url + x.squareImage?.src);
+                        }
+                        photoobj.variations.ToList().ForEach(x =>
+                         x.imageUrl = Convert.ToString(x.squareImage.src).Contains("http") ? x.squareImage?.src : App.site_url + x.squareImage?.src);
+
+                        var photobrowser = new PhotoBrowser
+                        {
+                            Photos = photoobj.variations.Select(item => new Photo { Title = item.displayName, URL = item.squareImage.src, Subtitle = "" }).ToList(),
+                            StartIndex = 0,
+                            iOS_ZoomPhotosToFill = false,
+                            PageTitle = "AVAILABLE COLORS",
+                            PageTitleFont = (OnPlatform<string>)Application.Current.Resources["Montserrat-Medium"],
+                            PageTitleFontSize = 17,
+                            ImageTitleFont = (OnPlatform<string>)Application.Current.Resources["Arial-Bold"],
+                            ImageTitleFontSize = 17,
+                            ImageSubtitleFont = (OnPlatform<string>)Application.Current.Resources["Arial-Regular"],
+                            ImageSubtitleFontSize = 17,
+                            CountSummaryFont = (OnPlatform<string>)Application.Current.Resources["Arial-Regular"],
+                            CountSummaryFontSize = 12,
+                            EnableGrid = false,
+                            ActionButtonPressed = (index) => PhotoBrowser.Close(),
+                        };
+
+                        photobrowser.Show();
+                    }
+
+
+                }
+                catch (Exception ex)
+                {
+
+                    ExceptionHandling.writeExceptionData(ex.ToString());
+                }
+            
+        }
+
+        private async void Grid_1_taptedgalleryPhotos(object sender, EventArgs e)
+        {
+            try
+            {
+                var grid = sender as Grid;
+                if (grid != null)
+                {
+                    var currentimg = (DorraLio.BO.GalleryPhoto)grid.BindingContext;
+
+                    int CurrentImageIndex = productDetailViewModel.galleryPhotos.IndexOf(currentimg);
+                    var photobrowser = new PhotoBrowser
+                    {
+                        Photos = (this.BindingContext as ProductDetailViewModel).galleryPhotos.Select(photoobj => new Photo { Title = HTMLToText(!string.IsNullOrWhiteSpace(photoobj.mediaAlt) ? photoobj.mediaAlt : photoobj.mediaTitle), URL = photoobj.imageUrl.Replace("/webp/", "/jpeg/"), Subtitle = "" }).ToList(),
+                        StartIndex = CurrentImageIndex,
+                        iOS_ZoomPhotosToFill = false,
+                        PageTitle = "PHOTO GALLERY",
+                        PageTitleFont = (OnPlatform<string>)Application.Current.Resources["Montserrat-Medium"],
+                        PageTitleFontSize = 17,
+                        ImageTitleFont = (OnPlatform<string>)Application.Current.Resources["Arial-Bold"],
+                        ImageTitleFontSize = 17,
+                        ImageSubtitleFont = (OnPlatform<string>)Application.Current.Resources["Arial-Regular"],
+                        ImageSubtitleFontSize = 17,
+                        CountSummaryFont = (OnPlatform<string>)Application.Current.Resources["Arial-Regular"],
+                        CountSummaryFontSize = 12,
+                        EnableGrid = false,
+                        ActionButtonPressed = (index) => PhotoBrowser.Close(),
+                    };
+
+                    photobrowser.Show();
+                }
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandling.writeExceptionData(ex.ToString());
+
+            }
+            
+        }
+
+        private async void LoadProdDetailsCol1(StackLayout stack)
+        {
+            try
+            {
+                mainStack.Children.Add(stack);
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        public async Task Send_Intent(string uri)
+        {
+            try
+            {
+                var request = new ShareTextRequest
+                {
+                    Uri = uri,
+                };
+                request.PresentationSourceBounds = DeviceInfo.Platform == DevicePlatform.iOS && DeviceInfo.Idiom == DeviceIdiom.Tablet
+                   ? new System.Drawing.Rectangle(System.Convert.ToInt32(App.screen_width / 2d), System.Convert.ToInt32(App.screen_height), 0, 0)
+                   : System.Drawing.Rectangle.Empty;
+                await Share.RequestAsync(request);
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandling.writeExceptionData(ex.ToString());
+            }
+        }
+
+        private async void Grid_1_taptedinstallGallery(object sender, EventArgs e)
+        {
+            try
+            {
+                var grid = sender as Grid;
+
+                if (grid != null)
+                {
+                    var currentimg = (DorraLio.BO.GalleryPhoto)grid.BindingContext;
+
+                    int CurrentImageIndex = productDetailViewModel.InstallationGallery.IndexOf(currentimg);
+                    var photobrowser = new PhotoBrowser
+                    {
+                        Photos = (this.BindingContext as ProductDetailViewModel).InstallationGallery.Select(photoobj => new Photo { Title = HTMLToText(!string.IsNullOrWhiteSpace(photoobj.mediaAlt) ? photoobj.mediaAlt : photoobj.mediaTitle), URL = photoobj.imageUrl.Replace("/webp/", "/jpeg/"), Subtitle = "" }).ToList(),
+                        StartIndex = CurrentImageIndex,
+                        iOS_ZoomPhotosToFill = false,
+                        PageTitle = "PHOTO GALLERY",
+                        PageTitleFont = (OnPlatform<string>)Application.Current.Resources["Montserrat-Medium"],
+                        PageTitleFontSize = 17,
+                        ImageTitleFont = (OnPlatform<string>)Application.Current.Resources["Arial-Bold"],
+                        ImageTitleFontSize = 17,
+                        ImageSubtitleFont = (OnPlatform<string>)Application.Current.Resources["Arial-Regular"],
+                        ImageSubtitleFontSize = 17,
+                        CountSummaryFont = (OnPlatform<string>)Application.Current.Resources["Arial-Regular"],
+                        CountSummaryFontSize = 12,
+                        EnableGrid = false,
+                        ActionButtonPressed = (index) => PhotoBrowser.Close(),
+
+                    };
+
+                    photobrowser.Show();
+                }
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandling.writeExceptionData(ex.ToString());
+
+            }
+            
+        }
+    }
+}

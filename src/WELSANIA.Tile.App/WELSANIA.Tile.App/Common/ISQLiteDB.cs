@@ -1,0 +1,9 @@
+using SQLite;
+
+namespace DorraLio.Common
+{
+    public interface ISQLiteDB
+    {
+        SQLiteAsyncConnection GetConnection();
+    }
+}

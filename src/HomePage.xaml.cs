@@ -6,7 +6,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using DorraLio.Common;
-using DorraLio.Helpers;
 using DorraLio.ViewModels;
 using DorraLio.BO;
 

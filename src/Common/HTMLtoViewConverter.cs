@@ -528,10 +528,10 @@ namespace DorraLio.Common
 
                         label.GestureRecognizers.Add(new TapGestureRecognizer
                         {
-                            Tapped = async (s, e) =>
+                            Command = new Command(async () =>
                             {
                                 await Launcher.OpenAsync(new Uri(url));
-                            }
+                            })
                         });
                         var lastIndex = stackLayout.Children.Count;
                         var lastChild = lastIndex > 0 ? stackLayout.Children.ElementAt(lastIndex - 1) : null;

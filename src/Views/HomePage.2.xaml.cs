@@ -6,9 +6,5 @@ namespace DorraLio.Views
 {
     public partial class HomePage : ContentPage
     {
-        public HomePage()
-        {
-            InitializeComponent();
-        }
     }
 }

@@ -7,17 +7,11 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using DorraLio.Common;
-using DorraLio.Services;
 
 namespace DorraLio.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomePage : ContentPage
     {
-        public HomePage()
-        {
-            InitializeComponent();
-        }
         private async void Button_Clicked(object sender, EventArgs e)
         {
             try

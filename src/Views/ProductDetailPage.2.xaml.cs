@@ -15,6 +15,8 @@ namespace DorraLio.Views
         /// </summary>
         private sealed partial class dk
         {
+            internal object[] parentValues;
+
             internal object LoadDataTemplate()
             {
                 var page = parentValues?.OfType<ProductDetailPage>().FirstOrDefault();

@@ -9,7 +9,6 @@ using Stormlion.PhotoBrowser;
 using Rg.Plugins.Popup.Services;
 namespace DorraLio.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProductDetailPage : ContentPage
     {
         private DataTemplate CreateInstallationGalleryTemplate()

@@ -35,6 +35,7 @@ namespace DorraLio.Views
                 Constant.Product_Page = "false";
                 Constant.Product_List_Page = "false";
                 InitializeComponent();
+                SetItemTemplates();
             }
             catch (Exception ex)
             {
@@ -46,6 +47,7 @@ namespace DorraLio.Views
             try
             {
                 InitializeComponent();
+                SetItemTemplates();
                 DorraLio.Common.Constant.Product_Page = "false";
                 DorraLio.Common.Constant.Product_List_Page = "false";
                 this.product = product;
@@ -131,6 +133,7 @@ namespace DorraLio.Views
                 DorraLio.Common.Constant.Product_Page = "false";
                 DorraLio.Common.Constant.Product_List_Page = "false";
                 InitializeComponent();
+                SetItemTemplates();
                 BindingContext = productDetailViewModel = new ProductDetailViewModel(itemSelectedBO,
                 ColourList, SizesList, TrimList, FinshList);
                 productDetailViewModel.ScrollEventHandler += ScrollToTopEvent;
@@ -151,6 +154,7 @@ namespace DorraLio.Views
             {
                 this.id = id;
                 InitializeComponent();
+                SetItemTemplates();
                 DorraLio.Common.Constant.Product_Page = "false";
                 DorraLio.Common.Constant.Product_List_Page = "false";
                 BindingContext = productDetailViewModel = new ProductDetailViewModel(id,
@@ -650,103 +654,6 @@ namespace DorraLio.Views
             }
         }
         #endregion Method
-
-        #region Data-Binding
-        [System.Runtime.CompilerServices.CompilerGenerated]
-        [System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        ContentPage productsDetailPage;
-
-        [System.Runtime.CompilerServices.CompilerGenerated]
-        [System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        StackLayout bgiOSSafeAreaTop;
-
-        [System.Runtime.CompilerServices.CompilerGenerated]
-        [System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        StackLayout CloseBtn;
-
-        [System.Runtime.CompilerServices.CompilerGenerated]
-        [System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        StackLayout Add_fav;
-
-        [System.Runtime.CompilerServices.CompilerGenerated]
-        [System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        StackLayout remove_fav;
-
-        [System.Runtime.CompilerServices.CompilerGenerated]
-        [System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        ScrollView Product_ScrollView;
-
-        [System.Runtime.CompilerServices.CompilerGenerated]
-        [System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        StackLayout Fullstack;
-
-        [System.Runtime.CompilerServices.CompilerGenerated]
-        [System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        StackLayout outerStack;
-
-        [System.Runtime.CompilerServices.CompilerGenerated]
-        [System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        Grid BannerCarousel;
-
-        [System.Runtime.CompilerServices.CompilerGenerated]
-        [System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        CarouselView ProductDetailBannerCarousel;
-
-        [System.Runtime.CompilerServices.CompilerGenerated]
-        [System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        StackLayout Productsdetails;
-
-
-        [System.Runtime.CompilerServices.CompilerGenerated]
-        [System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        StackLayout ColourList;
-
-
-        [System.Runtime.CompilerServices.CompilerGenerated]
-        [System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        StackLayout innerStack1;
-
-        [System.Runtime.CompilerServices.CompilerGenerated]
-        [System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        StackLayout SizesList;
-
-        [System.Runtime.CompilerServices.CompilerGenerated]
-        [System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        StackLayout TrimList;
-
-        [System.Runtime.CompilerServices.CompilerGenerated]
-        [System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        StackLayout FinshList;
-
-        [System.Runtime.CompilerServices.CompilerGenerated]
-        [System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        StackLayout innerStack;
-
-        [System.Runtime.CompilerServices.CompilerGenerated]
-        [System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        StackLayout mainStack;
-
-        [System.Runtime.CompilerServices.CompilerGenerated]
-        [System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        FFImageLoading.Forms.CachedImage videoThumb;
-
-        [System.Runtime.CompilerServices.CompilerGenerated]
-        [System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        CollectionView installation;
-
-        [System.Runtime.CompilerServices.CompilerGenerated]
-        [System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        CollectionView SimilarProduct;
-
-        [System.Runtime.CompilerServices.CompilerGenerated]
-        [System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        Frame AddtoFavCTA;
-
-        [System.Runtime.CompilerServices.CompilerGenerated]
-        [System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        Frame RemoveFavCTA;
-
-        #endregion Data-Binding
 
 
     }

@@ -9,8 +9,11 @@ namespace DorraLio.Views
 {
     public partial class ProductListPage : ContentPage
     {
-        private sealed partial class dy
+        private sealed partial class ProductItemTemplate
         {
+            internal ProductListPage root;
+            internal object[] parentValues;
+
             internal object LoadDataTemplate()
             {
                 TapGestureRecognizer tapGestureRecognizer = new TapGestureRecognizer ();

@@ -1,6 +1,3 @@
-using DorraLio.Classes;
-using DorraLio.Classes.Pocos;
-using DorraLio.Convertersvaluesetters;
 using FFImageLoading.Forms;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Services;
@@ -10,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DorraLio.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProductsPage : ContentPage
     {
     }

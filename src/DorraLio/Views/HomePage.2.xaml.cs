@@ -5,10 +5,9 @@ using Xamarin.Forms.Internals;
 
 namespace DorraLio.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomePage : ContentPage
     {
-        private DataTemplate LoadDataTemplate
+        private DataTemplate TrendingItemTemplate
         {
             get
             {

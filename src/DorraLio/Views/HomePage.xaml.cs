@@ -7,12 +7,10 @@ using FFImageLoading.Forms;
 
 using Microsoft.AppCenter.Crashes;
 
-using DorraLio.Classes;
 using DorraLio.Models;
 
 namespace DorraLio.Views
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class HomePage : ContentPage
 	{
 	}

@@ -5,9 +5,18 @@ using Xamarin.Forms.Xaml;
 using FFImageLoading.Forms;
 namespace DorraLio.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProductDetailPage : ContentPage
     {
+		/// <summary>
+		/// Joins the item templates built in code to the layout's lists.
+		/// </summary>
+		private void SetItemTemplates()
+		{
+			installation.ItemTemplate = CreateInstallationGalleryTemplate();
+			SimilarProduct.ItemTemplate = new DataTemplate(CreateRelatedProductView);
+			StockedSize.ItemTemplate = new DataTemplate(() => new dk { parentValues = new object[] { this } }.LoadDataTemplate());
+		}
+
 		private object FindResourceValue(string key)
 		{
 			if (Resources != null && Resources.TryGetValue(key, out var value))

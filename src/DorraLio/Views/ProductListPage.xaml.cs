@@ -21,6 +21,20 @@ namespace DorraLio.Views
         ProductsViewModel viewModel;
         ProductType productType;
 
+        private ProductListPage productsListPage;
+        private StackLayout bgiOSSafeAreaTop;
+        private StackLayout CloseBtn;
+        private Xamarin.Forms.Label lbl_Title;
+        private CollectionView ProductsListView;
+        private StackLayout Cateogry_Details_Stack;
+        private Xamarin.Forms.Label lbl_Gategory_Title;
+        private StackLayout CategoryLableStack;
+        private Xamarin.Forms.Label ShortDescriptionLabel;
+        private Xamarin.Forms.Label FullDescriptionLabel;
+        private Xamarin.Forms.Label readmorelabel;
+        private StackLayout FooterSpace;
+        private Frame Productfinder;
+
         public ProductListPage()
         {
             try
@@ -41,8 +55,8 @@ namespace DorraLio.Views
 
         public string Text
         {
-            get { return (string)FullDescriptionLabel.GetValue(Label.TextProperty); }
-            set { FullDescriptionLabel.SetValue(Label.TextProperty, value); }
+            get { return (string)FullDescriptionLabel.GetValue(Xamarin.Forms.Label.TextProperty); }
+            set { FullDescriptionLabel.SetValue(Xamarin.Forms.Label.TextProperty, value); }
         }
 
         public ProductListPage(string id, bool isGallery, string displayName)
@@ -347,6 +361,257 @@ namespace DorraLio.Views
             {
                 Common.ExceptionHandling.writeExceptionData(ex.ToString());
             }
+        }
+
+        private void InitializeComponent()
+        {
+            productsListPage = this;
+            BackgroundColor = Color.White;
+            NavigationPage.SetHasNavigationBar(this, false);
+
+            var mainGrid = new Grid
+            {
+                RowSpacing = 0,
+                VerticalOptions = LayoutOptions.FillAndExpand
+            };
+            mainGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            mainGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            mainGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
+
+            // Top safe area strip, shown on iOS only
+            bgiOSSafeAreaTop = new StackLayout
+            {
+                BackgroundColor = Color.Black,
+                HeightRequest = 15,
+                Orientation = StackOrientation.Horizontal,
+                VerticalOptions = LayoutOptions.Start,
+                IsVisible = Device.RuntimePlatform == Device.iOS
+            };
+            Grid.SetRow(bgiOSSafeAreaTop, 0);
+            mainGrid.Children.Add(bgiOSSafeAreaTop);
+
+            // Title bar
+            var headerGrid = new Grid
+            {
+                BackgroundColor = Color.Black,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.Start
+            };
+            headerGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(54) });
+            Grid.SetRow(headerGrid, 1);
+
+            CloseBtn = new StackLayout
+            {
+                HeightRequest = 44,
+                HorizontalOptions = LayoutOptions.Start,
+                VerticalOptions = LayoutOptions.Center,
+                WidthRequest = 44
+            };
+            var closeTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
+            closeTap.Tapped += CloseClick_Tapped;
+            CloseBtn.GestureRecognizers.Add(closeTap);
+            CloseBtn.Children.Add(new Xamarin.Forms.Label
+            {
+                Margin = new Thickness(16, 0, 0, 0),
+                FontFamily = (string)Application.Current.Resources["Font-Awesome-5-Pro-Light"],
+                FontSize = 20,
+                HorizontalOptions = LayoutOptions.Start,
+                Text = (string)Application.Current.Resources["close_icon_font"],
+                TextColor = Color.White,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                VerticalTextAlignment = TextAlignment.Center
+            });
+            headerGrid.Children.Add(CloseBtn);
+
+            lbl_Title = new Xamarin.Forms.Label
+            {
+                Margin = new Thickness(44, 0, 44, 0),
+                FontFamily = (string)Application.Current.Resources["Arial-Regular"],
+                FontSize = 17,
+                HorizontalOptions = LayoutOptions.CenterAndExpand,
+                LineBreakMode = LineBreakMode.TailTruncation,
+                MaxLines = 1,
+                Text = "",
+                TextColor = Color.White,
+                VerticalOptions = LayoutOptions.Center
+            };
+            headerGrid.Children.Add(lbl_Title);
+
+            var searchStack = new StackLayout
+            {
+                HeightRequest = 44,
+                HorizontalOptions = LayoutOptions.End,
+                WidthRequest = 44
+            };
+            var searchTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
+            searchTap.Tapped += SearchTapped;
+            searchStack.GestureRecognizers.Add(searchTap);
+            searchStack.Children.Add(new Image
+            {
+                Margin = new Thickness(0, 8, 16, 8),
+                HeightRequest = 18,
+                HorizontalOptions = LayoutOptions.End,
+                Source = "ic_search",
+                VerticalOptions = LayoutOptions.CenterAndExpand,
+                WidthRequest = 18
+            });
+            headerGrid.Children.Add(searchStack);
+            mainGrid.Children.Add(headerGrid);
+
+            // Product list
+            ProductsListView = new CollectionView
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                HorizontalScrollBarVisibility = ScrollBarVisibility.Never,
+                ItemSizingStrategy = ItemSizingStrategy.MeasureAllItems,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                VerticalScrollBarVisibility = ScrollBarVisibility.Never
+            };
+            Grid.SetRow(ProductsListView, 2);
+            ProductsListView.SetBinding(View.MarginProperty, "CollectionViewMargin");
+            ProductsListView.SetBinding(ItemsView.ItemsSourceProperty, "ProductsList");
+            ProductsListView.Scrolled += ProductsListViewScrolled;
+
+            // Category header with expandable description
+            Cateogry_Details_Stack = new StackLayout
+            {
+                Padding = new Thickness(0, 0, 0, 24),
+                Spacing = 0
+            };
+
+            lbl_Gategory_Title = new Xamarin.Forms.Label
+            {
+                Margin = new Thickness(0, 20, 0, 12),
+                CharacterSpacing = -0.2,
+                FontFamily = (string)Application.Current.Resources["Montserrat-Medium"],
+                FontSize = 34,
+                LineHeight = 1.2,
+                TextColor = (Color)Application.Current.Resources["az_black_text_color"]
+            };
+            Cateogry_Details_Stack.Children.Add(lbl_Gategory_Title);
+
+            CategoryLableStack = new StackLayout { Spacing = 0 };
+
+            ShortDescriptionLabel = new Xamarin.Forms.Label
+            {
+                FontFamily = (string)Application.Current.Resources["Arial-Regular"],
+                FontSize = 17,
+                LineHeight = 1.2,
+                VerticalOptions = LayoutOptions.FillAndExpand
+            };
+            ShortDescriptionLabel.SetBinding(Xamarin.Forms.Label.TextProperty, new Binding("description", converter: (IValueConverter)Application.Current.Resources["SubString"]));
+            VisualStateManager.GetVisualStateGroups(ShortDescriptionLabel).Add(new VisualStateGroup
+            {
+                States =
+                {
+                    new VisualState { Name = "ReadLess", Setters = { new Setter { Property = VisualElement.IsVisibleProperty, Value = true } } },
+                    new VisualState { Name = "ReadMore", Setters = { new Setter { Property = VisualElement.IsVisibleProperty, Value = false } } }
+                }
+            });
+            CategoryLableStack.Children.Add(ShortDescriptionLabel);
+
+            FullDescriptionLabel = new Xamarin.Forms.Label
+            {
+                FontFamily = (string)Application.Current.Resources["Arial-Regular"],
+                FontSize = 17,
+                LineHeight = 1.2,
+                VerticalOptions = LayoutOptions.FillAndExpand
+            };
+            FullDescriptionLabel.SetBinding(Xamarin.Forms.Label.FormattedTextProperty, new Binding("description", converter: (IValueConverter)Application.Current.Resources["HtmlLabelConverter"]));
+            VisualStateManager.GetVisualStateGroups(FullDescriptionLabel).Add(new VisualStateGroup
+            {
+                States =
+                {
+                    new VisualState { Name = "ReadLess", Setters = { new Setter { Property = VisualElement.IsVisibleProperty, Value = false } } },
+                    new VisualState { Name = "ReadMore", Setters = { new Setter { Property = VisualElement.IsVisibleProperty, Value = true } } }
+                }
+            });
+            CategoryLableStack.Children.Add(FullDescriptionLabel);
+
+            readmorelabel = new Xamarin.Forms.Label
+            {
+                Margin = new Thickness(0, 10, 0, 0),
+                FontFamily = (string)Application.Current.Resources["Arial-Bold"],
+                FontSize = 17,
+                HorizontalOptions = LayoutOptions.CenterAndExpand,
+                LineHeight = 1.2,
+                TextColor = (Color)Application.Current.Resources["dorralio_blue"]
+            };
+            var readMoreTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
+            readMoreTap.Tapped += ReadMoreButtonTapped;
+            readmorelabel.GestureRecognizers.Add(readMoreTap);
+            VisualStateManager.GetVisualStateGroups(readmorelabel).Add(new VisualStateGroup
+            {
+                States =
+                {
+                    new VisualState { Name = "ReadLess", Setters = { new Setter { Property = Xamarin.Forms.Label.TextProperty, Value = "Read more" } } },
+                    new VisualState { Name = "ReadMore", Setters = { new Setter { Property = Xamarin.Forms.Label.TextProperty, Value = "Read less" } } }
+                }
+            });
+            CategoryLableStack.Children.Add(readmorelabel);
+
+            Cateogry_Details_Stack.Children.Add(CategoryLableStack);
+            ProductsListView.Header = Cateogry_Details_Stack;
+
+            var itemsLayout = new GridItemsLayout(ItemsLayoutOrientation.Vertical)
+            {
+                HorizontalItemSpacing = 0,
+                VerticalItemSpacing = 0
+            };
+            itemsLayout.SetBinding(GridItemsLayout.SpanProperty, "SpanValue");
+            ProductsListView.ItemsLayout = itemsLayout;
+
+            ProductsListView.ItemTemplate = new DataTemplate(new ProductItemTemplate { root = this, parentValues = new object[] { this } }.LoadDataTemplate);
+
+            FooterSpace = new StackLayout { HeightRequest = 66 };
+            ProductsListView.Footer = FooterSpace;
+            mainGrid.Children.Add(ProductsListView);
+
+            // Product finder button
+            Productfinder = new Frame
+            {
+                Margin = new Thickness(0, 0, 0, 18),
+                Padding = new Thickness(0),
+                BackgroundColor = Color.White,
+                CornerRadius = 24,
+                HasShadow = true,
+                HeightRequest = 48,
+                HorizontalOptions = LayoutOptions.Center,
+                IsClippedToBounds = true,
+                VerticalOptions = LayoutOptions.End,
+                WidthRequest = 170
+            };
+            Grid.SetRow(Productfinder, 0);
+            Grid.SetRowSpan(Productfinder, 3);
+            var productFinderTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
+            productFinderTap.Tapped += ProductFinder_Tapped;
+            Productfinder.GestureRecognizers.Add(productFinderTap);
+
+            var productFinderStack = new StackLayout
+            {
+                HorizontalOptions = LayoutOptions.Center,
+                Orientation = StackOrientation.Horizontal,
+                Spacing = 10,
+                VerticalOptions = LayoutOptions.Center
+            };
+            productFinderStack.Children.Add(new Image
+            {
+                HeightRequest = 14,
+                Source = "ic_filter",
+                WidthRequest = 12
+            });
+            productFinderStack.Children.Add(new Xamarin.Forms.Label
+            {
+                FontFamily = (string)Application.Current.Resources["Montserrat-SemiBold"],
+                FontSize = 12,
+                LineHeight = 1.16,
+                Text = (string)Application.Current.Resources["product_finder"],
+                TextColor = (Color)Application.Current.Resources["dorralio_blue"]
+            });
+            Productfinder.Content = productFinderStack;
+            mainGrid.Children.Add(Productfinder);
+
+            Content = mainGrid;
         }
     }
 }

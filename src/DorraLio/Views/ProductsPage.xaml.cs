@@ -1,9 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 using DorraLio.CustomControl;
-using DorraLio.Helpers;
-using DorraLio.Interface;
-using DorraLio.Model;
+using FFImageLoading.Forms;
 using DorraLio.ViewModels;
 using Rg.Plugins.Popup.Events;
 using Rg.Plugins.Popup.Extensions;
@@ -12,7 +10,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DorraLio.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProductsPage : ContentPage
     {
         private ProductsPage productsPage;
@@ -27,27 +24,6 @@ namespace DorraLio.Views
         private Frame ProductFinder;
 
         public int Isvisited;
-        public ProductsPage()
-        {
-            InitializeComponent();
-            if (Device.RuntimePlatform == Device.iOS)
-            {
-                bgiOSSafeAreaTop.IsVisible = false;
-            }
-            else if (Device.RuntimePlatform == Device.Android)
-            {
-                bgiOSSafeAreaTop.IsVisible = false;
-            }
-        }
-        void CloseClick_Tapped(System.Object sender, System.EventArgs e)
-        {
-            App.ScrollingVideoHandler((int)VideoTypeEnum.BUILDER);
-            App.Current.MainPage.Navigation.PopAsync();
-        }
-
-        void SearchTapped(System.Object sender, System.EventArgs e)
-        {
-        }
 
         private void InitializeComponent()
         {
@@ -174,7 +150,7 @@ namespace DorraLio.Views
                 VerticalOptions = LayoutOptions.Start
             };
             ProductBannerCarousel.SetBinding(ItemsView.ItemsSourceProperty, "slides");
-            ProductBannerCarousel.ItemTemplate = new DataTemplate(LoadBannerTemplate);
+            ProductBannerCarousel.ItemTemplate = LoadBannerTemplate();
             BannerStack.Children.Add(ProductBannerCarousel);
 
             Tabs = new Grid
@@ -314,6 +290,153 @@ namespace DorraLio.Views
             tab.Children.Add(borderLine);
 
             return tab;
+        }
+
+        private object LoadProductCategoryTemplate()
+        {
+            var itemGrid = new Grid
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.Start,
+                MinimumHeightRequest = 150,
+                Padding = new Thickness(3, 0),
+                RowSpacing = 6
+            };
+            itemGrid.SetBinding(VisualElement.HeightRequestProperty, new Binding("BindingContext.CollectionItemHeight", source: productsPage));
+            var categoryTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
+            categoryTap.Tapped += ProductCategoryTappedEvent;
+            itemGrid.GestureRecognizers.Add(categoryTap);
+            itemGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            itemGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+
+            var imageGrid = new Grid
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.StartAndExpand
+            };
+            Grid.SetRow(imageGrid, 0);
+            imageGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+
+            var imgitems = new CachedImage
+            {
+                StyleId = "imgitems",
+                Aspect = Aspect.AspectFill,
+                ErrorPlaceholder = ImageSource.FromFile("dorralio_app_icon"),
+                LoadingPlaceholder = ImageSource.FromFile("dorralio_app_icon"),
+                CacheDuration = TimeSpan.FromDays(14),
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.StartAndExpand
+            };
+            imgitems.SetBinding(CachedImage.SourceProperty, "squareImage.imageUrl");
+            imgitems.SetBinding(VisualElement.HeightRequestProperty, new Binding("Width", source: imgitems));
+            imageGrid.Children.Add(imgitems);
+
+            var favGrid = new Grid();
+            favGrid.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsGalleryFav", BindingMode.TwoWay));
+            var favRowsGrid = new Grid
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                RowSpacing = 0
+            };
+            favRowsGrid.SetBinding(VisualElement.HeightRequestProperty, new Binding("Width", source: imgitems));
+            favRowsGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(.22, GridUnitType.Star) });
+            favRowsGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(.78, GridUnitType.Star) });
+
+            var favIconGrid = new Grid
+            {
+                Padding = new Thickness(0, 4, 4, 0),
+                HorizontalOptions = LayoutOptions.EndAndExpand,
+                VerticalOptions = LayoutOptions.Start
+            };
+            Grid.SetRow(favIconGrid, 0);
+            var favTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
+            favTap.Tapped += Fav_productsGallery_iconTapped;
+            favIconGrid.GestureRecognizers.Add(favTap);
+
+            var favCircle = new Image
+            {
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                Source = new FontImageSource
+                {
+                    FontFamily = GetStaticResource<string>("Font-Awesome-5-Pro-Solid"),
+                    Glyph = "\uF111",
+                    Color = GetStaticResource<Color>("dorralio_blue")
+                }
+            };
+            var isFavTrigger = new DataTrigger(typeof(Image)) { Binding = new Binding("isFav"), Value = "True" };
+            isFavTrigger.Setters.Add(new Setter
+            {
+                Property = Image.SourceProperty,
+                Value = new FontImageSource
+                {
+                    FontFamily = GetStaticResource<string>("Font-Awesome-5-Pro-Solid"),
+                    Glyph = "\uF111",
+                    Color = GetStaticResource<Color>("dorralio_blue")
+                }
+            });
+            isFavTrigger.Setters.Add(new Setter { Property = VisualElement.OpacityProperty, Value = 1d });
+            favCircle.Triggers.Add(isFavTrigger);
+            var notFavTrigger = new DataTrigger(typeof(Image)) { Binding = new Binding("isFav"), Value = "False" };
+            notFavTrigger.Setters.Add(new Setter
+            {
+                Property = Image.SourceProperty,
+                Value = new FontImageSource
+                {
+                    FontFamily = GetStaticResource<string>("Font-Awesome-5-Pro-Solid"),
+                    Glyph = "\uF111",
+                    Color = Color.FromHex("#9B9B9B")
+                }
+            });
+            notFavTrigger.Setters.Add(new Setter { Property = VisualElement.OpacityProperty, Value = 0.35 });
+            favCircle.Triggers.Add(notFavTrigger);
+            favIconGrid.Children.Add(favCircle);
+
+            favIconGrid.Children.Add(new Image
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                Opacity = 0.7,
+                Source = new FontImageSource
+                {
+                    FontFamily = GetStaticResource<string>("Font-Awesome-5-Pro-Light"),
+                    Glyph = "\uF111",
+                    Color = Color.White
+                }
+            });
+            favIconGrid.Children.Add(new Label
+            {
+                HorizontalTextAlignment = TextAlignment.Center,
+                VerticalTextAlignment = TextAlignment.Center,
+                FontSize = 11,
+                FontFamily = GetStaticResource<string>("Font-Awesome-5-Pro-Solid"),
+                Text = "\uF004",
+                TextColor = Color.White,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                HorizontalOptions = LayoutOptions.FillAndExpand
+            });
+            favRowsGrid.Children.Add(favIconGrid);
+            favGrid.Children.Add(favRowsGrid);
+            imageGrid.Children.Add(favGrid);
+            itemGrid.Children.Add(imageGrid);
+
+            var nameLabel = new Label
+            {
+                FontSize = 14,
+                FontFamily = GetStaticResource<string>("Montserrat-SemiBold"),
+                TextColor = GetStaticResource<Color>("az_black_text_color"),
+                VerticalOptions = LayoutOptions.Start,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                MaxLines = 2,
+                HeightRequest = 50,
+                LineBreakMode = LineBreakMode.TailTruncation
+            };
+            Grid.SetRow(nameLabel, 1);
+            nameLabel.SetBinding(Label.TextProperty, new Binding("displayName", converter: GetStaticResource<IValueConverter>("LowerToUpper"), converterParameter: "u"));
+            itemGrid.Children.Add(nameLabel);
+
+            return itemGrid;
         }
 
         private static T GetStaticResource<T>(string key)

@@ -1,11 +1,5 @@
-using DorraLio.API;
 using DorraLio.CustomControl;
-using DorraLio.ImageSlider.Abstract;
 using DorraLio.Models;
-using DorraLio.Views.Cart;
-using DorraLio.Views.Category;
-using DorraLio.Views.Partner;
-using DorraLio.Views.popups;
 using FFImageLoading.Forms;
 using Microsoft.AppCenter.Analytics;
 using PCLStorage;

@@ -1,18 +1,9 @@
 using DorraLio.CustomControl;
-using DorraLio.CustomControl.MyCarousel;
-using DorraLio.CustomControl.TopNewArrival.ViewModels;
-using DorraLio.Helpers;
-using DorraLio.Services;
 using DorraLio.ViewModels;
-using DorraLio.ViewModels.Base;
-using CarouselView.FormsPlugin.Abstractions;
 using FFImageLoading.Forms;
 using FFImageLoading.Transformations;
 using FFImageLoading.Work;
 using HtmlAgilityPack;
-using Melt;
-using PanCardView.Extensions;
-using Prism.Common;
 using Rg.Plugins.Popup.Services;
 using System;
 using System.Linq.Expressions;
@@ -21,11 +12,9 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
-using static CarouselView.FormsPlugin.Abstractions.CarouselView;
 
 namespace DorraLio.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class HomePage : ContentPage
     {
         private object LookupStaticResource(string key)

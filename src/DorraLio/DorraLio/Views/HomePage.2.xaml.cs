@@ -1,22 +1,10 @@
 using System;
 using System.Net.Http;
-using DorraLio.AZCore.Models;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using DorraLio.Helper;
 using Rg.Plugins.Popup.Services;
-using DorraLio.CustomPopupPages;
 using PCLStorage;
-using DorraLio.AZCore.Services.ApiServices;
 using DorraLio.CustomControl;
-using DorraLio.Services.ApiServices;
-using DorraLio.CustomFarmPopuPages;
-using DorraLio.AZCore.Models.Orders;
-using DorraLio.CustomPopupPages.Feedback;
-using DorraLio.ViewModels.HomePage;
-using DorraLio.Services.ApiServices;
-using DorraLio.Services.LocalServices;
-using DorraLio.ViewModels.HomePage;
 using FFImageLoading.Forms;
 
 namespace DorraLio.Views

@@ -11,11 +11,11 @@ using DorraLio.Views.Popup;
 using System.Collections.Generic;
 using FFImageLoading.Forms;
 using FFImageLoading.Transformations;
-using Localization;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms.Internals;
 using Newtonsoft.Json;
+using Label = Xamarin.Forms.Label;
 
 
 namespace DorraLio.Views
@@ -38,6 +38,7 @@ namespace DorraLio.Views
             {
                 Constant.Product_Page = "false";
                 InitializeComponent();
+                LoadTemplates();
                 this.BindingContext = viewModel = new HomeViewModel();
 
             }
@@ -607,5 +608,175 @@ namespace DorraLio.Views
 
             }
         }
+
+        // joins the item views of the layout (HomePage.xaml) to their template builders
+        private void LoadTemplates()
+        {
+            HomeBannerCarousel.ItemTemplate = new DataTemplate(LoadBannerTemplate);
+            TabsCarousel1.ItemTemplate = new DataTemplate(new ProductCategoryTemplate { root = this }.LoadDataTemplate);
+            newReleaseCollectionView.ItemTemplate = new DataTemplate(CreateNewProductItem);
+            TrendingNowCollectionView.ItemTemplate = TrendingItemTemplate;
+            FavProductsCollectionView.ItemTemplate = new DataTemplate(CreateFavouriteProductTemplate);
+            FavGalleryCollectionView.ItemTemplate = new DataTemplate(CreateProductItemView);
+        }
+
+        // the list of FeaturedListPage ("view all"): trending now, or the tiles of the selected featured tab
+        internal CollectionView CreateFeaturedListView(string title)
+        {
+            bool trending = title == Application.Current.Resources["cta_trending_now"].ToString();
+            var listView = new CollectionView
+            {
+                ItemTemplate = trending ? TrendingItemTemplate : new DataTemplate(new ProductCategoryTemplate { root = this }.LoadDataTemplate),
+                BindingContext = viewModel
+            };
+            listView.SetBinding(ItemsView.ItemsSourceProperty, trending ? "trendingNowList" : "FeaturedProductsList");
+            return listView;
+        }
+
+        #region Product template
+        View CreateProductItemView()
+        {
+            var itemGrid = new Grid
+            {
+                RowSpacing = 6,
+                VerticalOptions = LayoutOptions.Start,
+            };
+            itemGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            itemGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+
+            var itemTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
+            itemTap.Tapped += FavGaleryTapped;
+            itemGrid.GestureRecognizers.Add(itemTap);
+
+            var ffimg = new CachedImage
+            {
+                Aspect = Aspect.AspectFill,
+                CacheDuration = TimeSpan.FromDays(50),
+                DownsampleToViewSize = true,
+                ErrorPlaceholder = "loading",
+                LoadingPlaceholder = "loading",
+                RetryCount = 3,
+                RetryDelay = 600,
+            };
+            ffimg.SetBinding(VisualElement.HeightRequestProperty, "Product_Image_hight");
+            ffimg.SetBinding(CachedImage.SourceProperty, "Image_url");
+            ffimg.SetBinding(VisualElement.WidthRequestProperty, "Product_Image_hight");
+            itemGrid.Children.Add(ffimg);
+
+            var nameLabel = new Label
+            {
+                FontFamily = (string)FindResource("Montserrat-SemiBold"),
+                FontSize = 14,
+                TextColor = (Color)FindResource("az_black_text_color"),
+            };
+            Grid.SetRow(nameLabel, 1);
+            nameLabel.SetBinding(Label.TextProperty, new Binding("displayName", converter: (IValueConverter)FindResource("LowerToUpper"), converterParameter: "u"));
+            nameLabel.SetBinding(VisualElement.WidthRequestProperty, "Product_Image_hight");
+            itemGrid.Children.Add(nameLabel);
+
+            var newGrid = new Grid
+            {
+                HorizontalOptions = LayoutOptions.Start,
+                VerticalOptions = LayoutOptions.Start,
+            };
+            newGrid.SetBinding(VisualElement.IsVisibleProperty, "newProducts");
+
+            var newImage = new Image
+            {
+                Aspect = Aspect.AspectFill,
+                HorizontalOptions = LayoutOptions.Start,
+                Source = "ic_new",
+                VerticalOptions = LayoutOptions.StartAndExpand,
+            };
+            newImage.SetBinding(VisualElement.HeightRequestProperty, new Binding("Width", converter: (IValueConverter)FindResource("FavImgConvert"), converterParameter: "0.35", source: ffimg));
+            newImage.SetBinding(VisualElement.IsVisibleProperty, "newProducts");
+            newImage.SetBinding(VisualElement.WidthRequestProperty, new Binding("Width", converter: (IValueConverter)FindResource("FavImgConvert"), converterParameter: "0.35", source: ffimg));
+            newGrid.Children.Add(newImage);
+
+            var newLabel = new Label
+            {
+                Margin = new OnIdiom<Thickness> { Phone = new Thickness(4, 8, 0, 0), Tablet = new Thickness(6, 15, 0, 0) },
+                FontFamily = (string)FindResource("Montserrat-SemiBold"),
+                FontSize = new OnIdiom<double> { Phone = 9, Tablet = 15 },
+                Text = "NEW",
+                TextColor = Color.White,
+            };
+            newGrid.Children.Add(newLabel);
+            itemGrid.Children.Add(newGrid);
+
+            var favHolder = new Grid
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.StartAndExpand,
+            };
+            favHolder.SetBinding(VisualElement.HeightRequestProperty, new Binding("Width", source: ffimg));
+            favHolder.RowDefinitions.Add(new RowDefinition { Height = new GridLength(.22, GridUnitType.Star) });
+            favHolder.RowDefinitions.Add(new RowDefinition { Height = new GridLength(.78, GridUnitType.Star) });
+
+            var favIcon = new Grid
+            {
+                Padding = new Thickness(0, 4, 4, 0),
+                HorizontalOptions = LayoutOptions.EndAndExpand,
+                VerticalOptions = LayoutOptions.Start,
+            };
+            Grid.SetRow(favIcon, 0);
+            var favTap = new TapGestureRecognizer();
+            favTap.Tapped += Fav_Gal_iconTapped;
+            favIcon.GestureRecognizers.Add(favTap);
+
+            var favOnImage = new Image
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                Source = new FontImageSource
+                {
+                    FontFamily = (string)FindResource("Font-Awesome-5-Pro-Solid"),
+                    Glyph = "\uF111",
+                    Color = (Color)FindResource("dorralio_blue"),
+                },
+            };
+            favOnImage.SetBinding(VisualElement.IsVisibleProperty, "isFav");
+            favIcon.Children.Add(favOnImage);
+
+            var favRingImage = new Image
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                Opacity = 0.9,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                Source = new FontImageSource
+                {
+                    FontFamily = (string)FindResource("Font-Awesome-5-Pro-Light"),
+                    Glyph = "\uF111",
+                    Color = Color.White,
+                },
+            };
+            favIcon.Children.Add(favRingImage);
+
+            var heartLabel = new Label
+            {
+                FontFamily = (string)FindResource("Font-Awesome-5-Pro-Solid"),
+                FontSize = 11,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                HorizontalTextAlignment = TextAlignment.Center,
+                Text = "\uF004",
+                TextColor = Color.White,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                VerticalTextAlignment = TextAlignment.Center,
+            };
+            favIcon.Children.Add(heartLabel);
+
+            favHolder.Children.Add(favIcon);
+            itemGrid.Children.Add(favHolder);
+
+            return itemGrid;
+        }
+
+        object FindResource(string key)
+        {
+            if (Resources != null && Resources.TryGetValue(key, out var value))
+                return value;
+            return Application.Current.Resources[key];
+        }
+        #endregion
     }
 }

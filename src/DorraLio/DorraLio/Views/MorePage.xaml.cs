@@ -1,7 +1,6 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using DorraLio.Services;
 //AppCenter
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
@@ -10,13 +9,8 @@ using DorraLio.CustomControl;
 
 namespace DorraLio.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MorePage : ContentPage, IAppRating
     {
-        public MorePage()
-        {
-            InitializeComponent();
-        }
         public async void RateApp()
         {
             try

@@ -9,10 +9,8 @@ using Xamarin.Forms.Xaml;
 
 namespace DorraLio.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProductDetailPage : ContentPage
     {
-        ProductDetailViewModel productDetailViewModel = null;
         private void Fav_related_products_iconTapped(object sender, EventArgs e)
 		{
 			try

@@ -24,6 +24,14 @@ namespace DorraLio.Views
         public ProductsPage()
         {
             InitializeComponent();
+            if (Device.RuntimePlatform == Device.iOS)
+            {
+                bgiOSSafeAreaTop.IsVisible = false;
+            }
+            else if (Device.RuntimePlatform == Device.Android)
+            {
+                bgiOSSafeAreaTop.IsVisible = false;
+            }
 
             isNewProductScreen = false;
             Tabs.IsVisible = true;

@@ -6,7 +6,7 @@ namespace DorraLio.Views
 {
 	public partial class HomePage : ContentPage
 	{
-		object LoadDataTemplate()
+		object LoadBannerTemplate()
 		{
 			var image = new FFImageLoading.Forms.CachedImage() {
 				Margin = new global::Xamarin.Forms.Thickness(-2),

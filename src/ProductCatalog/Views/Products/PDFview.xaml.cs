@@ -47,6 +47,7 @@ namespace DorraLio.Views
             }
             else if (Device.RuntimePlatform == "Android")
             {
+                pdfView.Source = this.productInfoSheetURL;
                 pdfentity();
             }
         }

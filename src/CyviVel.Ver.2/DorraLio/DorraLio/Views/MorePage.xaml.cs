@@ -152,7 +152,7 @@ namespace DorraLio.Views
         }
         void RateOurAppTapped(System.Object sender, System.EventArgs e)
         {
-            RateUs();
+            RateApp();
         }
         async void PrivacyPolicyTapped(System.Object sender, System.EventArgs e)
         {
@@ -189,9 +189,6 @@ namespace DorraLio.Views
             {
                 throw ex;
             }
-        }
-        public void RateApp()
-        {
         }
         async void DoNotSellTapped(System.Object sender, System.EventArgs e)
         {

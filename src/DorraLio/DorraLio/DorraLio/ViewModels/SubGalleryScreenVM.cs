@@ -485,7 +485,7 @@ namespace DorraLio.ViewModels
                 VerticalOptions = LayoutOptions.Start,
             };
 
-            Label labelTitle = new Label()
+            Xamarin.Forms.Label labelTitle = new Xamarin.Forms.Label()
             {
                 Margin = new Thickness(0, 0, 0, 0),
                 FontFamily = Device.RuntimePlatform == "Android" ? "fonts/Montserrat-SemiBold.ttf#Montserrat-SemiBold" : "Montserrat-SemiBold",
@@ -497,7 +497,7 @@ namespace DorraLio.ViewModels
             };
             stackLabel.Children.Add(labelTitle);
 
-            Label labelSubTitle = new Label
+            Xamarin.Forms.Label labelSubTitle = new Xamarin.Forms.Label
             {
                 Margin = new Thickness(1, 0, 0, 10),
                 FontFamily = Device.RuntimePlatform == "Android" ? "fonts/Montserrat-Regular.ttf#Montserrat-Regular" : "Montserrat-Regular",
@@ -510,7 +510,7 @@ namespace DorraLio.ViewModels
 
             if (!string.IsNullOrWhiteSpace(details[index].description))
             {
-                Label labelDescription = new Label
+                Xamarin.Forms.Label labelDescription = new Xamarin.Forms.Label
                 {
                     Margin = new Thickness(0, 0, 0, 10),
                     FontFamily = Device.RuntimePlatform == "Android" ? "fonts/Arial-Regular.ttf#Arial-Regular" : "ArialMT",
@@ -556,7 +556,7 @@ namespace DorraLio.ViewModels
                 VerticalOptions = LayoutOptions.Center,
             };
 
-            Label labelViewProductTxt = new Label
+            Xamarin.Forms.Label labelViewProductTxt = new Xamarin.Forms.Label
             {
                 Margin = new Thickness(0, 1, 0, 0),
                 FontFamily = Device.RuntimePlatform == "Android" ? "fonts/Montserrat-SemiBold.ttf#Montserrat-SemiBold" : "Montserrat-SemiBold",
@@ -632,7 +632,7 @@ namespace DorraLio.ViewModels
                 },
             };
 
-            Label viewProductlabel = new Label
+            Xamarin.Forms.Label viewProductlabel = new Xamarin.Forms.Label
             {
                 Margin = new Thickness(0, 1, 0, 0),
                 FontFamily = Device.RuntimePlatform == "Android" ? "fonts/Montserrat-SemiBold.ttf#Montserrat-SemiBold" : "Montserrat-SemiBold",
@@ -688,7 +688,7 @@ namespace DorraLio.ViewModels
                 },
             };
 
-            Label viewProductlabelremove = new Label
+            Xamarin.Forms.Label viewProductlabelremove = new Xamarin.Forms.Label
             {
                 Margin = new Thickness(0, 1, 0, 0),
                 FontFamily = Device.RuntimePlatform == "Android" ? "fonts/Montserrat-SemiBold.ttf#Montserrat-SemiBold" : "Montserrat-SemiBold",
@@ -745,7 +745,7 @@ namespace DorraLio.ViewModels
 
             };
 
-            Label label = new Label
+            Xamarin.Forms.Label label = new Xamarin.Forms.Label
             {
                 Margin = new Thickness(20, 10, 0, 0),
                 FontFamily = Device.RuntimePlatform == "Android" ? "fonts/Montserrat-SemiBold.ttf#Montserrat-SemiBold" : "Montserrat-SemiBold",
@@ -826,7 +826,7 @@ namespace DorraLio.ViewModels
                 };
 
             Frame frame = createCard(index, j);
-            Label label = createProductLabel(index, j);
+            Xamarin.Forms.Label label = createProductLabel(index, j);
             gridProducts.Children.Add(frame, 0, 0);
             gridProducts.Children.Add(label, 0, 1);
             return gridProducts;
@@ -871,9 +871,9 @@ namespace DorraLio.ViewModels
             return Img;
         }
 
-        public Label createProductLabel(int index, int j)
+        public Xamarin.Forms.Label createProductLabel(int index, int j)
         {
-            Label productLabel = new Label()
+            Xamarin.Forms.Label productLabel = new Xamarin.Forms.Label()
             {
                 FontSize = 14,
                 HorizontalTextAlignment = TextAlignment.Center,

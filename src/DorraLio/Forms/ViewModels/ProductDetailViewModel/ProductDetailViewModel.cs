@@ -2093,9 +2093,9 @@ namespace DorraLio.ViewModels
                throw;
             }
         }
-        public Label CreateInnerLabel(int index, int type)
+        public Xamarin.Forms.Label CreateInnerLabel(int index, int type)
         {
-            var label = new Label()
+            var label = new Xamarin.Forms.Label()
             {
                 Margin = 2,
                 FontSize = 12,
@@ -2156,9 +2156,9 @@ namespace DorraLio.ViewModels
             }
          }
 
-        public Label createProductLabel(int index, int type)
+        public Xamarin.Forms.Label createProductLabel(int index, int type)
         {
-            var itemLabel = new Label()
+            var itemLabel = new Xamarin.Forms.Label()
             {
                 FontSize = 14,
                 HorizontalTextAlignment = TextAlignment.Center,

@@ -1,18 +1,13 @@
 using System;
 using System.Linq;
 using System.Net.Http;
-using System.Web.Services;
-using System.Web.Services.Protocols;
 using System.Data;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using DorraLio.Interfaces;
 using Xamarin.Forms;
 using DorraLio.ViewModels;
 using DorraLio.BO;
 using DorraLio.Common;
-using DorraLio.Controls;
-using DorreVio.Controls;
 using Xamarin.Essentials;
 using System.Drawing;
 using Stormlion.PhotoBrowser;
@@ -151,7 +146,7 @@ namespace DorraLio.Views
             }
         }
 
-        private async void Grid_1_taptedinstallGallery(object sender, EventArgs e)
+        private async void InstallationGalleryImageTapped(object sender, EventArgs e)
         {
             try
             {

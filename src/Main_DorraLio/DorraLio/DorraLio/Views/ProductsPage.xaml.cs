@@ -5,15 +5,9 @@ using Xamarin.Forms.Xaml;
 
 namespace DorraLio.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProductsPage : ContentPage
     {
-        public ProductsPage()
-        {
-            InitializeComponent();
-        }
-
-        private DataTemplate CreateProductTemplate()
+        private DataTemplate LoadBannerTemplate()
         {
             return new DataTemplate(() =>
             {

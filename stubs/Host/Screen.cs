@@ -1,0 +1,169 @@
+// Stand-in for the phone's screen: shows the page on top as text and acts on it as a finger does.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using Xamarin.Forms;
+
+namespace DorraLio.Host
+{
+    public static class Screen
+    {
+        /// <summary>The page on top as text: its title, then each visible label, button, entry and image, indented as they nest.</summary>
+        public static string Show()
+        {
+            var text = new StringBuilder();
+            var page = Phone.CurrentPage;
+            text.AppendLine("# " + (page.Title ?? page.GetType().Name));
+            foreach (var (element, depth, line) in Lines(page, 0))
+                text.AppendLine(new string(' ', 2 * depth) + line);
+            return text.ToString();
+        }
+
+        /// <summary>Taps the nearest tappable view around the first visible text that holds <paramref name="text"/>.</summary>
+        public static void Tap(string text)
+        {
+            var found = Lines(Phone.CurrentPage, 0).Select(l => l.element)
+                .FirstOrDefault(e => Glyphs(Shown(e)).Equals(text, StringComparison.OrdinalIgnoreCase))
+                ?? Lines(Phone.CurrentPage, 0).Select(l => l.element)
+                .FirstOrDefault(e => Glyphs(Shown(e)).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
+            if (found == null)
+                throw new InvalidOperationException("nothing shows \"" + text + "\"");
+            for (Element e = found; e != null; e = e.Parent)
+            {
+                if (e is Button button)
+                {
+                    button.SendClicked();
+                    break;
+                }
+                if (e is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
+                {
+                    foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
+                        tap.SendTapped(view);
+                    break;
+                }
+                if (e.Parent is SelectableItemsView items && items.SelectionMode != SelectionMode.None)
+                {
+                    items.SelectItem(e.BindingContext);
+                    break;
+                }
+                if (e.Parent is ListView list)
+                {
+                    list.SelectItem(e.BindingContext);
+                    break;
+                }
+            }
+            Phone.Settle();
+        }
+
+        /// <summary>Types <paramref name="text"/> into the entry or search bar named (x:Name) or showing the placeholder <paramref name="name"/>.</summary>
+        public static void Type(string name, string text)
+        {
+            var input = FindInput(name);
+            if (input is SearchBar bar)
+                bar.Text = text;
+            else
+                ((InputView)input).Text = text;
+            Phone.Settle();
+        }
+
+        /// <summary>Presses the keyboard's enter/search key in the entry or search bar named <paramref name="name"/>.</summary>
+        public static void Enter(string name)
+        {
+            var input = FindInput(name);
+            if (input is SearchBar bar)
+                bar.OnSearchButtonPressed();
+            else if (input is Entry entry)
+                entry.SendCompleted();
+            Phone.Settle();
+        }
+
+        /// <summary>The back key: closes the popup or modal page on top, or goes back in the current tab.</summary>
+        public static void Back()
+        {
+            var popups = Rg.Plugins.Popup.Services.PopupNavigation.Instance;
+            if (popups.PopupStack.Count > 0)
+                popups.PopAsync();
+            else
+                Phone.App.SendBackButtonPressed();
+            Phone.Settle();
+        }
+
+        /// <summary>Switches to tab <paramref name="index"/> of the tab bar.</summary>
+        public static void Tab(int index)
+        {
+            var tabs = (TabbedPage)Phone.App.MainPage;
+            tabs.CurrentPage = tabs.Children[index];
+            Phone.Settle();
+        }
+
+        static View FindInput(string name)
+        {
+            var inputs = Lines(Phone.CurrentPage, 0).Select(l => l.element).Where(e => e is InputView || e is SearchBar).Cast<View>().ToList();
+            return inputs.FirstOrDefault(v => NameOf(v) == name)
+                ?? inputs.FirstOrDefault(v => string.Equals(Placeholder(v), name, StringComparison.OrdinalIgnoreCase))
+                ?? throw new InvalidOperationException("no entry named \"" + name + "\"");
+        }
+
+        /// <summary>The view's x:Name, as the XAML loader keeps it.</summary>
+        static string NameOf(Element element) => element.StyleId;
+
+        static string Placeholder(View view) => view is SearchBar bar ? bar.Placeholder : (view as Entry)?.Placeholder;
+
+        /// <summary>What a view shows as text ("" for a layout).</summary>
+        static string Shown(Element element)
+        {
+            switch (element)
+            {
+                case Label label:
+                    return label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text ?? "";
+                case Button button:
+                    return button.Text ?? "";
+                case SearchBar bar:
+                    return bar.Text ?? "";
+                case Entry entry:
+                    return entry.Text ?? "";
+                default:
+                    return "";
+            }
+        }
+
+        static IEnumerable<(Element element, int depth, string line)> Lines(Element element, int depth)
+        {
+            foreach (var child in element.LogicalChildren)
+            {
+                if (child is VisualElement visual && !visual.IsVisible)
+                    continue;
+                var line = Line(child);
+                if (line != null)
+                    yield return (child, depth, line);
+                foreach (var inner in Lines(child, line != null ? depth + 1 : depth))
+                    yield return inner;
+            }
+        }
+
+        static string Line(Element element)
+        {
+            switch (element)
+            {
+                case Label _:
+                    return string.IsNullOrWhiteSpace(Shown(element)) ? null : Glyphs(Shown(element));
+                case Button button:
+                    return "[" + Glyphs(button.Text) + "]";
+                case SearchBar bar:
+                    return "<" + (NameOf(bar) ?? "search") + ": " + (string.IsNullOrEmpty(bar.Text) ? bar.Placeholder : bar.Text) + ">";
+                case Entry entry:
+                    return "<" + (NameOf(entry) ?? "entry") + ": " + (string.IsNullOrEmpty(entry.Text) ? entry.Placeholder : entry.Text) + ">";
+                case Image image when image.Source != null:
+                    return "(image " + image.Source + ")";
+                case FFImageLoading.Forms.CachedImage cached when cached.Source != null:
+                    return "(image " + cached.Source + ")";
+                default:
+                    return null;
+            }
+        }
+
+        /// <summary>Icon-font glyphs (private-use characters) shown by their code, e.g. {f004}.</summary>
+        static string Glyphs(string text) => string.Concat((text ?? "").Select(c => c >= '\ue000' && c <= '\uf8ff' ? "{" + ((int)c).ToString("x") + "}" : c.ToString()));
+    }
+}

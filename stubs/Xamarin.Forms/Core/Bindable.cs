@@ -1,0 +1,238 @@
+// Stand-in for Xamarin.Forms: BindableObject and BindableProperty (a value store per object, defaults, bindings, change events).
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using Xamarin.Forms.Internals;
+
+namespace Xamarin.Forms
+{
+    public enum BindingMode { Default, TwoWay, OneWay, OneWayToSource, OneTime }
+
+    public sealed class BindableProperty
+    {
+        public delegate void BindingPropertyChangedDelegate(BindableObject bindable, object oldValue, object newValue);
+        public delegate void BindingPropertyChangingDelegate(BindableObject bindable, object oldValue, object newValue);
+        public delegate bool ValidateValueDelegate(BindableObject bindable, object value);
+        public delegate object CoerceValueDelegate(BindableObject bindable, object value);
+        public delegate object CreateDefaultValueDelegate(BindableObject bindable);
+
+        public static readonly object UnsetValue = new object();
+
+        BindableProperty(string name, Type returnType, Type declaringType, object defaultValue, BindingMode mode,
+            ValidateValueDelegate validate, BindingPropertyChangedDelegate changed, BindingPropertyChangingDelegate changing,
+            CoerceValueDelegate coerce, CreateDefaultValueDelegate creator, bool attached)
+        {
+            PropertyName = name ?? throw new ArgumentNullException(nameof(name));
+            ReturnType = returnType ?? throw new ArgumentNullException(nameof(returnType));
+            DeclaringType = declaringType;
+            if (defaultValue == null && returnType.IsValueType && Nullable.GetUnderlyingType(returnType) == null)
+                defaultValue = Activator.CreateInstance(returnType);
+            else if (defaultValue != null && !returnType.IsInstanceOfType(defaultValue))
+                defaultValue = TypeConversion.ConvertTo(defaultValue, returnType);
+            DefaultValue = defaultValue;
+            DefaultBindingMode = mode == BindingMode.Default ? BindingMode.OneWay : mode;
+            ValidateValue = validate; PropertyChanged = changed; PropertyChanging = changing; CoerceValue = coerce;
+            DefaultValueCreator = creator; IsAttached = attached;
+        }
+
+        public string PropertyName { get; }
+        public Type ReturnType { get; }
+        public Type DeclaringType { get; }
+        public object DefaultValue { get; }
+        public BindingMode DefaultBindingMode { get; }
+        public bool IsAttached { get; }
+        internal ValidateValueDelegate ValidateValue { get; }
+        internal BindingPropertyChangedDelegate PropertyChanged { get; }
+        internal BindingPropertyChangingDelegate PropertyChanging { get; }
+        internal CoerceValueDelegate CoerceValue { get; }
+        internal CreateDefaultValueDelegate DefaultValueCreator { get; }
+
+        public static BindableProperty Create(string propertyName, Type returnType, Type declaringType, object defaultValue = null,
+            BindingMode defaultBindingMode = BindingMode.OneWay, ValidateValueDelegate validateValue = null,
+            BindingPropertyChangedDelegate propertyChanged = null, BindingPropertyChangingDelegate propertyChanging = null,
+            CoerceValueDelegate coerceValue = null, CreateDefaultValueDelegate defaultValueCreator = null)
+            => new BindableProperty(propertyName, returnType, declaringType, defaultValue, defaultBindingMode, validateValue,
+                propertyChanged, propertyChanging, coerceValue, defaultValueCreator, false);
+
+        public static BindableProperty CreateAttached(string propertyName, Type returnType, Type declaringType, object defaultValue = null,
+            BindingMode defaultBindingMode = BindingMode.OneWay, ValidateValueDelegate validateValue = null,
+            BindingPropertyChangedDelegate propertyChanged = null, BindingPropertyChangingDelegate propertyChanging = null,
+            CoerceValueDelegate coerceValue = null, CreateDefaultValueDelegate defaultValueCreator = null)
+            => new BindableProperty(propertyName, returnType, declaringType, defaultValue, defaultBindingMode, validateValue,
+                propertyChanged, propertyChanging, coerceValue, defaultValueCreator, true);
+
+        /// <summary>The public static field "{name}Property" of the type or its bases (for the XAML loader), or null.</summary>
+        public static BindableProperty Lookup(Type type, string name)
+        {
+            for (var t = type; t != null; t = t.BaseType)
+            {
+                var f = t.GetField(name + "Property", BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly);
+                if (f != null && f.FieldType == typeof(BindableProperty)) return (BindableProperty)f.GetValue(null);
+            }
+            return null;
+        }
+
+        public override string ToString() => PropertyName;
+    }
+
+    public abstract class BindableObject : INotifyPropertyChanged
+    {
+        public static readonly BindableProperty BindingContextProperty =
+            BindableProperty.Create(nameof(BindingContext), typeof(object), typeof(BindableObject));
+
+        sealed class Slot { public object Value; public bool IsSet; public BindingExpression Binding; }
+
+        readonly Dictionary<BindableProperty, Slot> _slots = new Dictionary<BindableProperty, Slot>();
+        object _context;
+        bool _contextSetLocally;
+
+        public event PropertyChangedEventHandler PropertyChanged;
+        public event PropertyChangingEventHandler PropertyChanging;
+        public event EventHandler BindingContextChanged;
+
+        public object BindingContext
+        {
+            get => _context;
+            set { _contextSetLocally = true; ChangeContext(value); }
+        }
+
+        /// <summary>Gives the object the context of its parent, unless the object has one set on itself.</summary>
+        public static void SetInheritedBindingContext(BindableObject bindable, object value)
+        {
+            if (bindable != null && !bindable._contextSetLocally) bindable.ChangeContext(value);
+        }
+
+        void ChangeContext(object value)
+        {
+            if (ReferenceEquals(_context, value)) return;
+            OnPropertyChanging(nameof(BindingContext));
+            _context = value;
+            foreach (var slot in _slots.Values.ToList())
+                slot.Binding?.Apply();
+            OnBindingContextChanged();
+            OnPropertyChanged(nameof(BindingContext));
+        }
+
+        protected virtual void OnBindingContextChanged() => BindingContextChanged?.Invoke(this, EventArgs.Empty);
+
+        protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
+            => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+
+        protected virtual void OnPropertyChanging([CallerMemberName] string propertyName = null)
+            => PropertyChanging?.Invoke(this, new PropertyChangingEventArgs(propertyName));
+
+        Slot GetSlot(BindableProperty p, bool create)
+        {
+            if (!_slots.TryGetValue(p, out var s) && create) _slots[p] = s = new Slot();
+            return s;
+        }
+
+        public object GetValue(BindableProperty property)
+        {
+            if (property == null) throw new ArgumentNullException(nameof(property));
+            if (property == BindingContextProperty) return BindingContext;
+            var s = GetSlot(property, false);
+            if (s != null && s.IsSet) return s.Value;
+            if (property.DefaultValueCreator == null) return property.DefaultValue;
+            s = GetSlot(property, true);
+            s.Value = property.DefaultValueCreator(this); s.IsSet = true;
+            return s.Value;
+        }
+
+        public bool IsSet(BindableProperty property) => GetSlot(property, false)?.IsSet == true;
+
+        public void SetValue(BindableProperty property, object value) => SetValueCore(property, value, SetFlags.None);
+
+        [Flags] internal enum SetFlags { None = 0, FromBinding = 1, KeepBinding = 2 }
+
+        internal void SetValueCore(BindableProperty property, object value, SetFlags flags)
+        {
+            if (property == null) throw new ArgumentNullException(nameof(property));
+            if (property == BindingContextProperty) { BindingContext = value; return; }
+            if (!TypeConversion.TryConvert(value, property.ReturnType, out value))
+            {
+                if ((flags & SetFlags.FromBinding) != 0) return;
+                throw new ArgumentException($"Value is not of type {property.ReturnType} for {property.PropertyName}");
+            }
+            if (property.ValidateValue != null && !property.ValidateValue(this, value))
+            {
+                if ((flags & SetFlags.FromBinding) != 0) return;
+                throw new ArgumentException($"Value is an invalid value for {property.PropertyName}", nameof(value));
+            }
+            if (property.CoerceValue != null) value = property.CoerceValue(this, value);
+
+            var slot = GetSlot(property, true);
+            var binding = slot.Binding;
+            if ((flags & (SetFlags.FromBinding | SetFlags.KeepBinding)) == 0 && binding != null
+                && (binding.Mode == BindingMode.OneWay || binding.Mode == BindingMode.OneTime))
+            {
+                RemoveBinding(property);
+                binding = null;
+            }
+
+            object old = GetValue(property);
+            bool same = slot.IsSet && Equals(old, value);
+            if (!same)
+            {
+                property.PropertyChanging?.Invoke(this, old, value);
+                OnPropertyChanging(property.PropertyName);
+                slot.Value = value; slot.IsSet = true;
+            }
+            if ((flags & SetFlags.FromBinding) == 0 && binding != null) binding.PushToSource(value);
+            if (same) return;
+            property.PropertyChanged?.Invoke(this, old, value);
+            OnPropertyChanged(property.PropertyName);
+        }
+
+        public void ClearValue(BindableProperty property)
+        {
+            var slot = GetSlot(property, false);
+            if (slot == null || !slot.IsSet) return;
+            object old = slot.Value, now = property.DefaultValue;
+            property.PropertyChanging?.Invoke(this, old, now);
+            OnPropertyChanging(property.PropertyName);
+            slot.IsSet = false; slot.Value = null;
+            if (Equals(old, now)) return;
+            property.PropertyChanged?.Invoke(this, old, now);
+            OnPropertyChanged(property.PropertyName);
+        }
+
+        public void SetBinding(BindableProperty targetProperty, BindingBase binding)
+        {
+            if (targetProperty == null) throw new ArgumentNullException(nameof(targetProperty));
+            if (binding == null) throw new ArgumentNullException(nameof(binding));
+            RemoveBinding(targetProperty);
+            var expr = new BindingExpression(this, targetProperty, (Binding)binding);
+            GetSlot(targetProperty, true).Binding = expr;
+            expr.Apply();
+        }
+
+        public void RemoveBinding(BindableProperty property)
+        {
+            var slot = GetSlot(property, false);
+            if (slot?.Binding == null) return;
+            slot.Binding.Detach();
+            slot.Binding = null;
+        }
+
+        internal bool ReapplyBinding(BindableProperty property)
+        {
+            var b = GetSlot(property, false)?.Binding;
+            b?.Apply();
+            return b != null;
+        }
+
+        /// <summary>The binding set on a property, or null (for the host and tests).</summary>
+        public BindingBase GetBinding(BindableProperty property) => GetSlot(property, false)?.Binding?.Binding;
+    }
+
+    public static class BindableObjectExtensions
+    {
+        public static void SetBinding(this BindableObject self, BindableProperty targetProperty, string path,
+            BindingMode mode = BindingMode.Default, IValueConverter converter = null, string stringFormat = null)
+            => self.SetBinding(targetProperty, new Binding(path, mode, converter, stringFormat: stringFormat));
+    }
+}

@@ -1,0 +1,102 @@
+// Stand-in for Xamarin.Essentials: Location (real great-circle distance), Geolocation, Geocoding, Permissions and Connectivity.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace Xamarin.Essentials
+{
+    public enum DistanceUnits { Kilometers, Miles }
+
+    public class Location
+    {
+        const double EarthRadiusKm = 6371.0, KmPerMile = 1.609344;
+
+        public Location() { }
+        public Location(double latitude, double longitude) { Latitude = latitude; Longitude = longitude; }
+
+        public double Latitude { get; set; }
+        public double Longitude { get; set; }
+
+        public static double CalculateDistance(Location locationStart, Location locationEnd, DistanceUnits units) =>
+            CalculateDistance(locationStart.Latitude, locationStart.Longitude, locationEnd.Latitude, locationEnd.Longitude, units);
+
+        public static double CalculateDistance(double latitudeStart, double longitudeStart, Location locationEnd, DistanceUnits units) =>
+            CalculateDistance(latitudeStart, longitudeStart, locationEnd.Latitude, locationEnd.Longitude, units);
+
+        /// <summary>Haversine distance over a sphere of the Earth's mean radius.</summary>
+        public static double CalculateDistance(double latitudeStart, double longitudeStart, double latitudeEnd, double longitudeEnd, DistanceUnits units)
+        {
+            static double Rad(double deg) => deg * Math.PI / 180.0;
+            double dLat = Rad(latitudeEnd - latitudeStart), dLon = Rad(longitudeEnd - longitudeStart);
+            double a = Math.Sin(dLat / 2) * Math.Sin(dLat / 2)
+                     + Math.Cos(Rad(latitudeStart)) * Math.Cos(Rad(latitudeEnd)) * Math.Sin(dLon / 2) * Math.Sin(dLon / 2);
+            double km = EarthRadiusKm * 2 * Math.Atan2(Math.Sqrt(a), Math.Sqrt(1 - a));
+            return units == DistanceUnits.Miles ? km / KmPerMile : km;
+        }
+
+        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "Latitude: {0}, Longitude: {1}", Latitude, Longitude);
+    }
+
+    public enum GeolocationAccuracy { Default, Lowest, Low, Medium, High, Best }
+
+    public class GeolocationRequest
+    {
+        public GeolocationRequest() { }
+        public GeolocationRequest(GeolocationAccuracy accuracy) { DesiredAccuracy = accuracy; }
+        public GeolocationRequest(GeolocationAccuracy accuracy, TimeSpan timeout) { DesiredAccuracy = accuracy; Timeout = timeout; }
+        public GeolocationAccuracy DesiredAccuracy { get; set; }
+        public TimeSpan Timeout { get; set; }
+    }
+
+    /// <summary>The phone's position is the environment variable DORRALIO_LOCATION ("lat,long"), read at each call; none when unset.</summary>
+    public static class Geolocation
+    {
+        public static Task<Location> GetLastKnownLocationAsync() => Task.FromResult(Current());
+        public static Task<Location> GetLocationAsync() => Task.FromResult(Current());
+        public static Task<Location> GetLocationAsync(GeolocationRequest request) => Task.FromResult(Current());
+
+        static Location Current()
+        {
+            string value = Environment.GetEnvironmentVariable("DORRALIO_LOCATION");
+            if (string.IsNullOrWhiteSpace(value)) return null;
+            string[] parts = value.Split(',');
+            if (parts.Length != 2
+                || !double.TryParse(parts[0].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out double lat)
+                || !double.TryParse(parts[1].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out double lon))
+                throw new FormatException("DORRALIO_LOCATION must be \"latitude,longitude\", not \"" + value + "\"");
+            return new Location(lat, lon);
+        }
+    }
+
+    public static class Geocoding
+    {
+        /// <summary>There is no geocoding service here: no address resolves, so the answer is always an empty list
+        /// (LocationViewModel then falls back to matching the showrooms' city, zip, address and state by text).</summary>
+        public static Task<IEnumerable<Location>> GetLocationsAsync(string address)
+        {
+            if (address == null) throw new ArgumentNullException(nameof(address));
+            return Task.FromResult(Enumerable.Empty<Location>());
+        }
+    }
+
+    public enum PermissionStatus { Unknown, Denied, Disabled, Granted, Restricted }
+
+    public static class Permissions
+    {
+        public abstract class BasePermission { }
+        public class LocationWhenInUse : BasePermission { }
+
+        // The phone's user grants every permission asked for.
+        public static Task<PermissionStatus> CheckStatusAsync<TPermission>() where TPermission : BasePermission, new() => Task.FromResult(PermissionStatus.Granted);
+        public static Task<PermissionStatus> RequestAsync<TPermission>() where TPermission : BasePermission, new() => Task.FromResult(PermissionStatus.Granted);
+    }
+
+    public enum NetworkAccess { Unknown, None, Local, ConstrainedInternet, Internet }
+
+    public static class Connectivity
+    {
+        public static NetworkAccess NetworkAccess => NetworkAccess.Internet;
+    }
+}

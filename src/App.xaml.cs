@@ -1,4 +1,5 @@
 using System;
+using DorraLio.Views;
 using Xamarin.Forms;
 
 namespace DorraLio
@@ -14,5 +15,21 @@ namespace DorraLio
         /// <summary>Screen size in device-independent units, set by the platform; -1 until then.</summary>
         public static double screen_width = -1;
         public static double screen_height = -1;
+
+        public App()
+        {
+            InitializeComponent();
+            MainPage = new TabbedPage
+            {
+                Children =
+                {
+                    new NavigationPage(new HomePage()) { Title = "Home", IconImageSource = "ic_home" },
+                    new NavigationPage(new ProductsPage()) { Title = "Products", IconImageSource = "ic_products" },
+                    new NavigationPage(new GalleryPage()) { Title = "Gallery", IconImageSource = "ic_gallery" },
+                    new NavigationPage(new LocationPage()) { Title = "Locations", IconImageSource = "ic_locations" },
+                    new NavigationPage(new MorePage()) { Title = "More", IconImageSource = "ic_more" }
+                }
+            };
+        }
     }
 }

@@ -537,7 +537,7 @@ namespace DorraLio.Common
                         var lastChild = lastIndex > 0 ? stackLayout.Children.ElementAt(lastIndex - 1) : null;
                         if (lastChild is Label)
                         {
-                            label.FontFamily = (OnPlatform<string>)Application.Current.Resources["Arial-Regular"];
+                            label.FontFamily = (string)Application.Current.Resources["Arial-Regular"];
                             label.FontSize = 17;
                             label.Text = label.Text;
                         }
@@ -592,12 +592,12 @@ namespace DorraLio.Common
 
                 if (node.ParentNode.Name.ToLower().StartsWith("h") || node.ParentNode.Name.ToLower().StartsWith("strong") || node.ParentNode.Name.ToLower().StartsWith("b"))
                 {
-                    returnLabel.FontFamily = (OnPlatform<string>)Application.Current.Resources["Arial-Bold"];
+                    returnLabel.FontFamily = (string)Application.Current.Resources["Arial-Bold"];
                     returnLabel.Margin = new Thickness(0, 16, 0, 0);
                 }
                 else
                 {
-                    returnLabel.FontFamily = (OnPlatform<string>)Application.Current.Resources["Arial-Regular"];
+                    returnLabel.FontFamily = (string)Application.Current.Resources["Arial-Regular"];
                 }
                 if (node.ParentNode.Attributes.Any(x => x.Name.Equals("style", StringComparison.OrdinalIgnoreCase)))
                 {

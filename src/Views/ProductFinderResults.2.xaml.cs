@@ -1,7 +1,4 @@
-using DorraLio.Controls;
-using DorraLio.Core;
 using DorraLio.Models;
-using DorraLio.Services;
 using DorraLio.ViewModels;
 using FFImageLoading.Forms;
 using System;
@@ -10,16 +7,9 @@ using Xamarin.Forms.Xaml;
 
 namespace DorraLio.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProductFinderResults : ContentPage
     {
        
-        public ProductFinderResults()
-        {
-            InitializeComponent();
-            collectionProductFinder.ItemTemplate = new DataTemplate(CreateProductItem);
-        }
-
         private T GetResource<T>(string key)
         {
             if (Resources != null && Resources.TryGetValue(key, out var value))
@@ -27,7 +17,7 @@ namespace DorraLio.Views
             return (T)Application.Current.Resources[key];
         }
 
-        private object CreateProductItem()
+        private object CreateResultItemView()
         {
             var itemGrid = new Grid
             {

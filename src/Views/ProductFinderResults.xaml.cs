@@ -3,15 +3,21 @@ using DorraLio.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using DorraLio.Models;
-using DorraLio.Models.Generic;
 
 namespace DorraLio.Views {     
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProductFinderResults : ContentPage {
             
 
         #region Private Variables
         ProductFinderResultsViewModel viewModel;
+        ContentPage ProductFinderResultPage;
+        StackLayout bgiOSSafeAreaTop;
+        Label LblTitle;
+        Grid Tabview;
+        Grid Tabs;
+        CollectionView OverAllResultView;
+        CollectionView ResultView;
+        Frame Productfinder;
         #endregion
 
         #region Constructor
@@ -20,16 +26,7 @@ namespace DorraLio.Views {
         /// </summary>
         public ProductFinderResults() {           
             this.InitializeComponent();                      
-            this.BindingContext = viewModel = new ProductFinderResultsViewModel();           
-        }
-        
-        private void ImageTapped(object sender, EventArgs e) {
-            IFRGalleyImage image = (IFRGalleyImage)(((Image) sender).BindingContext);
-            viewModel.GallaryImageCommand.Execute(image);
-        }
-
-        private void ProductFinder_Tapped(object sender, EventArgs e) {
-            viewModel.OnSelectedTileChanged();                        
+            this.BindingContext = CurrentViewModel = viewModel = new ProductFinderResultsViewModel(Navigation, "", "", "", "", "", "", "");           
         }
        #endregion
 

@@ -1,7 +1,6 @@
 // Stand-in for the phone's main (UI) thread: one thread runs every continuation and posted action in turn.
 using System;
 using System.Collections.Concurrent;
-using System.Diagnostics;
 using System.Threading;
 
 namespace DorraLio.Host
@@ -13,14 +12,6 @@ namespace DorraLio.Host
         public override void Post(SendOrPostCallback d, object state) => queue.Add((d, state));
 
         public override void Send(SendOrPostCallback d, object state) => d(state);
-
-        /// <summary>Runs what is queued until nothing has come for <paramref name="quiet"/>, or <paramref name="most"/> has passed.</summary>
-        public void RunUntilQuiet(TimeSpan quiet, TimeSpan most)
-        {
-            var clock = Stopwatch.StartNew();
-            while (clock.Elapsed < most && queue.TryTake(out var item, quiet))
-                Run(item);
-        }
 
         /// <summary>Runs one queued item, waiting for it at most <paramref name="wait"/>.</summary>
         public bool RunOne(TimeSpan wait)

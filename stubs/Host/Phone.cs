@@ -23,6 +23,7 @@ namespace DorraLio.Host
         /// <summary>Starts the app with its SQLite file in <paramref name="dataFolder"/>, and waits until its first page has loaded.</summary>
         public static App Start(string dataFolder)
         {
+            HttpWatch.Start();
             Loop = new MainLoop();
             SynchronizationContext.SetSynchronizationContext(Loop);
             Forms.Init();
@@ -41,10 +42,13 @@ namespace DorraLio.Host
         }
 
         /// <summary>Runs the main thread until the app has been quiet for a moment (its server calls answered).</summary>
-        public static void Settle(double quietSeconds = 0.6)
+        public static void Settle(double quietSeconds = 0.3)
         {
             SynchronizationContext.SetSynchronizationContext(Loop);
-            Loop.RunUntilQuiet(TimeSpan.FromSeconds(quietSeconds), TimeSpan.FromSeconds(20));
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (clock.Elapsed < TimeSpan.FromSeconds(20))
+                if (!Loop.RunOne(TimeSpan.FromSeconds(quietSeconds)) && HttpWatch.InFlight == 0)
+                    return;
         }
 
         /// <summary>The page on top: a popup, a modal page, or the current page of the current tab.</summary>

@@ -20,16 +20,27 @@ namespace DorraLio.Host
             return text.ToString();
         }
 
-        /// <summary>Taps the nearest tappable view around the first visible text that holds <paramref name="text"/>.</summary>
+        /// <summary>Taps the nearest tappable view around the first visible text that holds <paramref name="text"/>
+        /// (or its N-th, with "TEXT #N"; the text of an image is its source, such as ic_share).</summary>
         public static void Tap(string text)
         {
-            var found = Lines(Phone.CurrentPage, 0).Select(l => l.element)
-                .FirstOrDefault(e => Glyphs(Shown(e)).Equals(text, StringComparison.OrdinalIgnoreCase))
-                ?? Lines(Phone.CurrentPage, 0).Select(l => l.element)
-                .FirstOrDefault(e => Glyphs(Shown(e)).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
+            int nth = 1, mark = text.LastIndexOf(" #", StringComparison.Ordinal);
+            if (mark > 0 && int.TryParse(text.Substring(mark + 2), out var n))
+            {
+                nth = n;
+                text = text.Substring(0, mark);
+            }
+            var lines = Lines(Phone.CurrentPage, 0).ToList();
+            var exact = lines.Where(l => Unframed(l.line).Equals(text, StringComparison.OrdinalIgnoreCase)).ToList();
+            var matches = exact.Count > 0 ? exact : lines.Where(l => l.line.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0).ToList();
+            var found = matches.Skip(nth - 1).FirstOrDefault().element;
             if (found == null)
                 throw new InvalidOperationException("nothing shows \"" + text + "\"");
-            for (Element e = found; e != null; e = e.Parent)
+            var span = (found as Label)?.FormattedText?.Spans.FirstOrDefault(sp =>
+                sp.GestureRecognizers.OfType<TapGestureRecognizer>().Any() && (sp.Text ?? "").IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0);
+            foreach (var tap in span?.GestureRecognizers.OfType<TapGestureRecognizer>().ToList() ?? new List<TapGestureRecognizer>())
+                tap.SendTapped((View)found);
+            for (Element e = span != null ? null : found; e != null; e = e.Parent)
             {
                 if (e is Button button)
                 {
@@ -110,6 +121,9 @@ namespace DorraLio.Host
 
         static string Placeholder(View view) => view is SearchBar bar ? bar.Placeholder : (view as Entry)?.Placeholder;
 
+        /// <summary>A shown line without the brackets the host puts around buttons, entries and images.</summary>
+        static string Unframed(string line) => line.TrimStart('[', '<', '(').TrimEnd(']', '>', ')').Replace("image ", "");
+
         /// <summary>What a view shows as text ("" for a layout).</summary>
         static string Shown(Element element)
         {
@@ -156,8 +170,12 @@ namespace DorraLio.Host
                     return "<" + (NameOf(entry) ?? "entry") + ": " + (string.IsNullOrEmpty(entry.Text) ? entry.Placeholder : entry.Text) + ">";
                 case Image image when image.Source != null:
                     return "(image " + image.Source + ")";
-                case FFImageLoading.Forms.CachedImage cached when cached.Source != null:
-                    return "(image " + cached.Source + ")";
+                case WebView web when web.Source is HtmlWebViewSource html:
+                    var document = new HtmlAgilityPack.HtmlDocument();
+                    document.LoadHtml(html.Html ?? "");
+                    return HtmlAgilityPack.HtmlEntity.DeEntitize(document.DocumentNode.InnerText).Trim();
+                case WebView web when web.Source is UrlWebViewSource url:
+                    return "(web " + url.Url + ")";
                 default:
                     return null;
             }

@@ -135,11 +135,6 @@ namespace DorraLio.Views
             }
         }
 
-        async void BannerImageTapped(object sender, EventArgs e)
-        {
-
-        }
-
         public void cta_add_to_favourites_Tapped(object sender, EventArgs e)
         {
             try

@@ -322,7 +322,7 @@ namespace DorraLio.ViewModels
                                 }
 
 
-                                if (string.IsNullOrWhiteSpace(ProductDetail.description))
+                                if (!string.IsNullOrWhiteSpace(ProductDetail.description))
                                 {
                                     GalleryDesc = ProductDetail.description;
                                 }

@@ -1,18 +1,14 @@
 using System.Linq;
 using System.Net.Http;
-using DorraLio.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using DorraLio.Models.PageModels;
 using DorraLio.Models;
 using System.Runtime.CompilerServices;
 using FFImageLoading.Forms;
-using DorraLio.Resources;
 
 namespace DorraLio.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GalleryDetailsPage : ContentPage
     {
         private GalleryDetailsPage GalleryDetailPage;
@@ -27,12 +23,6 @@ namespace DorraLio.Views
         private Button product_Detail_Cta_btn;
         private Frame AddtoFavCTA;
         private Frame RemoveFavCTA;
-
-        public GalleryDetailsPage()
-        {
-            InitializeComponent();
-
-        }
 
         private void InitializeComponent()
         {
@@ -205,7 +195,7 @@ namespace DorraLio.Views
             ProductDetailBannerCarousel.SetBinding(ItemsView.ItemsSourceProperty, "galleryPhotos");
             ProductDetailBannerCarousel.SetBinding(CarouselView.PositionProperty, "CarouselImagePosition");
             ProductDetailBannerCarousel.SetBinding(CarouselView.PositionChangedCommandProperty, "CarouselPositionChangedCommand");
-            ProductDetailBannerCarousel.ItemTemplate = new DataTemplate(new GalleryPhotoTemplate { root = this }.LoadDataTemplate);
+            ProductDetailBannerCarousel.ItemTemplate = getAvailableColorItemTemplate();
             bannerGrid.Children.Add(ProductDetailBannerCarousel);
 
             var indicatorView = new ContentView
@@ -302,7 +292,7 @@ namespace DorraLio.Views
             colorsLayout.SetBinding(GridItemsLayout.SpanProperty, "SpanValue");
             AvaliableColorList.ItemsLayout = colorsLayout;
 
-            AvaliableColorList.ItemTemplate = new DataTemplate(new VariationTemplate { root = this }.LoadDataTemplate);
+            AvaliableColorList.ItemTemplate = CreateGalleryItemTemplate();
 
             AvaliableColorList.Footer = new StackLayout
             {

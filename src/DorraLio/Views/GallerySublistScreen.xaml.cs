@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using DorraLio.BO;
 using System.Linq;
 using DorraLio.ViewModels;
-using DorraLio.Enums;
 using Rg.Plugins.Popup.Services;
 using DorraLio.Common;
 using FFImageLoading.Forms;
@@ -65,13 +64,13 @@ namespace DorraLio.Views
                         StartIndex = index,
                         iOS_ZoomPhotosToFill = false,
                         PageTitle = "PHOTO GALLERY",
-                        PageTitleFont = (OnPlatform<string>)Application.Current.Resources["Montserrat-Medium"],
+                        PageTitleFont = (string)Application.Current.Resources["Montserrat-Medium"],
                         PageTitleFontSize = 17,
-                        ImageTitleFont = (OnPlatform<string>)Application.Current.Resources["Arial-Bold"],
+                        ImageTitleFont = (string)Application.Current.Resources["Arial-Bold"],
                         ImageTitleFontSize = 17,
-                        ImageSubtitleFont = (OnPlatform<string>)Application.Current.Resources["Arial-Regular"],
+                        ImageSubtitleFont = (string)Application.Current.Resources["Arial-Regular"],
                         ImageSubtitleFontSize = 17,
-                        CountSummaryFont = (OnPlatform<string>)Application.Current.Resources["Arial-Regular"],
+                        CountSummaryFont = (string)Application.Current.Resources["Arial-Regular"],
                         CountSummaryFontSize = 12,
                         EnableGrid = false,
                         ActionButtonPressed = (pressedIndex) => PhotoBrowser.Close()

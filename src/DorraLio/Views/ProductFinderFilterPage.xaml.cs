@@ -12,6 +12,7 @@ namespace DorraLio.Views
         public ProductFinderFilterPage()
         {
             InitializeComponent();
+            FilterListView.ItemTemplate = CreateFilterCategoryTemplate();
             currentContext = new ProductsFinderViewModel(Navigation);
             BindingContext = currentContext;
         }

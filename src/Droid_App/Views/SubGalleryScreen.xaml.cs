@@ -31,6 +31,7 @@ namespace DorraLio.Views
                 InitializeComponent();
                 Constant.Product_Page = "false";
                 lbl_Title.Text = displayName.ToUpper().Trim(); // Title
+                this.id = id;
                 
                 BindingContext = viewModel = new SubGalleryScreenVM(id, Layout, Parent, Navigation);// viewmodel
                 viewModel.ProductDetailPage += ProductDetailsCtaCliked;
@@ -172,13 +173,13 @@ namespace DorraLio.Views
                         StartIndex = index,
                         iOS_ZoomPhotosToFill = false,
                         PageTitle = "PHOTO GALLERY",
-                        PageTitleFont = (string)(OnPlatform<string>)Application.Current.Resources["Montserrat-Medium"],
+                        PageTitleFont = (string)Application.Current.Resources["Montserrat-Medium"],
                         PageTitleFontSize = 17,
-                        ImageTitleFont = (string)(OnPlatform<string>)Application.Current.Resources["Arial-Bold"],
+                        ImageTitleFont = (string)Application.Current.Resources["Arial-Bold"],
                         ImageTitleFontSize = 17,
-                        ImageSubtitleFont = (string)(OnPlatform<string>)Application.Current.Resources["Arial-Regular"],
+                        ImageSubtitleFont = (string)Application.Current.Resources["Arial-Regular"],
                         ImageSubtitleFontSize = 17,
-                        CountSummaryFont = (string)(OnPlatform<string>)Application.Current.Resources["Arial-Regular"],
+                        CountSummaryFont = (string)Application.Current.Resources["Arial-Regular"],
                         CountSummaryFontSize = 12,
                         EnableGrid=false,
                         ActionButtonPressed = (photoIndex) =>

@@ -54,4 +54,27 @@ namespace Xamarin.Forms
             if (cmd != null && cmd.CanExecute(parameter)) cmd.Execute(parameter);
         }
     }
+
+    public enum GestureStatus { Started, Running, Completed, Canceled }
+
+    public class PinchGestureUpdatedEventArgs : EventArgs
+    {
+        public PinchGestureUpdatedEventArgs(GestureStatus status, double scale = 1, Point scaleOrigin = default)
+        {
+            Status = status; Scale = scale; ScaleOrigin = scaleOrigin;
+        }
+
+        public GestureStatus Status { get; }
+        public double Scale { get; }
+        public Point ScaleOrigin { get; }
+    }
+
+    public sealed class PinchGestureRecognizer : GestureRecognizer
+    {
+        public event EventHandler<PinchGestureUpdatedEventArgs> PinchUpdated;
+
+        /// <summary>Stand-in: one step of two fingers pinching the view that holds this recognizer.</summary>
+        public void SendPinch(View sender, GestureStatus status, double scale, Point origin) =>
+            PinchUpdated?.Invoke(sender, new PinchGestureUpdatedEventArgs(status, scale, origin));
+    }
 }

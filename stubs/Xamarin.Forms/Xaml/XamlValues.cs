@@ -88,7 +88,7 @@ namespace Xamarin.Forms.Xaml
         {
             if (value == Unset) return;
             if (value is DynamicRef dr) { SetDynamic(target, m, dr.Key, where, ctx); return; }
-            if (value is BindingBase binding && !(m.Type?.IsInstanceOfType(binding) ?? false))
+            if (value is BindingBase binding && (m.Type == null || m.Type == typeof(object) || !m.Type.IsInstanceOfType(binding)))
             {
                 if (m.BP == null || !(target is BindableObject b)) throw Error(where, $"cannot bind {m.Name}: it is not a bindable property of {target.GetType().Name}");
                 b.SetBinding(m.BP, binding);

@@ -4,8 +4,6 @@ using Rg.Plugins.Popup;
 using FFImageLoading.Forms;
 using Newtonsoft.Json;
 using System.Net.Http;
-using System.Web.Services;
-using DorraLio.Services;
 using System.Web;
 using HtmlAgilityPack;
 using DorraLio.Models;
@@ -14,7 +12,7 @@ namespace DorraLio.Views
 {
     public partial class ProductFinderResults : ContentPage
     {
-        private View CreateBorderSeparatorTemplate()
+        private View CreateGroupFooterView()
         {
             StackLayout container = new StackLayout
             {

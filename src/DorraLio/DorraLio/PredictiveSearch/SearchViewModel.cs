@@ -207,7 +207,7 @@ namespace DorraLio.ViewModels
                             if(retrycount < 3 && ex.Message.Equals("DorraLio_APIFailed"))
                             {
                                 retrycount++;
-                                await getPredictiveSearchResult(SearchKey);
+                                await getPredictiveSearchResult(SearchKey, isFirst);
                                 return;
                             }
                             else

@@ -116,17 +116,17 @@ function myFunction(item, index) {{
                             photoBrowser.iOS_ZoomPhotosToFill = false;
 
                             photoBrowser.PageTitle = lbl_Title.Text;
-                            photoBrowser.PageTitleFont = (string)(OnPlatform<string>)Application.Current.Resources["Montserrat-Medium"];
+                            photoBrowser.PageTitleFont = (string)Application.Current.Resources["Montserrat-Medium"];
                             photoBrowser.PageTitleFontSize = 17;
 
-                            photoBrowser.ImageTitleFont = (string)(OnPlatform<string>)Application.Current.Resources["Arial-Bold"];
+                            photoBrowser.ImageTitleFont = (string)Application.Current.Resources["Arial-Bold"];
                             photoBrowser.ImageTitleFontSize = 17;
 
 
-                            photoBrowser.ImageSubtitleFont = (string)(OnPlatform<string>)Application.Current.Resources["Arial-Regular"];
+                            photoBrowser.ImageSubtitleFont = (string)Application.Current.Resources["Arial-Regular"];
                             photoBrowser.ImageSubtitleFontSize = 17;
 
-                            photoBrowser.CountSummaryFont = (string)(OnPlatform<string>)Application.Current.Resources["Arial-Regular"];
+                            photoBrowser.CountSummaryFont = (string)Application.Current.Resources["Arial-Regular"];
                             photoBrowser.CountSummaryFontSize = 12;
                             photoBrowser.EnableGrid = false;
 

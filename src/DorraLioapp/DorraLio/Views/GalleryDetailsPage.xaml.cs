@@ -1,7 +1,5 @@
 using DorraLio.BO;
 using DorraLio.Common;
-using DorraLio.DB;
-using DorraLio.ViewControls;
 using DorraLio.ViewModels;
 using System;
 using System.Collections.Generic;
@@ -16,7 +14,6 @@ using Xamarin.Forms.Xaml;
 using System.Runtime.CompilerServices;
 using System.CodeDom.Compiler;
 using Xamarin.Essentials;
-using DorraLio.MVVMModel;
 using Color = System.Drawing.Color;
 using Xamarin.Forms;
 
@@ -56,7 +53,7 @@ namespace DorraLio.Views
                 };
 
                 var tapGesture = new TapGestureRecognizer();
-                tapGesture.Tapped += BannerImageTapped;
+                tapGesture.Tapped += BannerImageCarouselTapped;
                 itemGrid.GestureRecognizers.Add(tapGesture);
 
                 var colorImage = new FFImageLoading.Forms.CachedImage
@@ -79,7 +76,7 @@ namespace DorraLio.Views
         #endregion Available Color item template
 
         #region Available Color Popup function
-        private async void BannerImageTapped(object sender, EventArgs e)
+        private async void AvaliableColorTappedEvent(object sender, EventArgs e)
         {
             try
             {
@@ -105,13 +102,13 @@ namespace DorraLio.Views
                         iOS_ZoomPhotosToFill = false
                         ,
                         PageTitle = "AVAILABLE COLORS",
-                        PageTitleFont = (string)(OnPlatform<string>)Application.Current.Resources["Montserrat-Medium"],
+                        PageTitleFont = (string)Application.Current.Resources["Montserrat-Medium"],
                         PageTitleFontSize = 17,
-                        ImageTitleFont = (string)(OnPlatform<string>)Application.Current.Resources["Arial-Bold"],
+                        ImageTitleFont = (string)Application.Current.Resources["Arial-Bold"],
                         ImageTitleFontSize = 17,
-                        ImageSubtitleFont = (string)(OnPlatform<string>)Application.Current.Resources["Arial-Regular"],
+                        ImageSubtitleFont = (string)Application.Current.Resources["Arial-Regular"],
                         ImageSubtitleFontSize = 17,
-                        CountSummaryFont = (string)(OnPlatform<string>)Application.Current.Resources["Arial-Regular"],
+                        CountSummaryFont = (string)Application.Current.Resources["Arial-Regular"],
                         CountSummaryFontSize = 12,
                         EnableGrid = false
                         ,
@@ -148,13 +145,13 @@ namespace DorraLio.Views
                         iOS_ZoomPhotosToFill = false
                         ,
                         PageTitle = "PHOTO GALLERY",
-                        PageTitleFont = (string)(OnPlatform<string>)Application.Current.Resources["Montserrat-Medium"],
+                        PageTitleFont = (string)Application.Current.Resources["Montserrat-Medium"],
                         PageTitleFontSize = 17,
-                        ImageTitleFont = (string)(OnPlatform<string>)Application.Current.Resources["Arial-Bold"],
+                        ImageTitleFont = (string)Application.Current.Resources["Arial-Bold"],
                         ImageTitleFontSize = 17,
-                        ImageSubtitleFont = (string)(OnPlatform<string>)Application.Current.Resources["Arial-Regular"],
+                        ImageSubtitleFont = (string)Application.Current.Resources["Arial-Regular"],
                         ImageSubtitleFontSize = 17,
-                        CountSummaryFont = (string)(OnPlatform<string>)Application.Current.Resources["Arial-Regular"],
+                        CountSummaryFont = (string)Application.Current.Resources["Arial-Regular"],
                         CountSummaryFontSize = 12,
                         EnableGrid = false,
                         ActionButtonPressed = index =>

@@ -1,9 +1,11 @@
 using DorraLio.BO;
 using DorraLio.Common;
+using DorraLio.Models;
 using DorraLio.ViewModels;
 using FFImageLoading.Forms;
 using Stormlion.PhotoBrowser;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
@@ -14,6 +16,80 @@ namespace DorraLio.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LocationInformationPage : ContentPage
     {
+        private double width = 0, height = 0;
+
+        LocationInformationViewModel locationInformationViewModel;
+        public LocationInformationPage(Locations locations, List<Locations> locationMaster)
+        {
+            InitializeComponent();
+            ProductDetailBannerCarousel.ItemTemplate = CreateGalleryItemTemplate();
+            locationMap.ItemTemplate = CreateLocationPinTemplate();
+            amenitiesList.ItemTemplate = new DataTemplate(() => new ca { parentValues = new object[] { this } }.LoadDataTemplate());
+            this.BindingContext = locationInformationViewModel = new LocationInformationViewModel(locations, Navigation, locationMaster);
+            // the showroom's pin on its map
+            locationMap.ItemsSource = new List<YardMarkerModel> { new YardMarkerModel { LocationTitle = locationInformationViewModel.title, MarkerPosition = locationInformationViewModel.MarkerPosition } };
+        }
+
+        protected override void OnAppearing()
+        {
+            try
+            {
+                base.OnAppearing();
+                if (Device.RuntimePlatform == Device.iOS)
+                {
+                    bgiOSSafeAreaTop.HeightRequest = HomePage.safeAreaInset.Top;
+                    Padding = new Thickness(0, 0, 0, HomePage.safeAreaInset.Bottom);
+                }
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandling.writeExceptionData(ex.ToString());
+            }
+        }
+
+        protected override void OnSizeAllocated(double width, double height)
+        {
+            try
+            {
+                base.OnSizeAllocated(width, height);
+                if (this.width != width || this.height != height)
+                {
+                    this.width = width;
+                    this.height = height;
+                    ProductDetailBannerCarousel.HorizontalOptions = LayoutOptions.FillAndExpand;
+
+                    if (Device.Idiom != TargetIdiom.Tablet)
+                    {
+                        if (width > height)
+                        {
+                            Outerstack.Orientation = StackOrientation.Horizontal;
+                            innerStack1.WidthRequest = width * 0.50;
+                            innerStack2.WidthRequest = width * 0.50;
+                            ProductDetailBannerCarousel.Margin = new Thickness(10, 10, 10, 10);
+                            var temp = locationInformationViewModel.images.mediaItems;
+                            ProductDetailBannerCarousel.ItemsSource = null;
+                            ProductDetailBannerCarousel.ItemsSource = temp;
+                        }
+                        else
+                        {
+                            Outerstack.Orientation = StackOrientation.Vertical;
+                            innerStack1.WidthRequest = width;
+                            innerStack2.WidthRequest = width;
+                            ProductDetailBannerCarousel.Margin = new Thickness(0, 0, 0, 0);
+                            var temp = locationInformationViewModel.images.mediaItems;
+                            ProductDetailBannerCarousel.ItemsSource = null;
+                            ProductDetailBannerCarousel.ItemsSource = temp;
+                        }
+                    }
+                }
+
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandling.writeExceptionData(ex.ToString());
+            }
+        }
+
         private async void GalleryPhoto_Tapped(object sender, EventArgs e)
         {
             try
@@ -30,13 +106,13 @@ namespace DorraLio.Views
                     viewer.StartIndex = currentIndex;
                     viewer.iOS_ZoomPhotosToFill = false;
                     viewer.PageTitle = "PHOTO GALLERY";
-                    viewer.PageTitleFont = (string)(OnPlatform<string>)Application.Current.Resources["Montserrat-Medium"];
+                    viewer.PageTitleFont = (string)Application.Current.Resources["Montserrat-Medium"];
                     viewer.PageTitleFontSize = 17;
-                    viewer.ImageTitleFont = (string)(OnPlatform<string>)Application.Current.Resources["Arial-Bold"];
+                    viewer.ImageTitleFont = (string)Application.Current.Resources["Arial-Bold"];
                     viewer.ImageTitleFontSize = 17;
-                    viewer.ImageSubtitleFont = (string)(OnPlatform<string>)Application.Current.Resources["Arial-Regular"];
+                    viewer.ImageSubtitleFont = (string)Application.Current.Resources["Arial-Regular"];
                     viewer.ImageSubtitleFontSize = 17;
-                    viewer.CountSummaryFont = (string)(OnPlatform<string>)Application.Current.Resources["Arial-Regular"];
+                    viewer.CountSummaryFont = (string)Application.Current.Resources["Arial-Regular"];
                     viewer.CountSummaryFontSize = 12;
                     viewer.EnableGrid = false;
                     viewer.ActionButtonPressed = (index) =>
@@ -117,6 +193,18 @@ namespace DorraLio.Views
                 pin.SetBinding(Pin.PositionProperty, "MarkerPosition");
                 return pin;
             });
+        }
+
+        private void Pin_MarkerClicked(object sender, PinClickedEventArgs e)
+        {
+            try
+            {
+                e.HideInfoWindow = true;
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandling.writeExceptionData(ex.ToString());
+            }
         }
     }
 }

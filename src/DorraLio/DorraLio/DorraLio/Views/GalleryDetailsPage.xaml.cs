@@ -64,7 +64,7 @@ namespace DorraLio.Views
             Constant.Product_Page = "false";
             InitializeComponent();
             productkey = id;
-            this.BindingContext = productDetailViewModel = new ProductDetailViewModel(id, isGallery, displayName);
+            this.BindingContext = GalleryscreenViewModel = new GalleryDetailPageVM(id);
         }
         protected override void OnSizeAllocated(double width, double height)
         {
@@ -333,7 +333,7 @@ namespace DorraLio.Views
             {
                 if (GalleryscreenViewModel.ProductDetail != null && !string.IsNullOrWhiteSpace(GalleryscreenViewModel.ProductDetail.url))
                 {
-                    await ShareProductDetails(App.site_url + GalleryscreenViewModel.ProductDetail.url);
+                    await OnShareButtonTaped(App.site_url + GalleryscreenViewModel.ProductDetail.url);
                 }
             }
             catch(Exception ex)

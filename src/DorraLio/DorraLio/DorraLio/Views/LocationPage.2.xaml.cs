@@ -9,15 +9,18 @@ using Xamarin.Forms.Xaml;
 
 namespace DorraLio.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LocationPage : ContentPage
     {
-        public LocationPage()
+        /// <summary>
+        /// The showroom row of the layout's list.
+        /// </summary>
+        private sealed class YardListTemplate
         {
-            InitializeComponent();
-        }
+            internal LocationPage root;
 
-        private object LoadLocationTemplate()
+            private object FindResource(string key) => root.FindResource(key);
+
+        internal object LoadDataTemplate()
         {
             var cell = new ViewCell();
             var container = new StackLayout
@@ -131,6 +134,7 @@ namespace DorraLio.Views
 
             cell.View = container;
             return cell;
+        }
         }
 
         private object FindResource(string key)

@@ -8,8 +8,21 @@ namespace DorraLio.Views
 {
     public partial class ProductFinderResults : ContentPage
     {
+        // "view all" item of ResultView: the page is the root of the template's parent values, named as its layout names it
+        private object CreateViewMoreItemView()
+        {
+            if (NameScope.GetNameScope(this) == null)
+            {
+                NameScope.SetNameScope(this, new NameScope());
+                NameScope.GetNameScope(this).RegisterName("ProductFinderResultPage", ProductFinderResultPage);
+            }
+            return new dv { parentValues = new object[] { this } }.LoadDataTemplate();
+        }
+
         private sealed partial class dv
         {
+            internal object[] parentValues;
+
             internal object LoadDataTemplate()
             {
                 var itemGrid = new Grid();

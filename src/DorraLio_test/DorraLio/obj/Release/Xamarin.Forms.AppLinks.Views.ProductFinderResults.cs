@@ -5,7 +5,7 @@ using Xamarin.Forms;
 namespace DorraLio.Views {
     public partial class ProductFinderResults : global::Xamarin.Forms.ContentPage {
         
-        private object LoadDataTemplate() {
+        private object CreateGroupHeaderView() {
 global::Xamarin.Forms.Grid __resourceLookup1 = new global::Xamarin.Forms.Grid();
 
 global::Xamarin.Forms.RowDefinition __resourceLookup3 = new global::Xamarin.Forms.RowDefinition();

@@ -1,6 +1,5 @@
 using DorraLio.BO;
 using DorraLio.Common;
-using DorraLio.Popups;
 using DorraLio.ViewModels;
 using Rg.Plugins.Popup.Extensions;
 using System;

@@ -5,6 +5,19 @@ namespace DorraLio.Views
 {
     public partial class GallerySublistScreen : ContentPage
     {
+        private GallerySublistScreen productsDetailPage;
+        private StackLayout bgiOSSafeAreaTop;
+        private StackLayout CloseBtn;
+        private Label lbl_Title;
+        private CarouselView ProductsListView;
+        private StackLayout outerStack;
+        private StackLayout innerStack;
+        private Button product_Detail_Cta_btn;
+        private CollectionView AvaliableColorList;
+        private StackLayout FooterSpace;
+        private Frame AddtoFavCTA;
+        private Frame RemoveFavCTA;
+
         private void InitializeComponent()
         {
             var resources = Application.Current.Resources;
@@ -112,9 +125,7 @@ namespace DorraLio.Views
             carousel.SetBinding(CarouselView.PositionProperty, "CarouselImagePosition");
             carousel.SetBinding(CarouselView.PositionChangedCommandProperty, "CarouselPositionChangedCommand");
             carousel.SetBinding(CarouselView.PositionChangedCommandParameterProperty, ".");
-            var productTemplateLoader = new ProductImageTemplate { root = this };
-            var productTemplate = new DataTemplate(productTemplateLoader.LoadDataTemplate);
-            productTemplateLoader.parentValues = new object[] { productTemplate, carousel, mediaGrid, contentGrid, scrollView, pageGrid, this };
+            var productTemplate = CreateBannerImageTemplate();
             carousel.ItemTemplate = productTemplate;
             mediaGrid.Children.Add(carousel);
 
@@ -297,9 +308,7 @@ namespace DorraLio.Views
             colorList.SetBinding(VisualElement.HeightRequestProperty, "AvailableColorHeight");
             colorList.SetBinding(VisualElement.IsVisibleProperty, new Binding("HideAvailableColorVisiblity", converter: (IValueConverter)resources["BooleanInverter"]));
             colorList.SetBinding(ItemsView.ItemsSourceProperty, "variations");
-            var variationTemplateLoader = new VariationTemplate { root = this };
-            var variationTemplate = new DataTemplate(variationTemplateLoader.LoadDataTemplate);
-            variationTemplateLoader.parentValues = new object[] { variationTemplate, colorList, contentGrid, scrollView, pageGrid, this };
+            var variationTemplate = new DataTemplate(LoadDataTemplate);
             colorList.ItemTemplate = variationTemplate;
             colorList.Footer = footerSpace;
             contentGrid.Children.Add(colorList);

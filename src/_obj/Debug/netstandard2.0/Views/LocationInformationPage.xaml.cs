@@ -6,6 +6,8 @@ namespace DorraLio.Views
 	{
 		private sealed partial class ca
 		{
+			internal object[] parentValues;
+
 			internal object LoadDataTemplate()
 			{
 				var __parentView = new ViewCell();

@@ -1,0 +1,41 @@
+// Stand-in for the phone's network indicator: counts the app's HTTP requests in flight, so the host knows when a page has loaded.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
+
+namespace DorraLio.Host
+{
+    public sealed class HttpWatch : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+    {
+        static int inFlight;
+
+        public static int InFlight => Volatile.Read(ref inFlight);
+
+        static HttpWatch()
+        {
+            DiagnosticListener.AllListeners.Subscribe(new HttpWatch());
+        }
+
+        /// <summary>Starts counting (once).</summary>
+        public static void Start() { }
+
+        public void OnNext(DiagnosticListener listener)
+        {
+            if (listener.Name == "HttpHandlerDiagnosticListener")
+                listener.Subscribe(this);
+        }
+
+        public void OnNext(KeyValuePair<string, object> e)
+        {
+            if (e.Key == "System.Net.Http.HttpRequestOut.Start")
+                Interlocked.Increment(ref inFlight);
+            else if (e.Key == "System.Net.Http.HttpRequestOut.Stop")
+                Interlocked.Decrement(ref inFlight);
+        }
+
+        public void OnCompleted() { }
+
+        public void OnError(Exception error) { }
+    }
+}

@@ -1,0 +1,42 @@
+// Boots the app through the host's set-up, against the ApiServer, with a fresh data folder per test.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading.Tasks;
+using DorraLio.Host;
+using Xamarin.Forms.Internals;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace DorraLio.Tests
+{
+    [Collection(ApiServerCollection.Name)]
+    public abstract class AppTest : IDisposable
+    {
+        /// <summary>What the phone showed outside the app: "open URL", "share ...", "dial ...", "toast ...".</summary>
+        protected readonly List<string> Reported = new List<string>();
+
+        /// <summary>The answers the user gives to the next alerts, in order; the alerts asked are kept in Asked.</summary>
+        protected readonly Queue<string> Answers = new Queue<string>();
+        protected readonly List<string> Asked = new List<string>();
+
+        readonly string data = Path.Combine(Path.GetTempPath(), "dorralio-test-" + Guid.NewGuid().ToString("N"));
+
+        protected AppTest(ApiServerFixture server)
+        {
+            HostBridge.Report = line => Reported.Add(line);
+            HostBridge.Ask = (title, message, buttons) =>
+            {
+                Asked.Add(title + ": " + message);
+                return Task.FromResult(Answers.Count > 0 ? Answers.Dequeue() : null);
+            };
+            Phone.Start(data);
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(data, true); } catch (IOException) { }
+        }
+    }
+}

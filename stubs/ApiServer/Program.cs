@@ -74,7 +74,7 @@ public static class Server
         {
             id = i.id, key = i.key, url = IUrl(i), displayName = i.name, category = GCat(i.cat).name, categorySys = i.cat, squareImage = Sq($"/media/gallery/{i.key}.jpg", i.name),
             sortOrder = n, description = i.desc ?? i.top, isNew = i.isNew,
-            products = A(i.products).Select(P).Select(p => new { ID = int.Parse(p.id), type = "product", name = p.name, subtitle = Prim(p).name, description = p.desc,
+            products = A(i.products).Select(P).Select(p => new { ID = int.Parse(p.id), type = "product", name = p.name, subtitle = Prim(p).name, description = Regex.Replace(p.desc ?? "", "<[^>]+>", ""),
                 options = p.colors.Select(k => new { name = F("colors", k), image = Swatch(k) }) })
         };
         object Attr(string facet, string one, string many, string[] keys, Func<string, string> image) => keys.Length == 0 ? null :
@@ -137,15 +137,25 @@ public static class Server
         }
         object GalleryProduct(Img i) => new
         {
-            productId = A(i.products).FirstOrDefault(), key = i.key, url = IUrl(i), displayName = i.name, category = GCat(i.cat).name, categorySys = i.cat,
+            productId = A(i.products).FirstOrDefault(), key = i.key, url = IUrl(i).TrimStart('/'), displayName = i.name, category = GCat(i.cat).name, categorySys = i.cat,
             description = i.desc, galleryTopDescription = i.top, galleryBottomDescription = i.bottom, newProduct = i.isNew,
             squareImage = Sq($"/media/gallery/{i.key}.jpg", i.name),
             galleryPhotos = new[] { Photo($"/media/gallery/{i.key}.jpg", i.name), Photo($"/media/gallery/{i.key}-detail.jpg", i.name + " detail") },
-            variations = A(i.products).Select(P).Select(p => new
-            {
-                id = p.id, key = p.key, url = PUrl(p), displayName = p.name, squareImage = Sq(PImg(p), p.name),
-                variations = p.colors.Select(k => new { id = $"{p.id}-{k}", key = k, url = PUrl(p), displayName = $"{p.name} {F("colors", k)}", squareImage = Sq($"/media/products/{p.key}-{k}.jpg", F("colors", k)) }),
-            }),
+            variations = A(i.products).Select(P).Select(Variant),
+        };
+        object Variant(Prod p) => new
+        {
+            id = p.id, key = p.key, url = PUrl(p), displayName = p.name, squareImage = Sq(PImg(p), p.name),
+            variations = p.colors.Select(k => new { id = $"{p.id}-{k}", key = k, url = PUrl(p), displayName = $"{p.name} {F("colors", k)}", squareImage = Sq($"/media/products/{p.key}-{k}.jpg", F("colors", k)),
+                imageUrl = $"/media/products/{p.key}-{k}.jpg" }),
+        };
+        // E7 for a product id (browse-by-material leaves): the product in the gallery-image shape, url relative to site_url.
+        object ProductGallery(Prod p) => new
+        {
+            productId = p.id, key = p.key, url = PUrl(p).TrimStart('/'), displayName = p.name, category = Prim(p).name, categorySys = Prim(p).key,
+            description = p.desc, newProduct = p.isNew, squareImage = Sq(PImg(p), p.name),
+            galleryPhotos = new[] { Photo(PImg(p), p.name), Photo($"/media/products/{p.key}-room.jpg", p.name + " installed") },
+            variations = new[] { Variant(p) },
         };
 
         // Searching: every word of the query must appear in an item's text (names, keys, categories, facets, products shown).
@@ -229,7 +239,7 @@ public static class Server
             var top = cat ?? GCat(images[0].cat);
             return J(r, new { url = GUrl(top), key = top.key, type = "gallery", squareImage = Sq($"/media/gallery/{top.key}.jpg", top.name), galleryImages = images.Select(GalleryImageRow) });
         });
-        mobi.MapGet("/getgalleryimagedetails", (HttpRequest r) => J(r, GImg(Q(r, "id")) is Img i ? GalleryProduct(i) : null));
+        mobi.MapGet("/getgalleryimagedetails", (HttpRequest r) => J(r, GImg(Q(r, "id")) is Img i ? GalleryProduct(i) : P(Q(r, "id")) is Prod p ? ProductGallery(p) : null));
         mobi.MapGet("/getproductdetails", (HttpRequest r) => J(r, P(Q(r, "id")) is Prod p ? Products(p) : null));
         mobi.MapGet("/getproducttypesandholders", (HttpRequest r) => J(r, c.productCategories.Where(x => x.parent == null && !x.outer).Select(x => CatType(x))
             .Concat(c.galleryCategories.Where(g => g.parent == "browse-by-material").Select(GalType))));

@@ -12,6 +12,11 @@ namespace DorraLio.Host
 
         public static int InFlight => Volatile.Read(ref inFlight);
 
+        /// <summary>When the last answer came (Stopwatch ticks): its body is still read and handled after that.</summary>
+        public static long LastAnswer => Volatile.Read(ref lastAnswer);
+
+        static long lastAnswer;
+
         static HttpWatch()
         {
             DiagnosticListener.AllListeners.Subscribe(new HttpWatch());
@@ -31,7 +36,10 @@ namespace DorraLio.Host
             if (e.Key == "System.Net.Http.HttpRequestOut.Start")
                 Interlocked.Increment(ref inFlight);
             else if (e.Key == "System.Net.Http.HttpRequestOut.Stop")
+            {
+                Volatile.Write(ref lastAnswer, Stopwatch.GetTimestamp());
                 Interlocked.Decrement(ref inFlight);
+            }
         }
 
         public void OnCompleted() { }

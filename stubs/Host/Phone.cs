@@ -41,15 +41,22 @@ namespace DorraLio.Host
             return App;
         }
 
-        /// <summary>Runs the main thread until the app has been quiet for a moment (its server calls answered).</summary>
+        /// <summary>Runs the main thread until the app has been quiet for a moment: no server call in flight,
+        /// the last answer a second old, no spinner running on screen, nothing queued for <paramref name="quietSeconds"/>.</summary>
         public static void Settle(double quietSeconds = 0.3)
         {
             SynchronizationContext.SetSynchronizationContext(Loop);
             var clock = System.Diagnostics.Stopwatch.StartNew();
             while (clock.Elapsed < TimeSpan.FromSeconds(20))
-                if (!Loop.RunOne(TimeSpan.FromSeconds(quietSeconds)) && HttpWatch.InFlight == 0)
+                if (!Loop.RunOne(TimeSpan.FromSeconds(quietSeconds)) && HttpWatch.InFlight == 0
+                    && System.Diagnostics.Stopwatch.GetElapsedTime(HttpWatch.LastAnswer) > TimeSpan.FromSeconds(1)
+                    && !Spinning(CurrentPage))
                     return;
         }
+
+        static bool Spinning(Element element) =>
+            element is ActivityIndicator spinner ? spinner.IsRunning && spinner.IsVisible
+            : !(element is VisualElement visual && !visual.IsVisible) && element.LogicalChildren.Any(Spinning);
 
         /// <summary>The page on top: a popup, a modal page, or the current page of the current tab.</summary>
         public static Page CurrentPage

@@ -9,7 +9,7 @@ namespace DorraLio.Host
 {
     public static class Program
     {
-        const string Help = "tap TEXT | type NAME TEXT | enter NAME | back | tab N | show | answer BUTTON | quit";
+        const string Help = "tap TEXT | swipe TEXT | type NAME TEXT | enter NAME | back | tab N | show | answer BUTTON | quit";
 
         public static int Main(string[] args)
         {
@@ -57,8 +57,12 @@ namespace DorraLio.Host
                         case "tap":
                             Screen.Tap(rest);
                             break;
+                        case "swipe":
+                            Screen.Swipe(rest);
+                            break;
                         case "type":
-                            var parts = rest.Split(' ', 2);
+                            int close = rest.StartsWith("\"") ? rest.IndexOf('"', 1) : -1;   // a name with spaces in quotes
+                            var parts = close > 0 ? new[] { rest.Substring(1, close - 1), rest.Substring(close + 1).TrimStart() } : rest.Split(' ', 2);
                             Screen.Type(parts[0], parts.Length > 1 ? parts[1] : "");
                             break;
                         case "enter":

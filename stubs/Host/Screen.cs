@@ -42,6 +42,11 @@ namespace DorraLio.Host
                 tap.SendTapped((View)found);
             for (Element e = span != null ? null : found; e != null; e = e.Parent)
             {
+                if (e is Xamarin.Forms.Maps.Pin pin)
+                {
+                    pin.SendMarkerClick();
+                    break;
+                }
                 if (e is Button button)
                 {
                     button.SendClicked();
@@ -65,6 +70,20 @@ namespace DorraLio.Host
                 }
             }
             Phone.Settle();
+        }
+
+        /// <summary>Swipes the carousel around the first visible text that holds <paramref name="text"/> to the item showing it.</summary>
+        public static void Swipe(string text)
+        {
+            var found = Lines(Phone.CurrentPage, 0).FirstOrDefault(l => l.line.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0).element;
+            for (Element e = found; e != null; e = e.Parent)
+                if (e.Parent is CarouselView carousel)
+                {
+                    carousel.SwipeTo(carousel.ItemViews.ToList().IndexOf(e as View));
+                    Phone.Settle();
+                    return;
+                }
+            throw new InvalidOperationException("no carousel shows \"" + text + "\"");
         }
 
         /// <summary>Types <paramref name="text"/> into the entry or search bar named (x:Name) or showing the placeholder <paramref name="name"/>.</summary>
@@ -168,8 +187,10 @@ namespace DorraLio.Host
                     return "<" + (NameOf(bar) ?? "search") + ": " + (string.IsNullOrEmpty(bar.Text) ? bar.Placeholder : bar.Text) + ">";
                 case Entry entry:
                     return "<" + (NameOf(entry) ?? "entry") + ": " + (string.IsNullOrEmpty(entry.Text) ? entry.Placeholder : entry.Text) + ">";
+                case Xamarin.Forms.Maps.Pin pin:
+                    return "(pin " + pin.Label + ")";
                 case Image image when image.Source != null:
-                    return "(image " + image.Source + ")";
+                    return "(image " + Glyphs(image.Source.ToString()) + ")";
                 case WebView web when web.Source is HtmlWebViewSource html:
                     var document = new HtmlAgilityPack.HtmlDocument();
                     document.LoadHtml(html.Html ?? "");

@@ -2,8 +2,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using DorraLio.Common;
 using System.Threading.Tasks;
 using DorraLio.Host;
+using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xunit;
 
@@ -33,6 +36,14 @@ namespace DorraLio.Tests
             };
             Phone.Start(data);
         }
+
+        /// <summary>The screen's text lines without its pictures.</summary>
+        protected static string Shown => string.Join("\n", Screen.Show().Split('\n').Where(line => !line.StartsWith("(image")));
+
+        protected static TabbedPage Tabs => (TabbedPage)Phone.App.MainPage;
+
+        /// <summary>Whether SQLite holds the favourite with this id, as the app's hearts check it.</summary>
+        protected static bool IsFavourite(string id) => new TableCreation().CheckFavBO(id);
 
         public void Dispose()
         {

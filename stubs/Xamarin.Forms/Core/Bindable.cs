@@ -174,13 +174,14 @@ namespace Xamarin.Forms
             }
 
             object old = GetValue(property);
-            bool same = slot.IsSet && Equals(old, value);
+            bool same = Equals(old, value);   // as Xamarin.Forms: a value equal to the default raises no change
             if (!same)
             {
                 property.PropertyChanging?.Invoke(this, old, value);
                 OnPropertyChanging(property.PropertyName);
                 slot.Value = value; slot.IsSet = true;
             }
+            else if (!slot.IsSet) { slot.Value = value; slot.IsSet = true; }
             if ((flags & SetFlags.FromBinding) == 0 && binding != null) binding.PushToSource(value);
             if (same) return;
             property.PropertyChanged?.Invoke(this, old, value);
@@ -217,6 +218,9 @@ namespace Xamarin.Forms
             slot.Binding.Detach();
             slot.Binding = null;
         }
+
+        /// <summary>Re-reads every binding of the object from its source (what a platform's bind of a recycled view does).</summary>
+        internal void ReapplyBindings() { foreach (var slot in _slots.Values.ToList()) slot.Binding?.Apply(); }
 
         internal bool ReapplyBinding(BindableProperty property)
         {

@@ -65,7 +65,18 @@ namespace Rg.Plugins.Popup.Services
 
         sealed class PopupStackNavigation : IPopupNavigation
         {
-            readonly List<PopupPage> _stack = new List<PopupPage>();
+            readonly List<PopupPage> _pages = new List<PopupPage>();
+            Application _app;
+
+            // The popups of the running app: a new app (a new start of the phone's process) has none.
+            List<PopupPage> _stack
+            {
+                get
+                {
+                    if (_app != Application.Current) { _pages.Clear(); _app = Application.Current; }
+                    return _pages;
+                }
+            }
 
             public IReadOnlyList<PopupPage> PopupStack => _stack.AsReadOnly();
 

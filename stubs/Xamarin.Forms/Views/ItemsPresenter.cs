@@ -84,7 +84,16 @@ namespace Xamarin.Forms.Internals
             var made = new Made { Item = item, Template = chosen, Group = group, Root = content as Element };
             made.View = content is ViewCell cell ? cell.View : content as View;
             if (made.Root != null) made.Root.BindingContext = item;
+            // A phone binds the item's view when it lays it out, after the main thread's current work: values the app
+            // sets on the item right after handing over the source (without notifying) show as well.
+            if (made.Root != null) System.Threading.SynchronizationContext.Current?.Post(_ => Rebind(made.Root), null);
             return made;
+        }
+
+        static void Rebind(Element element)
+        {
+            element.ReapplyBindings();
+            foreach (var child in element.LogicalChildren.ToList()) Rebind(child);
         }
 
         // A header or footer: a view is shown as it is; any other value as a label with its text.

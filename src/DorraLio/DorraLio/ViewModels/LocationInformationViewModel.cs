@@ -78,7 +78,7 @@ namespace DorraLio.ViewModels
                 images = locations.images;
                 if (!string.IsNullOrWhiteSpace(videoId) && images != null && videoImageThumbnail != null && !images.mediaItems[0].isVideo)
                 {
-                    images.mediaItems.Insert(0, new GalleryPhoto { mediaTitle = videoImageThumbnail.title, imageUrl = App.site_url + videoImageThumbnail.src, mediaUrl = videoImageThumbnail.src, isVideo = true });
+                    images.mediaItems.Insert(0, new GalleryPhoto { mediaTitle = videoImageThumbnail.title, mediaUrl = videoImageThumbnail.src, imageUrl = App.site_url + videoImageThumbnail.src, isVideo = true });
                 }
                 ShouldDisplayImages = locations.images != null && (locations.images.mediaItems != null && locations.images.mediaItems.Count > 0);
 

@@ -1,0 +1,124 @@
+using System.Linq;
+using DorraLio.Common;
+using DorraLio.Host;
+using DorraLio.Views;
+using Xamarin.Forms;
+using Xunit;
+
+namespace DorraLio.Tests
+{
+    /// <summary>The product detail page and its information sheets, reached from the Products tab.</summary>
+    public class ProductDetailTests : AppTest
+    {
+        readonly string site;
+
+        public ProductDetailTests(ApiServerFixture server) : base(server) { site = server.BaseUrl.TrimEnd('/'); }
+
+        static void Open(string category, string product)
+        {
+            Screen.Tab(1);
+            Screen.Tap("NATURAL STONE");
+            Screen.Tap(category);
+            Screen.Tap(product);
+            Assert.IsType<ProductDetailPage>(Phone.CurrentPage);
+        }
+
+        bool Reports(string line) => Reported.Any(l => l == line);
+
+        [Fact]
+        public void Detail_shows_name_photos_and_choices_a_choice_updates_it_and_video_and_related_products_open()
+        {
+            Open("MARBLE", "CALACATTA GOLD");
+            var screen = Screen.Show();
+            Assert.Equal(2, screen.Split('\n').Count(l => l.Trim() == $"(image {site}/media/gallery/marble-backsplash.jpg)"));   // photos and installation gallery
+            var shown = Shown;
+            Assert.Contains("CALACATTA GOLD\nColors\nWhite\nGray\nSizes\n12\" x 24\"\n24\" x 48\"\nStocked Trims\nBullnose\nPencil Liner\nFinishes\nPolished\nHoned\nRESET", shown);
+            Assert.Contains("Material:", shown);
+            Assert.Contains("CARRARA WHITE", shown);
+
+            Screen.Tap("Gray");
+            Assert.Contains("CALACATTA GOLD GRAY 12\" X 24\" POLISHED\nColors", Shown);
+            Assert.Contains($"(image {site}/media/products/calacatta-gold-gray-polished.jpg)", Screen.Show());
+            Screen.Tap("Honed");
+            Assert.Contains("CALACATTA GOLD GRAY 12\" X 24\" HONED\nColors", Shown);
+
+            Screen.Tap("Calacatta Gold installed");
+            Assert.True(Reports("open https://www.youtube.com/watch?v=cG9ydGxhbmQx"));
+
+            var page = Phone.CurrentPage;
+            Screen.Tap("CARRARA WHITE");
+            Assert.NotSame(page, Phone.CurrentPage);
+            Assert.IsType<ProductDetailPage>(Phone.CurrentPage);
+            Assert.Contains("CARRARA WHITE\nColors", Shown);
+        }
+
+        [Fact]
+        public void Add_to_and_remove_from_favourites_show_on_the_page_and_stay_in_SQLite_and_share_hands_over_the_link()
+        {
+            Open("MARBLE", "CALACATTA GOLD");
+            Screen.Tap("Add to Favorites");
+            Assert.Contains("Remove from Favorites", Shown);
+            Assert.True(new TableCreation().CheckFavBO("1001"));
+            Screen.Back();
+            Screen.Tap("CALACATTA GOLD");
+            Assert.Contains("Remove from Favorites", Shown);
+            Screen.Tap("Remove from Favorites");
+            Assert.Contains("Add to Favorites", Shown);
+            Assert.False(new TableCreation().CheckFavBO("1001"));
+            Screen.Tap("{f004}");   // the heart in the top bar
+            Assert.True(new TableCreation().CheckFavBO("1001"));
+
+            Screen.Tap("{f1e0}");
+            Assert.Contains(Reported, l => l.StartsWith("share") && l.EndsWith("/products/natural-stone/marble/calacatta-gold"));
+        }
+
+        [Fact]
+        public void Each_information_sheet_shows_its_html_as_text_and_hands_share_and_PDF_links_to_the_host()
+        {
+            Open("MARBLE", "CALACATTA GOLD");
+            Screen.Tap("Product Information");
+            Assert.IsType<InformationSheetPage>(Phone.CurrentPage);
+            Assert.Contains("Product Information\nBright white marble with bold gold veining.\nProduct Information Sheet", Shown);
+            Screen.Tap("ic_share");
+            Assert.Contains(Reported, l => l.StartsWith("share") && l.EndsWith("/products/natural-stone/marble/calacatta-gold"));
+            Screen.Tap("Product Information Sheet");
+            Assert.True(Reports($"open {site}/media/sheets/calacatta-gold.pdf"));
+            Screen.Back();
+
+            Screen.Tap("Recommended Uses");
+            Assert.Contains("Recommended Uses\nRecommended uses: Floor, Wall, Shower", Shown);
+            Assert.DoesNotContain("Product Information Sheet", Shown);
+            Screen.Back();
+            Screen.Tap("Tech Specs");
+            Assert.Contains("Technical Specifications", Shown);
+            Screen.Back();
+            Screen.Tap("More Info");
+            Assert.Contains("More Info\nSeal after installation. See our care guide.", Shown);
+            Screen.Back();
+
+            Reported.Clear();
+            Screen.Tap("{f1c1}");
+            Assert.True(Reports($"open {site}/media/sheets/calacatta-gold.pdf"));
+        }
+
+        [Fact]
+        public void A_product_without_video_sheet_or_more_info_shows_none_of_them()
+        {
+            Open("MARBLE", "CARRARA WHITE");
+            var shown = Shown;
+            Assert.Contains("Product Information\nRecommended Uses\nTech Specs\n", shown);
+            Assert.DoesNotContain("More Info", shown);
+            Assert.DoesNotContain("{f1c1}", shown);
+            Assert.DoesNotContain("{f144}", shown);
+        }
+
+        [Fact]
+        public void A_product_the_catalogue_lacks_shows_the_unavailable_message()
+        {
+            Screen.Tab(1);
+            Phone.CurrentPage.Navigation.PushAsync(new ProductDetailPage("9999"));
+            Phone.Settle();
+            Assert.Contains(Reported, l => l.StartsWith("toast Oops! This product is unavailable on our mobile app."));
+        }
+    }
+}

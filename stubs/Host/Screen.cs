@@ -24,6 +24,7 @@ namespace DorraLio.Host
         /// (or its N-th, with "TEXT #N"; the text of an image is its source, such as ic_share).</summary>
         public static void Tap(string text)
         {
+            Touch();
             int nth = 1, mark = text.LastIndexOf(" #", StringComparison.Ordinal);
             if (mark > 0 && int.TryParse(text.Substring(mark + 2), out var n))
             {
@@ -75,6 +76,7 @@ namespace DorraLio.Host
         /// <summary>Swipes the carousel around the first visible text that holds <paramref name="text"/> to the item showing it.</summary>
         public static void Swipe(string text)
         {
+            Touch();
             var found = Lines(Phone.CurrentPage, 0).FirstOrDefault(l => l.line.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0).element;
             for (Element e = found; e != null; e = e.Parent)
                 if (e.Parent is CarouselView carousel)
@@ -89,6 +91,7 @@ namespace DorraLio.Host
         /// <summary>Types <paramref name="text"/> into the entry or search bar named (x:Name) or showing the placeholder <paramref name="name"/>.</summary>
         public static void Type(string name, string text)
         {
+            Touch();
             var input = FindInput(name);
             if (input is SearchBar bar)
                 bar.Text = text;
@@ -100,6 +103,7 @@ namespace DorraLio.Host
         /// <summary>Presses the keyboard's enter/search key in the entry or search bar named <paramref name="name"/>.</summary>
         public static void Enter(string name)
         {
+            Touch();
             var input = FindInput(name);
             if (input is SearchBar bar)
                 bar.OnSearchButtonPressed();
@@ -111,6 +115,7 @@ namespace DorraLio.Host
         /// <summary>The back key: closes the popup or modal page on top, or goes back in the current tab.</summary>
         public static void Back()
         {
+            Touch();
             var popups = Rg.Plugins.Popup.Services.PopupNavigation.Instance;
             if (popups.PopupStack.Count > 0)
                 popups.PopAsync();
@@ -122,10 +127,14 @@ namespace DorraLio.Host
         /// <summary>Switches to tab <paramref name="index"/> of the tab bar.</summary>
         public static void Tab(int index)
         {
+            Touch();
             var tabs = (TabbedPage)Phone.App.MainPage;
             tabs.CurrentPage = tabs.Children[index];
             Phone.Settle();
         }
+
+        /// <summary>A finger on the screen: what it sets off runs on the phone's main thread.</summary>
+        static void Touch() => System.Threading.SynchronizationContext.SetSynchronizationContext(Phone.Loop);
 
         static View FindInput(string name)
         {

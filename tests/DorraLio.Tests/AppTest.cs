@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using DorraLio.Common;
 using System.Threading.Tasks;
 using DorraLio.Host;
@@ -44,6 +45,15 @@ namespace DorraLio.Tests
 
         /// <summary>Whether SQLite holds the favourite with this id, as the app's hearts check it.</summary>
         protected static bool IsFavourite(string id) => new TableCreation().CheckFavBO(id);
+
+        /// <summary>Opens a page on the current tab as the app's own code pushes it (on the phone's main thread),
+        /// and waits until it has loaded.</summary>
+        protected static void Open(Func<Page> create)
+        {
+            SynchronizationContext.SetSynchronizationContext(Phone.Loop);
+            Phone.CurrentPage.Navigation.PushAsync(create());
+            Phone.Settle();
+        }
 
         public void Dispose()
         {

@@ -147,9 +147,7 @@ namespace DorraLio.Tests
         public void The_pages_nothing_opens_show_the_catalogue_when_created()
         {
             var kitchens = Fetch<List<ProductType>>(Constant.inspiration_by_room_API_Url).First(x => x.displayName == "Kitchens");
-            var navigation = Phone.CurrentPage.Navigation;
-            navigation.PushAsync(new GallerySublistScreen(kitchens));
-            Phone.Settle();
+            Open(() => new GallerySublistScreen(kitchens));
             var sublist = Screen.Show();
             Assert.Contains("KITCHENS", sublist);
             Assert.Contains("/media/gallery/modern-white-kitchen.jpg)", sublist);
@@ -157,22 +155,19 @@ namespace DorraLio.Tests
             Assert.Contains("PURE WHITE QUARTZ", sublist);
 
             var product = Fetch<Product>(Constant.Product_Details_API_Url + "1004");
-            navigation.PushAsync(new PhotoGalleryPage(product.galleryPhotos.ToList(), 1));
-            Phone.Settle();
+            Open(() => new PhotoGalleryPage(product.galleryPhotos.ToList(), 1));
             var photos = Screen.Show();
             Assert.Contains("/media/products/timber-oak-room.jpg)", photos);
             Assert.Contains("Timber Oak installed\n2 / 5\n", photos.Replace("\r", ""));
 
             var kitchen = Fetch<Product>(Constant.Product_Detailsforsublist_API_Url + "3001");
-            navigation.PushAsync(new PhotoGalleryPage(kitchen.variations[0]));
-            Phone.Settle();
+            Open(() => new PhotoGalleryPage(kitchen.variations[0]));
             var colours = Screen.Show();
             Assert.Contains("AVAILABLE COLORS", colours);
             Assert.Contains("/media/products/calacatta-gold-white.jpg)", colours);
             Assert.Contains("1 / " + kitchen.variations[0].variations.Count, colours);
 
-            navigation.PushAsync(new PDFview(product.productInfoSheetURL));
-            Phone.Settle();
+            Open(() => new PDFview(product.productInfoSheetURL));
             var pdf = Screen.Show();
             Assert.Contains("Product Information Sheet\n" + product.productInfoSheetURL + "\n", pdf.Replace("\r", ""));
         }

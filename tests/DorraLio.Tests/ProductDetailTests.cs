@@ -116,8 +116,7 @@ namespace DorraLio.Tests
         public void A_product_the_catalogue_lacks_shows_the_unavailable_message()
         {
             Screen.Tab(1);
-            Phone.CurrentPage.Navigation.PushAsync(new ProductDetailPage("9999"));
-            Phone.Settle();
+            Open(() => new ProductDetailPage("9999"));
             Assert.Contains(Reported, l => l.StartsWith("toast Oops! This product is unavailable on our mobile app."));
         }
     }

@@ -78,8 +78,7 @@ namespace DorraLio.Tests
         [Fact]
         public void A_materials_list_shows_the_photos_of_its_products_and_one_opens_its_gallery_detail()
         {
-            Phone.CurrentPage.Navigation.PushAsync(new ProductListPage("2301", true, "Marble Looks"));   // as favourites and search open it
-            Phone.Settle();
+            Open(() => new ProductListPage("2301", true, "Marble Looks"));   // as favourites and search open it
             var list = Shown;
             Assert.Contains("MARBLE LOOKS", list);
             Assert.Contains("MODERN WHITE KITCHEN", list.ToUpper());

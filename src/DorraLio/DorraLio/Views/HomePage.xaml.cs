@@ -621,16 +621,12 @@ namespace DorraLio.Views
         }
 
         // the list of FeaturedListPage ("view all"): trending now, or the tiles of the selected featured tab
-        internal CollectionView CreateFeaturedListView(string title)
+        internal void LoadFeaturedListView(CollectionView listView, string title)
         {
             bool trending = title == Application.Current.Resources["cta_trending_now"].ToString();
-            var listView = new CollectionView
-            {
-                ItemTemplate = trending ? TrendingItemTemplate : new DataTemplate(new ProductCategoryTemplate { root = this }.LoadDataTemplate),
-                BindingContext = viewModel
-            };
+            listView.ItemTemplate = trending ? TrendingItemTemplate : new DataTemplate(new ProductCategoryTemplate { root = this }.LoadDataTemplate);
+            listView.BindingContext = viewModel;
             listView.SetBinding(ItemsView.ItemsSourceProperty, trending ? "trendingNowList" : "FeaturedProductsList");
-            return listView;
         }
 
         #region Product template

@@ -2,12 +2,14 @@ using System;
 using System.Linq;
 using DorraLio.Common;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 namespace DorraLio.Views
 {
     // "View all" of the home page's featured tiles and trending now: the whole list, under the title given.
     // The list, its item template and the taps are the home page's (they open on the Products or Gallery tab).
-    public class FeaturedListPage : ContentPage
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class FeaturedListPage : ContentPage
     {
         bool isLoaded = false;
 
@@ -15,8 +17,8 @@ namespace DorraLio.Views
         {
             try
             {
+                InitializeComponent();
                 Title = title;
-                BackgroundColor = Color.White;
             }
             catch (Exception ex)
             {
@@ -46,7 +48,7 @@ namespace DorraLio.Views
                     var homePage = Navigation.NavigationStack.OfType<HomePage>().LastOrDefault();
                     if (homePage != null)
                     {
-                        Content = homePage.CreateFeaturedListView(Title);
+                        homePage.LoadFeaturedListView(FeaturedListView, Title);
                         isLoaded = true;
                     }
                 }

@@ -17,13 +17,14 @@ namespace DorraLio.Host
 
         static long lastAnswer;
 
-        static HttpWatch()
-        {
-            DiagnosticListener.AllListeners.Subscribe(new HttpWatch());
-        }
+        static int started;
 
         /// <summary>Starts counting (once).</summary>
-        public static void Start() { }
+        public static void Start()
+        {
+            if (Interlocked.Exchange(ref started, 1) == 0)
+                DiagnosticListener.AllListeners.Subscribe(new HttpWatch());
+        }
 
         public void OnNext(DiagnosticListener listener)
         {

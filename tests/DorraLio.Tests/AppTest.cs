@@ -43,6 +43,13 @@ namespace DorraLio.Tests
 
         protected static TabbedPage Tabs => (TabbedPage)Phone.App.MainPage;
 
+        /// <summary>The page on top is a <typeparamref name="TPage"/>, on tab <paramref name="tab"/>.</summary>
+        protected static void AssertOnTab<TPage>(int tab)
+        {
+            Assert.IsType<TPage>(Phone.CurrentPage);
+            Assert.Same(Tabs.Children[tab], Tabs.CurrentPage);
+        }
+
         /// <summary>Whether SQLite holds the favourite with this id, as the app's hearts check it.</summary>
         protected static bool IsFavourite(string id) => new TableCreation().CheckFavBO(id);
 

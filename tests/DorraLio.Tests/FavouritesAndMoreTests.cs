@@ -33,16 +33,14 @@ namespace DorraLio.Tests
             Assert.Contains("TIMBER OAK", products);
             Assert.DoesNotContain("MODERN WHITE KITCHEN", products);
             Screen.Tap("TIMBER OAK");
-            Assert.IsType<ProductDetailPage>(Phone.CurrentPage);
-            Assert.Same(Tabs.Children[1], Tabs.CurrentPage);
+            AssertOnTab<ProductDetailPage>(1);
 
             Screen.Tab(4);
             Screen.Back();
             Screen.Tap("Favorite Galleries");
             Assert.DoesNotContain("TIMBER OAK", Screen.Show());
             Screen.Tap("MODERN WHITE KITCHEN");
-            Assert.IsType<SubGalleryScreen>(Phone.CurrentPage);
-            Assert.Same(Tabs.Children[2], Tabs.CurrentPage);
+            AssertOnTab<SubGalleryScreen>(2);
         }
 
         [Fact]
@@ -54,12 +52,10 @@ namespace DorraLio.Tests
             Screen.Tab(4);
             Screen.Tap("Favorite Galleries");
             Screen.Tap("TIMBER OAK");
-            Assert.IsType<GalleryDetailsPage>(Phone.CurrentPage);
-            Assert.Same(Tabs.Children[2], Tabs.CurrentPage);
+            AssertOnTab<GalleryDetailsPage>(2);
             Screen.Tab(4);
             Screen.Tap("MODERN WHITE KITCHEN");
-            Assert.IsType<ProductListPage>(Phone.CurrentPage);
-            Assert.Same(Tabs.Children[2], Tabs.CurrentPage);
+            AssertOnTab<ProductListPage>(2);
         }
 
         [Fact]

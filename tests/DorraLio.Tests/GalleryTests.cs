@@ -52,8 +52,7 @@ namespace DorraLio.Tests
             Assert.False(IsFavourite("2101"));
 
             Screen.Tap("VIEW PRODUCT DETAILS");
-            Assert.IsType<ProductDetailPage>(Phone.CurrentPage);
-            Assert.Same(Tabs.Children[1], Tabs.CurrentPage);
+            AssertOnTab<ProductDetailPage>(1);
             Assert.Contains("TIMBER OAK", Screen.Show().ToUpper());
         }
 
@@ -95,8 +94,7 @@ namespace DorraLio.Tests
             Assert.Equal($"share  |  | {site}/gallery/inspiration-by-room/bathrooms/spa-bathroom/", Reported.Last());
 
             Screen.Tap("Product Details");
-            Assert.IsType<ProductDetailPage>(Phone.CurrentPage);
-            Assert.Same(Tabs.Children[1], Tabs.CurrentPage);
+            AssertOnTab<ProductDetailPage>(1);
             Assert.Contains("CARRARA WHITE", Screen.Show().ToUpper());
         }
 

@@ -12,12 +12,6 @@ namespace DorraLio.Tests
 
         public HomeTests(ApiServerFixture server) : base(server) { site = server.BaseUrl; }
 
-        static void AssertOnTab<TPage>(int tab)
-        {
-            Assert.IsType<TPage>(Phone.CurrentPage);
-            Assert.Same(Tabs.Children[tab], Tabs.CurrentPage);
-        }
-
         [Fact]
         public void Home_shows_banners_featured_tiles_new_releases_trending_and_empty_favourite_strips()
         {

@@ -32,10 +32,24 @@ namespace DorraLio.Tests
         }
 
         [Fact]
-        public void Searching_lists_the_matching_showrooms_a_search_without_match_says_so_and_cancel_clears_it()
+        public void Searching_lists_the_showrooms_near_a_place_or_matching_the_text_a_search_without_match_says_so_and_cancel_clears_it()
         {
             Screen.Tab(3);
             Screen.Tap("LIST");
+            Screen.Type("Address, City, or Zip", " alpharetta ");   // a place the geocoder knows, near both Georgia showrooms
+            Screen.Enter("Address, City, or Zip");
+            var near = Screen.Show();
+            Assert.Contains("16.93 mi\nMARIETTA DESIGN CENTER", near);
+            Assert.Contains("21.36 mi\nATLANTA SHOWROOM", near);
+            Assert.True(near.IndexOf("MARIETTA DESIGN CENTER") < near.IndexOf("ATLANTA SHOWROOM"));
+            Assert.DoesNotContain("DALLAS SHOWROOM", near);
+
+            Screen.Type("Address, City, or Zip", "Denver");   // far from every showroom: the nearest one
+            Screen.Enter("Address, City, or Zip");
+            var far = Screen.Show();
+            Assert.Contains("661.49 mi\nDALLAS SHOWROOM", far);
+            Assert.Equal(1, far.Split('\n').Count(line => line.EndsWith(" mi")));
+
             Screen.Type("Address, City, or Zip", "Nowhere");
             Screen.Enter("Address, City, or Zip");
             Assert.Contains("toast Sorry! Your search returned no results.", Reported);

@@ -1,7 +1,8 @@
-// Stand-in for Xamarin.Essentials: Location (real great-circle distance), Geolocation, Geocoding, Permissions and Connectivity.
+// Stand-in for Xamarin.Essentials: Location (real great-circle distance), Geolocation, Geocoding (the places in places.tsv), Permissions and Connectivity.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -70,14 +71,29 @@ namespace Xamarin.Essentials
         }
     }
 
+    /// <summary>The phone's geocoder: it resolves the name of a place in places.tsv, case and surrounding spaces aside;
+    /// other text resolves to nothing (LocationViewModel then falls back to matching the showrooms' own text).</summary>
     public static class Geocoding
     {
-        /// <summary>There is no geocoding service here: no address resolves, so the answer is always an empty list
-        /// (LocationViewModel then falls back to matching the showrooms' city, zip, address and state by text).</summary>
+        static readonly Lazy<Dictionary<string, Location>> Places = new Lazy<Dictionary<string, Location>>(LoadPlaces);
+
         public static Task<IEnumerable<Location>> GetLocationsAsync(string address)
         {
             if (address == null) throw new ArgumentNullException(nameof(address));
-            return Task.FromResult(Enumerable.Empty<Location>());
+            return Task.FromResult(Places.Value.TryGetValue(address.Trim(), out Location place) ? new[] { place } : Enumerable.Empty<Location>());
+        }
+
+        static Dictionary<string, Location> LoadPlaces()
+        {
+            var places = new Dictionary<string, Location>(StringComparer.OrdinalIgnoreCase);
+            using var reader = new StreamReader(typeof(Geocoding).Assembly.GetManifestResourceStream("Xamarin.Essentials.places.tsv"));
+            for (string line; (line = reader.ReadLine()) != null;)
+            {
+                if (line.StartsWith("#") || line.Trim().Length == 0) continue;
+                string[] fields = line.Split('\t');
+                places[fields[0].Trim()] = new Location(double.Parse(fields[1], CultureInfo.InvariantCulture), double.Parse(fields[2], CultureInfo.InvariantCulture));
+            }
+            return places;
         }
     }
 

@@ -3,7 +3,7 @@ using System;
 namespace DorraLio.Common
 {
     /// <summary>
-    /// Logs the exceptions the app catches; never throws.
+    /// Logs the exceptions the app catches.
     /// </summary>
     public static class ExceptionHandling
     {
@@ -13,14 +13,7 @@ namespace DorraLio.Common
         /// <param name="exceptionData">The exception text (ex.ToString()).</param>
         public static void writeExceptionData(string exceptionData)
         {
-            try
-            {
-                Console.Error.WriteLine("[DorraLio] " + DateTime.Now.ToString("HH:mm:ss") + " " + exceptionData);
-            }
-            catch (Exception)
-            {
-                // Logging must never break the caller.
-            }
+            Console.Error.WriteLine("[DorraLio] " + DateTime.Now.ToString("HH:mm:ss") + " " + exceptionData);
         }
     }
 }

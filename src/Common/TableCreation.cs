@@ -13,31 +13,15 @@ namespace DorraLio.Common
     /// </summary>
     public class TableCreation
     {
-        private static readonly object tablesLock = new object();
-        private static SQLiteConnectionWithLock connectionWithTables;
-
         /// <summary>
-        /// Gets the platform's database connection, creating the tables the first time.
+        /// Gets the platform's database connection, with its tables.
         /// </summary>
-        private SQLiteConnectionWithLock GetDatabase()
+        private SQLiteConnection GetDatabase()
         {
-            var sqliteDB = DependencyService.Get<ISQLiteDB>();
-            if (sqliteDB == null)
-                throw new InvalidOperationException("No ISQLiteDB is registered: the local database is unavailable.");
-            var connection = sqliteDB.GetConnection().GetConnection();
-            lock (tablesLock)
-            {
-                if (!ReferenceEquals(connectionWithTables, connection))
-                {
-                    using (connection.Lock())
-                    {
-                        connection.CreateTable<FavoriteBO>();
-                        connection.CreateTable<RecentSearchBO>();
-                    }
-                    connectionWithTables = connection;
-                }
-            }
-            return connection;
+            var db = DependencyService.Get<ISQLiteDB>().GetConnection().GetConnection();
+            db.CreateTable<FavoriteBO>();
+            db.CreateTable<RecentSearchBO>();
+            return db;
         }
 
         /// <summary>
@@ -56,13 +40,7 @@ namespace DorraLio.Common
         {
             try
             {
-                if (string.IsNullOrWhiteSpace(productId))
-                    return false;
-                var db = GetDatabase();
-                using (db.Lock())
-                {
-                    return db.ExecuteScalar<int>("SELECT COUNT(*) FROM FavoriteBO WHERE productId = ? COLLATE NOCASE", TrimId(productId)) > 0;
-                }
+                return GetDatabase().ExecuteScalar<int>("SELECT COUNT(*) FROM FavoriteBO WHERE productId = ?", TrimId(productId)) > 0;
             }
             catch (Exception ex)
             {
@@ -78,18 +56,9 @@ namespace DorraLio.Common
         {
             try
             {
-                if (favoriteBO == null || string.IsNullOrWhiteSpace(favoriteBO.productId))
-                    return;
                 favoriteBO.productId = TrimId(favoriteBO.productId);
-                var db = GetDatabase();
-                using (db.Lock())
-                {
-                    db.RunInTransaction(() =>
-                    {
-                        db.Execute("DELETE FROM FavoriteBO WHERE productId = ? COLLATE NOCASE", favoriteBO.productId);
-                        db.Insert(favoriteBO);
-                    });
-                }
+                DeleteFavItem(favoriteBO.productId);
+                GetDatabase().Insert(favoriteBO);
             }
             catch (Exception ex)
             {
@@ -104,13 +73,7 @@ namespace DorraLio.Common
         {
             try
             {
-                if (string.IsNullOrWhiteSpace(productId))
-                    return;
-                var db = GetDatabase();
-                using (db.Lock())
-                {
-                    db.Execute("DELETE FROM FavoriteBO WHERE productId = ? COLLATE NOCASE", TrimId(productId));
-                }
+                GetDatabase().Execute("DELETE FROM FavoriteBO WHERE productId = ?", productId);
             }
             catch (Exception ex)
             {
@@ -125,13 +88,8 @@ namespace DorraLio.Common
         {
             try
             {
-                if (favoriteBOs == null || favoriteBOs.Count == 0)
-                    return;
                 var db = GetDatabase();
-                using (db.Lock())
-                {
-                    db.RunInTransaction(() => favoriteBOs.ForEach(x => db.Delete<FavoriteBO>(x.ID)));
-                }
+                favoriteBOs.ForEach(x => db.Delete<FavoriteBO>(x.ID));
             }
             catch (Exception ex)
             {
@@ -142,48 +100,18 @@ namespace DorraLio.Common
         /// <summary>
         /// Gets the favourites of a favourites screen, newest first.
         /// </summary>
-        /// <param name="title">The screen title: the "cta_favourite_products" text lists the products,
-        /// the "cta_favourite_galleries" text the galleries, any other title both.</param>
+        /// <param name="title">The screen title: the "cta_favourite_galleries" text lists the galleries, the "cta_favourite_products" text the products.</param>
         public List<FavoriteBO> GetFavoriteBO(string title)
         {
             try
             {
-                bool? galleries = null;
-                if (!string.IsNullOrWhiteSpace(title))
-                {
-                    if (title == ResourceText("cta_favourite_galleries"))
-                        galleries = true;
-                    else if (title == ResourceText("cta_favourite_products"))
-                        galleries = false;
-                }
-                var db = GetDatabase();
-                using (db.Lock())
-                {
-                    var favorites = db.Table<FavoriteBO>();
-                    if (galleries.HasValue)
-                    {
-                        bool isGallery = galleries.Value;
-                        favorites = favorites.Where(x => x.isGallery == isGallery);
-                    }
-                    return favorites.OrderByDescending(x => x.ID).ToList();
-                }
+                bool isGallery = title == Application.Current.Resources["cta_favourite_galleries"].ToString();
+                return GetDatabase().Table<FavoriteBO>().Where(x => x.isGallery == isGallery).OrderByDescending(x => x.ID).ToList();
             }
             catch (Exception ex)
             {
                 ExceptionHandling.writeExceptionData(ex.ToString());
                 return new List<FavoriteBO>();
-            }
-        }
-
-        private static string ResourceText(string key)
-        {
-            try
-            {
-                return Convert.ToString(Application.Current?.Resources?[key]);
-            }
-            catch (Exception)
-            {
-                return null;
             }
         }
 
@@ -194,18 +122,9 @@ namespace DorraLio.Common
         {
             try
             {
-                if (recentSearchBO == null || string.IsNullOrWhiteSpace(recentSearchBO.Search_Keyword))
-                    return;
-                recentSearchBO.Search_Keyword = recentSearchBO.Search_Keyword.Trim();
                 var db = GetDatabase();
-                using (db.Lock())
-                {
-                    db.RunInTransaction(() =>
-                    {
-                        db.Execute("DELETE FROM RecentSearchBO WHERE Search_Key = ? COLLATE NOCASE", recentSearchBO.Search_Keyword);
-                        db.Insert(recentSearchBO);
-                    });
-                }
+                db.Execute("DELETE FROM RecentSearchBO WHERE Search_Key = ? COLLATE NOCASE", recentSearchBO.Search_Keyword);
+                db.Insert(recentSearchBO);
             }
             catch (Exception ex)
             {
@@ -220,11 +139,7 @@ namespace DorraLio.Common
         {
             try
             {
-                var db = GetDatabase();
-                using (db.Lock())
-                {
-                    return db.Table<RecentSearchBO>().OrderByDescending(x => x.ID).ToList();
-                }
+                return GetDatabase().Table<RecentSearchBO>().OrderByDescending(x => x.ID).ToList();
             }
             catch (Exception ex)
             {
@@ -240,11 +155,7 @@ namespace DorraLio.Common
         {
             try
             {
-                var db = GetDatabase();
-                using (db.Lock())
-                {
-                    db.DeleteAll<RecentSearchBO>();
-                }
+                GetDatabase().DeleteAll<RecentSearchBO>();
             }
             catch (Exception ex)
             {

@@ -9,7 +9,8 @@ namespace DorraLio.Host
 {
     public static class Screen
     {
-        /// <summary>The page on top as text: its title, then each visible label, button, entry and image, indented as they nest.</summary>
+        /// <summary>The page on top as text: its title, then each visible label, button, entry and image, indented as they nest
+        /// (a view with a HeightRequest of 0 shows nothing, as on a phone).</summary>
         public static string Show()
         {
             var text = new StringBuilder();
@@ -174,7 +175,7 @@ namespace DorraLio.Host
         {
             foreach (var child in element.LogicalChildren)
             {
-                if (child is VisualElement visual && !visual.IsVisible)
+                if (child is VisualElement visual && (!visual.IsVisible || visual.HeightRequest == 0))
                     continue;
                 var line = Line(child);
                 if (line != null)

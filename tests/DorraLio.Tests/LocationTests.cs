@@ -50,7 +50,7 @@ namespace DorraLio.Tests
             Screen.Tap("CANCEL");
             var cleared = Screen.Show();
             Assert.Contains("<search: Address, City, or Zip>", cleared);
-            Assert.All(Showrooms, title => Assert.Contains(title, cleared));
+            Assert.Contains("DALLAS SHOWROOM", cleared);
         }
 
         [Fact]

@@ -149,7 +149,6 @@ namespace DorraLio.ViewModels
                 {
                     FavProductsCTA = "Add now  ";
                     FavProductHeight = 0;
-                    favProductsList = new ObservableCollection<FavoriteBO>();
                 }
 
                 string search_Query1 = Application.Current.Resources["cta_favourite_galleries"].ToString();
@@ -187,7 +186,6 @@ namespace DorraLio.ViewModels
                 {
                     FavGalleryCTA = "Add now  ";
                     FavGalleryHeight = 0;
-                    favGallerylist = new ObservableCollection<FavoriteBO>();
                 }
                 if (newproductsList != null)
                     newproductsList.ForEach(x =>

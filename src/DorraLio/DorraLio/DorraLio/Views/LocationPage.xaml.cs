@@ -111,7 +111,6 @@ namespace DorraLio.Views
             {
                 scrLocationSearch.Text = string.Empty;
                 DependencyService.Get<IPlatformAPIs>().HideKeyboard();
-                currentContext.SearchYardLocations(string.Empty);
             }
             catch (Exception ex)
             {

@@ -6,6 +6,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 using DorraLio.DependencyInterface;
+using Label = Xamarin.Forms.Label;
 
 namespace DorraLio.Views
 {
@@ -24,14 +25,14 @@ namespace DorraLio.Views
         private ProductListPage productsListPage;
         private StackLayout bgiOSSafeAreaTop;
         private StackLayout CloseBtn;
-        private Xamarin.Forms.Label lbl_Title;
+        private Label lbl_Title;
         private CollectionView ProductsListView;
         private StackLayout Cateogry_Details_Stack;
-        private Xamarin.Forms.Label lbl_Gategory_Title;
+        private Label lbl_Gategory_Title;
         private StackLayout CategoryLableStack;
-        private Xamarin.Forms.Label ShortDescriptionLabel;
-        private Xamarin.Forms.Label FullDescriptionLabel;
-        private Xamarin.Forms.Label readmorelabel;
+        private Label ShortDescriptionLabel;
+        private Label FullDescriptionLabel;
+        private Label readmorelabel;
         private StackLayout FooterSpace;
         private Frame Productfinder;
 
@@ -55,8 +56,8 @@ namespace DorraLio.Views
 
         public string Text
         {
-            get { return (string)FullDescriptionLabel.GetValue(Xamarin.Forms.Label.TextProperty); }
-            set { FullDescriptionLabel.SetValue(Xamarin.Forms.Label.TextProperty, value); }
+            get { return (string)FullDescriptionLabel.GetValue(Label.TextProperty); }
+            set { FullDescriptionLabel.SetValue(Label.TextProperty, value); }
         }
 
         public ProductListPage(string id, bool isGallery, string displayName)
@@ -410,7 +411,7 @@ namespace DorraLio.Views
             var closeTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
             closeTap.Tapped += CloseClick_Tapped;
             CloseBtn.GestureRecognizers.Add(closeTap);
-            CloseBtn.Children.Add(new Xamarin.Forms.Label
+            CloseBtn.Children.Add(new Label
             {
                 Margin = new Thickness(16, 0, 0, 0),
                 FontFamily = (string)Application.Current.Resources["Font-Awesome-5-Pro-Light"],
@@ -423,7 +424,7 @@ namespace DorraLio.Views
             });
             headerGrid.Children.Add(CloseBtn);
 
-            lbl_Title = new Xamarin.Forms.Label
+            lbl_Title = new Label
             {
                 Margin = new Thickness(44, 0, 44, 0),
                 FontFamily = (string)Application.Current.Resources["Arial-Regular"],
@@ -479,7 +480,7 @@ namespace DorraLio.Views
                 Spacing = 0
             };
 
-            lbl_Gategory_Title = new Xamarin.Forms.Label
+            lbl_Gategory_Title = new Label
             {
                 Margin = new Thickness(0, 20, 0, 12),
                 CharacterSpacing = -0.2,
@@ -492,14 +493,14 @@ namespace DorraLio.Views
 
             CategoryLableStack = new StackLayout { Spacing = 0 };
 
-            ShortDescriptionLabel = new Xamarin.Forms.Label
+            ShortDescriptionLabel = new Label
             {
                 FontFamily = (string)Application.Current.Resources["Arial-Regular"],
                 FontSize = 17,
                 LineHeight = 1.2,
                 VerticalOptions = LayoutOptions.FillAndExpand
             };
-            ShortDescriptionLabel.SetBinding(Xamarin.Forms.Label.TextProperty, new Binding("description", converter: (IValueConverter)Application.Current.Resources["SubString"]));
+            ShortDescriptionLabel.SetBinding(Label.TextProperty, new Binding("description", converter: (IValueConverter)Application.Current.Resources["SubString"]));
             VisualStateManager.GetVisualStateGroups(ShortDescriptionLabel).Add(new VisualStateGroup
             {
                 States =
@@ -510,14 +511,14 @@ namespace DorraLio.Views
             });
             CategoryLableStack.Children.Add(ShortDescriptionLabel);
 
-            FullDescriptionLabel = new Xamarin.Forms.Label
+            FullDescriptionLabel = new Label
             {
                 FontFamily = (string)Application.Current.Resources["Arial-Regular"],
                 FontSize = 17,
                 LineHeight = 1.2,
                 VerticalOptions = LayoutOptions.FillAndExpand
             };
-            FullDescriptionLabel.SetBinding(Xamarin.Forms.Label.FormattedTextProperty, new Binding("description", converter: (IValueConverter)Application.Current.Resources["HtmlLabelConverter"]));
+            FullDescriptionLabel.SetBinding(Label.FormattedTextProperty, new Binding("description", converter: (IValueConverter)Application.Current.Resources["HtmlLabelConverter"]));
             VisualStateManager.GetVisualStateGroups(FullDescriptionLabel).Add(new VisualStateGroup
             {
                 States =
@@ -528,7 +529,7 @@ namespace DorraLio.Views
             });
             CategoryLableStack.Children.Add(FullDescriptionLabel);
 
-            readmorelabel = new Xamarin.Forms.Label
+            readmorelabel = new Label
             {
                 Margin = new Thickness(0, 10, 0, 0),
                 FontFamily = (string)Application.Current.Resources["Arial-Bold"],
@@ -544,8 +545,8 @@ namespace DorraLio.Views
             {
                 States =
                 {
-                    new VisualState { Name = "ReadLess", Setters = { new Setter { Property = Xamarin.Forms.Label.TextProperty, Value = "Read more" } } },
-                    new VisualState { Name = "ReadMore", Setters = { new Setter { Property = Xamarin.Forms.Label.TextProperty, Value = "Read less" } } }
+                    new VisualState { Name = "ReadLess", Setters = { new Setter { Property = Label.TextProperty, Value = "Read more" } } },
+                    new VisualState { Name = "ReadMore", Setters = { new Setter { Property = Label.TextProperty, Value = "Read less" } } }
                 }
             });
             CategoryLableStack.Children.Add(readmorelabel);
@@ -600,7 +601,7 @@ namespace DorraLio.Views
                 Source = "ic_filter",
                 WidthRequest = 12
             });
-            productFinderStack.Children.Add(new Xamarin.Forms.Label
+            productFinderStack.Children.Add(new Label
             {
                 FontFamily = (string)Application.Current.Resources["Montserrat-SemiBold"],
                 FontSize = 12,

@@ -15,6 +15,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
 using Xamarin.Forms;
+using Label = Xamarin.Forms.Label;
 
 namespace DorraLio.ViewModels
 {
@@ -485,7 +486,7 @@ namespace DorraLio.ViewModels
                 VerticalOptions = LayoutOptions.Start,
             };
 
-            Xamarin.Forms.Label labelTitle = new Xamarin.Forms.Label()
+            Label labelTitle = new Label()
             {
                 Margin = new Thickness(0, 0, 0, 0),
                 FontFamily = Device.RuntimePlatform == "Android" ? "fonts/Montserrat-SemiBold.ttf#Montserrat-SemiBold" : "Montserrat-SemiBold",
@@ -497,7 +498,7 @@ namespace DorraLio.ViewModels
             };
             stackLabel.Children.Add(labelTitle);
 
-            Xamarin.Forms.Label labelSubTitle = new Xamarin.Forms.Label
+            Label labelSubTitle = new Label
             {
                 Margin = new Thickness(1, 0, 0, 10),
                 FontFamily = Device.RuntimePlatform == "Android" ? "fonts/Montserrat-Regular.ttf#Montserrat-Regular" : "Montserrat-Regular",
@@ -510,7 +511,7 @@ namespace DorraLio.ViewModels
 
             if (!string.IsNullOrWhiteSpace(details[index].description))
             {
-                Xamarin.Forms.Label labelDescription = new Xamarin.Forms.Label
+                Label labelDescription = new Label
                 {
                     Margin = new Thickness(0, 0, 0, 10),
                     FontFamily = Device.RuntimePlatform == "Android" ? "fonts/Arial-Regular.ttf#Arial-Regular" : "ArialMT",
@@ -556,7 +557,7 @@ namespace DorraLio.ViewModels
                 VerticalOptions = LayoutOptions.Center,
             };
 
-            Xamarin.Forms.Label labelViewProductTxt = new Xamarin.Forms.Label
+            Label labelViewProductTxt = new Label
             {
                 Margin = new Thickness(0, 1, 0, 0),
                 FontFamily = Device.RuntimePlatform == "Android" ? "fonts/Montserrat-SemiBold.ttf#Montserrat-SemiBold" : "Montserrat-SemiBold",
@@ -632,7 +633,7 @@ namespace DorraLio.ViewModels
                 },
             };
 
-            Xamarin.Forms.Label viewProductlabel = new Xamarin.Forms.Label
+            Label viewProductlabel = new Label
             {
                 Margin = new Thickness(0, 1, 0, 0),
                 FontFamily = Device.RuntimePlatform == "Android" ? "fonts/Montserrat-SemiBold.ttf#Montserrat-SemiBold" : "Montserrat-SemiBold",
@@ -688,7 +689,7 @@ namespace DorraLio.ViewModels
                 },
             };
 
-            Xamarin.Forms.Label viewProductlabelremove = new Xamarin.Forms.Label
+            Label viewProductlabelremove = new Label
             {
                 Margin = new Thickness(0, 1, 0, 0),
                 FontFamily = Device.RuntimePlatform == "Android" ? "fonts/Montserrat-SemiBold.ttf#Montserrat-SemiBold" : "Montserrat-SemiBold",
@@ -745,7 +746,7 @@ namespace DorraLio.ViewModels
 
             };
 
-            Xamarin.Forms.Label label = new Xamarin.Forms.Label
+            Label label = new Label
             {
                 Margin = new Thickness(20, 10, 0, 0),
                 FontFamily = Device.RuntimePlatform == "Android" ? "fonts/Montserrat-SemiBold.ttf#Montserrat-SemiBold" : "Montserrat-SemiBold",
@@ -826,7 +827,7 @@ namespace DorraLio.ViewModels
                 };
 
             Frame frame = createCard(index, j);
-            Xamarin.Forms.Label label = createProductLabel(index, j);
+            Label label = createProductLabel(index, j);
             gridProducts.Children.Add(frame, 0, 0);
             gridProducts.Children.Add(label, 0, 1);
             return gridProducts;
@@ -871,9 +872,9 @@ namespace DorraLio.ViewModels
             return Img;
         }
 
-        public Xamarin.Forms.Label createProductLabel(int index, int j)
+        public Label createProductLabel(int index, int j)
         {
-            Xamarin.Forms.Label productLabel = new Xamarin.Forms.Label()
+            Label productLabel = new Label()
             {
                 FontSize = 14,
                 HorizontalTextAlignment = TextAlignment.Center,

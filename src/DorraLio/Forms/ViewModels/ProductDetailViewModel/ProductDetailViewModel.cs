@@ -25,6 +25,7 @@ using Newtonsoft.Json;
 using PCLStorage;
 using System.Text.RegularExpressions;
 using Image = Xamarin.Forms.Image;
+using Label = Xamarin.Forms.Label;
 
 namespace DorraLio.ViewModels
 {
@@ -2093,9 +2094,9 @@ namespace DorraLio.ViewModels
                throw;
             }
         }
-        public Xamarin.Forms.Label CreateInnerLabel(int index, int type)
+        public Label CreateInnerLabel(int index, int type)
         {
-            var label = new Xamarin.Forms.Label()
+            var label = new Label()
             {
                 Margin = 2,
                 FontSize = 12,
@@ -2156,9 +2157,9 @@ namespace DorraLio.ViewModels
             }
          }
 
-        public Xamarin.Forms.Label createProductLabel(int index, int type)
+        public Label createProductLabel(int index, int type)
         {
-            var itemLabel = new Xamarin.Forms.Label()
+            var itemLabel = new Label()
             {
                 FontSize = 14,
                 HorizontalTextAlignment = TextAlignment.Center,

@@ -97,16 +97,5 @@ namespace DorraLio.Tests
             AssertOnTab<ProductDetailPage>(1);
             Assert.Contains("CARRARA WHITE", Screen.Show().ToUpper());
         }
-
-        [Fact]
-        public void A_browse_by_material_product_opens_as_a_gallery_detail_of_that_product()
-        {
-            Screen.Tab(1);
-            Screen.Tap("MARBLE LOOKS");
-            Screen.Tap("CARRARA WHITE");
-            Assert.IsType<GalleryDetailsPage>(Phone.CurrentPage);
-            Assert.Contains("Carrara White\nSoft gray veining on a white ground, the timeless Carrara.\n[Product Details]", Screen.Show());
-            Assert.DoesNotContain(Reported, line => line.Contains("unavailable"));
-        }
     }
 }

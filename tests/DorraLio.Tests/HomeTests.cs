@@ -40,6 +40,9 @@ namespace DorraLio.Tests
             Screen.Tap("KITCHENS");
             Assert.IsType<SubGalleryScreen>(Phone.CurrentPage);
             Assert.Contains("KITCHENS\n{f00d}\nModern White Kitchen", Shown);
+            Screen.Back();
+            Screen.Tap("VIEW ALL");
+            Assert.Equal("President's Awards", Phone.CurrentPage.Title);
         }
 
         [Fact]
@@ -70,6 +73,9 @@ namespace DorraLio.Tests
             Screen.Tap("{f004}");
             Screen.Tab(0);
             Assert.Contains("Favorite Products\nTIMBER OAK\n", Shown);
+            Screen.Tap("TIMBER OAK #2");
+            AssertOnTab<ProductDetailPage>(1);
+            Screen.Tab(0);
             Screen.Tap("{f004} #2");
             Assert.Contains("Favorite Products\n[Add now  ]", Shown);
         }
@@ -142,29 +148,6 @@ namespace DorraLio.Tests
             Screen.Tap("WALK-IN SHOWER #2");
             AssertOnTab<GalleryDetailsPage>(2);
             Assert.Contains("Walk-in Shower", Shown);
-        }
-
-        [Fact]
-        public void A_favourite_product_on_Home_opens_on_the_Products_tab_and_its_heart_removes_it()
-        {
-            Screen.Tap("{f004} #5");
-            Screen.Tap("BASALT STONE #3");
-            AssertOnTab<ProductDetailPage>(1);
-
-            Screen.Tab(0);
-            Screen.Tap("{f004} #9");
-            Assert.Contains("Favorite Products\n[Add now  ]", Shown);
-        }
-
-        [Fact]
-        public void View_all_of_the_rooms_tab_lists_its_galleries_which_open_their_sub_gallery()
-        {
-            Screen.Tap("ROOMS");
-            Screen.Tap("VIEW ALL");
-            Assert.IsType<FeaturedListPage>(Phone.CurrentPage);
-            Assert.Contains("KITCHENS\nBATHROOMS\nSHOWERS", Shown);
-            Screen.Tap("BATHROOMS");
-            Assert.IsType<SubGalleryScreen>(Phone.CurrentPage);
         }
     }
 }

@@ -40,6 +40,7 @@ namespace DorraLio.Tests
             Assert.True(IsFavourite("1001"));
             Screen.Tap("CALACATTA GOLD");
             Assert.IsType<GalleryDetailsPage>(Phone.CurrentPage);
+            Assert.Contains("Calacatta Gold\nBright white marble with bold", Shown);
         }
 
         [Fact]

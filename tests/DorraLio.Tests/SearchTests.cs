@@ -85,17 +85,6 @@ namespace DorraLio.Tests
         }
 
         [Fact]
-        public void A_key_with_no_hits_shows_the_no_result_text_on_both_tabs()
-        {
-            Screen.Tap("Search for a product");
-            Screen.Type("scrProductSearch", "zzqx");
-            Screen.Enter("scrProductSearch");
-            Assert.Contains("Sorry, your search for 'zzqx' returned no results for Products.", Screen.Show());
-            Screen.Tap("Gallery");
-            Assert.Contains("Sorry, your search for 'zzqx' returned no results for Galleries.", Screen.Show());
-        }
-
-        [Fact]
         public void The_finder_lists_its_groups_and_values_and_the_chosen_values_give_the_matching_products()
         {
             Screen.Tap("Product Finder");

@@ -1,7 +1,4 @@
-// Stand-in for Microsoft.AppCenter (.Crashes, .Analytics): only Crashes.TrackError is called; it writes to the console error stream.
-using System;
-using System.Collections.Generic;
-
+// Stand-in for Microsoft.AppCenter (.Crashes, .Analytics): the app only imports the namespaces (no member is called), so each holds a placeholder.
 namespace Microsoft.AppCenter
 {
     internal static class Placeholder { }
@@ -14,13 +11,5 @@ namespace Microsoft.AppCenter.Analytics
 
 namespace Microsoft.AppCenter.Crashes
 {
-    public static class Crashes
-    {
-        public static void TrackError(Exception exception, IDictionary<string, string> properties = null)
-        {
-            Console.Error.WriteLine("error tracked: " + exception);
-            if (properties != null)
-                foreach (var p in properties) Console.Error.WriteLine("  " + p.Key + " = " + p.Value);
-        }
-    }
+    internal static class Placeholder { }
 }

@@ -1,10 +1,7 @@
-// Stand-in for Xamarin.Forms: Application (Current, MainPage, Resources, Properties, life cycle, modal stack) and ResourceDictionary.
+// Stand-in for Xamarin.Forms: Application (Current, MainPage, Resources, start, modal stack) and ResourceDictionary.
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Linq;
-using System.Threading.Tasks;
 
 namespace Xamarin.Forms
 {
@@ -33,7 +30,6 @@ namespace Xamarin.Forms
             set
             {
                 if (_mainPage == value) return;
-                OnPropertyChanging(nameof(MainPage));
                 var old = _mainPage;
                 if (old != null)
                 {
@@ -54,13 +50,6 @@ namespace Xamarin.Forms
         public bool IsResourcesCreated => _resources != null;
         public ResourceDictionary Resources { get => _resources ??= new ResourceDictionary(); set => _resources = value; }
 
-        public IDictionary<string, object> Properties { get; } = new Dictionary<string, object>();
-        public Task SavePropertiesAsync() => Task.CompletedTask;
-
-        protected virtual void OnStart() { }
-        protected virtual void OnSleep() { }
-        protected virtual void OnResume() { }
-
         /// <summary>What the Android activity does with the app: makes it current and starts it.</summary>
         public static void LoadApplication(Application application)
         {
@@ -68,16 +57,12 @@ namespace Xamarin.Forms
             application.SendStart();
         }
 
-        /// <summary>The host calls these as the phone starts, leaves and comes back to the app.</summary>
+        /// <summary>The phone starts the app: from then on the page on screen appears.</summary>
         public void SendStart()
         {
             IsStarted = true;
-            OnStart();
             TopPage?.SendAppearing();
         }
-
-        public void SendSleep() { OnSleep(); TopPage?.SendDisappearing(); }
-        public void SendResume() { OnResume(); TopPage?.SendAppearing(); }
 
         /// <summary>The page on screen: the top modal page, else the main page.</summary>
         public Page TopPage => ModalPages.LastOrDefault() ?? _mainPage;
@@ -129,43 +114,14 @@ namespace Xamarin.Forms
         }
     }
 
-    public class ResourceDictionary : IDictionary<string, object>
+    public class ResourceDictionary
     {
         readonly Dictionary<string, object> _inner = new Dictionary<string, object>();
-        ObservableCollection<ResourceDictionary> _merged;
 
-        public ICollection<ResourceDictionary> MergedDictionaries => _merged ??= new ObservableCollection<ResourceDictionary>();
+        public object this[string key] => TryGetValue(key, out var v) ? v : throw new KeyNotFoundException($"The resource '{key}' is not present in the dictionary.");
 
-        public object this[string key]
-        {
-            get => TryGetValue(key, out var v) ? v : throw new KeyNotFoundException($"The resource '{key}' is not present in the dictionary.");
-            set => _inner[key] = value;
-        }
+        public bool TryGetValue(string key, out object value) => _inner.TryGetValue(key, out value);
 
-        public bool TryGetValue(string key, out object value)
-        {
-            if (_inner.TryGetValue(key, out value)) return true;
-            if (_merged != null)
-                for (int i = _merged.Count - 1; i >= 0; i--)
-                    if (_merged[i].TryGetValue(key, out value)) return true;
-            value = null;
-            return false;
-        }
-
-        public bool ContainsKey(string key) => TryGetValue(key, out _);
         public void Add(string key, object value) => _inner.Add(key, value);
-        public bool Remove(string key) => _inner.Remove(key);
-        public void Clear() => _inner.Clear();
-        public int Count => _inner.Count;
-        public ICollection<string> Keys => _inner.Keys;
-        public ICollection<object> Values => _inner.Values;
-        public bool IsReadOnly => false;
-
-        void ICollection<KeyValuePair<string, object>>.Add(KeyValuePair<string, object> item) => Add(item.Key, item.Value);
-        bool ICollection<KeyValuePair<string, object>>.Contains(KeyValuePair<string, object> item) => ((ICollection<KeyValuePair<string, object>>)_inner).Contains(item);
-        void ICollection<KeyValuePair<string, object>>.CopyTo(KeyValuePair<string, object>[] array, int index) => ((ICollection<KeyValuePair<string, object>>)_inner).CopyTo(array, index);
-        bool ICollection<KeyValuePair<string, object>>.Remove(KeyValuePair<string, object> item) => ((ICollection<KeyValuePair<string, object>>)_inner).Remove(item);
-        public IEnumerator<KeyValuePair<string, object>> GetEnumerator() => _inner.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 }

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 using Xamarin.Forms.Internals;
 
@@ -14,66 +13,40 @@ namespace Xamarin.Forms
     public sealed class BindableProperty
     {
         public delegate void BindingPropertyChangedDelegate(BindableObject bindable, object oldValue, object newValue);
-        public delegate void BindingPropertyChangingDelegate(BindableObject bindable, object oldValue, object newValue);
         public delegate bool ValidateValueDelegate(BindableObject bindable, object value);
-        public delegate object CoerceValueDelegate(BindableObject bindable, object value);
         public delegate object CreateDefaultValueDelegate(BindableObject bindable);
 
-        public static readonly object UnsetValue = new object();
-
-        BindableProperty(string name, Type returnType, Type declaringType, object defaultValue, BindingMode mode,
-            ValidateValueDelegate validate, BindingPropertyChangedDelegate changed, BindingPropertyChangingDelegate changing,
-            CoerceValueDelegate coerce, CreateDefaultValueDelegate creator, bool attached)
+        BindableProperty(string name, Type returnType, object defaultValue, BindingMode mode,
+            ValidateValueDelegate validate, BindingPropertyChangedDelegate changed, CreateDefaultValueDelegate creator)
         {
             PropertyName = name ?? throw new ArgumentNullException(nameof(name));
             ReturnType = returnType ?? throw new ArgumentNullException(nameof(returnType));
-            DeclaringType = declaringType;
             if (defaultValue == null && returnType.IsValueType && Nullable.GetUnderlyingType(returnType) == null)
                 defaultValue = Activator.CreateInstance(returnType);
             else if (defaultValue != null && !returnType.IsInstanceOfType(defaultValue))
                 defaultValue = TypeConversion.ConvertTo(defaultValue, returnType);
             DefaultValue = defaultValue;
             DefaultBindingMode = mode == BindingMode.Default ? BindingMode.OneWay : mode;
-            ValidateValue = validate; PropertyChanged = changed; PropertyChanging = changing; CoerceValue = coerce;
-            DefaultValueCreator = creator; IsAttached = attached;
+            ValidateValue = validate; PropertyChanged = changed; DefaultValueCreator = creator;
         }
 
         public string PropertyName { get; }
         public Type ReturnType { get; }
-        public Type DeclaringType { get; }
         public object DefaultValue { get; }
         public BindingMode DefaultBindingMode { get; }
-        public bool IsAttached { get; }
         internal ValidateValueDelegate ValidateValue { get; }
         internal BindingPropertyChangedDelegate PropertyChanged { get; }
-        internal BindingPropertyChangingDelegate PropertyChanging { get; }
-        internal CoerceValueDelegate CoerceValue { get; }
         internal CreateDefaultValueDelegate DefaultValueCreator { get; }
 
         public static BindableProperty Create(string propertyName, Type returnType, Type declaringType, object defaultValue = null,
             BindingMode defaultBindingMode = BindingMode.OneWay, ValidateValueDelegate validateValue = null,
-            BindingPropertyChangedDelegate propertyChanged = null, BindingPropertyChangingDelegate propertyChanging = null,
-            CoerceValueDelegate coerceValue = null, CreateDefaultValueDelegate defaultValueCreator = null)
-            => new BindableProperty(propertyName, returnType, declaringType, defaultValue, defaultBindingMode, validateValue,
-                propertyChanged, propertyChanging, coerceValue, defaultValueCreator, false);
+            BindingPropertyChangedDelegate propertyChanged = null, CreateDefaultValueDelegate defaultValueCreator = null)
+            => new BindableProperty(propertyName, returnType, defaultValue, defaultBindingMode, validateValue, propertyChanged, defaultValueCreator);
 
         public static BindableProperty CreateAttached(string propertyName, Type returnType, Type declaringType, object defaultValue = null,
             BindingMode defaultBindingMode = BindingMode.OneWay, ValidateValueDelegate validateValue = null,
-            BindingPropertyChangedDelegate propertyChanged = null, BindingPropertyChangingDelegate propertyChanging = null,
-            CoerceValueDelegate coerceValue = null, CreateDefaultValueDelegate defaultValueCreator = null)
-            => new BindableProperty(propertyName, returnType, declaringType, defaultValue, defaultBindingMode, validateValue,
-                propertyChanged, propertyChanging, coerceValue, defaultValueCreator, true);
-
-        /// <summary>The public static field "{name}Property" of the type or its bases (for the XAML loader), or null.</summary>
-        public static BindableProperty Lookup(Type type, string name)
-        {
-            for (var t = type; t != null; t = t.BaseType)
-            {
-                var f = t.GetField(name + "Property", BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly);
-                if (f != null && f.FieldType == typeof(BindableProperty)) return (BindableProperty)f.GetValue(null);
-            }
-            return null;
-        }
+            BindingPropertyChangedDelegate propertyChanged = null, CreateDefaultValueDelegate defaultValueCreator = null)
+            => Create(propertyName, returnType, declaringType, defaultValue, defaultBindingMode, validateValue, propertyChanged, defaultValueCreator);
 
         public override string ToString() => PropertyName;
     }
@@ -90,8 +63,6 @@ namespace Xamarin.Forms
         bool _contextSetLocally;
 
         public event PropertyChangedEventHandler PropertyChanged;
-        public event PropertyChangingEventHandler PropertyChanging;
-        public event EventHandler BindingContextChanged;
 
         public object BindingContext
         {
@@ -108,7 +79,6 @@ namespace Xamarin.Forms
         void ChangeContext(object value)
         {
             if (ReferenceEquals(_context, value)) return;
-            OnPropertyChanging(nameof(BindingContext));
             _context = value;
             foreach (var slot in _slots.Values.ToList())
                 slot.Binding?.Apply();
@@ -116,13 +86,10 @@ namespace Xamarin.Forms
             OnPropertyChanged(nameof(BindingContext));
         }
 
-        protected virtual void OnBindingContextChanged() => BindingContextChanged?.Invoke(this, EventArgs.Empty);
+        protected virtual void OnBindingContextChanged() { }
 
         protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
             => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-
-        protected virtual void OnPropertyChanging([CallerMemberName] string propertyName = null)
-            => PropertyChanging?.Invoke(this, new PropertyChangingEventArgs(propertyName));
 
         Slot GetSlot(BindableProperty p, bool create)
         {
@@ -162,7 +129,6 @@ namespace Xamarin.Forms
                 if ((flags & SetFlags.FromBinding) != 0) return;
                 throw new ArgumentException($"Value is an invalid value for {property.PropertyName}", nameof(value));
             }
-            if (property.CoerceValue != null) value = property.CoerceValue(this, value);
 
             var slot = GetSlot(property, true);
             var binding = slot.Binding;
@@ -177,8 +143,6 @@ namespace Xamarin.Forms
             bool same = Equals(old, value);   // as Xamarin.Forms: a value equal to the default raises no change
             if (!same)
             {
-                property.PropertyChanging?.Invoke(this, old, value);
-                OnPropertyChanging(property.PropertyName);
                 slot.Value = value; slot.IsSet = true;
             }
             else if (!slot.IsSet) { slot.Value = value; slot.IsSet = true; }
@@ -193,8 +157,6 @@ namespace Xamarin.Forms
             var slot = GetSlot(property, false);
             if (slot == null || !slot.IsSet) return;
             object old = slot.Value, now = property.DefaultValue;
-            property.PropertyChanging?.Invoke(this, old, now);
-            OnPropertyChanging(property.PropertyName);
             slot.IsSet = false; slot.Value = null;
             if (Equals(old, now)) return;
             property.PropertyChanged?.Invoke(this, old, now);
@@ -228,9 +190,6 @@ namespace Xamarin.Forms
             b?.Apply();
             return b != null;
         }
-
-        /// <summary>The binding set on a property, or null (for the host and tests).</summary>
-        public BindingBase GetBinding(BindableProperty property) => GetSlot(property, false)?.Binding?.Binding;
     }
 
     public static class BindableObjectExtensions

@@ -21,14 +21,10 @@ namespace Xamarin.Forms
     {
         public BindingMode Mode { get; set; }
         public string StringFormat { get; set; }
-        public object FallbackValue { get; set; }
-        public object TargetNullValue { get; set; }
     }
 
     public sealed class Binding : BindingBase
     {
-        public const string SelfPath = ".";
-
         public Binding() { }
         public Binding(string path, BindingMode mode = BindingMode.Default, IValueConverter converter = null,
             object converterParameter = null, string stringFormat = null, object source = null)
@@ -159,7 +155,7 @@ namespace Xamarin.Forms
                 if (mode == BindingMode.OneWayToSource) { PushToSource(_target.GetValue(_property)); return; }
                 if (mode == BindingMode.OneTime && _appliedOnce && found) return;
                 if (found) _appliedOnce = true;
-                object value = found ? ToTarget(current) : Binding.FallbackValue ?? _property.DefaultValue;
+                object value = found ? ToTarget(current) : _property.DefaultValue;
                 _target.SetValueCore(_property, value, BindableObject.SetFlags.FromBinding);
             }
             finally { _applying = false; }
@@ -169,8 +165,6 @@ namespace Xamarin.Forms
         {
             if (Binding.Converter != null)
                 value = Binding.Converter.Convert(value, _property.ReturnType, Binding.ConverterParameter, CultureInfo.CurrentUICulture);
-            if (value == BindableProperty.UnsetValue) return Binding.FallbackValue ?? _property.DefaultValue;
-            if (value == null && Binding.TargetNullValue != null) return Binding.TargetNullValue;
             if (Binding.StringFormat != null && value != null) value = string.Format(CultureInfo.CurrentUICulture, Binding.StringFormat, value);
             return value;
         }

@@ -10,17 +10,13 @@ namespace Xamarin.Forms
     [AttributeUsage(AttributeTargets.All)]
     public sealed class TypeConverterAttribute : Attribute
     {
-        public TypeConverterAttribute(Type type) { ConverterType = type; ConverterTypeName = type.AssemblyQualifiedName; }
+        public TypeConverterAttribute(Type type) { ConverterType = type; }
         public Type ConverterType { get; }
-        public string ConverterTypeName { get; }
     }
 
     public abstract class TypeConverter
     {
-        public virtual bool CanConvertFrom(Type sourceType) => sourceType == typeof(string);
-        public virtual object ConvertFrom(object o) => ConvertFromInvariantString(o?.ToString());
-        public virtual object ConvertFromInvariantString(string value) => throw new NotImplementedException();
-        public virtual string ConvertToInvariantString(object value) => Convert.ToString(value, CultureInfo.InvariantCulture);
+        public abstract object ConvertFromInvariantString(string value);
 
         internal static double D(string s) => double.Parse(s.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture);
         internal static double[] Ds(string s) => s.Split(',').Select(D).ToArray();
@@ -110,13 +106,6 @@ namespace Xamarin.Forms
             return Enum.Parse(typeof(TextAlignment), v.Replace("TextAlignment.", ""), true);
         }
     }
-
-    /// <summary>"iOS, Android" → a list of strings (On.Platform).</summary>
-    public class ListStringTypeConverter : TypeConverter
-    {
-        public override object ConvertFromInvariantString(string value)
-            => (value ?? "").Split(',').Select(s => s.Trim()).Where(s => s.Length > 0).ToList();
-    }
 }
 
 namespace Xamarin.Forms.Internals
@@ -129,9 +118,6 @@ namespace Xamarin.Forms.Internals
         public static object ConvertTo(object value, Type targetType)
             => TryConvert(value, targetType, out var result) ? result
                : throw new InvalidCastException($"Cannot convert {value?.GetType().Name ?? "null"} \"{value}\" to {targetType}");
-
-        public static object ConvertTo(object value, Type targetType, TypeConverter converter)
-            => converter != null && value is string s ? converter.ConvertFromInvariantString(s) : ConvertTo(value, targetType);
 
         public static bool TryConvert(object value, Type targetType, out object result)
         {

@@ -19,7 +19,6 @@ namespace Xamarin.Forms
     public abstract class Element : BindableObject
     {
         readonly List<Element> _logicalChildren = new List<Element>();
-        Dictionary<BindableProperty, string> _dynamicResources;
         Element _parent;
 
         public Element Parent
@@ -28,23 +27,16 @@ namespace Xamarin.Forms
             set
             {
                 if (_parent == value) return;
-                OnPropertyChanging(nameof(Parent));
                 _parent = value;
                 if (value != null) SetInheritedBindingContext(this, value.BindingContext);
-                ApplyDynamicResources();
                 OnParentSet();
                 OnPropertyChanged(nameof(Parent));
             }
         }
 
         public string StyleId { get; set; }
-        public string AutomationId { get; set; }
-        public string ClassId { get; set; }
 
         public IReadOnlyList<Element> LogicalChildren => _logicalChildren;
-
-        public event EventHandler<ElementEventArgs> ChildAdded;
-        public event EventHandler<ElementEventArgs> ChildRemoved;
 
         protected internal void AddLogicalChild(Element child) => InsertLogicalChild(_logicalChildren.Count, child);
 
@@ -54,18 +46,14 @@ namespace Xamarin.Forms
             child.Parent?.RemoveLogicalChild(child);
             _logicalChildren.Insert(Math.Min(Math.Max(index, 0), _logicalChildren.Count), child);
             child.Parent = this;
-            OnChildAdded(child);
         }
 
         protected internal void RemoveLogicalChild(Element child)
         {
             if (child == null || !_logicalChildren.Remove(child)) return;
             if (child.Parent == this) child.Parent = null;
-            OnChildRemoved(child);
         }
 
-        protected virtual void OnChildAdded(Element child) => ChildAdded?.Invoke(this, new ElementEventArgs(child));
-        protected virtual void OnChildRemoved(Element child) => ChildRemoved?.Invoke(this, new ElementEventArgs(child));
         protected virtual void OnParentSet() { }
 
         protected override void OnBindingContextChanged()
@@ -84,52 +72,13 @@ namespace Xamarin.Forms
             }
             return null;
         }
-
-        /// <summary>Resource lookup for StaticResource/DynamicResource: the Resources of this element and its ancestors,
-        /// then Application.Current.Resources.</summary>
-        public static bool TryGetResource(Element start, string key, out object value)
-        {
-            for (var e = start; e != null; e = e.Parent)
-                if (e is IResourcesProvider rp && rp.IsResourcesCreated && rp.Resources.TryGetValue(key, out value)) return true;
-            var app = Application.Current;
-            if (app != null && app.IsResourcesCreated && app.Resources.TryGetValue(key, out value)) return true;
-            value = null;
-            return false;
-        }
-
-        public void SetDynamicResource(BindableProperty property, string key)
-        {
-            (_dynamicResources ??= new Dictionary<BindableProperty, string>())[property] = key;
-            if (TryGetResource(this, key, out var value)) SetValueCore(property, value, SetFlags.KeepBinding);
-        }
-
-        public void RemoveDynamicResource(BindableProperty property) => _dynamicResources?.Remove(property);
-
-        void ApplyDynamicResources()
-        {
-            if (_dynamicResources != null)
-                foreach (var kv in _dynamicResources.ToList())
-                    if (TryGetResource(this, kv.Value, out var value)) SetValueCore(kv.Key, value, SetFlags.KeepBinding);
-            foreach (var child in _logicalChildren.ToList()) child.ApplyDynamicResources();
-        }
-    }
-
-    public class ElementEventArgs : EventArgs
-    {
-        public ElementEventArgs(Element element) { Element = element; }
-        public Element Element { get; }
     }
 
     public abstract class NavigableElement : Element
     {
-        public static readonly BindableProperty StyleProperty = BindableProperty.Create(nameof(Style), typeof(Style), typeof(NavigableElement),
-            propertyChanged: (b, o, n) => { ((Style)o)?.Unapply(b); ((Style)n)?.Apply(b); });
-
         INavigation _navigation;
 
         public INavigation Navigation => _navigation ??= new NavigationProxy(this);
-
-        public Style Style { get => (Style)GetValue(StyleProperty); set => SetValue(StyleProperty, value); }
     }
 
     public class VisualElement : NavigableElement, IResourcesProvider
@@ -190,12 +139,6 @@ namespace Xamarin.Forms
         public double Y { get; private set; }
         public double Width { get; private set; } = -1;
         public double Height { get; private set; } = -1;
-        public Rectangle Bounds => new Rectangle(X, Y, Width, Height);
-        public bool IsFocused { get; private set; }
-
-        public event EventHandler SizeChanged;
-        public event EventHandler<FocusEventArgs> Focused;
-        public event EventHandler<FocusEventArgs> Unfocused;
 
         public void Layout(Rectangle bounds)
         {
@@ -204,7 +147,6 @@ namespace Xamarin.Forms
             if (resized)
             {
                 OnSizeAllocated(Width, Height);
-                SizeChanged?.Invoke(this, EventArgs.Empty);
                 OnPropertyChanged(nameof(Width)); OnPropertyChanged(nameof(Height));
             }
             LayoutChildren(X, Y, Width, Height);
@@ -215,27 +157,8 @@ namespace Xamarin.Forms
         /// <summary>Gives the children their bounds after this element got its own (pages pass their size on).</summary>
         protected virtual void LayoutChildren(double x, double y, double width, double height) { }
 
-        public bool Focus()
-        {
-            if (IsFocused) return true;
-            IsFocused = true;
-            Focused?.Invoke(this, new FocusEventArgs(this, true));
-            return true;
-        }
-
-        public void Unfocus()
-        {
-            if (!IsFocused) return;
-            IsFocused = false;
-            Unfocused?.Invoke(this, new FocusEventArgs(this, false));
-        }
-    }
-
-    public class FocusEventArgs : EventArgs
-    {
-        public FocusEventArgs(VisualElement visualElement, bool isFocused) { VisualElement = visualElement; IsFocused = isFocused; }
-        public VisualElement VisualElement { get; }
-        public bool IsFocused { get; }
+        /// <summary>No keyboard or focus ring here: the element takes the focus at once.</summary>
+        public bool Focus() => true;
     }
 
     public class View : VisualElement
@@ -287,8 +210,8 @@ namespace Xamarin.Forms
             _children.CollectionChanged += (s, e) =>
             {
                 if (e.Action == NotifyCollectionChangedAction.Reset)
-                    foreach (var c in LogicalChildren.ToList()) { RemoveLogicalChild(c); OnRemoved((T)c); }
-                foreach (T c in e.OldItems ?? new T[0]) { RemoveLogicalChild(c); OnRemoved(c); }
+                    foreach (var c in LogicalChildren.ToList()) RemoveLogicalChild(c);
+                foreach (T c in e.OldItems ?? new T[0]) RemoveLogicalChild(c);
                 int i = e.NewStartingIndex;
                 foreach (T c in e.NewItems ?? new T[0]) { InsertLogicalChild(i < 0 ? LogicalChildren.Count : i++, c); OnAdded(c); }
             };
@@ -297,6 +220,5 @@ namespace Xamarin.Forms
         public IList<T> Children => _children;
 
         protected virtual void OnAdded(T view) { }
-        protected virtual void OnRemoved(T view) { }
     }
 }

@@ -8,7 +8,6 @@ namespace Xamarin.Forms.Internals
     {
         object FindByName(string name);
         void RegisterName(string name, object scopedElement);
-        void UnregisterName(string name);
     }
 
     /// <summary>The names of one XAML document (a page, or one copy of a template); the loader registers each x:Name.</summary>
@@ -28,8 +27,6 @@ namespace Xamarin.Forms.Internals
             if (_names.ContainsKey(name)) throw new ArgumentException($"An element with the name \"{name}\" already exists in this NameScope");
             _names[name] = scopedElement;
         }
-
-        public void UnregisterName(string name) => _names.Remove(name);
     }
 
     public static class EnumerableExtensions

@@ -10,18 +10,12 @@ namespace Xamarin.Forms
     {
         IReadOnlyList<Page> NavigationStack { get; }
         IReadOnlyList<Page> ModalStack { get; }
-        void InsertPageBefore(Page page, Page before);
-        void RemovePage(Page page);
         Task PushAsync(Page page);
         Task PushAsync(Page page, bool animated);
         Task<Page> PopAsync();
-        Task<Page> PopAsync(bool animated);
         Task PopToRootAsync();
-        Task PopToRootAsync(bool animated);
         Task PushModalAsync(Page page);
-        Task PushModalAsync(Page page, bool animated);
         Task<Page> PopModalAsync();
-        Task<Page> PopModalAsync(bool animated);
     }
 
     /// <summary>An element's navigation: push/pop go to the nearest NavigationPage up the tree (found at call time).
@@ -50,41 +44,34 @@ namespace Xamarin.Forms
 
         public IReadOnlyList<Page> ModalStack => Modals.ToList();
 
-        public void InsertPageBefore(Page page, Page before) => (NavPage ?? throw new InvalidOperationException("No NavigationPage")).Insert(page, before);
-        public void RemovePage(Page page) => NavPage?.Remove(page);
-
         public Task PushAsync(Page page) => PushAsync(page, true);
         public Task PushAsync(Page page, bool animated)
         {
             var np = NavPage;
-            if (np == null) return PushModalAsync(page, animated);
+            if (np == null) return PushModalAsync(page);
             np.Push(page);
             return Task.CompletedTask;
         }
 
-        public Task<Page> PopAsync() => PopAsync(true);
-        public Task<Page> PopAsync(bool animated)
+        public Task<Page> PopAsync()
         {
             var np = NavPage;
-            if (np == null) return PopModalAsync(animated);
+            if (np == null) return PopModalAsync();
             return Task.FromResult(np.Pop());
         }
 
-        public Task PopToRootAsync() => PopToRootAsync(true);
-        public Task PopToRootAsync(bool animated)
+        public Task PopToRootAsync()
         {
             NavPage?.PopToRoot();
             return Task.CompletedTask;
         }
 
-        public Task PushModalAsync(Page page) => PushModalAsync(page, true);
-        public Task PushModalAsync(Page page, bool animated)
+        public Task PushModalAsync(Page page)
         {
             Application.PushModal(page);
             return Task.CompletedTask;
         }
 
-        public Task<Page> PopModalAsync() => PopModalAsync(true);
-        public Task<Page> PopModalAsync(bool animated) => Task.FromResult(Application.PopModal());
+        public Task<Page> PopModalAsync() => Task.FromResult(Application.PopModal());
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Forms: value types (Color, Thickness, CornerRadius, GridLength, LayoutOptions, Point, Size, Rectangle) and shared enums.
+// Stand-in for Xamarin.Forms: value types (Color, Thickness, CornerRadius, GridLength, LayoutOptions, Point, Rectangle) and shared enums.
 using System;
 using System.Globalization;
 
@@ -22,8 +22,6 @@ namespace Xamarin.Forms
         {
             _r = Clamp(r); _g = Clamp(g); _b = Clamp(b); _a = Clamp(a); _set = true;
         }
-        public Color(double r, double g, double b) : this(r, g, b, 1) { }
-        public Color(double value) : this(value, value, value, 1) { }
 
         public double R => _set ? _r : -1;
         public double G => _set ? _g : -1;
@@ -34,9 +32,7 @@ namespace Xamarin.Forms
         static double Clamp(double v) => v < 0 ? 0 : v > 1 ? 1 : v;
 
         public static Color FromRgb(int r, int g, int b) => FromRgba(r, g, b, 255);
-        public static Color FromRgb(double r, double g, double b) => new Color(r, g, b);
         public static Color FromRgba(int r, int g, int b, int a) => new Color(r / 255d, g / 255d, b / 255d, a / 255d);
-        public static Color FromRgba(double r, double g, double b, double a) => new Color(r, g, b, a);
 
         /// <summary>"#RGB", "#ARGB", "#RRGGBB", "#AARRGGBB" (the '#' optional).</summary>
         public static Color FromHex(string hex)
@@ -62,15 +58,7 @@ namespace Xamarin.Forms
         public static readonly Color White = FromRgb(255, 255, 255);
         public static readonly Color Gray = FromRgb(128, 128, 128);
         public static readonly Color LightGray = FromRgb(211, 211, 211);
-        public static readonly Color DarkGray = FromRgb(169, 169, 169);
-        public static readonly Color Silver = FromRgb(192, 192, 192);
-        public static readonly Color GhostWhite = FromRgb(248, 248, 255);
         public static readonly Color Blue = FromRgb(0, 0, 255);
-        public static readonly Color Red = FromRgb(255, 0, 0);
-        public static readonly Color Green = FromRgb(0, 128, 0);
-        public static readonly Color Yellow = FromRgb(255, 255, 0);
-        public static readonly Color Orange = FromRgb(255, 165, 0);
-        public static readonly Color Accent = FromRgb(0x33, 0x99, 0xFF);
 
         public bool Equals(Color other) => _set == other._set && R == other.R && G == other.G && B == other.B && A == other.A;
         public override bool Equals(object obj) => obj is Color c && Equals(c);
@@ -178,24 +166,13 @@ namespace Xamarin.Forms
         public override string ToString() => $"{{X={X} Y={Y}}}";
     }
 
-    public struct Size
-    {
-        public Size(double width, double height) { Width = width; Height = height; }
-        public double Width { get; set; }
-        public double Height { get; set; }
-        public override string ToString() => $"{{Width={Width} Height={Height}}}";
-    }
-
     public struct Rectangle
     {
         public Rectangle(double x, double y, double width, double height) { X = x; Y = y; Width = width; Height = height; }
-        public Rectangle(Point loc, Size sz) : this(loc.X, loc.Y, sz.Width, sz.Height) { }
         public double X { get; set; }
         public double Y { get; set; }
         public double Width { get; set; }
         public double Height { get; set; }
-        public Point Location => new Point(X, Y);
-        public Size Size => new Size(Width, Height);
         public override string ToString() => $"{{X={X} Y={Y} Width={Width} Height={Height}}}";
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Forms: Style, Setter and DataTrigger (setters applied while the bound value equals Value).
+// Stand-in for Xamarin.Forms: Setter and DataTrigger (setters applied while the bound value equals Value).
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -14,40 +14,6 @@ namespace Xamarin.Forms
     {
         public BindableProperty Property { get; set; }
         public object Value { get; set; }
-    }
-
-    [ContentProperty(nameof(Setters))]
-    public sealed class Style
-    {
-        readonly ConditionalWeakTable<BindableObject, List<BindableProperty>> _set = new ConditionalWeakTable<BindableObject, List<BindableProperty>>();
-
-        public Style() { }
-        public Style(Type targetType) { TargetType = targetType; }
-
-        public Type TargetType { get; set; }
-        public Style BasedOn { get; set; }
-        public IList<Setter> Setters { get; } = new List<Setter>();
-
-        IEnumerable<Setter> AllSetters => (BasedOn?.AllSetters ?? Enumerable.Empty<Setter>()).Concat(Setters);
-
-        // Values set on the element itself win over the style's.
-        internal void Apply(BindableObject target)
-        {
-            var set = _set.GetOrCreateValue(target);
-            foreach (var s in AllSetters)
-                if (s.Property != null && (set.Contains(s.Property) || !target.IsSet(s.Property)))
-                {
-                    target.SetValueCore(s.Property, s.Value, BindableObject.SetFlags.KeepBinding);
-                    if (!set.Contains(s.Property)) set.Add(s.Property);
-                }
-        }
-
-        internal void Unapply(BindableObject target)
-        {
-            if (!_set.TryGetValue(target, out var set)) return;
-            foreach (var p in set) target.ClearValue(p);
-            _set.Remove(target);
-        }
     }
 
     public abstract class TriggerBase : BindableObject

@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Essentials: DeviceInfo (an Android phone) and DeviceDisplay (a phone screen the host may replace).
+// Stand-in for Xamarin.Essentials: DeviceInfo (an Android phone) and DeviceDisplay (a phone screen).
 using System;
 
 namespace Xamarin.Essentials
@@ -48,7 +48,7 @@ namespace Xamarin.Essentials
 
     public static class DeviceDisplay
     {
-        /// <summary>A phone screen, 1080x2340 px at density 2.75 (393x851 units); the host may set another.</summary>
-        public static DisplayInfo MainDisplayInfo { get; set; } = new DisplayInfo(1080, 2340, 2.75);
+        /// <summary>A phone screen, 1080x2340 px at density 2.75 (393x851 units).</summary>
+        public static DisplayInfo MainDisplayInfo { get; } = new DisplayInfo(1080, 2340, 2.75);
     }
 }

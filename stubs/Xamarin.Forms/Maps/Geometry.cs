@@ -30,11 +30,8 @@ namespace Xamarin.Forms.Maps
         public Distance(double meters) { Meters = meters; }
 
         public double Meters { get; }
-        public double Kilometers => Meters / 1000.0;
-        public double Miles => Meters / MetersPerMile;
 
         public static Distance FromMiles(double miles) => new Distance(miles * MetersPerMile);
-        public static Distance FromKilometers(double kilometers) => new Distance(kilometers * 1000.0);
     }
 
     /// <summary>A region: a centre and its extent in degrees of latitude and longitude.</summary>
@@ -52,10 +49,6 @@ namespace Xamarin.Forms.Maps
         public Position Center { get; }
         public double LatitudeDegrees { get; }
         public double LongitudeDegrees { get; }
-
-        /// <summary>Half the smaller extent of the region.</summary>
-        public Distance Radius => new Distance(Math.Min(LatitudeDegrees * MetersPerDegree,
-            LongitudeDegrees * MetersPerDegree * Math.Cos(Center.Latitude * Math.PI / 180.0)) / 2);
 
         public static MapSpan FromCenterAndRadius(Position center, Distance radius)
         {

@@ -25,7 +25,7 @@ namespace Xamarin.Forms.Maps
         /// <summary>The user taps the pin's marker (the host calls this); true if the handler hid the info window.</summary>
         public bool SendMarkerClick()
         {
-            var args = new PinClickedEventArgs(this);
+            var args = new PinClickedEventArgs();
             MarkerClicked?.Invoke(this, args);
             return args.HideInfoWindow;
         }
@@ -33,10 +33,7 @@ namespace Xamarin.Forms.Maps
 
     public class PinClickedEventArgs : EventArgs
     {
-        public PinClickedEventArgs(Pin pin) { Pin = pin; }
         public bool HideInfoWindow { get; set; }
-        /// <summary>The pin clicked (not upstream, where it is only the sender; the app reads it).</summary>
-        public Pin Pin { get; }
     }
 
     public class Map : View
@@ -70,19 +67,8 @@ namespace Xamarin.Forms.Maps
         public IList<Pin> Pins => _pins;
 
         public MapSpan LastMoveToRegion { get; private set; }
-        MapSpan _visibleRegion;
-        /// <summary>The region shown: a move takes effect at once.</summary>
-        public MapSpan VisibleRegion
-        {
-            get => _visibleRegion;
-            private set { _visibleRegion = value; OnPropertyChanged(); }
-        }
 
-        public void MoveToRegion(MapSpan mapSpan)
-        {
-            LastMoveToRegion = mapSpan ?? throw new ArgumentNullException(nameof(mapSpan));
-            VisibleRegion = mapSpan;
-        }
+        public void MoveToRegion(MapSpan mapSpan) => LastMoveToRegion = mapSpan ?? throw new ArgumentNullException(nameof(mapSpan));
 
         void BuildItemPins()
         {

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
 namespace Stormlion.PhotoBrowser
@@ -20,7 +19,6 @@ namespace Stormlion.PhotoBrowser
         public List<Photo> Photos { get; set; }
         public int StartIndex { get; set; }
         public Action<int> ActionButtonPressed { get; set; }
-        public Color BackgroundColor { get; set; }
         public bool EnableGrid { get; set; }
         public bool iOS_ZoomPhotosToFill { get; set; }
         public string PageTitle { get; set; }
@@ -52,8 +50,5 @@ namespace Stormlion.PhotoBrowser
             Current = null;
             HostBridge.Report("photos closed");
         }
-
-        /// <summary>The user presses the browser's action button while the photo at index is shown (the host calls this).</summary>
-        public void SendActionButtonPressed(int index) => ActionButtonPressed?.Invoke(index);
     }
 }

@@ -31,16 +31,6 @@ namespace Rg.Plugins.Popup.Pages
             BindableProperty.Create(nameof(CloseWhenBackgroundIsClicked), typeof(bool), typeof(PopupPage), true);
 
         public bool CloseWhenBackgroundIsClicked { get => (bool)GetValue(CloseWhenBackgroundIsClickedProperty); set => SetValue(CloseWhenBackgroundIsClickedProperty, value); }
-
-        /// <summary>Return false to keep the popup open when its background is tapped.</summary>
-        protected virtual bool OnBackgroundClicked() => CloseWhenBackgroundIsClicked;
-
-        /// <summary>The user taps outside the popup's content (the host calls this); it closes unless OnBackgroundClicked says no.</summary>
-        public async Task SendBackgroundClick()
-        {
-            if (OnBackgroundClicked() && Services.PopupNavigation.Instance.PopupStack.Contains(this))
-                await Services.PopupNavigation.Instance.RemovePageAsync(this);
-        }
     }
 }
 

@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Forms: GestureRecognizer and TapGestureRecognizer. A touch is SendTapped(view), called by the host or a test.
+// Stand-in for Xamarin.Forms: GestureRecognizer, TapGestureRecognizer and PinchGestureRecognizer. A touch is SendTapped(view), called by the host or a test; the host has no pinch.
 using System;
 using System.Windows.Input;
 
@@ -45,11 +45,11 @@ namespace Xamarin.Forms
         public event EventHandler Tapped;
 
         /// <summary>Stand-in: the user taps the view that holds this recognizer (NumberOfTapsRequired times):
-        /// raises Tapped(sender, TappedEventArgs(CommandParameter)) and executes Command.</summary>
+        /// raises Tapped(sender) and executes Command with CommandParameter.</summary>
         public void SendTapped(View sender)
         {
             var parameter = CommandParameter;
-            Tapped?.Invoke(sender, new TappedEventArgs(parameter));
+            Tapped?.Invoke(sender, EventArgs.Empty);
             var cmd = Command;
             if (cmd != null && cmd.CanExecute(parameter)) cmd.Execute(parameter);
         }
@@ -57,13 +57,9 @@ namespace Xamarin.Forms
 
     public enum GestureStatus { Started, Running, Completed, Canceled }
 
+    /// <summary>No pinch here (the host has no two fingers): the app's handler only reads these.</summary>
     public class PinchGestureUpdatedEventArgs : EventArgs
     {
-        public PinchGestureUpdatedEventArgs(GestureStatus status, double scale = 1, Point scaleOrigin = default)
-        {
-            Status = status; Scale = scale; ScaleOrigin = scaleOrigin;
-        }
-
         public GestureStatus Status { get; }
         public double Scale { get; }
         public Point ScaleOrigin { get; }
@@ -72,9 +68,5 @@ namespace Xamarin.Forms
     public sealed class PinchGestureRecognizer : GestureRecognizer
     {
         public event EventHandler<PinchGestureUpdatedEventArgs> PinchUpdated;
-
-        /// <summary>Stand-in: one step of two fingers pinching the view that holds this recognizer.</summary>
-        public void SendPinch(View sender, GestureStatus status, double scale, Point origin) =>
-            PinchUpdated?.Invoke(sender, new PinchGestureUpdatedEventArgs(status, scale, origin));
     }
 }

@@ -1,9 +1,6 @@
-// Stand-in for Xamarin.Forms: Image and the image sources (file, uri, stream, font glyph). No pixels: a source keeps
+// Stand-in for Xamarin.Forms: Image and the image sources (file, uri, font glyph). No pixels: a source keeps
 // its file name, address or glyph, and ToString() gives it (what the host shows).
 using System;
-using System.IO;
-using System.Threading;
-using System.Threading.Tasks;
 
 namespace Xamarin.Forms
 {
@@ -11,26 +8,20 @@ namespace Xamarin.Forms
     {
         public static readonly BindableProperty SourceProperty = BindableProperty.Create(nameof(Source), typeof(ImageSource), typeof(Image));
         public static readonly BindableProperty AspectProperty = BindableProperty.Create(nameof(Aspect), typeof(Aspect), typeof(Image), Aspect.AspectFit);
-        public static readonly BindableProperty IsOpaqueProperty = BindableProperty.Create(nameof(IsOpaque), typeof(bool), typeof(Image), false);
 
         public ImageSource Source { get => (ImageSource)GetValue(SourceProperty); set => SetValue(SourceProperty, value); }
         public Aspect Aspect { get => (Aspect)GetValue(AspectProperty); set => SetValue(AspectProperty, value); }
-        public bool IsOpaque { get => (bool)GetValue(IsOpaqueProperty); set => SetValue(IsOpaqueProperty, value); }
     }
 
     [TypeConverter(typeof(ImageSourceConverter))]
     public abstract class ImageSource : Element
     {
-        public virtual bool IsEmpty => false;
-
         public static ImageSource FromFile(string file) => new FileImageSource { File = file };
         public static ImageSource FromUri(Uri uri)
         {
             if (uri != null && !uri.IsAbsoluteUri) throw new ArgumentException("uri is relative");
             return new UriImageSource { Uri = uri };
         }
-        public static ImageSource FromStream(Func<Stream> stream) => new StreamImageSource { Stream = token => Task.Run(stream, token) };
-        public static ImageSource FromResource(string resource) => new StreamImageSource { Stream = token => Task.FromResult<Stream>(null), Resource = resource };
 
         public static implicit operator ImageSource(string source)
             => source == null ? null
@@ -38,33 +29,18 @@ namespace Xamarin.Forms
         public static implicit operator ImageSource(Uri uri) => uri == null ? null : FromUri(uri);
     }
 
-    [TypeConverter(typeof(FileImageSourceConverter))]
     public sealed class FileImageSource : ImageSource
     {
         public static readonly BindableProperty FileProperty = BindableProperty.Create(nameof(File), typeof(string), typeof(FileImageSource));
         public string File { get => (string)GetValue(FileProperty); set => SetValue(FileProperty, value); }
-        public override bool IsEmpty => string.IsNullOrEmpty(File);
         public override string ToString() => File;
-        public static implicit operator FileImageSource(string file) => file == null ? null : (FileImageSource)FromFile(file);
-        public static implicit operator string(FileImageSource file) => file?.File;
     }
 
     public sealed class UriImageSource : ImageSource
     {
         public static readonly BindableProperty UriProperty = BindableProperty.Create(nameof(Uri), typeof(Uri), typeof(UriImageSource));
         public Uri Uri { get => (Uri)GetValue(UriProperty); set => SetValue(UriProperty, value); }
-        public bool CachingEnabled { get; set; } = true;
-        public TimeSpan CacheValidity { get; set; } = TimeSpan.FromDays(1);
-        public override bool IsEmpty => Uri == null;
         public override string ToString() => Uri?.ToString();
-    }
-
-    public class StreamImageSource : ImageSource
-    {
-        public Func<CancellationToken, Task<Stream>> Stream { get; set; }
-        internal string Resource { get; set; }
-        public override bool IsEmpty => Stream == null;
-        public override string ToString() => Resource ?? "stream";
     }
 
     public class FontImageSource : ImageSource
@@ -78,17 +54,11 @@ namespace Xamarin.Forms
         public string FontFamily { get => (string)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }
         public string Glyph { get => (string)GetValue(GlyphProperty); set => SetValue(GlyphProperty, value); }
         public double Size { get => (double)GetValue(SizeProperty); set => SetValue(SizeProperty, value); }
-        public override bool IsEmpty => string.IsNullOrEmpty(Glyph);
         public override string ToString() => "glyph " + Glyph;
     }
 
     public sealed class ImageSourceConverter : TypeConverter
     {
         public override object ConvertFromInvariantString(string value) => string.IsNullOrWhiteSpace(value) ? null : (ImageSource)value.Trim();
-    }
-
-    public sealed class FileImageSourceConverter : TypeConverter
-    {
-        public override object ConvertFromInvariantString(string value) => string.IsNullOrWhiteSpace(value) ? null : (FileImageSource)value.Trim();
     }
 }

@@ -16,7 +16,6 @@ namespace Xamarin.Forms.Internals
         readonly List<Element> _children = new List<Element>();
         readonly List<View> _itemViews = new List<View>();
         readonly List<object> _items = new List<object>();
-        readonly List<object> _itemGroups = new List<object>();
         readonly List<INotifyCollectionChanged> _watched = new List<INotifyCollectionChanged>();
         List<Made> _made = new List<Made>();
         Made _header, _footer;
@@ -30,16 +29,13 @@ namespace Xamarin.Forms.Internals
         public IReadOnlyList<View> ItemViews => _itemViews;
         public IReadOnlyList<object> Items => _items;
 
-        /// <summary>The group of the item at index (grouped sources), else null.</summary>
-        public object GroupOf(int index) => index >= 0 && index < _itemGroups.Count ? _itemGroups[index] : null;
-
         public void Build(IEnumerable source, DataTemplate itemTemplate, bool grouped = false, DataTemplate groupHeader = null,
             DataTemplate groupFooter = null, object header = null, object footer = null, bool fresh = false)
         {
             foreach (var w in _watched) w.CollectionChanged -= OnCollectionChanged;
             _watched.Clear();
             foreach (var c in _children) _owner.RemoveLogicalChild(c);
-            _children.Clear(); _itemViews.Clear(); _items.Clear(); _itemGroups.Clear();
+            _children.Clear(); _itemViews.Clear(); _items.Clear();
             var old = fresh ? new List<Made>() : _made;
             _made = new List<Made>();
             _source = source; _grouped = grouped; _template = itemTemplate;
@@ -49,21 +45,21 @@ namespace Xamarin.Forms.Internals
             if (source != null)
                 foreach (var entry in source.Cast<object>().ToList())
                 {
-                    if (!grouped) { AddItem(entry, itemTemplate, old, null); continue; }
+                    if (!grouped) { AddItem(entry, itemTemplate, old); continue; }
                     if (groupHeader != null) Add(Make(entry, groupHeader, old, true));
                     if (entry is INotifyCollectionChanged g) { g.CollectionChanged += OnCollectionChanged; _watched.Add(g); }
                     if (entry is IEnumerable group && !(entry is string))
-                        foreach (var item in group.Cast<object>().ToList()) AddItem(item, itemTemplate, old, entry);
+                        foreach (var item in group.Cast<object>().ToList()) AddItem(item, itemTemplate, old);
                     if (groupFooter != null) Add(Make(entry, groupFooter, old, true));
                 }
             _footer = Extra(footer, _footer);
         }
 
-        void AddItem(object item, DataTemplate template, List<Made> old, object group)
+        void AddItem(object item, DataTemplate template, List<Made> old)
         {
             var made = Make(item, template, old, false);
             Add(made);
-            _items.Add(item); _itemGroups.Add(group); _itemViews.Add(made.View);
+            _items.Add(item); _itemViews.Add(made.View);
         }
 
         void Add(Made made)
@@ -122,7 +118,7 @@ namespace Xamarin.Forms.Internals
                     _made.Add(made); _children.Insert(at, made.Root);
                     _owner.InsertLogicalChild(at, made.Root);
                     at++;
-                    _items.Add(item); _itemGroups.Add(null); _itemViews.Add(made.View);
+                    _items.Add(item); _itemViews.Add(made.View);
                 }
                 _afterAdd?.Invoke();
                 return;
@@ -133,7 +129,7 @@ namespace Xamarin.Forms.Internals
                 int i = e.OldStartingIndex;
                 var root = _made.FirstOrDefault(m => m.View == _itemViews[i] && !m.Group)?.Root;
                 if (root != null) { _children.Remove(root); _owner.RemoveLogicalChild(root); _made.RemoveAll(m => m.Root == root); }
-                _items.RemoveAt(i); _itemGroups.RemoveAt(i); _itemViews.RemoveAt(i);
+                _items.RemoveAt(i); _itemViews.RemoveAt(i);
                 return;
             }
             _rebuild();

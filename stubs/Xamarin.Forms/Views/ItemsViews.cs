@@ -33,20 +33,14 @@ namespace Xamarin.Forms
         public IReadOnlyList<object> Items => Presenter.Items;
 
         public event EventHandler<ItemsViewScrolledEventArgs> Scrolled;
-        public event EventHandler<ScrollToRequestEventArgs> ScrollToRequested;
 
         public void ScrollTo(int index, int groupIndex = -1, ScrollToPosition position = ScrollToPosition.MakeVisible, bool animate = true)
-            => OnScrollTo(new ScrollToRequestEventArgs(index, groupIndex, index >= 0 && index < Items.Count ? Items[index] : null, position, animate));
-        public void ScrollTo(object item, object group = null, ScrollToPosition position = ScrollToPosition.MakeVisible, bool animate = true)
-            => OnScrollTo(new ScrollToRequestEventArgs(IndexOf(item), -1, item, position, animate));
+            => OnScrollTo(index);
 
-        /// <summary>Stand-in: raises Scrolled, as a user's scroll does.</summary>
-        public void SendScrolled(ItemsViewScrolledEventArgs e) => Scrolled?.Invoke(this, e);
-
-        protected virtual void OnScrollTo(ScrollToRequestEventArgs e)
+        /// <summary>Scrolls to the item at index: raises Scrolled, as the platform's scroll does.</summary>
+        protected virtual void OnScrollTo(int index)
         {
-            ScrollToRequested?.Invoke(this, e);
-            if (e.Index >= 0) SendScrolled(new ItemsViewScrolledEventArgs { FirstVisibleItemIndex = e.Index, CenterItemIndex = e.Index, LastVisibleItemIndex = e.Index });
+            if (index >= 0) Scrolled?.Invoke(this, new ItemsViewScrolledEventArgs());
         }
 
         internal int IndexOf(object item) { for (int i = 0; i < Items.Count; i++) if (Equals(Items[i], item)) return i; return -1; }
@@ -92,47 +86,17 @@ namespace Xamarin.Forms
     public class SelectableItemsView : StructuredItemsView
     {
         public static readonly BindableProperty SelectionModeProperty = BindableProperty.Create(nameof(SelectionMode), typeof(SelectionMode), typeof(SelectableItemsView), SelectionMode.None);
-        public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create(nameof(SelectedItem), typeof(object), typeof(SelectableItemsView), null, BindingMode.TwoWay,
-            propertyChanged: (b, o, n) => ((SelectableItemsView)b).OnSelected(o, n));
-        public static readonly BindableProperty SelectionChangedCommandProperty = BindableProperty.Create(nameof(SelectionChangedCommand), typeof(ICommand), typeof(SelectableItemsView));
-        public static readonly BindableProperty SelectionChangedCommandParameterProperty = BindableProperty.Create(nameof(SelectionChangedCommandParameter), typeof(object), typeof(SelectableItemsView));
+        public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create(nameof(SelectedItem), typeof(object), typeof(SelectableItemsView), null, BindingMode.TwoWay);
 
         public SelectionMode SelectionMode { get => (SelectionMode)GetValue(SelectionModeProperty); set => SetValue(SelectionModeProperty, value); }
         public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
-        public ICommand SelectionChangedCommand { get => (ICommand)GetValue(SelectionChangedCommandProperty); set => SetValue(SelectionChangedCommandProperty, value); }
-        public object SelectionChangedCommandParameter { get => GetValue(SelectionChangedCommandParameterProperty); set => SetValue(SelectionChangedCommandParameterProperty, value); }
-        public IList<object> SelectedItems { get; } = new List<object>();
-
-        public event EventHandler<SelectionChangedEventArgs> SelectionChanged;
 
         /// <summary>Stand-in: a user's tap on an item (selects it unless SelectionMode is None). True if it was selected.</summary>
         public bool SelectItem(object item)
         {
             if (SelectionMode == SelectionMode.None) return false;
-            if (SelectionMode == SelectionMode.Multiple)
-            {
-                var previous = SelectedItems.ToList();
-                if (!SelectedItems.Remove(item)) SelectedItems.Add(item);
-                RaiseSelection(previous, SelectedItems.ToList());
-                return true;
-            }
             SelectedItem = item;
             return true;
-        }
-
-        void OnSelected(object oldValue, object newValue)
-        {
-            var previous = SelectedItems.ToList();
-            SelectedItems.Clear();
-            if (newValue != null) SelectedItems.Add(newValue);
-            RaiseSelection(previous, SelectedItems.ToList());
-        }
-
-        void RaiseSelection(IReadOnlyList<object> previous, IReadOnlyList<object> current)
-        {
-            SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(previous, current));
-            var cmd = SelectionChangedCommand; var p = SelectionChangedCommandParameter;
-            if (cmd != null && cmd.CanExecute(p)) cmd.Execute(p);
         }
     }
 
@@ -148,9 +112,7 @@ namespace Xamarin.Forms
         public DataTemplate GroupFooterTemplate { get => (DataTemplate)GetValue(GroupFooterTemplateProperty); set => SetValue(GroupFooterTemplateProperty, value); }
     }
 
-    public class ReorderableItemsView : GroupableItemsView { }
-
-    public class CollectionView : ReorderableItemsView { }
+    public class CollectionView : GroupableItemsView { }
 
     public class CarouselView : ItemsView
     {
@@ -160,28 +122,20 @@ namespace Xamarin.Forms
             propertyChanged: (b, o, n) => ((CarouselView)b).OnCurrentItemChanged(o, n));
         public static readonly BindableProperty PositionChangedCommandProperty = BindableProperty.Create(nameof(PositionChangedCommand), typeof(ICommand), typeof(CarouselView));
         public static readonly BindableProperty PositionChangedCommandParameterProperty = BindableProperty.Create(nameof(PositionChangedCommandParameter), typeof(object), typeof(CarouselView));
-        public static readonly BindableProperty CurrentItemChangedCommandProperty = BindableProperty.Create(nameof(CurrentItemChangedCommand), typeof(ICommand), typeof(CarouselView));
-        public static readonly BindableProperty CurrentItemChangedCommandParameterProperty = BindableProperty.Create(nameof(CurrentItemChangedCommandParameter), typeof(object), typeof(CarouselView));
         public static readonly BindableProperty IsSwipeEnabledProperty = BindableProperty.Create(nameof(IsSwipeEnabled), typeof(bool), typeof(CarouselView), true);
         public static readonly BindableProperty PeekAreaInsetsProperty = BindableProperty.Create(nameof(PeekAreaInsets), typeof(Thickness), typeof(CarouselView), default(Thickness));
         public static readonly BindableProperty LoopProperty = BindableProperty.Create(nameof(Loop), typeof(bool), typeof(CarouselView), true);
-        public static readonly BindableProperty IndicatorViewProperty = BindableProperty.Create(nameof(IndicatorView), typeof(IndicatorView), typeof(CarouselView), null,
-            propertyChanged: (b, o, n) => ((CarouselView)b).LinkIndicator());
 
         public int Position { get => (int)GetValue(PositionProperty); set => SetValue(PositionProperty, value); }
         public object CurrentItem { get => GetValue(CurrentItemProperty); set => SetValue(CurrentItemProperty, value); }
         public ICommand PositionChangedCommand { get => (ICommand)GetValue(PositionChangedCommandProperty); set => SetValue(PositionChangedCommandProperty, value); }
         public object PositionChangedCommandParameter { get => GetValue(PositionChangedCommandParameterProperty); set => SetValue(PositionChangedCommandParameterProperty, value); }
-        public ICommand CurrentItemChangedCommand { get => (ICommand)GetValue(CurrentItemChangedCommandProperty); set => SetValue(CurrentItemChangedCommandProperty, value); }
-        public object CurrentItemChangedCommandParameter { get => GetValue(CurrentItemChangedCommandParameterProperty); set => SetValue(CurrentItemChangedCommandParameterProperty, value); }
         public bool IsSwipeEnabled { get => (bool)GetValue(IsSwipeEnabledProperty); set => SetValue(IsSwipeEnabledProperty, value); }
         public Thickness PeekAreaInsets { get => (Thickness)GetValue(PeekAreaInsetsProperty); set => SetValue(PeekAreaInsetsProperty, value); }
         public bool Loop { get => (bool)GetValue(LoopProperty); set => SetValue(LoopProperty, value); }
-        public IndicatorView IndicatorView { get => (IndicatorView)GetValue(IndicatorViewProperty); set => SetValue(IndicatorViewProperty, value); }
         public IItemsLayout ItemsLayout { get; set; } = new LinearItemsLayout(ItemsLayoutOrientation.Horizontal);
 
         public event EventHandler<CurrentItemChangedEventArgs> CurrentItemChanged;
-        public event EventHandler<PositionChangedEventArgs> PositionChanged;
 
         /// <summary>Stand-in: a user's swipe to the item at position (ignored when IsSwipeEnabled is false).</summary>
         public void SwipeTo(int position) { if (IsSwipeEnabled) Position = position; }
@@ -190,56 +144,31 @@ namespace Xamarin.Forms
         void OnPositionChanged(int oldValue, int newValue)
         {
             if (!_syncing && newValue >= 0 && newValue < Items.Count) { _syncing = true; CurrentItem = Items[newValue]; _syncing = false; }
-            PositionChanged?.Invoke(this, new PositionChangedEventArgs(oldValue, newValue));
             Execute(PositionChangedCommand, PositionChangedCommandParameter);
-            if (IndicatorView != null) IndicatorView.Position = newValue;
         }
 
         void OnCurrentItemChanged(object oldValue, object newValue)
         {
             int i = IndexOf(newValue);
             if (!_syncing && i >= 0) { _syncing = true; Position = i; _syncing = false; }
-            CurrentItemChanged?.Invoke(this, new CurrentItemChangedEventArgs(oldValue, newValue));
-            Execute(CurrentItemChangedCommand, CurrentItemChangedCommandParameter);
+            CurrentItemChanged?.Invoke(this, new CurrentItemChangedEventArgs(newValue));
         }
 
         static void Execute(ICommand command, object parameter) { if (command != null && command.CanExecute(parameter)) command.Execute(parameter); }
 
-        protected override void OnScrollTo(ScrollToRequestEventArgs e)
+        protected override void OnScrollTo(int index)
         {
-            if (e.Index >= 0 && e.Index < Items.Count) Position = e.Index;
-            base.OnScrollTo(e);
+            if (index >= 0 && index < Items.Count) Position = index;
+            base.OnScrollTo(index);
         }
 
         internal override void OnItemsRebuilt()
         {
             base.OnItemsRebuilt();
-            LinkIndicator();
             if (Items.Count == 0) return;
             if (CurrentItem == null || IndexOf(CurrentItem) < 0) { _syncing = true; CurrentItem = Items[Math.Max(0, Math.Min(Position, Items.Count - 1))]; _syncing = false; }
             int i = IndexOf(CurrentItem);
             if (i != Position) { _syncing = true; Position = i; _syncing = false; }
         }
-
-        void LinkIndicator()
-        {
-            if (IndicatorView == null) return;
-            IndicatorView.ItemsSource = ItemsSource;
-            IndicatorView.Position = Position;
-        }
-    }
-
-    public class IndicatorView : View
-    {
-        public static readonly BindableProperty PositionProperty = BindableProperty.Create(nameof(Position), typeof(int), typeof(IndicatorView), 0, BindingMode.TwoWay);
-        public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable), typeof(IndicatorView));
-        public static readonly BindableProperty IndicatorColorProperty = BindableProperty.Create(nameof(IndicatorColor), typeof(Color), typeof(IndicatorView), default(Color));
-        public static readonly BindableProperty SelectedIndicatorColorProperty = BindableProperty.Create(nameof(SelectedIndicatorColor), typeof(Color), typeof(IndicatorView), default(Color));
-
-        public int Position { get => (int)GetValue(PositionProperty); set => SetValue(PositionProperty, value); }
-        public IEnumerable ItemsSource { get => (IEnumerable)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
-        public Color IndicatorColor { get => (Color)GetValue(IndicatorColorProperty); set => SetValue(IndicatorColorProperty, value); }
-        public Color SelectedIndicatorColor { get => (Color)GetValue(SelectedIndicatorColorProperty); set => SetValue(SelectedIndicatorColorProperty, value); }
-        public int Count => ItemsSource?.Cast<object>().Count() ?? 0;
     }
 }

@@ -80,29 +80,9 @@ namespace Xamarin.Forms
         public ScrollOrientation Orientation { get => (ScrollOrientation)GetValue(OrientationProperty); set => SetValue(OrientationProperty, value); }
         public ScrollBarVisibility HorizontalScrollBarVisibility { get => (ScrollBarVisibility)GetValue(HorizontalScrollBarVisibilityProperty); set => SetValue(HorizontalScrollBarVisibilityProperty, value); }
         public ScrollBarVisibility VerticalScrollBarVisibility { get => (ScrollBarVisibility)GetValue(VerticalScrollBarVisibilityProperty); set => SetValue(VerticalScrollBarVisibilityProperty, value); }
-        public double ScrollX { get; private set; }
-        public double ScrollY { get; private set; }
 
-        public event EventHandler<ScrolledEventArgs> Scrolled;
-
-        /// <summary>Scrolls to (x, y) and raises Scrolled (parameter names as the app calls it).</summary>
-        public Task ScrollToAsync(double currentX, double currentY, bool animated)
-        {
-            ScrollX = Math.Max(0, currentX); ScrollY = Math.Max(0, currentY);
-            OnPropertyChanged(nameof(ScrollX)); OnPropertyChanged(nameof(ScrollY));
-            Scrolled?.Invoke(this, new ScrolledEventArgs(ScrollX, ScrollY));
-            return Task.CompletedTask;
-        }
-
-        /// <summary>Scrolls so that element (inside the content) is shown.</summary>
-        public Task ScrollToAsync(Element element, ScrollToPosition position, bool animated)
-        {
-            var ve = element as VisualElement;
-            return ScrollToAsync(ve?.X ?? ScrollX, ve?.Y ?? ScrollY, animated);
-        }
-
-        /// <summary>Stand-in: a user's scroll.</summary>
-        public void SendScrollFinished(double x, double y) => ScrollToAsync(x, y, false);
+        /// <summary>Nothing is drawn, so there is nothing to move (parameter names as the app calls it).</summary>
+        public Task ScrollToAsync(double currentX, double currentY, bool animated) => Task.CompletedTask;
 
         protected override void LayoutChildren(double x, double y, double width, double height)
         {
@@ -170,23 +150,12 @@ namespace Xamarin.Forms
         public interface IGridList<T> : IList<T> where T : View
         {
             void Add(View view, int left, int top);
-            void Add(View view, int left, int right, int top, int bottom);
-            void AddHorizontal(View view);
-            void AddVertical(View view);
         }
 
         sealed class GridList : Collection<View>, IGridList<View>
         {
             public GridList(IList<View> inner) : base(inner) { }
             public void Add(View view, int left, int top) { SetColumn(view, left); SetRow(view, top); Add(view); }
-            public void Add(View view, int left, int right, int top, int bottom)
-            {
-                SetColumn(view, left); SetRow(view, top);
-                SetColumnSpan(view, Math.Max(1, right - left)); SetRowSpan(view, Math.Max(1, bottom - top));
-                Add(view);
-            }
-            public void AddHorizontal(View view) => Add(view, Count == 0 ? 0 : this.Max(v => GetColumn(v) + GetColumnSpan(v)), 0);
-            public void AddVertical(View view) => Add(view, 0, Count == 0 ? 0 : this.Max(v => GetRow(v) + GetRowSpan(v)));
         }
 
         // Sizes of the tracks: absolute as given, star shares of the rest; auto and absent tracks count as one star.
@@ -225,23 +194,18 @@ namespace Xamarin.Forms
         }
     }
 
-    public class DefinitionCollection<T> : ObservableCollection<T> where T : BindableObject { }
-    public sealed class RowDefinitionCollection : DefinitionCollection<RowDefinition> { }
-    public sealed class ColumnDefinitionCollection : DefinitionCollection<ColumnDefinition> { }
+    public sealed class RowDefinitionCollection : ObservableCollection<RowDefinition> { }
+    public sealed class ColumnDefinitionCollection : ObservableCollection<ColumnDefinition> { }
 
     public sealed class RowDefinition : BindableObject
     {
         public static readonly BindableProperty HeightProperty = BindableProperty.Create(nameof(Height), typeof(GridLength), typeof(RowDefinition), GridLength.Star);
-        public RowDefinition() { }
-        public RowDefinition(GridLength height) { Height = height; }
         public GridLength Height { get => (GridLength)GetValue(HeightProperty); set => SetValue(HeightProperty, value); }
     }
 
     public sealed class ColumnDefinition : BindableObject
     {
         public static readonly BindableProperty WidthProperty = BindableProperty.Create(nameof(Width), typeof(GridLength), typeof(ColumnDefinition), GridLength.Star);
-        public ColumnDefinition() { }
-        public ColumnDefinition(GridLength width) { Width = width; }
         public GridLength Width { get => (GridLength)GetValue(WidthProperty); set => SetValue(WidthProperty, value); }
     }
 

@@ -2,7 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Windows.Input;
 using Xamarin.Forms.Internals;
 
 namespace Xamarin.Forms
@@ -21,11 +20,6 @@ namespace Xamarin.Forms
         public IEnumerable ItemsSource { get => (IEnumerable)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
         public DataTemplate ItemTemplate { get => (DataTemplate)GetValue(ItemTemplateProperty); set => SetValue(ItemTemplateProperty, value); }
 
-        /// <summary>Stand-in: the view shown for each item (a ViewCell's View), in source order.</summary>
-        public IReadOnlyList<View> ItemViews => Presenter.ItemViews;
-        /// <summary>Stand-in: the items shown, in the order of ItemViews (groups flattened).</summary>
-        public IReadOnlyList<object> Items => Presenter.Items;
-
         internal virtual void Rebuild(bool fresh = false) { Presenter.Build(ItemsSource, ItemTemplate, fresh: fresh); LayoutChildren(X, Y, Width, Height); }
 
         protected override void LayoutChildren(double x, double y, double width, double height) => Presenter.Layout(this, 1, false);
@@ -39,12 +33,9 @@ namespace Xamarin.Forms
         public static readonly BindableProperty IsGroupingEnabledProperty = BindableProperty.Create(nameof(IsGroupingEnabled), typeof(bool), typeof(ListView), false, propertyChanged: Changed);
         public static readonly BindableProperty GroupHeaderTemplateProperty = BindableProperty.Create(nameof(GroupHeaderTemplate), typeof(DataTemplate), typeof(ListView), null, propertyChanged: Changed);
         public static readonly BindableProperty HasUnevenRowsProperty = BindableProperty.Create(nameof(HasUnevenRows), typeof(bool), typeof(ListView), false);
-        public static readonly BindableProperty RowHeightProperty = BindableProperty.Create(nameof(RowHeight), typeof(int), typeof(ListView), -1);
-        public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create(nameof(SelectedItem), typeof(object), typeof(ListView), null, BindingMode.OneWayToSource,
-            propertyChanged: (b, o, n) => ((ListView)b).ItemSelected?.Invoke(b, new SelectedItemChangedEventArgs(n, ((ListView)b).IndexOf(n))));
+        public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create(nameof(SelectedItem), typeof(object), typeof(ListView), null, BindingMode.OneWayToSource);
         public static readonly BindableProperty SelectionModeProperty = BindableProperty.Create(nameof(SelectionMode), typeof(ListViewSelectionMode), typeof(ListView), ListViewSelectionMode.Single);
         public static readonly BindableProperty SeparatorVisibilityProperty = BindableProperty.Create(nameof(SeparatorVisibility), typeof(SeparatorVisibility), typeof(ListView), SeparatorVisibility.Default);
-        public static readonly BindableProperty SeparatorColorProperty = BindableProperty.Create(nameof(SeparatorColor), typeof(Color), typeof(ListView), default(Color));
         public static readonly BindableProperty HorizontalScrollBarVisibilityProperty = BindableProperty.Create(nameof(HorizontalScrollBarVisibility), typeof(ScrollBarVisibility), typeof(ListView), ScrollBarVisibility.Default);
         public static readonly BindableProperty VerticalScrollBarVisibilityProperty = BindableProperty.Create(nameof(VerticalScrollBarVisibility), typeof(ScrollBarVisibility), typeof(ListView), ScrollBarVisibility.Default);
 
@@ -53,28 +44,17 @@ namespace Xamarin.Forms
         public bool IsGroupingEnabled { get => (bool)GetValue(IsGroupingEnabledProperty); set => SetValue(IsGroupingEnabledProperty, value); }
         public DataTemplate GroupHeaderTemplate { get => (DataTemplate)GetValue(GroupHeaderTemplateProperty); set => SetValue(GroupHeaderTemplateProperty, value); }
         public bool HasUnevenRows { get => (bool)GetValue(HasUnevenRowsProperty); set => SetValue(HasUnevenRowsProperty, value); }
-        public int RowHeight { get => (int)GetValue(RowHeightProperty); set => SetValue(RowHeightProperty, value); }
         public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
         public ListViewSelectionMode SelectionMode { get => (ListViewSelectionMode)GetValue(SelectionModeProperty); set => SetValue(SelectionModeProperty, value); }
         public SeparatorVisibility SeparatorVisibility { get => (SeparatorVisibility)GetValue(SeparatorVisibilityProperty); set => SetValue(SeparatorVisibilityProperty, value); }
-        public Color SeparatorColor { get => (Color)GetValue(SeparatorColorProperty); set => SetValue(SeparatorColorProperty, value); }
         public ScrollBarVisibility HorizontalScrollBarVisibility { get => (ScrollBarVisibility)GetValue(HorizontalScrollBarVisibilityProperty); set => SetValue(HorizontalScrollBarVisibilityProperty, value); }
         public ScrollBarVisibility VerticalScrollBarVisibility { get => (ScrollBarVisibility)GetValue(VerticalScrollBarVisibilityProperty); set => SetValue(VerticalScrollBarVisibilityProperty, value); }
 
-        public event EventHandler<ItemTappedEventArgs> ItemTapped;
-        public event EventHandler<SelectedItemChangedEventArgs> ItemSelected;
-
-        /// <summary>Stand-in: a user's tap on an item row: raises ItemTapped and, unless SelectionMode is None, selects it.</summary>
+        /// <summary>Stand-in: a user's tap on an item row: unless SelectionMode is None, selects it.</summary>
         public void SelectItem(object item)
         {
-            int i = IndexOf(item);
-            ItemTapped?.Invoke(this, new ItemTappedEventArgs(Presenter.GroupOf(i), item, i));
             if (SelectionMode != ListViewSelectionMode.None) SelectedItem = item;
         }
-
-        public void ScrollTo(object item, ScrollToPosition position, bool animated) { }
-
-        int IndexOf(object item) { for (int i = 0; i < Items.Count; i++) if (Equals(Items[i], item)) return i; return -1; }
 
         internal override void Rebuild(bool fresh = false)
         {
@@ -83,15 +63,7 @@ namespace Xamarin.Forms
         }
     }
 
-    public abstract class Cell : Element
-    {
-        public static readonly BindableProperty IsEnabledProperty = BindableProperty.Create(nameof(IsEnabled), typeof(bool), typeof(Cell), true);
-        public bool IsEnabled { get => (bool)GetValue(IsEnabledProperty); set => SetValue(IsEnabledProperty, value); }
-        public double Height { get; set; } = -1;
-        public event EventHandler Tapped;
-        /// <summary>Stand-in: raises Tapped, as a user's tap on the cell does.</summary>
-        public void SendTapped() => Tapped?.Invoke(this, EventArgs.Empty);
-    }
+    public abstract class Cell : Element { }
 
     [ContentProperty(nameof(View))]
     public class ViewCell : Cell

@@ -1,7 +1,6 @@
-// Stand-in for Xamarin.Forms: BoxView, ActivityIndicator, WebView and its sources. A WebView shows nothing; a link the
-// user follows is SendNavigating(url), which raises Navigating (cancellable) and then Navigated.
+// Stand-in for Xamarin.Forms: BoxView, ActivityIndicator, WebView and its sources. A WebView shows nothing (the host
+// shows its source as text).
 using System;
-using System.Threading.Tasks;
 
 namespace Xamarin.Forms
 {
@@ -26,30 +25,8 @@ namespace Xamarin.Forms
         public static readonly BindableProperty SourceProperty = BindableProperty.Create(nameof(Source), typeof(WebViewSource), typeof(WebView));
         public WebViewSource Source { get => (WebViewSource)GetValue(SourceProperty); set => SetValue(SourceProperty, value); }
 
-        public bool CanGoBack => false;
-        public bool CanGoForward => false;
-
+        /// <summary>Raised when the page shown follows a link; no page is shown here, so it is never raised.</summary>
         public event EventHandler<WebNavigatingEventArgs> Navigating;
-        public event EventHandler<WebNavigatedEventArgs> Navigated;
-
-        /// <summary>Stand-in: the user follows a link to url. Raises Navigating; unless a handler cancels, the view
-        /// shows url (Source) and raises Navigated. Returns whether the navigation went ahead.</summary>
-        public bool SendNavigating(string url)
-        {
-            var target = new UrlWebViewSource { Url = url };
-            var args = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, target, url);
-            Navigating?.Invoke(this, args);
-            if (args.Cancel) return false;
-            Source = target;
-            Navigated?.Invoke(this, new WebNavigatedEventArgs(WebNavigationEvent.NewPage, target, url, WebNavigationResult.Success));
-            return true;
-        }
-
-        public void Eval(string script) { }
-        public Task<string> EvaluateJavaScriptAsync(string script) => Task.FromResult<string>(null);
-        public void GoBack() { }
-        public void GoForward() { }
-        public void Reload() { }
     }
 
     [TypeConverter(typeof(WebViewSourceTypeConverter))]

@@ -118,15 +118,11 @@ namespace Xamarin.Forms
         public object CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
 
         public event EventHandler Clicked;
-        public event EventHandler Pressed;
-        public event EventHandler Released;
 
-        /// <summary>Stand-in: a user's click: raises Pressed, Released, Clicked and executes Command (if enabled).</summary>
+        /// <summary>Stand-in: a user's click: raises Clicked and executes Command (if enabled).</summary>
         public void SendClicked()
         {
             if (!IsEnabled) return;
-            Pressed?.Invoke(this, EventArgs.Empty);
-            Released?.Invoke(this, EventArgs.Empty);
             Clicked?.Invoke(this, EventArgs.Empty);
             var cmd = Command; var p = CommandParameter;
             if (cmd != null && cmd.CanExecute(p)) cmd.Execute(p);
@@ -136,7 +132,7 @@ namespace Xamarin.Forms
     public abstract class InputView : View
     {
         public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(InputView), null, BindingMode.TwoWay,
-            propertyChanged: (b, o, n) => ((InputView)b).TextChanged?.Invoke(b, new TextChangedEventArgs((string)o, (string)n)));
+            propertyChanged: (b, o, n) => ((InputView)b).TextChanged?.Invoke(b, new TextChangedEventArgs((string)n)));
         public static readonly BindableProperty PlaceholderProperty = BindableProperty.Create(nameof(Placeholder), typeof(string), typeof(InputView));
         public static readonly BindableProperty PlaceholderColorProperty = BindableProperty.Create(nameof(PlaceholderColor), typeof(Color), typeof(InputView), default(Color));
         public static readonly BindableProperty TextColorProperty = BindableProperty.Create(nameof(TextColor), typeof(Color), typeof(InputView), default(Color));
@@ -145,8 +141,6 @@ namespace Xamarin.Forms
         public static readonly BindableProperty FontAttributesProperty = BindableProperty.Create(nameof(FontAttributes), typeof(FontAttributes), typeof(InputView), FontAttributes.None);
         public static readonly BindableProperty HorizontalTextAlignmentProperty = BindableProperty.Create(nameof(HorizontalTextAlignment), typeof(TextAlignment), typeof(InputView), TextAlignment.Start);
         public static readonly BindableProperty VerticalTextAlignmentProperty = BindableProperty.Create(nameof(VerticalTextAlignment), typeof(TextAlignment), typeof(InputView), TextAlignment.Center);
-        public static readonly BindableProperty MaxLengthProperty = BindableProperty.Create(nameof(MaxLength), typeof(int), typeof(InputView), int.MaxValue);
-        public static readonly BindableProperty IsReadOnlyProperty = BindableProperty.Create(nameof(IsReadOnly), typeof(bool), typeof(InputView), false);
 
         public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
         public string Placeholder { get => (string)GetValue(PlaceholderProperty); set => SetValue(PlaceholderProperty, value); }
@@ -157,8 +151,6 @@ namespace Xamarin.Forms
         public FontAttributes FontAttributes { get => (FontAttributes)GetValue(FontAttributesProperty); set => SetValue(FontAttributesProperty, value); }
         public TextAlignment HorizontalTextAlignment { get => (TextAlignment)GetValue(HorizontalTextAlignmentProperty); set => SetValue(HorizontalTextAlignmentProperty, value); }
         public TextAlignment VerticalTextAlignment { get => (TextAlignment)GetValue(VerticalTextAlignmentProperty); set => SetValue(VerticalTextAlignmentProperty, value); }
-        public int MaxLength { get => (int)GetValue(MaxLengthProperty); set => SetValue(MaxLengthProperty, value); }
-        public bool IsReadOnly { get => (bool)GetValue(IsReadOnlyProperty); set => SetValue(IsReadOnlyProperty, value); }
 
         /// <summary>Raised whenever Text changes (typing, code or binding).</summary>
         public event EventHandler<TextChangedEventArgs> TextChanged;
@@ -166,47 +158,29 @@ namespace Xamarin.Forms
 
     public class Entry : InputView
     {
-        public static readonly BindableProperty IsPasswordProperty = BindableProperty.Create(nameof(IsPassword), typeof(bool), typeof(Entry), false);
-        public static readonly BindableProperty ReturnCommandProperty = BindableProperty.Create(nameof(ReturnCommand), typeof(ICommand), typeof(Entry));
-        public static readonly BindableProperty ReturnCommandParameterProperty = BindableProperty.Create(nameof(ReturnCommandParameter), typeof(object), typeof(Entry));
-        public bool IsPassword { get => (bool)GetValue(IsPasswordProperty); set => SetValue(IsPasswordProperty, value); }
-        public ICommand ReturnCommand { get => (ICommand)GetValue(ReturnCommandProperty); set => SetValue(ReturnCommandProperty, value); }
-        public object ReturnCommandParameter { get => GetValue(ReturnCommandParameterProperty); set => SetValue(ReturnCommandParameterProperty, value); }
-
         public event EventHandler Completed;
 
-        /// <summary>Stand-in: the user presses return: raises Completed and executes ReturnCommand.</summary>
+        /// <summary>Stand-in: the user presses return: raises Completed.</summary>
         public void SendCompleted()
         {
             if (!IsEnabled) return;
             Completed?.Invoke(this, EventArgs.Empty);
-            var cmd = ReturnCommand; var p = ReturnCommandParameter;
-            if (cmd != null && cmd.CanExecute(p)) cmd.Execute(p);
         }
     }
 
     public class SearchBar : InputView
     {
-        public static readonly BindableProperty SearchCommandProperty = BindableProperty.Create(nameof(SearchCommand), typeof(ICommand), typeof(SearchBar));
-        public static readonly BindableProperty SearchCommandParameterProperty = BindableProperty.Create(nameof(SearchCommandParameter), typeof(object), typeof(SearchBar));
         public static readonly BindableProperty CancelButtonColorProperty = BindableProperty.Create(nameof(CancelButtonColor), typeof(Color), typeof(SearchBar), default(Color));
 
-        public ICommand SearchCommand { get => (ICommand)GetValue(SearchCommandProperty); set => SetValue(SearchCommandProperty, value); }
-        public object SearchCommandParameter { get => GetValue(SearchCommandParameterProperty); set => SetValue(SearchCommandParameterProperty, value); }
         public Color CancelButtonColor { get => (Color)GetValue(CancelButtonColorProperty); set => SetValue(CancelButtonColorProperty, value); }
 
         public event EventHandler SearchButtonPressed;
 
-        /// <summary>Stand-in: the user presses the search key: executes SearchCommand and raises SearchButtonPressed.</summary>
+        /// <summary>Stand-in: the user presses the search key: raises SearchButtonPressed.</summary>
         public void OnSearchButtonPressed()
         {
             if (!IsEnabled) return;
-            var cmd = SearchCommand; var p = SearchCommandParameter;
-            if (cmd != null && cmd.CanExecute(p)) cmd.Execute(p);
             SearchButtonPressed?.Invoke(this, EventArgs.Empty);
         }
-
-        /// <summary>Same as OnSearchButtonPressed (the name Entry uses).</summary>
-        public void SendCompleted() => OnSearchButtonPressed();
     }
 }

@@ -17,6 +17,4 @@ namespace Xamarin.Forms
     public enum SelectionMode { None, Single, Multiple }
     public enum ListViewSelectionMode { None, Single }
     public enum SeparatorVisibility { Default, None }
-    public enum WebNavigationEvent { Back = 1, Forward, NewPage, Refresh }
-    public enum WebNavigationResult { Success = 1, Cancel, Timeout, Failure }
 }

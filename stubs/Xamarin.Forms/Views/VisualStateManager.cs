@@ -8,20 +8,10 @@ namespace Xamarin.Forms
 {
     public static class VisualStateManager
     {
-        public static class CommonStates
-        {
-            public const string Normal = "Normal";
-            public const string Disabled = "Disabled";
-            public const string Focused = "Focused";
-            public const string Selected = "Selected";
-        }
-
         public static readonly BindableProperty VisualStateGroupsProperty = BindableProperty.CreateAttached("VisualStateGroups", typeof(IList<VisualStateGroup>), typeof(VisualElement), null,
             defaultValueCreator: b => new ObservableCollection<VisualStateGroup>());
 
         public static IList<VisualStateGroup> GetVisualStateGroups(VisualElement visualElement) => (IList<VisualStateGroup>)visualElement.GetValue(VisualStateGroupsProperty);
-        public static void SetVisualStateGroups(VisualElement visualElement, IList<VisualStateGroup> value) => visualElement.SetValue(VisualStateGroupsProperty, value);
-        public static bool HasVisualStateGroups(this VisualElement element) => element.IsSet(VisualStateGroupsProperty) && GetVisualStateGroups(element).Count > 0;
 
         public static bool GoToState(VisualElement visualElement, string name)
         {
@@ -45,16 +35,14 @@ namespace Xamarin.Forms
     public sealed class VisualStateGroup
     {
         public string Name { get; set; }
-        public string TargetType { get; set; }
         public IList<VisualState> States { get; } = new List<VisualState>();
-        public VisualState CurrentState { get; internal set; }
+        internal VisualState CurrentState { get; set; }
     }
 
     [ContentProperty(nameof(Setters))]
     public sealed class VisualState
     {
         public string Name { get; set; }
-        public System.Type TargetType { get; set; }
         public IList<Setter> Setters { get; } = new List<Setter>();
     }
 }

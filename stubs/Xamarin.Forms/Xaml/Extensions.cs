@@ -55,10 +55,6 @@ namespace Xamarin.Forms.Xaml
     public class XamlParseException : Exception
     {
         public XamlParseException(string message, Exception innerException = null) : base(message, innerException) { }
-        public XamlParseException(string message, IXmlLineInfo xmlInfo, Exception innerException = null)
-            : base(xmlInfo != null && xmlInfo.HasLineInfo() ? $"Position {xmlInfo.LineNumber}:{xmlInfo.LinePosition}. {message}" : message, innerException)
-        { XmlInfo = xmlInfo; }
-        public IXmlLineInfo XmlInfo { get; }
     }
 
     [AttributeUsage(AttributeTargets.Class, Inherited = false)]

@@ -1,6 +1,6 @@
 // Stand-in for Xamarin.Forms.Xaml's runtime loader: builds an object tree from a parsed .xaml by reflection
 // (types by xmlns, content properties, property elements, collections, attached properties, events, x:Name scopes,
-// DataTemplates built on each CreateContent, styles, setters, triggers, OnPlatform/OnIdiom, resource dictionaries).
+// DataTemplates built on each CreateContent, setters, triggers, OnPlatform/OnIdiom, resource dictionaries).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -100,7 +100,7 @@ namespace Xamarin.Forms.Xaml
         {
             consumed = null;
             if (type.IsValueType || type.GetConstructor(Type.EmptyTypes) != null) return Activator.CreateInstance(type);
-            // No parameterless constructor (Style, DataTrigger...): match constructor parameters to attributes by name.
+            // No parameterless constructor (DataTrigger...): match constructor parameters to attributes by name.
             foreach (var c in type.GetConstructors().OrderByDescending(c => c.GetParameters().Length))
             {
                 var ps = c.GetParameters();
@@ -245,26 +245,13 @@ namespace Xamarin.Forms.Xaml
             if (IsDictionary(coll.GetType()))
             {
                 var key = (string)c.Attribute(X + "Key");
-                if (key == null && IsDictionary(value.GetType())) { AddMerged(coll, value, c); return; }
-                if (key == null)
-                {
-                    var add1 = coll.GetType().GetMethod("Add", new[] { value.GetType() });
-                    if (add1 != null) { add1.Invoke(coll, new[] { value }); return; }
-                    var tt = value.GetType().GetProperty("TargetType")?.GetValue(value) as Type;
-                    key = tt?.FullName ?? throw Error(c, "a resource needs an x:Key");
-                }
+                if (key == null) throw Error(c, "a resource needs an x:Key");
                 var add = coll.GetType().GetMethod("Add", new[] { typeof(string), typeof(object) }) ?? throw Error(c, "ResourceDictionary has no Add(string, object)");
                 add.Invoke(coll, new[] { key, value });
                 return;
             }
             var m = FindAdd(coll.GetType(), value) ?? throw Error(c, $"cannot add {value?.GetType().Name ?? "null"} to {coll.GetType().Name}");
             m.Invoke(coll, new[] { Coerce(value, m.GetParameters()[0].ParameterType, null, c, ctx) });
-        }
-
-        void AddMerged(object dict, object merged, XElement c)
-        {
-            var list = dict.GetType().GetProperty("MergedDictionaries")?.GetValue(dict) ?? throw Error(c, "a nested ResourceDictionary needs an x:Key");
-            FindAdd(list.GetType(), merged).Invoke(list, new[] { merged });
         }
 
         static MethodInfo FindAdd(Type t, object value)

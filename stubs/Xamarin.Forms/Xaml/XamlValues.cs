@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.Forms.Xaml's runtime loader, second part: members, types by xmlns, markup extensions
-// ({Binding}, {StaticResource}, {DynamicResource}, {x:Static}, {x:Reference}, {x:Null}, {x:Type}, {OnPlatform}, {OnIdiom})
+// ({Binding}, {StaticResource}, {x:Static}, {x:Reference}, {x:Null}, {x:Type}, {OnPlatform}, {OnIdiom})
 // and string conversion.
 using System;
 using System.Collections.Generic;
@@ -17,20 +17,11 @@ namespace Xamarin.Forms.Xaml
         static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
         const BindingFlags PublicStatic = BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy;
         static readonly object Unset = new object();
-        sealed class DynamicRef { public string Key; }
 
         static readonly Dictionary<string, Type> XTypes = new Dictionary<string, Type> {
             ["String"] = typeof(string), ["Boolean"] = typeof(bool), ["Double"] = typeof(double), ["Single"] = typeof(float),
             ["Int16"] = typeof(short), ["Int32"] = typeof(int), ["Int64"] = typeof(long), ["Byte"] = typeof(byte), ["Char"] = typeof(char),
             ["Decimal"] = typeof(decimal), ["Object"] = typeof(object), ["TimeSpan"] = typeof(TimeSpan), ["Uri"] = typeof(Uri) };
-
-        static readonly Dictionary<string, string> ContentTable = new Dictionary<string, string> {
-            ["ContentPage"] = "Content", ["ContentView"] = "Content", ["ScrollView"] = "Content", ["Frame"] = "Content",
-            ["ContentPresenter"] = "Content", ["RefreshView"] = "Content", ["ViewCell"] = "View", ["Layout`1"] = "Children",
-            ["Layout"] = "Children", ["StackLayout"] = "Children", ["Grid"] = "Children", ["FlexLayout"] = "Children",
-            ["AbsoluteLayout"] = "Children", ["MultiPage`1"] = "Children", ["Style"] = "Setters", ["TriggerBase"] = "Setters",
-            ["DataTrigger"] = "Setters", ["Trigger"] = "Setters", ["Setter"] = "Value", ["FormattedString"] = "Spans",
-            ["Span"] = "Text", ["Label"] = "Text", ["VisualStateGroup"] = "States", ["VisualState"] = "Setters" };
 
         static readonly Dictionary<string, Type> typeCache = new Dictionary<string, Type>();
         static readonly Dictionary<(Type, string, bool), Member> memberCache = new Dictionary<(Type, string, bool), Member>();
@@ -87,7 +78,6 @@ namespace Xamarin.Forms.Xaml
         void Assign(object target, Member m, object value, XObject where, Ctx ctx)
         {
             if (value == Unset) return;
-            if (value is DynamicRef dr) { SetDynamic(target, m, dr.Key, where, ctx); return; }
             if (value is BindingBase binding && (m.Type == null || m.Type == typeof(object) || !m.Type.IsInstanceOfType(binding)))
             {
                 if (m.BP == null || !(target is BindableObject b)) throw Error(where, $"cannot bind {m.Name}: it is not a bindable property of {target.GetType().Name}");
@@ -101,13 +91,6 @@ namespace Xamarin.Forms.Xaml
             else throw Error(where, $"{target.GetType().Name}.{m.Name} is read-only");
         }
 
-        void SetDynamic(object target, Member m, string key, XObject where, Ctx ctx)
-        {
-            var set = m.BP == null ? null : target.GetType().GetMethod("SetDynamicResource", AnyInstance, null, new[] { typeof(BindableProperty), typeof(string) }, null);
-            if (set != null) set.Invoke(target, new object[] { m.BP, key });
-            else if (TryFindResource(key, ctx, out var v)) Assign(target, m, v, where, ctx);
-        }
-
         string ContentPropertyName(Type type)
         {
             lock (contentCache) if (contentCache.TryGetValue(type, out var cached)) return cached;
@@ -116,7 +99,6 @@ namespace Xamarin.Forms.Xaml
             {
                 var attr = t.GetCustomAttributes(false).FirstOrDefault(a => a.GetType().Name == "ContentPropertyAttribute");
                 name = attr?.GetType().GetProperty("Name")?.GetValue(attr) as string;
-                if (name == null) ContentTable.TryGetValue(t.Name, out name);
             }
             lock (contentCache) contentCache[type] = name;
             return name;
@@ -290,8 +272,6 @@ namespace Xamarin.Forms.Xaml
                     case "StaticResource":
                         var key = (string)Arg("Key");
                         return TryFindResource(key, ctx, out var value) ? value : throw Error(where, $"StaticResource not found for key {key}");
-                    case "DynamicResource":
-                        return new DynamicRef { Key = (string)Arg("Key") };
                     case "OnPlatform": return Pick(Device.RuntimePlatform);
                     case "OnIdiom": return Pick(DeviceIdiom());
                 }

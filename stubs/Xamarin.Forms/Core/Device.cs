@@ -1,14 +1,18 @@
 // Stand-in for Xamarin.Forms: Device (an Android phone), OnPlatform/OnIdiom, DependencyService and Command.
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using System.Windows.Input;
 
 namespace Xamarin.Forms
 {
-    /// <summary>What the platform project calls first (MainActivity: Forms.Init(...)).</summary>
+    /// <summary>What the platform project calls first (MainActivity: Forms.Init(...)), on the phone's main thread.</summary>
     public static class Forms
     {
-        public static void Init() { }
+        /// <summary>The phone's main thread (the host's main loop), taken where Init is called.</summary>
+        internal static SynchronizationContext MainThread;
+
+        public static void Init() => MainThread = SynchronizationContext.Current;
     }
 
     public static class Device
@@ -19,8 +23,8 @@ namespace Xamarin.Forms
         public static string RuntimePlatform => Android;
         public static TargetIdiom Idiom => TargetIdiom.Phone;
 
-        // One "main thread": the app's code runs where it is called, so this runs the work right away.
-        public static void BeginInvokeOnMainThread(Action action) => action();
+        /// <summary>Posts the action to the phone's main thread: it runs after the work in hand, as on a phone.</summary>
+        public static void BeginInvokeOnMainThread(Action action) => Forms.MainThread.Post(_ => action(), null);
 
         /// <summary>Font sizes of an Android phone.</summary>
         public static double GetNamedSize(NamedSize size, Type targetElementType)

@@ -19,8 +19,8 @@ namespace Xamarin.Forms
     }
 
     /// <summary>An element's navigation: push/pop go to the nearest NavigationPage up the tree (found at call time).
-    /// Without one (a page shown directly in a tab, or the main page), PushAsync shows the page modally, as the
-    /// phone would show a new screen, and PopAsync closes the top modal page. Modal pages are global (one stack per app).</summary>
+    /// Without one (a page shown directly in a tab, a modal page, or the main page), PushAsync and PopAsync throw, as
+    /// Xamarin.Forms does on Android. Modal pages are global (one stack per app).</summary>
     sealed class NavigationProxy : INavigation
     {
         readonly Element _owner;
@@ -47,16 +47,14 @@ namespace Xamarin.Forms
         public Task PushAsync(Page page) => PushAsync(page, true);
         public Task PushAsync(Page page, bool animated)
         {
-            var np = NavPage;
-            if (np == null) return PushModalAsync(page);
+            var np = NavPage ?? throw new InvalidOperationException("PushAsync is not supported globally on Android, please use a NavigationPage.");
             np.Push(page);
             return Task.CompletedTask;
         }
 
         public Task<Page> PopAsync()
         {
-            var np = NavPage;
-            if (np == null) return PopModalAsync();
+            var np = NavPage ?? throw new InvalidOperationException("PopAsync is not supported globally on Android, please use a NavigationPage.");
             return Task.FromResult(np.Pop());
         }
 

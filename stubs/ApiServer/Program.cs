@@ -33,7 +33,10 @@ public static class Server
         var app = builder.Build();
         var c = JsonSerializer.Deserialize<Catalog>(File.ReadAllText(catalogPath ?? Path.Combine(AppContext.BaseDirectory, "catalog.json")));
 
-        // Lookups and the URL/image conventions the app branches on (api.md §3.4).
+        // Lookups, and the URLs the app branches on: it counts the parts of url.Split('/') and finds a category's children
+        // by Contains(its url), so a product type is /products/{type}/, a category /products/{type}/{cat}/ (each level one
+        // more part), a product /products/{type}/{cat}/{key} (no trailing slash), a gallery section /gallery/{section}/,
+        // a gallery category /gallery/{section}/{cat}/ and a gallery image /gallery/{section}/{cat}/{image}/.
         string[] A(string[] a) => a ?? [];
         bool Eq(string a, string b) => string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
         string Norm(string s) => Regex.Replace((s ?? "").ToLowerInvariant(), "[^a-z0-9]", "");

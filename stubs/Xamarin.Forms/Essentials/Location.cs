@@ -14,14 +14,10 @@ namespace Xamarin.Essentials
     {
         const double EarthRadiusKm = 6371.0, KmPerMile = 1.609344;
 
-        public Location() { }
         public Location(double latitude, double longitude) { Latitude = latitude; Longitude = longitude; }
 
         public double Latitude { get; set; }
         public double Longitude { get; set; }
-
-        public static double CalculateDistance(Location locationStart, Location locationEnd, DistanceUnits units) =>
-            CalculateDistance(locationStart.Latitude, locationStart.Longitude, locationEnd.Latitude, locationEnd.Longitude, units);
 
         public static double CalculateDistance(double latitudeStart, double longitudeStart, Location locationEnd, DistanceUnits units) =>
             CalculateDistance(latitudeStart, longitudeStart, locationEnd.Latitude, locationEnd.Longitude, units);
@@ -36,26 +32,20 @@ namespace Xamarin.Essentials
             double km = EarthRadiusKm * 2 * Math.Atan2(Math.Sqrt(a), Math.Sqrt(1 - a));
             return units == DistanceUnits.Miles ? km / KmPerMile : km;
         }
-
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "Latitude: {0}, Longitude: {1}", Latitude, Longitude);
     }
 
-    public enum GeolocationAccuracy { Default, Lowest, Low, Medium, High, Best }
+    public enum GeolocationAccuracy { Medium }
 
     public class GeolocationRequest
     {
-        public GeolocationRequest() { }
-        public GeolocationRequest(GeolocationAccuracy accuracy) { DesiredAccuracy = accuracy; }
-        public GeolocationRequest(GeolocationAccuracy accuracy, TimeSpan timeout) { DesiredAccuracy = accuracy; Timeout = timeout; }
-        public GeolocationAccuracy DesiredAccuracy { get; set; }
-        public TimeSpan Timeout { get; set; }
+        // The answer is the set location, whatever the accuracy or the time allowed.
+        public GeolocationRequest(GeolocationAccuracy accuracy, TimeSpan timeout) { }
     }
 
     /// <summary>The phone's position is the environment variable DORRALIO_LOCATION ("lat,long"), read at each call; none when unset.</summary>
     public static class Geolocation
     {
         public static Task<Location> GetLastKnownLocationAsync() => Task.FromResult(Current());
-        public static Task<Location> GetLocationAsync() => Task.FromResult(Current());
         public static Task<Location> GetLocationAsync(GeolocationRequest request) => Task.FromResult(Current());
 
         static Location Current()
@@ -97,7 +87,7 @@ namespace Xamarin.Essentials
         }
     }
 
-    public enum PermissionStatus { Unknown, Denied, Disabled, Granted, Restricted }
+    public enum PermissionStatus { Granted, Restricted }
 
     public static class Permissions
     {
@@ -105,11 +95,10 @@ namespace Xamarin.Essentials
         public class LocationWhenInUse : BasePermission { }
 
         // The phone's user grants every permission asked for.
-        public static Task<PermissionStatus> CheckStatusAsync<TPermission>() where TPermission : BasePermission, new() => Task.FromResult(PermissionStatus.Granted);
         public static Task<PermissionStatus> RequestAsync<TPermission>() where TPermission : BasePermission, new() => Task.FromResult(PermissionStatus.Granted);
     }
 
-    public enum NetworkAccess { Unknown, None, Local, ConstrainedInternet, Internet }
+    public enum NetworkAccess { ConstrainedInternet, Internet }
 
     public static class Connectivity
     {

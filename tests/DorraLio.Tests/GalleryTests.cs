@@ -86,6 +86,7 @@ namespace DorraLio.Tests
             Screen.Tap("Add to Favorites");
             Assert.Contains("Remove from Favorites", Screen.Show());
             Assert.True(IsFavourite("3003"));
+            Assert.Equal($"{site}/media/gallery/spa-bathroom.jpg", new TableCreation().GetFavoriteBO("Favorite Products").Single(f => f.productId == "3003").Image_url);
             Screen.Tap("Remove from Favorites");
             Assert.Contains("Add to Favorites", Screen.Show());
             Assert.False(IsFavourite("3003"));

@@ -257,7 +257,7 @@ namespace DorraLio.Views
                 favBO.media_url = !string.IsNullOrWhiteSpace(GalleryscreenViewModel.ProductDetail?.squareImage?.src) ? GalleryscreenViewModel.ProductDetail?.squareImage?.src : GalleryscreenViewModel.galleryPhoto.mediaUrl;
                 favBO.Product_Image_hight = 0;
                 favBO.newProducts = GalleryscreenViewModel.ProductDetail.newProduct;
-                favBO.Image_url = App.site_url + favBO.media_url;
+                favBO.Image_url = Convert.ToString(favBO.media_url).Contains("http") ? favBO.media_url : App.site_url + favBO.media_url;
 
                 TableCreation objTableCreation = new TableCreation();
                 objTableCreation.DB_storeFavProducts(favBO);

@@ -1,50 +1,34 @@
-// Stand-in for the phone's network indicator: counts the app's HTTP requests in flight, so the host knows when a page has loaded.
-using System;
-using System.Collections.Generic;
-using System.Diagnostics;
+// Stand-in for the phone's network indicator: counts the app's HTTP requests in flight, each until its answer's body
+// has been read, so the host knows when a page has loaded.
+using System.Diagnostics.Tracing;
 using System.Threading;
 
 namespace DorraLio.Host
 {
-    public sealed class HttpWatch : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+    public sealed class HttpWatch : EventListener
     {
         static int inFlight;
 
         public static int InFlight => Volatile.Read(ref inFlight);
 
-        /// <summary>When the last answer came (Stopwatch ticks): its body is still read and handled after that.</summary>
-        public static long LastAnswer => Volatile.Read(ref lastAnswer);
-
-        static long lastAnswer;
-
-        static int started;
+        static HttpWatch watch;
 
         /// <summary>Starts counting (once).</summary>
-        public static void Start()
+        public static void Start() => watch ??= new HttpWatch();
+
+        /// <summary>HttpClient's own telemetry: RequestStop comes once the answer's body is buffered, before the caller resumes.</summary>
+        protected override void OnEventSourceCreated(EventSource source)
         {
-            if (Interlocked.Exchange(ref started, 1) == 0)
-                DiagnosticListener.AllListeners.Subscribe(new HttpWatch());
+            if (source.Name == "System.Net.Http")
+                EnableEvents(source, EventLevel.Informational);
         }
 
-        public void OnNext(DiagnosticListener listener)
+        protected override void OnEventWritten(EventWrittenEventArgs e)
         {
-            if (listener.Name == "HttpHandlerDiagnosticListener")
-                listener.Subscribe(this);
-        }
-
-        public void OnNext(KeyValuePair<string, object> e)
-        {
-            if (e.Key == "System.Net.Http.HttpRequestOut.Start")
+            if (e.EventName == "RequestStart")
                 Interlocked.Increment(ref inFlight);
-            else if (e.Key == "System.Net.Http.HttpRequestOut.Stop")
-            {
-                Volatile.Write(ref lastAnswer, Stopwatch.GetTimestamp());
+            else if (e.EventName == "RequestStop")
                 Interlocked.Decrement(ref inFlight);
-            }
         }
-
-        public void OnCompleted() { }
-
-        public void OnError(Exception error) { }
     }
 }

@@ -41,17 +41,18 @@ namespace DorraLio.Host
             return App;
         }
 
-        /// <summary>Runs the main thread until the app has been quiet for a moment: no server call in flight,
-        /// the last answer a second old, no spinner running on screen, nothing queued for <paramref name="quietSeconds"/>.</summary>
+        /// <summary>Runs the main thread until the app has been quiet for a moment: no server call in flight (an answer
+        /// counts until its body is read) before and after <paramref name="quietSeconds"/> with nothing queued, no spinner running on screen.</summary>
         public static void Settle(double quietSeconds = 0.3)
         {
             SynchronizationContext.SetSynchronizationContext(Loop);
             var clock = System.Diagnostics.Stopwatch.StartNew();
             while (clock.Elapsed < TimeSpan.FromSeconds(20))
-                if (!Loop.RunOne(TimeSpan.FromSeconds(quietSeconds)) && HttpWatch.InFlight == 0
-                    && System.Diagnostics.Stopwatch.GetElapsedTime(HttpWatch.LastAnswer) > TimeSpan.FromSeconds(1)
-                    && !Spinning(CurrentPage))
+            {
+                bool calling = HttpWatch.InFlight > 0;
+                if (!Loop.RunOne(TimeSpan.FromSeconds(quietSeconds)) && !calling && HttpWatch.InFlight == 0 && !Spinning(CurrentPage))
                     return;
+            }
         }
 
         static bool Spinning(Element element) =>

@@ -57,6 +57,19 @@ namespace DorraLio.Tests
         }
 
         [Fact]
+        public void A_sub_gallery_opened_by_its_id_and_name_toggles_its_favourite()
+        {
+            Screen.Tab(2);
+            Open(() => new SubGalleryScreen("2101", "Kitchens"));
+            Assert.Contains("KITCHENS\n{f00d}", Screen.Show());
+            Screen.Tap("{f004}");
+            Assert.True(IsFavourite("2101"));
+            Assert.Equal("Kitchens", new TableCreation().GetFavoriteBO((string)Application.Current.Resources["cta_favourite_galleries"]).Single(f => f.productId == "2101").displayName);
+            Screen.Tap("{f004}");
+            Assert.False(IsFavourite("2101"));
+        }
+
+        [Fact]
         public void A_photo_of_a_sub_gallery_or_gallery_detail_opens_the_photo_browser_on_it()
         {
             Screen.Tab(2);

@@ -148,6 +148,7 @@ namespace DorraLio.ViewModels
                         var response = await httpClient.GetAsync(Constant.sub_Category_url + id);
                         if (response.IsSuccessStatusCode)
                         {
+                            retrycount = 0;
                             GallerySubBO g = JsonConvert.DeserializeObject<GallerySubBO>(await response.Content.ReadAsStringAsync());
 
                             var newSubResult = g.galleryImages
@@ -181,7 +182,8 @@ namespace DorraLio.ViewModels
                                     await GetProductDetails(carousel.productId);
                                 });
                             }
-                            await GetProductDetails(ProductsList?.FirstOrDefault()?.productId?.ToString());
+                            if (ProductsList.Count > 0)
+                                await GetProductDetails(ProductsList?.FirstOrDefault()?.productId?.ToString());
                         }
                         else
                             throw new Exception("DorraLio_APIFailed");
@@ -259,8 +261,11 @@ namespace DorraLio.ViewModels
                 Task task = new Task(() =>
                 {
                     System.Threading.Thread.Sleep(250);
-                    IndicatorPosition += 1;
-                    IndicatorGRID = IndicatorGrids.GetGrid13204();
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        IndicatorPosition += 1;
+                        IndicatorGRID = IndicatorGrids.GetGrid13204();
+                    });
                 });
                 task.Start();
             }
@@ -271,8 +276,11 @@ namespace DorraLio.ViewModels
                 Task task = new Task(() =>
                 {
                     System.Threading.Thread.Sleep(250);
-                    IndicatorPosition -= 1;
-                    IndicatorGRID = IndicatorGrids.GetGrid13204();
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        IndicatorPosition -= 1;
+                        IndicatorGRID = IndicatorGrids.GetGrid13204();
+                    });
                 });
                 task.Start();
             }
@@ -302,6 +310,7 @@ namespace DorraLio.ViewModels
                         var response = await httpClient.GetAsync(url);
                         if (response.IsSuccessStatusCode)
                         {
+                            retrycount = 0;
                             Product productDetailResult = JsonConvert.DeserializeObject<Product>(await response.Content.ReadAsStringAsync());
 
                             if (productDetailResult != null)

@@ -278,8 +278,11 @@ namespace DorraLio.ViewModels
                 Task task = new Task(() =>
                 {
                     System.Threading.Thread.Sleep(250);
-                    IndicatorPosition += 1;
-                    IndicatorGRID = IndicatorGrids.GetGrid35753();
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        IndicatorPosition += 1;
+                        IndicatorGRID = IndicatorGrids.GetGrid35753();
+                    });
                 });
 
                 task.Start();
@@ -292,8 +295,11 @@ namespace DorraLio.ViewModels
                 Task task = new Task(() =>
                 {
                     System.Threading.Thread.Sleep(250);
-                    IndicatorPosition -= 1;
-                    IndicatorGRID = IndicatorGrids.GetGrid35753();
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        IndicatorPosition -= 1;
+                        IndicatorGRID = IndicatorGrids.GetGrid35753();
+                    });
                 });
 
                 task.Start();

@@ -32,8 +32,8 @@ namespace DorraLio.Views
                 Constant.Product_Page = "false";
                 lbl_Title.Text = displayName.ToUpper().Trim(); // Title
                 this.id = id;
-                
-                BindingContext = viewModel = new SubGalleryScreenVM(id, Layout, Parent, Navigation);// viewmodel
+                productType = new ProductType { id = id, displayName = displayName };
+                BindingContext = viewModel = new SubGalleryScreenVM(id, Layout, Parent, Navigation, displayName);// viewmodel
                 viewModel.ProductDetailPage += ProductDetailsCtaCliked;
             }
             catch(Exception e)
@@ -299,7 +299,7 @@ namespace DorraLio.Views
                             fav.displayName = productsdetailobj.name;
                             fav.productId = productsdetailobj.ID.ToString();
                             fav.isGallery = false;
-                            fav.media_url = productsdetailobj.options.FirstOrDefault().image;
+                            fav.media_url = productsdetailobj.options.FirstOrDefault()?.image;
                             fav.Product_Image_hight = 0;
                             fav.Image_url = fav.media_url;
                             new TableCreation().DB_storeFavProducts(fav);
@@ -374,7 +374,7 @@ namespace DorraLio.Views
                             fav.displayName = productsdetailobj.name;
                             fav.productId = productsdetailobj.ID.ToString();
                             fav.isGallery = false;
-                            fav.media_url = productsdetailobj.options.FirstOrDefault().image;
+                            fav.media_url = productsdetailobj.options.FirstOrDefault()?.image;
                             fav.Product_Image_hight = 0;
                             fav.Image_url = fav.media_url;
                             new TableCreation().DB_storeFavProducts(fav);

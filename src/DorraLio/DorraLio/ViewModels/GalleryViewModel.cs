@@ -123,7 +123,7 @@ namespace DorraLio.ViewModels
                                 x.Product_Image_height = heightRatio;
                             });
                             GalleryList = list;
-                            GalleryList.ForEach(async x =>
+                            foreach (var x in GalleryList)
                             {
                                 if (x.url == "/gallery/inspiration-by-room/")
                                 {
@@ -135,7 +135,7 @@ namespace DorraLio.ViewModels
                                     string url = Constant.commercial_API_Url;
                                     await GetApiData(url);
                                 }
-                            });
+                            }
                         }
                         else
                         {
@@ -203,7 +203,7 @@ namespace DorraLio.ViewModels
 
                         x.Product_Image_hight = App.screen_height > App.screen_width ? (App.screen_height * 0.215) : App.screen_width * 0.215;
                     });
-                    if (productList.Count > 7)
+                    if (url == Constant.inspiration_by_room_API_Url)
                     {
                         inspirationCategory = productList;
                     }
@@ -268,8 +268,11 @@ namespace DorraLio.ViewModels
                 Task t = new Task(() =>
                 {
                     Thread.Sleep(250);
-                    IndicatorPosition = IndicatorPosition + 1;
-                    IndicatorGRID = IndicatorGrids.GetGrid35753();
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        IndicatorPosition = IndicatorPosition + 1;
+                        IndicatorGRID = IndicatorGrids.GetGrid35753();
+                    });
                 });
                 t.Start();
             }
@@ -280,8 +283,11 @@ namespace DorraLio.ViewModels
                 Task t = new Task(() =>
                 {
                     Thread.Sleep(250);
-                    IndicatorPosition = IndicatorPosition - 1;
-                    IndicatorGRID = IndicatorGrids.GetGrid35753();
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        IndicatorPosition = IndicatorPosition - 1;
+                        IndicatorGRID = IndicatorGrids.GetGrid35753();
+                    });
                 });
                 t.Start();
             }

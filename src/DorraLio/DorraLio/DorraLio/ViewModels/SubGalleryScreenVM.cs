@@ -34,10 +34,11 @@ namespace DorraLio.ViewModels
 
         #endregion
 
-        public SubGalleryScreenVM(string id, StackLayout _Layout, Element _Parent = null, INavigation _navigation = null)
+        public SubGalleryScreenVM(string id, StackLayout _Layout, Element _Parent = null, INavigation _navigation = null, string displayName = null)
         {
             try
             {
+                productType = new ProductType { id = id, displayName = displayName };
                 GetsubGallerydetails(id);
                 FavouriteIconClicked = new Command(Fav_gallery_iconTapped);
                 Layout = _Layout;
@@ -100,7 +101,7 @@ namespace DorraLio.ViewModels
                     fav.productId = view_product.ID.ToString();
                     fav.isGallery = false;
 
-                    fav.media_url = view_product.options.FirstOrDefault().image;
+                    fav.media_url = view_product.options.FirstOrDefault()?.image;
                     fav.Product_Image_hight = 0;
                     fav.Image_url = fav.media_url;
 
@@ -140,8 +141,8 @@ namespace DorraLio.ViewModels
                     fav.productId = galleryDetails.id;
                     fav.Product_Image_hight = 0;
                     fav.url = productType?.url;
-                    fav.Image_url = galleryDetails.squareImage.imageUrl;
-                    fav.media_url = galleryDetails.squareImage.src;
+                    fav.Image_url = galleryDetails.squareImage?.imageUrl;
+                    fav.media_url = galleryDetails.squareImage?.src;
                     if (!isFav)
                     {
                         isFav = true;
@@ -394,15 +395,15 @@ namespace DorraLio.ViewModels
                     {
                         if (Device.RuntimePlatform == "Android")
                         {
-                            mainLayout.HeightRequest = details[i].options[0].Product_Image_hight * Cnt_Rows + Cnt_Rows * 50 + 200;
+                            mainLayout.HeightRequest = (details[i].options.FirstOrDefault()?.Product_Image_hight ?? 0) * Cnt_Rows + Cnt_Rows * 50 + 200;
                         }
                         else
                         {
-                            mainLayout.HeightRequest = details[i].options[0].Product_Image_hight * Cnt_Rows + Cnt_Rows * 85 + 210;
+                            mainLayout.HeightRequest = (details[i].options.FirstOrDefault()?.Product_Image_hight ?? 0) * Cnt_Rows + Cnt_Rows * 85 + 210;
                         }
                     }
                     else
-                        mainLayout.HeightRequest = details[i].options[0].Product_Image_hight * Cnt_Rows + Cnt_Rows * 50 + (Device.RuntimePlatform == "Android" ?
+                        mainLayout.HeightRequest = (details[i].options.FirstOrDefault()?.Product_Image_hight ?? 0) * Cnt_Rows + Cnt_Rows * 50 + (Device.RuntimePlatform == "Android" ?
                             ((App.screen_height > App.screen_width) ? 80 : 60)
                             : ((App.screen_height > App.screen_width) ? 130 : 60));
                 }
@@ -937,8 +938,11 @@ namespace DorraLio.ViewModels
                     Task temp = new Task(new Action(() =>
                     {
                         Thread.Sleep(250);
-                        IndicatorPosition += 1;
-                        IndicatorGRID = IndicatorGrids.GetGrid13204();
+                        Device.BeginInvokeOnMainThread(() =>
+                        {
+                            IndicatorPosition += 1;
+                            IndicatorGRID = IndicatorGrids.GetGrid13204();
+                        });
                     }));
                     temp.Start();
                 }
@@ -949,8 +953,11 @@ namespace DorraLio.ViewModels
                     Task temp = new Task(new Action(() =>
                     {
                         Thread.Sleep(250);
-                        IndicatorPosition -= 1;
-                        IndicatorGRID = IndicatorGrids.GetGrid13204();
+                        Device.BeginInvokeOnMainThread(() =>
+                        {
+                            IndicatorPosition -= 1;
+                            IndicatorGRID = IndicatorGrids.GetGrid13204();
+                        });
                     }));
                     temp.Start();
                 }

@@ -215,18 +215,19 @@ namespace DorraLio.Views
                     .RegexOptions.Singleline);
 
             StringBuilder sbHTML = new StringBuilder(HTMLCode);
-            string[] from = { "&nbsp;", "&amp;", "&quot;", "&lt;", "&gt;", "&reg;", "&copy;", "&bull;", "&trade;", "&#39;", "&#038;", "&#8211;" };
-            string[] to = { " ", "&", "\"", "<", ">", "®", "©", "•", "™", "'", "&", "–" };
+            sbHTML.Replace("<br>", "\n<br>");
+            sbHTML.Replace("<br ", "\n<br ");
+            sbHTML.Replace("<p ", "\n<p ");
+
+            sbHTML = new StringBuilder(System.Text.RegularExpressions.Regex.Replace(sbHTML.ToString(), @"<[^>]*>", ""));
+            string[] from = { "&nbsp;", "&quot;", "&lt;", "&gt;", "&reg;", "&copy;", "&bull;", "&trade;", "&#39;", "&#038;", "&#8211;", "&amp;" };
+            string[] to = { " ", "\"", "<", ">", "®", "©", "•", "™", "'", "&", "–", "&" };
             for (int i = 0; i < from.Length; i++)
             {
                 sbHTML.Replace(from[i], to[i]);
             }
 
-            sbHTML.Replace("<br>", "\n<br>");
-            sbHTML.Replace("<br ", "\n<br ");
-            sbHTML.Replace("<p ", "\n<p ");
-
-            return System.Text.RegularExpressions.Regex.Replace(sbHTML.ToString(), @"<[^>]*>", "");
+            return sbHTML.ToString();
         }
 
 
@@ -256,7 +257,7 @@ namespace DorraLio.Views
                 favBO.url = GalleryscreenViewModel.url;
                 favBO.media_url = !string.IsNullOrWhiteSpace(GalleryscreenViewModel.ProductDetail?.squareImage?.src) ? GalleryscreenViewModel.ProductDetail?.squareImage?.src : GalleryscreenViewModel.galleryPhoto.mediaUrl;
                 favBO.Product_Image_hight = 0;
-                favBO.newProducts = GalleryscreenViewModel.ProductDetail.newProduct;
+                favBO.newProducts = GalleryscreenViewModel.ProductDetail?.newProduct ?? false;
                 favBO.Image_url = Convert.ToString(favBO.media_url).Contains("http") ? favBO.media_url : App.site_url + favBO.media_url;
 
                 TableCreation objTableCreation = new TableCreation();

@@ -1,6 +1,7 @@
 using System.Linq;
 using DorraLio.Common;
 using DorraLio.Host;
+using DorraLio.ViewModels;
 using DorraLio.Views;
 using Xamarin.Forms;
 using Xunit;
@@ -24,6 +25,14 @@ namespace DorraLio.Tests
             Assert.Contains($"(image {site}/media/gallery/fireplaces.jpg)\nFireplaces", gallery);
             Assert.Contains("Commercial\nOur products at work in hotels, stores and offices.\n", gallery);
             Assert.Contains("Offices", gallery);
+
+            var tiles = (GalleryViewModel)Phone.CurrentPage.BindingContext;
+            tiles.inspirationCategory = tiles.CommericalCategory = null;
+            var loading = tiles.GetGalleryTiles();
+            while (!loading.IsCompleted)
+                Phone.Loop.RunOne(System.TimeSpan.FromSeconds(1));
+            Assert.Equal(8, tiles.inspirationCategory?.Count);
+            Assert.Equal(3, tiles.CommericalCategory?.Count);
 
             Screen.Tap("VIEW KITCHENS");
             Assert.IsType<SubGalleryScreen>(Phone.CurrentPage);

@@ -95,6 +95,8 @@ namespace DorraLio.Tests
             Screen.Tap("STONE LOOK");
             Assert.Contains("Porcelain that captures slate, basalt and limestone.", Shown);
             Assert.DoesNotContain("Read more", Shown);
+            Assert.Contains("BASALT STONE", Shown);   // listed beside a product that has no id
+            Assert.Null(((DorraLio.ViewModels.ProductsViewModel)Phone.CurrentPage.BindingContext).HTMLToText(null));   // a sub-category without description
         }
     }
 }

@@ -1,5 +1,10 @@
+using System.Collections.Generic;
+using System.Linq;
+using DorraLio.BO;
 using DorraLio.Host;
+using DorraLio.ViewModels;
 using DorraLio.Views;
+using Newtonsoft.Json;
 using Xunit;
 
 namespace DorraLio.Tests
@@ -111,8 +116,21 @@ namespace DorraLio.Tests
             Assert.DoesNotContain("TIMBER OAK", results);
             Assert.DoesNotContain("HEXAGON MARBLE MOSAIC", results);
 
+            var gold = ((ProductFinderResultsViewModel)Phone.CurrentPage.BindingContext).SearchResults.First(x => x.displayName == "Calacatta Gold");
+            gold.squareImage = null;   // a result whose square image is missing
+            gold.FavouriteItemCommand.Execute(null);
+            Assert.True(gold.IsFavourite && IsFavourite("1001"));
+
             Screen.Tap("CALACATTA GOLD");
             Assert.IsType<ProductDetailPage>(Phone.CurrentPage);
+        }
+
+        [Fact]
+        public void One_letter_words_are_capitalised_and_a_result_without_id_is_read()
+        {
+            Assert.Equal("Tile A B", new SearchViewModel().ToUpperEveryWord("tile a b"));
+            var results = JsonConvert.DeserializeObject<List<ProductFinderResultsBO>>("[{\"id\":null,\"displayName\":\"Slate Sample\"}]");
+            Assert.False(results[0].IsFavourite);
         }
 
         [Fact]

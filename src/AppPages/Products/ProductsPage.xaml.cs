@@ -68,6 +68,11 @@ namespace DorraLio.Views
             vmPopuStatus.IsVisible = false;
 
         }
+        protected override void OnSizeAllocated(double width, double height)
+        {
+            base.OnSizeAllocated(width, height);
+            defaultInit();
+        }
         /// <summary>
         /// show products detail on tap
         /// </summary>

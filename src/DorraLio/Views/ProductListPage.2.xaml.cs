@@ -81,7 +81,7 @@ namespace DorraLio.Views
             String searchTagOldValue = null;
             if (!string.IsNullOrEmpty(GlobalVar.GetInstance.FindTilesOptions.SearchTag))
             {
-                if (!GlobalVar.GetInstance.FindTilesOptions.SearchTag.Contains("color"))
+                if (GlobalVar.GetInstance.FindTilesOptions.SearchTag.Contains("color"))
                 {
                     searchTagOldValue = GlobalVar.GetInstance.FindTilesOptions.SearchTag;
                     if (searchTagOldValue == "colorFieldUI") searchTagOldValue = "field";
@@ -153,7 +153,7 @@ namespace DorraLio.Views
                         var colorTile = (await ORM.GetFindTileByIdAsync(GlobalVar.GetInstance.ProductListOptions.Category_ii, GlobalVar.GetInstance.ProductListOptions.Subfamily_ii, tiles.Tile_ii.ToString(), searchTagOldValue)).FirstOrDefault();
                         if (tiles.SingleImageURL == null)
                         {
-                            if (colorTile.ColorImageURL != null)
+                            if (colorTile?.ColorImageURL != null)
                             {
                                 tiles.SingleImageURL = colorTile.ColorImageURL;
                             }
@@ -161,7 +161,7 @@ namespace DorraLio.Views
                         else
                         if (tiles.SingleImageURL.ToLower() == "null")
                         {
-                            if (colorTile.ColorImageURL != null)
+                            if (colorTile?.ColorImageURL != null)
                             {
                                 tiles.SingleImageURL = colorTile.ColorImageURL;
                             }
@@ -398,7 +398,7 @@ namespace DorraLio.Views
         void Handle_Clicked(object sender, System.EventArgs e)
         {
             var result = sender as CustomButtonConstraint;
-            if (result?.ReadLessMoreButtonText.ToLower() == "read")
+            if (result?.ReadLessMoreButtonText.ToLower().StartsWith("read") == true)
             {
                 result.ReadLessMoreButtonText = "Less";
                 result.ReadLessMoreButtonTextcolor = Color.White;
@@ -456,7 +456,7 @@ namespace DorraLio.Views
             GlobalVar.GetInstance.Shape_ii = filterFindTiles.Shape_ii;
             GlobalVar.GetInstance.Colormatch = 0;
             GlobalVar.GetInstance.FindTilesDesignViewModel = null;
-            if (findTileList.Designs.Length > 0)
+            if (findTileList.Designs?.Length > 0)
             {
                 GlobalVar.GetInstance.FindTilesOptions.IsDesignAlone = true;
                 GlobalVar.GetInstance.FindTilesRangeLnk = findTileList.RangeLink_ii;

@@ -28,7 +28,7 @@ namespace DorraLio
         /// </summary>
         public double CollectionItemHeight
         {
-            set => _collectionItemHeight = value / 1.7;
+            set { _collectionItemHeight = value / 1.7; OnPropertyChanged(); }
             get => _collectionItemHeight;
         }
 

@@ -161,7 +161,7 @@ namespace DorraLio.ViewModels
                         }
                         else
                         {
-                            result += (Char.ToUpper(word[0]) + 32);
+                            result += Char.ToUpper(word[0]) + " ";
                         }
                     }
                 }
@@ -196,6 +196,7 @@ namespace DorraLio.ViewModels
                                 string PredictiveSearchContent = await PredictiveSearchResult.Content.ReadAsStringAsync();
                                 String response = JsonConvert.DeserializeObject<string>(PredictiveSearchContent);
                                 SearchTextResult = JsonConvert.DeserializeObject<List<String>>(response);
+                                retrycount = 0;
                             }
                             else
                             {

@@ -576,9 +576,9 @@ namespace DorraLio.ViewModels
                         displayName = product.displayName,
                         productId = product.id.TrimStart(new[] { '{', ' ' }).TrimEnd(new[] { '}', ' ' }),
 
-                        Image_url = product.squareImage.imageUrl,
+                        Image_url = product.squareImage?.imageUrl,
                         isGallery = product.isGallery,
-                        media_url = product.squareImage.src,
+                        media_url = product.squareImage?.src,
 
                         key = product.key,
                         newProducts = product.newProducts,

@@ -97,6 +97,7 @@ namespace DorraLio.ViewModels
                         var response = await client.GetAsync(Constant.sub_Category_url + id);
                         if (response.IsSuccessStatusCode)
                         {
+                            retrycount = 0;
                             var content = await response.Content.ReadAsStringAsync();
                             var root = JsonConvert.DeserializeObject<GallerySubBO>(content);
                             var galleryImages = root.galleryImages.Where(p => !string.IsNullOrWhiteSpace(p.productId) && !string.IsNullOrWhiteSpace(p.displayName)).GroupBy(p => p.productId)
@@ -207,6 +208,7 @@ namespace DorraLio.ViewModels
                         var response = await client.GetAsync(url);
                         if (response.IsSuccessStatusCode)
                         {
+                            retrycount = 0;
                             var content = await response.Content.ReadAsStringAsync();
                             productCategoryList = JsonConvert.DeserializeObject<List<ProductType>>(content);
                             productCategoryList.ForEach(x =>
@@ -374,6 +376,7 @@ namespace DorraLio.ViewModels
 
                         if (response.IsSuccessStatusCode)
                         {
+                            retrycount = 0;
                             var content = await response.Content.ReadAsStringAsync();
                             productSubCategoryList = JsonConvert.DeserializeObject<List<ProductType>>(content);
                             productSubCategoryList?.ForEach(x =>
@@ -406,7 +409,6 @@ namespace DorraLio.ViewModels
                             retrycount = 0;
                             throw ex;
                         }
-                        retrycount++;
                     }
                 }
             }
@@ -417,7 +419,9 @@ namespace DorraLio.ViewModels
         }
 
         public string HTMLToText(string HTMLCode)
-        {  // Remove new lines since they are not visible in HTML  
+        {
+            if (HTMLCode == null) return null;
+            // Remove new lines since they are not visible in HTML  
             HTMLCode = HTMLCode.Replace("\n", " ");
             // Remove tab spaces  
             HTMLCode = HTMLCode.Replace("\t", " ");
@@ -479,6 +483,7 @@ namespace DorraLio.ViewModels
 
                         if (response.IsSuccessStatusCode)
                         {
+                            retrycount = 0;
                             var content = await response.Content.ReadAsStringAsync();
                             var productTypeList = new System.Collections.ObjectModel.ObservableCollection<ProductBO>(JsonConvert.DeserializeObject<List<ProductBO>>(content));
                             productTypeList.ForEach(x =>
@@ -487,7 +492,7 @@ namespace DorraLio.ViewModels
                                 {
                                     x.squareImage.imageUrl = Convert.ToString(x.squareImage.src).Contains("http") ? x.squareImage?.src : App.site_url + x.squareImage?.src;
                                 }
-                                x.isFav = new TableCreation().CheckFavBO(x.productId.TrimStart('{', ' ').TrimEnd('}', ' '));
+                                x.isFav = new TableCreation().CheckFavBO(x.productId?.TrimStart('{', ' ').TrimEnd('}', ' '));
 
                                 x.Product_Image_hight = App.screen_height > App.screen_width ? App.screen_height * 0.215 : App.screen_width * 0.215;
                                 x.NewicHeight = (x.Product_Image_hight) * 0.35;
@@ -553,6 +558,7 @@ namespace DorraLio.ViewModels
 
                         if (response.IsSuccessStatusCode)
                         {
+                            retrycount = 0;
                             var content = await response.Content.ReadAsStringAsync();
                             ProductBanner = JsonConvert.DeserializeObject<HomePageBanners>(content);
                             slides = ProductBanner.slides.ToList();
@@ -613,6 +619,7 @@ namespace DorraLio.ViewModels
 
                         if (response.IsSuccessStatusCode)
                         {
+                            retrycount = 0;
                             var content = await response.Content.ReadAsStringAsync();
                             productCategoryList = JsonConvert.DeserializeObject<List<ProductType>>(content);
                             productCategoryList?.ForEach(x =>
@@ -683,6 +690,7 @@ namespace DorraLio.ViewModels
 
                         if (response.IsSuccessStatusCode)
                         {
+                            retrycount = 0;
                             var content = await response.Content.ReadAsStringAsync();
                             productCategoryList = JsonConvert.DeserializeObject<List<ProductType>>(content);
                             productCategoryList?.ForEach(x =>

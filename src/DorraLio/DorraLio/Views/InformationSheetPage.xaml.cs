@@ -161,19 +161,19 @@ function myFunction(item, index) {{
             }
         }
 
+        bool tap = false;
         async void HtmlDetailsLabel_Navigating(object sender, WebNavigatingEventArgs e)
         {
-            bool tap = false;
-
             try
             {
                 if (!string.IsNullOrWhiteSpace(e.Url) && e.Url.ToLower().StartsWith("http"))
                 {
+                    e.Cancel = true;
                     if (tap == false)
                     {
                         tap = true;
-                        e.Cancel = true;
                         await Launcher.OpenAsync(new Uri(e.Url));
+                        tap = false;
                     }
                 }
             }
@@ -182,8 +182,6 @@ function myFunction(item, index) {{
                 tap = false;
                 Common.ExceptionHandling.writeExceptionData(ex.ToString());
             }
-
-            tap = false;
         }
         private void CloseClick_Tapped(object sender, EventArgs e)
         {
@@ -231,7 +229,14 @@ function myFunction(item, index) {{
 
         async void cta_product_information_sheet_Tapped(object sender, EventArgs e)
         {
-            await Launcher.OpenAsync(product_info_sheet);
+            try
+            {
+                await Launcher.OpenAsync(product_info_sheet);
+            }
+            catch (Exception ex)
+            {
+                Common.ExceptionHandling.writeExceptionData(ex.ToString());
+            }
         }
 
     }

@@ -277,9 +277,9 @@ namespace DorraLio.Views
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-               
+                ExceptionHandling.writeExceptionData(ex.ToString());
             }
         }
 

@@ -94,6 +94,7 @@ namespace DorraLio.Views
                         await PopupNavigation.Instance.RemovePageAsync(progressBar, true);
                     }
                 }
+                ExceptionHandling.writeExceptionData(ex.ToString());
             }
         }
 

@@ -47,7 +47,7 @@ namespace DorraLio.BO
         /// Gets or sets the id.
         /// </summary>
         /// <value>The id.</value>
-        public string id { get { return _id; } set { SetProperty(ref _id, value); IsFavourite = new TableCreation().CheckFavBO(value.TrimStart('{', ' ').TrimEnd('}', ' ')); } }
+        public string id { get { return _id; } set { SetProperty(ref _id, value); IsFavourite = new TableCreation().CheckFavBO(value?.TrimStart('{', ' ').TrimEnd('}', ' ')); } }
         /// <summary>
         /// Gets or sets the key.
         /// </summary>

@@ -102,6 +102,21 @@ namespace DorraLio.Tests
         }
 
         [Fact]
+        public void A_sheet_link_that_cannot_open_does_not_crash_the_page()
+        {
+            var errors = new System.IO.StringWriter();
+            var stderr = System.Console.Error;
+            System.Console.SetError(errors);
+            try
+            {
+                Open(() => new InformationSheetPage("<p>Sheet</p>", "Product Information", "sheets/calacatta-gold.pdf"));
+                Screen.Tap("Product Information Sheet");
+            }
+            finally { System.Console.SetError(stderr); }
+            Assert.DoesNotContain("\nerror ", "\n" + errors);   // the host's line for an exception nothing caught
+        }
+
+        [Fact]
         public void A_product_without_video_sheet_or_more_info_shows_none_of_them()
         {
             Open("MARBLE", "CARRARA WHITE");

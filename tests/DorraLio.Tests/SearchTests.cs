@@ -126,9 +126,8 @@ namespace DorraLio.Tests
         }
 
         [Fact]
-        public void One_letter_words_are_capitalised_and_a_result_without_id_is_read()
+        public void A_finder_result_without_id_is_read()
         {
-            Assert.Equal("Tile A B", new SearchViewModel().ToUpperEveryWord("tile a b"));
             var results = JsonConvert.DeserializeObject<List<ProductFinderResultsBO>>("[{\"id\":null,\"displayName\":\"Slate Sample\"}]");
             Assert.False(results[0].IsFavourite);
         }

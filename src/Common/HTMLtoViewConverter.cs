@@ -83,8 +83,8 @@ namespace DorraLio.Common
                                                 var stackLabelsCount= returnStack.Children.Count();
                                                 if (stackLabelsCount > 2)
                                                 {
-                                                    var myLabel = (Label)returnStack.Children[stackLabelsCount - 1];
-                                                    if (myLabel != null && myLabel.Text.Trim() != nodelabel.Text.Trim())
+                                                    var myLabel = returnStack.Children[stackLabelsCount - 1] as Label;
+                                                    if (myLabel == null || myLabel.Text?.Trim() != nodelabel.Text.Trim())
                                                     {
                                                         returnStack.Children.Add(nodelabel);
                                                     }
@@ -108,7 +108,7 @@ namespace DorraLio.Common
                                             var tapGestureRecognizer = new TapGestureRecognizer();
                                             tapGestureRecognizer.Tapped += async (s, e) =>
                                             {
-                                                await Launcher.OpenAsync(new Uri(node.Attributes["href"].Value));
+                                                await Launcher.OpenAsync(new Uri(new Uri(App.site_url), node.GetAttributeValue("href", string.Empty)));
                                             };
 
                                             var NodeSpan = new Span();
@@ -148,6 +148,7 @@ namespace DorraLio.Common
                                        else if (node.ParentNode.InnerText.ToLower().Contains("click"))
                                         {
                                             var lastchild = node.ParentNode.InnerText.ToLower().Replace("additional stocked items:", "").Split(new string[] {"click here" },StringSplitOptions.RemoveEmptyEntries);
+                                            var linkIndex = node.ParentNode.Elements("a").ToList().IndexOf(node);
 
                                             if (lastchild.Length == 1)
                                             {
@@ -176,7 +177,7 @@ namespace DorraLio.Common
 
                                                     tapGestureRecognizer.Tapped += async (s, e) =>
                                                     {
-                                                        await Launcher.OpenAsync(new Uri(node.Attributes["href"].Value));
+                                                        await Launcher.OpenAsync(new Uri(new Uri(App.site_url), node.GetAttributeValue("href", string.Empty)));
                                                     };
 
                                                     LinkSpan.GestureRecognizers.Add(tapGestureRecognizer);
@@ -206,7 +207,7 @@ namespace DorraLio.Common
 
                                                     tapGestureRecognizer.Tapped += async (s, e) =>
                                                     {
-                                                        await Launcher.OpenAsync(new Uri(node.Attributes["href"].Value));
+                                                        await Launcher.OpenAsync(new Uri(new Uri(App.site_url), node.GetAttributeValue("href", string.Empty)));
                                                     };
 
                                                     LinkSpan.GestureRecognizers.Add(tapGestureRecognizer);
@@ -238,11 +239,11 @@ namespace DorraLio.Common
                                                         LinkSpan.Text = "here";
                                                         LinkSpan.TextColor = Color.Blue;
 
-                                                        NodeSpan2.Text = lastchild[addedViews.Count].Trim() != "(" ? lastchild[addedViews.Count] : "";
+                                                        NodeSpan2.Text = lastchild[linkIndex].Trim() != "(" ? lastchild[linkIndex] : "";
 
                                                         tapGestureRecognizer.Tapped += async (s, e) =>
                                                         {
-                                                            await Launcher.OpenAsync(new Uri(node.Attributes["href"].Value));
+                                                            await Launcher.OpenAsync(new Uri(new Uri(App.site_url), node.GetAttributeValue("href", string.Empty)));
                                                         };
 
                                                         LinkSpan.GestureRecognizers.Add(tapGestureRecognizer);
@@ -253,12 +254,12 @@ namespace DorraLio.Common
 
                                                         linkNode.FormattedText = formattedString;
 
-                                                        if (addedViews.Contains(lastchild[addedViews.Count]))
+                                                        if (addedViews.Contains(lastchild[linkIndex]))
                                                         {
                                                             break;
                                                         }
                                                         returnStack.Children.Add(linkNode);
-                                                        addedViews.Add(lastchild[addedViews.Count]);
+                                                        addedViews.Add(lastchild[linkIndex]);
                                                     }
                                                     else
                                                     {
@@ -275,7 +276,7 @@ namespace DorraLio.Common
 
                                                         tapGestureRecognizer.Tapped += async (s, e) =>
                                                         {
-                                                            await Launcher.OpenAsync(new Uri(node.Attributes["href"].Value));
+                                                            await Launcher.OpenAsync(new Uri(new Uri(App.site_url), node.GetAttributeValue("href", string.Empty)));
                                                         };
 
                                                         LinkSpan.GestureRecognizers.Add(tapGestureRecognizer);
@@ -299,7 +300,7 @@ namespace DorraLio.Common
                                             var tapGestureRecognizer = new TapGestureRecognizer();
                                             tapGestureRecognizer.Tapped += async (s, e) =>
                                             {
-                                                await Launcher.OpenAsync(new Uri(node.Attributes["href"].Value));
+                                                await Launcher.OpenAsync(new Uri(new Uri(App.site_url), node.GetAttributeValue("href", string.Empty)));
                                             };
                                             LinkSpan.TextColor = Color.Blue;
                                             LinkSpan.Text = lastchild.InnerText;
@@ -368,7 +369,7 @@ namespace DorraLio.Common
                                         HorizontalOptions = LayoutOptions.StartAndExpand,
                                         VerticalOptions = LayoutOptions.Start
                                     };
-                                    var imageSrc = node.Attributes.FirstOrDefault(x => x.Name.Equals("src", StringComparison.OrdinalIgnoreCase)).Value;
+                                    var imageSrc = node.Attributes.FirstOrDefault(x => x.Name.Equals("src", StringComparison.OrdinalIgnoreCase))?.Value;
                                     if (!string.IsNullOrWhiteSpace(imageSrc) && imageSrc.Contains("USA"))
                                     {
                                         image = new CachedImage
@@ -392,7 +393,7 @@ namespace DorraLio.Common
 
                                     if (node.Attributes.Any(x => x.Name.Equals("height", StringComparison.OrdinalIgnoreCase)))
                                     {
-                                        var height = System.Convert.ToDouble(node.Attributes.FirstOrDefault(x => x.Name.Equals("height", StringComparison.OrdinalIgnoreCase)).Value);
+                                        double.TryParse(node.Attributes.FirstOrDefault(x => x.Name.Equals("height", StringComparison.OrdinalIgnoreCase)).Value.Replace("px", string.Empty), out var height);
                                         if (height != 0)
                                         {
                                             image.HeightRequest = height;
@@ -404,7 +405,7 @@ namespace DorraLio.Common
                                     }
                                     if (node.Attributes.Any(x => x.Name.Equals("width", StringComparison.OrdinalIgnoreCase)))
                                     {
-                                        var width = System.Convert.ToDouble(node.Attributes.FirstOrDefault(x => x.Name.Equals("width", StringComparison.OrdinalIgnoreCase)).Value);
+                                        double.TryParse(node.Attributes.FirstOrDefault(x => x.Name.Equals("width", StringComparison.OrdinalIgnoreCase)).Value.Replace("px", string.Empty), out var width);
                                         if (width != 0)
                                         {
                                             image.WidthRequest = width;
@@ -469,7 +470,7 @@ namespace DorraLio.Common
 
                     Label element = l as Label;
 
-                    if (element != null && element.Text.Contains("IxvaVan location"))
+                    if (element != null && element.Text != null && element.Text.Contains("IxvaVan location"))
                     {
 
                         return HandleLinkBreak(returnStack, "https://tile-dealer.example/locations/");
@@ -530,7 +531,7 @@ namespace DorraLio.Common
                         {
                             Command = new Command(async () =>
                             {
-                                await Launcher.OpenAsync(new Uri(url));
+                                await Launcher.OpenAsync(new Uri(new Uri(App.site_url), url));
                             })
                         });
                         var lastIndex = stackLayout.Children.Count;

@@ -98,5 +98,19 @@ namespace DorraLio.Tests
             AssertOnTab<ProductDetailPage>(1);
             Assert.Contains("CARRARA WHITE", Screen.Show().ToUpper());
         }
+
+        [Fact]
+        public void A_gallery_detail_shows_every_click_here_link_and_the_text_after_a_picture_and_a_link_opens_on_the_site()
+        {
+            Screen.Tab(2);
+            Open(() => new GalleryDetailsPage("3007", true, "Grand Entryway"));
+            var detail = Shown;
+            Assert.Contains("Click here for samples. \n", detail);
+            Assert.Contains("Click here to find a showroom.\n", detail);
+            Assert.Contains("Click the plan to enlarge it.\nLaid in a running bond.\n", detail);
+
+            Screen.Tap("here");
+            Assert.Equal($"open {site}/care-and-maintenance/", Reported.Last());
+        }
     }
 }

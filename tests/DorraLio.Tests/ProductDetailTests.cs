@@ -113,6 +113,14 @@ namespace DorraLio.Tests
         }
 
         [Fact]
+        public void Two_pictures_in_a_row_of_the_details_html_sit_in_one_row_that_the_details_hold_once()
+        {
+            var (stack, _) = new HtmlReader().StartReading("<p><img src=\"/media/products/usa.jpg\" /><img src=\"/media/products/made-here.jpg\" /></p><p>Made to order.</p>").Result;
+            Assert.Equal(2, stack.Children.Count);
+            Assert.Equal(2, ((FlexLayout)stack.Children[0]).Children.Count);
+        }
+
+        [Fact]
         public void A_product_the_catalogue_lacks_shows_the_unavailable_message()
         {
             Screen.Tab(1);

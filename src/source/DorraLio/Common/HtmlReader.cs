@@ -54,7 +54,7 @@ namespace DorraLio.Common
                     JustifyContent = Xamarin.Forms.FlexJustify.Start,
                     Wrap = Xamarin.Forms.FlexWrap.Wrap
                 };
-                GetPlainTextWithImages(doc.DocumentNode);
+                await GetPlainTextWithImages(doc.DocumentNode);
                 if (flexLayout.Children.Count > 0)
                 {
                     detailsStack.Children.Add(flexLayout);
@@ -280,18 +280,18 @@ namespace DorraLio.Common
                         }
 
                         var childContents = node.ChildNodes.Select(n => GetPlainTextWithImages(n));
-                        string content = string.Join("", childContents);
+                        string content = string.Join("", await Task.WhenAll(childContents));
                         return "\n" + content;
                     }
                     else if (node.Name == "a")
                     {
                         var childContents = node.ChildNodes.Select(n => GetPlainTextWithImages(n, true));
-                        string content = string.Join(@"\b", childContents);
+                        string content = string.Join(@"\b", await Task.WhenAll(childContents));
                         return " " + content + " ";
                     }
                     else if (node.Name == "img")
                     {
-                        if (flexLayout.Children.Count > 0)
+                        if (flexLayout.Children.OfType<Label>().Any())
                         {
                             detailsStack.Children.Add(flexLayout);
                         }
@@ -314,7 +314,10 @@ namespace DorraLio.Common
 
 
 
-                        flexLayout.Children.Add(flagImage);
+                        if (flagImage != null)
+                        {
+                            flexLayout.Children.Add(flagImage);
+                        }
                         flagImage = null;
 
                         HtmlAttribute titleAttribute = node.Attributes["src"];
@@ -322,7 +325,7 @@ namespace DorraLio.Common
                     }
                 }
                 // Default case: return the plain text contents of the node
-                string contents = string.Join("", node.ChildNodes.Select(n => GetPlainTextWithImages(n)));
+                string contents = string.Join("", await Task.WhenAll(node.ChildNodes.Select(n => GetPlainTextWithImages(n))));
                 return contents;
             }
             catch (Exception ex)
@@ -379,7 +382,7 @@ namespace DorraLio.Common
                     VerticalOptions = LayoutOptions.Start
                 };
 
-                string src = node.Attributes.FirstOrDefault(x => x.Name.Equals("src", StringComparison.OrdinalIgnoreCase)).Value;
+                string src = node.Attributes.FirstOrDefault(x => x.Name.Equals("src", StringComparison.OrdinalIgnoreCase))?.Value;
 
                 if (!String.IsNullOrWhiteSpace(src))
                 {
@@ -406,20 +409,20 @@ namespace DorraLio.Common
                 }
                 if (node.Attributes.Any(x => x.Name.Equals("height", StringComparison.OrdinalIgnoreCase)))
                 {
-                    double heightValue = Convert.ToDouble(node.Attributes.FirstOrDefault(x => x.Name.Equals("height", StringComparison.OrdinalIgnoreCase)).Value);
+                    double.TryParse(node.Attributes.FirstOrDefault(x => x.Name.Equals("height", StringComparison.OrdinalIgnoreCase)).Value.Replace("px", string.Empty), out double heightValue);
 
                     if (heightValue != 0)
                     {
                         image.HeightRequest = heightValue;
                     }
-                    if (src.Contains("USA"))
+                    if (!String.IsNullOrWhiteSpace(src) && src.Contains("USA"))
                     {
                         image.HeightRequest = 50;
                     }
                 }
                 if (node.Attributes.Any(x => x.Name.Equals("width", StringComparison.OrdinalIgnoreCase)))
                 {
-                    var widhtValue = Convert.ToDouble(node.Attributes.FirstOrDefault(x => x.Name.Equals("width", StringComparison.OrdinalIgnoreCase)).Value);
+                    double.TryParse(node.Attributes.FirstOrDefault(x => x.Name.Equals("width", StringComparison.OrdinalIgnoreCase)).Value.Replace("px", string.Empty), out var widhtValue);
 
                     if (widhtValue != 0)
                     {
@@ -461,7 +464,7 @@ namespace DorraLio.Common
                             await Launcher.OpenAsync("https://www.showroom.example/");
                         }
                     };
-                    flagImage.GestureRecognizers.Add(tgr);
+                    flagImage?.GestureRecognizers.Add(tgr);
                 }
             }
             catch (Exception ex)

@@ -145,6 +145,19 @@ namespace DorraLio.Tests
             Assert.Contains("Phone: (214) 555-0170", Screen.Show());
         }
 
+        [Fact]
+        public void A_showroom_with_a_video_but_no_photos_shows_the_video_its_hours_and_amenities()
+        {
+            Screen.Tab(3);
+            Screen.Tap("LIST");
+            Screen.Tap("MARIETTA DESIGN CENTER");
+            var page = Screen.Show();
+            foreach (var shown in new[] { "/media/locations/marietta-video.jpg)", "Mon - Fri: 10:00 AM - 6:00 PM", "Take-home Samples" })
+                Assert.Contains(shown, page);
+            Screen.Tap("WATCH VIDEO");
+            Assert.Contains("open https://www.youtube.com/watch?v=bWFyaWV0dGFk", Reported);
+        }
+
         /// <summary>Restarts the phone at <paramref name="location"/> ("lat,long"), on the Locations tab, for <paramref name="act"/>.</summary>
         static void StartAt(string location, Action act)
         {

@@ -76,7 +76,7 @@ namespace DorraLio.ViewModels
                 }
 
                 images = locations.images;
-                if (!string.IsNullOrWhiteSpace(videoId) && images != null && videoImageThumbnail != null && !images.mediaItems[0].isVideo)
+                if (!string.IsNullOrWhiteSpace(videoId) && images != null && videoImageThumbnail != null && (images.mediaItems.Count == 0 || !images.mediaItems[0].isVideo))
                 {
                     images.mediaItems.Insert(0, new GalleryPhoto { mediaTitle = videoImageThumbnail.title, mediaUrl = videoImageThumbnail.src, imageUrl = App.site_url + videoImageThumbnail.src, isVideo = true });
                 }

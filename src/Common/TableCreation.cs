@@ -73,7 +73,7 @@ namespace DorraLio.Common
         {
             try
             {
-                GetDatabase().Execute("DELETE FROM FavoriteBO WHERE productId = ?", productId);
+                GetDatabase().Execute("DELETE FROM FavoriteBO WHERE productId = ?", TrimId(productId));
             }
             catch (Exception ex)
             {

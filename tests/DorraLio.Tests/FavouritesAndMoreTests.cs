@@ -4,6 +4,7 @@ using System.Net.Http;
 using DorraLio.BO;
 using DorraLio.Common;
 using DorraLio.Host;
+using DorraLio.ViewModels;
 using DorraLio.Views;
 using Newtonsoft.Json;
 using Xamarin.Forms;
@@ -78,12 +79,19 @@ namespace DorraLio.Tests
 
             Screen.Tap("EDIT");
             Screen.Tap("ic_unselect #2");
+            var favourites = (FavoriteViewModel)Phone.CurrentPage.BindingContext;
+            var imageHeight = favourites.favoriteBOs[0].Product_Image_hight;
             Answers.Enqueue("Yes");
             Screen.Tap("ic_blue_bin");
             var after = Screen.Show();
             Assert.DoesNotContain("TIMBER OAK", after);
             Assert.Contains("BASALT STONE", after);
             Assert.Equal(new[] { "Basalt Stone" }, new TableCreation().GetFavoriteBO("Favorite Products").Select(f => f.displayName));
+            Assert.True(imageHeight > 0);
+            Assert.Equal(imageHeight, favourites.favoriteBOs.Single().Product_Image_hight);   // the kept one keeps its picture's size
+
+            new TableCreation().DeleteFavItem("{1006}");   // Basalt Stone's id as the API may give it, in braces
+            Assert.False(IsFavourite("1006"));
 
             Screen.Tap("Add more");
             Assert.Same(Tabs.Children[1], Tabs.CurrentPage);

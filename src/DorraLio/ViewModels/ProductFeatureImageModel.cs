@@ -128,6 +128,7 @@ namespace DorraLio.ViewModels
                 var fav_temp = favoriteBOs.Where(x => x.ic_selected_visiblity).ToList();
                 new Common.TableCreation().DeleteFavBO(fav_temp);
                 favoriteBOs = new System.Collections.ObjectModel.ObservableCollection<BO.FavoriteBO>(new Common.TableCreation().GetFavoriteBO(title));
+                favoriteBOs.ForEach(x => { x.Product_Image_hight = App.screen_height > App.screen_width ? App.screen_height * 0.215 : App.screen_width * 0.215; x.NewicHeight = x.Product_Image_hight * 0.35; });
 
                 if (favoriteBOs.Count == 0)
                 {

@@ -128,7 +128,7 @@ namespace DorraLio.Views
             }
             catch (Exception ex)
             {
-                throw ex;
+                ExceptionHandling.writeExceptionData(ex.ToString());
             }
         }
         void Fav_new_products_iconTapped(object sender, System.EventArgs e)
@@ -167,7 +167,7 @@ namespace DorraLio.Views
             }
             catch (Exception ex)
             {
-                throw ex;
+                ExceptionHandling.writeExceptionData(ex.ToString());
             }
         }
 

@@ -19,7 +19,7 @@ namespace DorraLio.Views
             }
             catch (Exception ex)
             {
-                throw ex;
+                Common.ExceptionHandling.writeExceptionData(ex.ToString());
             }
         }
 

@@ -64,7 +64,7 @@ namespace DorraLio.Views
             }
             catch (Exception ex)
             {
-                throw ex;
+                ExceptionHandling.writeExceptionData(ex.ToString());
             }
         }
         async void FavProductsTapped(System.Object sender, System.EventArgs e)
@@ -76,7 +76,7 @@ namespace DorraLio.Views
             }
             catch (Exception ex)
             {
-                throw ex;
+                ExceptionHandling.writeExceptionData(ex.ToString());
             }
         }
         async void FavGalleryTapped(System.Object sender, System.EventArgs e)
@@ -88,7 +88,7 @@ namespace DorraLio.Views
             }
             catch (Exception ex)
             {
-                throw ex;
+                ExceptionHandling.writeExceptionData(ex.ToString());
             }
         }
         async void OnlineSlabYardTapped(System.Object sender, System.EventArgs e)
@@ -100,7 +100,7 @@ namespace DorraLio.Views
             }
             catch (Exception ex)
             {
-                throw ex;
+                ExceptionHandling.writeExceptionData(ex.ToString());
             }
         }
         async void JustDesignTapped(System.Object sender, System.EventArgs e)
@@ -112,7 +112,7 @@ namespace DorraLio.Views
             }
             catch (Exception ex)
             {
-                throw ex;
+                ExceptionHandling.writeExceptionData(ex.ToString());
             }
         }
         async void JustImagineTapped(System.Object sender, System.EventArgs e)
@@ -124,7 +124,7 @@ namespace DorraLio.Views
             }
             catch (Exception ex)
             {
-                throw ex;
+                ExceptionHandling.writeExceptionData(ex.ToString());
             }
         }
         async void GetSocialTapped(System.Object sender, System.EventArgs e)
@@ -135,7 +135,7 @@ namespace DorraLio.Views
             }
             catch (Exception ex)
             {
-                throw ex;
+                ExceptionHandling.writeExceptionData(ex.ToString());
             }
         }
         async void ContactUsTapped(System.Object sender, System.EventArgs e)
@@ -147,7 +147,7 @@ namespace DorraLio.Views
             }
             catch (Exception ex)
             {
-                throw ex;
+                ExceptionHandling.writeExceptionData(ex.ToString());
             }
         }
         void RateOurAppTapped(System.Object sender, System.EventArgs e)
@@ -163,7 +163,7 @@ namespace DorraLio.Views
             }
             catch (Exception ex)
             {
-                throw ex;
+                ExceptionHandling.writeExceptionData(ex.ToString());
             }
         }
         async void TermsofUseTapped(System.Object sender, System.EventArgs e)
@@ -175,7 +175,7 @@ namespace DorraLio.Views
             }
             catch (Exception ex)
             {
-                throw ex;
+                ExceptionHandling.writeExceptionData(ex.ToString());
             }
         }
         async void AccessbiltyTapped(System.Object sender, System.EventArgs e)
@@ -187,7 +187,7 @@ namespace DorraLio.Views
             }
             catch (Exception ex)
             {
-                throw ex;
+                ExceptionHandling.writeExceptionData(ex.ToString());
             }
         }
         async void DoNotSellTapped(System.Object sender, System.EventArgs e)
@@ -197,8 +197,9 @@ namespace DorraLio.Views
                 var accText = Application.Current.Resources["cta_donotsell"].ToString();
                 await Launcher.OpenAsync(new Uri(Constant.DO_NOT_SELL_URL));
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ExceptionHandling.writeExceptionData(ex.ToString());
             }
         }
     }

@@ -54,7 +54,7 @@ namespace DorraLio.Views
                     if (!tag.isGallery)
                     {
                         NavPageInitalize(false);
-                        tabbedPage.Children[1].Navigation.PopToRootAsync();
+                        await tabbedPage.Children[1].Navigation.PopToRootAsync();
                         tabbedPage.CurrentPage = tabbedPage.Children[1];
                         tabbedPage.CurrentPage.Focus();
                         await tabbedPage.CurrentPage.Navigation.PushAsync(new ProductDetailPage(tag.productId));
@@ -64,7 +64,7 @@ namespace DorraLio.Views
                         NavPageInitalize(true);
                         if (!string.IsNullOrWhiteSpace(tag.url) && tag.url.Contains("gallery/browse-by-material"))
                         {
-                            tabbedPage.Children[2].Navigation.PopToRootAsync();
+                            await tabbedPage.Children[2].Navigation.PopToRootAsync();
                             tabbedPage.CurrentPage = tabbedPage.Children[2];
                             tabbedPage.CurrentPage.Focus();
                             await tabbedPage.CurrentPage.Navigation.PushAsync(new GalleryDetailsPage(tag.productId, true, tag.displayName));
@@ -75,7 +75,7 @@ namespace DorraLio.Views
 
                             if (url != null && url.Length == 5)
                             {
-                                tabbedPage.Children[2].Navigation.PopToRootAsync();
+                                await tabbedPage.Children[2].Navigation.PopToRootAsync();
                                 tabbedPage.CurrentPage = tabbedPage.Children[2];
                                 tabbedPage.CurrentPage.Focus();
 
@@ -83,7 +83,7 @@ namespace DorraLio.Views
                             }
                             else
                             {
-                                tabbedPage.Children[2].Navigation.PopToRootAsync();
+                                await tabbedPage.Children[2].Navigation.PopToRootAsync();
                                 tabbedPage.CurrentPage = tabbedPage.Children[2];
                                 tabbedPage.CurrentPage.Focus();
                                 ProductType productType = new ProductType();
@@ -282,7 +282,7 @@ namespace DorraLio.Views
                             Title = "Products",                             
                             IconImageSource = "ic_products" };
                     }
-                    else if (tabbedPage.Children[2] != null && !(tabbedPage.Children[2] is NavigationPage))
+                    else if (isGallery && tabbedPage.Children[2] != null && !(tabbedPage.Children[2] is NavigationPage))
                     {
                         tabbedPage.Children[2] = new NavigationPage((new GalleryPage())) {
                             Title = "Gallery",                             

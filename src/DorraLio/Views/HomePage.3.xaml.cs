@@ -60,7 +60,7 @@ namespace DorraLio.Views
             }
             catch (Exception ex)
             {
-                Common.Excption(ex, "HomePage.InitializeComponent()");
+                Common.ExceptionHandling.writeExceptionData(ex.ToString());
             }
 
 
@@ -83,7 +83,7 @@ namespace DorraLio.Views
 
 
 
-            } catch (Exception x) { Common.Excption(x, "HomePage.zoom()"); }
+            } catch (Exception x) { Common.ExceptionHandling.writeExceptionData(x.ToString()); }
         }
 
 
@@ -103,7 +103,7 @@ namespace DorraLio.Views
         {
 
             var w = new ForProds();
-            w.IsVisible = Settings.ActiveDarkMode;
+            w.IsVisible = true;
             w.loadsrcs(((GestureRecognizer)sender).Value);
             w.zoom(sender, 1);
             NavigationPage navigationPage = new NavigationPage(w)
@@ -128,7 +128,7 @@ namespace DorraLio.Views
                 await Shell.Current.Navigation.PushAsync(new SearchPage());
 
             }
-            catch (Exception x) { Common.Excption(x, "HomePage.zoom()"); }
+            catch (Exception x) { Common.ExceptionHandling.writeExceptionData(x.ToString()); }
 
 
         }

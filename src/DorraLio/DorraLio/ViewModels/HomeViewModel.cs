@@ -88,8 +88,11 @@ namespace DorraLio.ViewModels
                 Task t = new Task(() =>
                 {
                     Thread.Sleep(250);
-                    IndicatorPosition = IndicatorPosition + 1;
-                    IndicatorGRID = IndicatorGrids.GetGrid35753();
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        IndicatorPosition = IndicatorPosition + 1;
+                        IndicatorGRID = IndicatorGrids.GetGrid35753();
+                    });
                 });
                 t.Start();
             }
@@ -100,8 +103,11 @@ namespace DorraLio.ViewModels
                 Task t = new Task(() =>
                 {
                     Thread.Sleep(250);
-                    IndicatorPosition = IndicatorPosition - 1;
-                    IndicatorGRID = IndicatorGrids.GetGrid35753();
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        IndicatorPosition = IndicatorPosition - 1;
+                        IndicatorGRID = IndicatorGrids.GetGrid35753();
+                    });
                 });
                 t.Start();
             }
@@ -258,7 +264,8 @@ namespace DorraLio.ViewModels
                                 x.FeaturedProductTypeWidth = App.screen_width * 0.33;
                             });
                             FeaturedCategoriesList = homePageItems.featureCategoriesList;
-                            ReloadProductsType(FeaturedCategoriesList[0]);
+                            if (FeaturedCategoriesList.Count > 0)
+                                ReloadProductsType(FeaturedCategoriesList[0]);
                             NewProductCTA = homePageItems.newProducts.primaryCta.text;
                             homePageItems?.newProducts.productsList?.ForEach(x =>
                             {
@@ -269,7 +276,7 @@ namespace DorraLio.ViewModels
                                 }
                                 x.Product_Image_hight = App.screen_height > App.screen_width ? (App.screen_height * 0.29) : App.screen_width * 0.29;
                                 x.secondary_Product_Image_width = App.screen_height > App.screen_width ? (App.screen_height * 0.14) : App.screen_width * 0.14;
-                                x.secondarySquareImage.src = x.secondarySquareImage.src;
+                                x.secondarySquareImage?.src = x.secondarySquareImage.src;
                                 x.secondary_Product_Image_width = App.screen_height * 0.14;
                                 x.FavHeight = x.Product_Image_hight * 0.113;
                                 x.Heart_icon_Height = x.FavHeight * 0.45;

@@ -487,8 +487,9 @@ namespace DorraLio.ViewModels
                             throw new Exception("DorraLio_APIFailed");
                         }
                     }
-                    catch (TaskCanceledException)
+                    catch (TaskCanceledException) when (retrycount < 3)
                     {
+                        retrycount++;
                         await getLocationDetails();
                     }
                     catch (Exception ex)

@@ -59,7 +59,7 @@ namespace DorraLio.Views
 
             var distanceLabel = new Label
             {
-                FontFamily = "Arial-Regular",
+                FontFamily = (string)FindResource("Arial-Regular"),
                 FontSize = 11,
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 TextColor = (Color)FindResource("az_black_text_color"),

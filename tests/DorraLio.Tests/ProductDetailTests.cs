@@ -113,6 +113,14 @@ namespace DorraLio.Tests
         }
 
         [Fact]
+        public void A_product_with_sizes_but_no_colours_shows_its_size_and_finish_choices()
+        {
+            Screen.Tab(1);
+            Open(() => new ProductDetailPage("1281"));
+            Assert.Contains("SIERRA PLANK\nSizes\n12\" x 24\"\n16\" x 24\"\nFinish\nTextured\n", Shown);
+        }
+
+        [Fact]
         public void A_product_the_catalogue_lacks_shows_the_unavailable_message()
         {
             Screen.Tab(1);

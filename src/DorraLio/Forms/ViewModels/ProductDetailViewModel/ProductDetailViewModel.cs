@@ -2066,9 +2066,9 @@ namespace DorraLio.ViewModels
                 }
                 else if (type == 1 && IsavailablesizeImageVisible)
                 {
-                    appCard.HeightRequest = type == 2 ? availableStockedtrims[index].Product_Image_hight : type == 1 ? availablecolours[0].Product_Image_hight : availablefinishs[index].Product_Image_hight;
+                    appCard.HeightRequest = type == 2 ? availableStockedtrims[index].Product_Image_hight : type == 1 ? availablesizes[index].Product_Image_Width : availablefinishs[index].Product_Image_hight;
 
-                    appCard.WidthRequest = type == 2 ? availableStockedtrims[index].Product_Image_Width : type == 1 ? availablecolours[0].Product_Image_hight : availablecolours[index].Product_Image_hight;
+                    appCard.WidthRequest = type == 2 ? availableStockedtrims[index].Product_Image_Width : type == 1 ? availablesizes[index].Product_Image_Width : availablecolours[index].Product_Image_hight;
                 }
                 if(type==2 || type==3)
                 {
@@ -2128,8 +2128,8 @@ namespace DorraLio.ViewModels
               
                 var mainDisplayInfo = DeviceDisplay.MainDisplayInfo;
                double width = mainDisplayInfo.Width;
-                productImage.WidthRequest = availablecolours[0].Product_Image_hight;
-                productImage.HeightRequest = availablecolours[0].Product_Image_hight;
+                productImage.WidthRequest = type == 0 ? availablecolours[0].Product_Image_hight : availablesizes[index].Product_Image_Width;
+                productImage.HeightRequest = type == 0 ? availablecolours[0].Product_Image_hight : availablesizes[index].Product_Image_Width;
                 productImage.Margin = width > 800 ?10:8;
                 productImage.HorizontalOptions = LayoutOptions.Center;
                 productImage.VerticalOptions = LayoutOptions.Center;
@@ -2165,7 +2165,7 @@ namespace DorraLio.ViewModels
                 HorizontalTextAlignment = TextAlignment.Center,
                 LineBreakMode = LineBreakMode.TailTruncation,
                 MaxLines = 2,
-                WidthRequest = type == 2 ? availableStockedtrims[index].Product_Image_Width : type == 1 ? availablecolours[0].Product_Image_hight-2 : type == 0 ? availablecolours[index].Product_Image_hight-2 : availablefinishs[index].Product_Image_Width
+                WidthRequest = type == 2 ? availableStockedtrims[index].Product_Image_Width : type == 1 ? availablesizes[index].Product_Image_Width-2 : type == 0 ? availablecolours[index].Product_Image_hight-2 : availablefinishs[index].Product_Image_Width
                 ,
                 TextColor = Color.FromHex("#333333"),
                 VerticalTextAlignment = TextAlignment.Start,

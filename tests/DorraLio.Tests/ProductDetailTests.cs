@@ -121,6 +121,15 @@ namespace DorraLio.Tests
         }
 
         [Fact]
+        public void A_trim_shows_each_photo_of_its_galleries_once()
+        {
+            Screen.Tab(1);
+            Open(() => new ProductDetailPage("1282"));   // one colour, no size, two finishes: the trim has a gallery per finish
+            Screen.Tap("Bullnose");
+            Assert.Equal(2, Screen.Show().Split('\n').Count(l => l.Trim() == $"(image {site}/media/trims/dune-coping-bullnose-beige.jpg)"));
+        }
+
+        [Fact]
         public void A_product_the_catalogue_lacks_shows_the_unavailable_message()
         {
             Screen.Tab(1);

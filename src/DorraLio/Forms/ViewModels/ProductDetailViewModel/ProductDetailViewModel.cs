@@ -1008,8 +1008,8 @@ namespace DorraLio.ViewModels
                                     mediaTitle = gallerydetails.caption,
                                 });
                             }
-                            photolists.AddRange(photos);
                         }
+                        photolists.AddRange(photos);
 
                         var galleryPhotos1 = combinedgallery.Select(gallerydetails => new GalleryPhoto()
                         {
@@ -1076,8 +1076,8 @@ namespace DorraLio.ViewModels
                                     mediaTitle = gallerydetails.caption,
                                 });
                             }
-                            photolists.AddRange(photos);
                         }
+                        photolists.AddRange(photos);
 
                         var galleryPhotos1 = combinedgallery.Select(gallerydetails => new GalleryPhoto()
                         {

@@ -563,7 +563,7 @@ namespace DorraLio.Views
                 favBO.url = productDetailViewModel?.ProductDetails?.url;
                 favBO.Product_Image_hight = 0;
                 favBO.newProducts = productDetailViewModel.ProductDetails.newProduct;
-                favBO.Image_url = Convert.ToString(productDetailViewModel.ProductDetails?.squareImage.src).Contains("http") ? productDetailViewModel.ProductDetails?.squareImage?.src : App.site_url + productDetailViewModel.ProductDetails?.squareImage?.src;
+                favBO.Image_url = productDetailViewModel.ProductDetails?.squareImage?.src?.Contains("http") != false ? productDetailViewModel.ProductDetails?.squareImage?.src : App.site_url + productDetailViewModel.ProductDetails?.squareImage?.src;
                 favBO.media_url = productDetailViewModel.ProductDetails?.squareImage?.src;
                 (new TableCreation()).DB_storeFavProducts(favBO);
                 productDetailViewModel.add_fav_Isvisible = false ;

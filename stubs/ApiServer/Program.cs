@@ -12,7 +12,7 @@ namespace DorraLio.ApiServer;
 
 public record Cat(string id, string key, string name, string parent, bool? tile, bool outer, bool tab, string desc, string[] products);
 public record Prod(string id, string key, string name, string[] cats, bool isNew, string desc, string[] colors, string[] sizes, string[] finishes,
-    string[] shapes, string[] thickness, string[] uses, string[] trims, string[] related, string videoId, string videoHeader, bool sheet, string moreDetails);
+    string[] shapes, string[] thickness, string[] uses, string[] trims, string[] related, string videoId, string videoHeader, bool sheet, string moreDetails, bool noImage, bool noPhotos, bool noVariations);
 public record Img(string id, string key, string name, string cat, string[] products, bool isNew, string desc, string top, string bottom);
 public record Strip(string headline, string description, string cta, string[] items);
 public record Home(Strip[] featureCategories, Strip newProducts, Strip trendingNow);
@@ -65,7 +65,7 @@ public static class Server
         bool ShowsProduct(Img i, Prod p) => A(i.products).Contains(p.id);
 
         // Projections, one per class the app deserializes into.
-        object ProductBO(Prod p) => new { id = p.id, key = p.key, displayName = p.name, description = p.desc, category = Prim(p).name, productcategory = Prim(p).name, squareImage = Sq(PImg(p), p.name), isNew = p.isNew };
+        object ProductBO(Prod p) => new { id = p.id, key = p.key, displayName = p.name, description = p.desc, category = Prim(p).name, productcategory = Prim(p).name, squareImage = p.noImage ? null : Sq(PImg(p), p.name), isNew = p.isNew };
         object ProductsList(string id, string url, string name, Cat cat, string desc, bool isNew, string img, string img2) =>
             new { id, url, displayName = name, categoryId = cat.id, categoryName = cat.name, description = desc, newProduct = isNew, squareImage = Sq(img, name), secondarySquareImage = Sq(img2, name) };
         object ProductItem(Prod p) => ProductsList(p.id, PUrl(p), p.name, Prim(p), p.desc, p.isNew, PImg(p), $"/media/products/{p.key}-room.jpg");
@@ -118,7 +118,7 @@ public static class Server
             {
                 productId = p.id, key = p.key, url = PUrl(p), displayName = p.name, description = p.desc, newProduct = p.isNew, categoryOrder = Array.IndexOf(c.products, p),
                 category = prim.name, categorySys = prim.key, parentDisplayName = PCat(prim.parent)?.name ?? prim.name,
-                squareImage = Sq(PImg(p), p.name), galleryPhotos = photos,
+                squareImage = p.noImage ? null : Sq(PImg(p), p.name), galleryPhotos = p.noPhotos ? null : photos,
                 categories = new[] { material }.Concat(p.cats.SelectMany(k => Chain(PCat(k)).Reverse()).Distinct().Select(x => new { key = x.key, displayName = x.name })),
                 colors = A(p.colors).Select(k => KV("colors", k)), recommendedUses = A(p.uses).Select(k => KV("uses", k)),
                 showProductDetails = true,
@@ -135,7 +135,7 @@ public static class Server
                     relatedProductId = r.id, relatedProductDisplayName = r.name, relatedProductType = Prim(r).name, id = r.id, key = r.key, url = PUrl(r),
                     categoryName = Prim(r).name, squareImage = Sq(PImg(r), r.name), secondarySquareImage = Sq($"/media/products/{r.key}-room.jpg", r.name), newProduct = r.isNew,
                 }),
-                variation_data = VariationData(p),
+                variation_data = p.noVariations ? null : VariationData(p),
             };
         }
         object GalleryProduct(Img i) => new

@@ -1,6 +1,7 @@
 using System.Linq;
 using DorraLio.Common;
 using DorraLio.Host;
+using DorraLio.ViewModels;
 using DorraLio.Views;
 using Xamarin.Forms;
 using Xunit;
@@ -127,6 +128,28 @@ namespace DorraLio.Tests
             Open(() => new ProductDetailPage("1282"));   // one colour, no size, two finishes: the trim has a gallery per finish
             Screen.Tap("Bullnose");
             Assert.Equal(2, Screen.Show().Split('\n').Count(l => l.Trim() == $"(image {site}/media/trims/dune-coping-bullnose-beige.jpg)"));
+        }
+
+        [Fact]
+        public void A_product_without_a_square_image_shows_its_choices_and_is_added_to_favourites()
+        {
+            Screen.Tab(1);
+            Screen.Tap("OUTER LIMITS");
+            Screen.Tap("PAVERS");
+            Screen.Tap("QUARRY TREAD");
+            Assert.Contains("QUARRY TREAD\nColors\nGray\nSize\n16\" x 24\"\nFinish\nTextured\nRESET", Shown);
+            Screen.Tap("Add to Favorites");
+            Assert.Contains("Remove from Favorites", Shown);
+            Assert.True(IsFavourite("1283"));
+        }
+
+        [Fact]
+        public void A_product_without_gallery_photos_or_variation_data_shows_its_square_image_and_sets_up()
+        {
+            Screen.Tab(1);
+            Open(() => new ProductDetailPage("1284"));
+            Assert.Contains($"(image {site}/media/products/shore-step.jpg)", Screen.Show());
+            Assert.True(((ProductDetailViewModel)Phone.CurrentPage.BindingContext).HideAvailablefinishVisiblity);   // set-up went past the finishes
         }
 
         [Fact]

@@ -77,9 +77,9 @@ namespace DorraLio.ViewModels
                 var _screen_height = App.screen_height;
                 var _screen_width = App.screen_width;
                
-                galleryPhoto.imageUrl = product.squareImage.src;
+                galleryPhoto.imageUrl = product.squareImage?.src;
                 galleryPhoto.mediaTitle = product.displayName;
-                galleryPhoto.mediaUrl = product.squareImage.src;
+                galleryPhoto.mediaUrl = product.squareImage?.src;
                 galleryPhoto.Image_Aspect = Aspect.AspectFill;
                 
                 enabletrims = false;
@@ -1459,7 +1459,7 @@ namespace DorraLio.ViewModels
                                 {
                                     galleryPhotosAPI = ProductDetails.galleryPhotos?.Where(x => x != null)?.ToList();
 
-                                    if (ProductDetails.squareImage != null && galleryPhotosAPI.Where(x => x != null && x.mediaUrl == ProductDetails.squareImage.src).Any())
+                                    if (ProductDetails.squareImage != null && galleryPhotosAPI != null && galleryPhotosAPI.Where(x => x != null && x.mediaUrl == ProductDetails.squareImage.src).Any())
                                     {
                                         galleryPhotosAPI?.Remove(galleryPhotosAPI.Where(x => x != null && x.mediaUrl == ProductDetails.squareImage.src).LastOrDefault());
                                     }
@@ -1650,7 +1650,7 @@ namespace DorraLio.ViewModels
                                 }
                                 //------------------------------------------------------For finish--------------
 
-                                availablefinishs = ProductDetails.variation_data.attributes?.pa_finishes?.terms;
+                                availablefinishs = ProductDetails.variation_data?.attributes?.pa_finishes?.terms;
 
                                 if (availablefinishs == null || availablefinishs.Count < 1)
                                 {

@@ -48,7 +48,7 @@ namespace DorraLio.Views
 
                         var photobrowser = new PhotoBrowser
                         {
-                            Photos = photoobj.variations.Select(item => new Photo { Title = item.displayName, URL = item.squareImage.src, Subtitle = "" }).ToList(),
+                            Photos = photoobj.variations.Select(item => new Photo { Title = item.displayName, URL = item.imageUrl, Subtitle = "" }).ToList(),
                             StartIndex = 0,
                             iOS_ZoomPhotosToFill = false,
                             PageTitle = "AVAILABLE COLORS",

@@ -137,7 +137,6 @@ namespace DorraLio.Views
                 BindingContext = productDetailViewModel = new ProductDetailViewModel(itemSelectedBO,
                 ColourList, SizesList, TrimList, FinshList);
                 productDetailViewModel.ScrollEventHandler += ScrollToTopEvent;
-                productDetailViewModel.ScrollEventHandler += ScrollToTopEvent;
                 productDetailViewModel.detailStackEvent += async (sender, args) =>
                 {
                     LoadProdDetailsCol1(args.detailsStack);
@@ -159,7 +158,6 @@ namespace DorraLio.Views
                 DorraLio.Common.Constant.Product_List_Page = "false";
                 BindingContext = productDetailViewModel = new ProductDetailViewModel(id,
                 ColourList, SizesList, TrimList, FinshList);
-                productDetailViewModel.ScrollEventHandler += ScrollToTopEvent;
                 productDetailViewModel.ScrollEventHandler += ScrollToTopEvent;
                 productDetailViewModel.detailStackEvent += async (sender, args) =>
                 {
@@ -598,6 +596,7 @@ namespace DorraLio.Views
                     bgiOSSafeAreaTop.HeightRequest = HomePage.safeAreaInset.Top;
                     this.Padding = new Thickness(0, 0, 0, HomePage.safeAreaInset.Bottom);
                 }
+                productDetailViewModel.ScrollEventHandler -= ScrollToTopEvent;
                 productDetailViewModel.ScrollEventHandler += ScrollToTopEvent;
 
                 // Check if the product is fav

@@ -21,6 +21,7 @@ namespace DorraLio.Views
         {
             InitializeComponent();
             Countryname.Text = HelperMethods._Cname;
+            _skuid = HelperMethods._Product_ID;
 
             if (IsWishlistData() == true)
             {
@@ -34,7 +35,6 @@ namespace DorraLio.Views
             StockedColorList.ItemsSource = new List<string> { "Red", "Green", "Blue", "white", "black", "brown", "aliceblue", "aqua", "aquamarine", "azure", "beige", "bisque", "blanchedalmond", "blueviolet", "burlywood", "cadetblue" };
             PackedColorList.ItemsSource = new List<string> { "Red", "Green", "Blue", "white", "black", "brown", "aliceblue", "aqua", "aquamarine", "azure", "beige", "bisque", "blanchedalmond", "blueviolet", "burlywood", "cadetblue" };
 
-            _skuid = HelperMethods._Product_ID;
             BindingContext = this;
             IAD = (HelperMethods.CheckValue("IAD") == true) ? true : false;
             Loader.IsRunning = true;
@@ -183,6 +183,7 @@ namespace DorraLio.Views
                 if (app.CurrentIndex != null)
                 {
                     ocount = string.IsNullOrWhiteSpace(EntryQuantity.Text) ? 1 : Int32.Parse(EntryQuantity.Text);
+                    CheckAddtocart = true;
 
                     //for Empty quantity variable
                     if (string.IsNullOrWhiteSpace(EntryQuantity.Text))
@@ -196,7 +197,7 @@ namespace DorraLio.Views
                         {
                             if (QList00[i00].SizeColorDetails == _Items[0].SelectDetail)
                             {
-                                Quanityvalue = Quanityvalue - (int.Parse(_Items[0].orderlimit) - QList00[i00].orderLimit);
+                                Quanityvalue = int.Parse(_Items[0].orderlimit) - QList00[i00].orderLimit;
                                 if (_Items[0].addquantity > Quanityvalue || Quanityvalue < 0)
                                 {
                                     CheckAddtocart = false;
@@ -276,7 +277,7 @@ namespace DorraLio.Views
                     scanbyorder = db.SendGetRequests(ApiURL.scanbyorderURL() + "skuid=" + SKUid + "&custid=" + HelperMethods.Accountnumber + "&languageid=" + HelperMethods._LanguageID + "&orderlimit=1&weborder=NNF2");
 
                     _Items = JsonParsing.List_ProductDisplay_List(scanbyorder);
-                    ocount = Int32.Parse(EntryQuantity.Text);
+                    ocount = string.IsNullOrWhiteSpace(EntryQuantity.Text) ? 1 : Int32.Parse(EntryQuantity.Text);
 
                     ApplicationHelper ah = new ApplicationHelper(_Items[0].skuid, ocount, HelperMethods.CheckValue("WoNumber"));
                     Loader.IsRunning = true;
@@ -320,7 +321,7 @@ namespace DorraLio.Views
                 string scanbyorder = db.SendGetRequests(ApiURL.scanbyorderURL() + "skuid=" + _Items[0].skuid + "&custid=" + HelperMethods.Accountnumber + "&languageid=" + HelperMethods._LanguageID + "&orderlimit=1&weborder=NNF2");
 
                 _Items = JsonParsing.List_ProductDisplay_List(scanbyorder);
-                ocount = Int32.Parse(EntryQuantity.Text);
+                ocount = string.IsNullOrWhiteSpace(EntryQuantity.Text) ? 1 : Int32.Parse(EntryQuantity.Text);
                 ApplicationHelper ah = new ApplicationHelper(_Items[0].skuid, ocount, HelperMethods.CheckValue("WoNumber"));
                 Loader.IsRunning = true;
 
@@ -330,7 +331,7 @@ namespace DorraLio.Views
 
             //for Quote
             ApplicationHelper app0 = new ApplicationHelper();
-            int ocount0 = Int32.Parse(EntryQuantity.Text);
+            int ocount0 = string.IsNullOrWhiteSpace(EntryQuantity.Text) ? 1 : Int32.Parse(EntryQuantity.Text);
             DatabaseServices db0 = new DatabaseServices();
             string scanbyorder0 = db0.SendGetRequests(ApiURL.scanbyorderURL() + "skuid=" + HelperMethods.SKUid + "&custid=" + HelperMethods.Accountnumber + "&languageid=" + HelperMethods._LanguageID + "&orderlimit=0&weborder=NNF2");
 
@@ -487,7 +488,7 @@ namespace DorraLio.Views
             {
                 foreach (Mffavoritelist wishlist in App.myfavlist)
                 {
-                    if (wishlist.skuid == _Items[0].skuid)
+                    if (wishlist.skuid == _skuid)
                     {
                         return true;
                     }
@@ -635,7 +636,7 @@ namespace DorraLio.Views
 
                 browser.Show();
             }
-            else
+            else if (_Items[0].imagesView.Length > 0)
             {
 
                 var image = _Items[0].imagesView[0];

@@ -137,7 +137,6 @@ namespace DorraLio.Views
                 BindingContext = productDetailViewModel = new ProductDetailViewModel(itemSelectedBO,
                 ColourList, SizesList, TrimList, FinshList);
                 productDetailViewModel.ScrollEventHandler += ScrollToTopEvent;
-                productDetailViewModel.ScrollEventHandler += ScrollToTopEvent;
                 productDetailViewModel.detailStackEvent += async (sender, args) =>
                 {
                     LoadProdDetailsCol1(args.detailsStack);
@@ -159,7 +158,6 @@ namespace DorraLio.Views
                 DorraLio.Common.Constant.Product_List_Page = "false";
                 BindingContext = productDetailViewModel = new ProductDetailViewModel(id,
                 ColourList, SizesList, TrimList, FinshList);
-                productDetailViewModel.ScrollEventHandler += ScrollToTopEvent;
                 productDetailViewModel.ScrollEventHandler += ScrollToTopEvent;
                 productDetailViewModel.detailStackEvent += async (sender, args) =>
                 {
@@ -563,7 +561,7 @@ namespace DorraLio.Views
                 favBO.url = productDetailViewModel?.ProductDetails?.url;
                 favBO.Product_Image_hight = 0;
                 favBO.newProducts = productDetailViewModel.ProductDetails.newProduct;
-                favBO.Image_url = Convert.ToString(productDetailViewModel.ProductDetails?.squareImage.src).Contains("http") ? productDetailViewModel.ProductDetails?.squareImage?.src : App.site_url + productDetailViewModel.ProductDetails?.squareImage?.src;
+                favBO.Image_url = productDetailViewModel.ProductDetails?.squareImage?.src?.Contains("http") != false ? productDetailViewModel.ProductDetails?.squareImage?.src : App.site_url + productDetailViewModel.ProductDetails?.squareImage?.src;
                 favBO.media_url = productDetailViewModel.ProductDetails?.squareImage?.src;
                 (new TableCreation()).DB_storeFavProducts(favBO);
                 productDetailViewModel.add_fav_Isvisible = false ;
@@ -598,6 +596,7 @@ namespace DorraLio.Views
                     bgiOSSafeAreaTop.HeightRequest = HomePage.safeAreaInset.Top;
                     this.Padding = new Thickness(0, 0, 0, HomePage.safeAreaInset.Bottom);
                 }
+                productDetailViewModel.ScrollEventHandler -= ScrollToTopEvent;
                 productDetailViewModel.ScrollEventHandler += ScrollToTopEvent;
 
                 // Check if the product is fav

@@ -77,9 +77,9 @@ namespace DorraLio.ViewModels
                 var _screen_height = App.screen_height;
                 var _screen_width = App.screen_width;
                
-                galleryPhoto.imageUrl = product.squareImage.src;
+                galleryPhoto.imageUrl = product.squareImage?.src;
                 galleryPhoto.mediaTitle = product.displayName;
-                galleryPhoto.mediaUrl = product.squareImage.src;
+                galleryPhoto.mediaUrl = product.squareImage?.src;
                 galleryPhoto.Image_Aspect = Aspect.AspectFill;
                 
                 enabletrims = false;
@@ -1008,8 +1008,8 @@ namespace DorraLio.ViewModels
                                     mediaTitle = gallerydetails.caption,
                                 });
                             }
-                            photolists.AddRange(photos);
                         }
+                        photolists.AddRange(photos);
 
                         var galleryPhotos1 = combinedgallery.Select(gallerydetails => new GalleryPhoto()
                         {
@@ -1076,8 +1076,8 @@ namespace DorraLio.ViewModels
                                     mediaTitle = gallerydetails.caption,
                                 });
                             }
-                            photolists.AddRange(photos);
                         }
+                        photolists.AddRange(photos);
 
                         var galleryPhotos1 = combinedgallery.Select(gallerydetails => new GalleryPhoto()
                         {
@@ -1459,7 +1459,7 @@ namespace DorraLio.ViewModels
                                 {
                                     galleryPhotosAPI = ProductDetails.galleryPhotos?.Where(x => x != null)?.ToList();
 
-                                    if (ProductDetails.squareImage != null && galleryPhotosAPI.Where(x => x != null && x.mediaUrl == ProductDetails.squareImage.src).Any())
+                                    if (ProductDetails.squareImage != null && galleryPhotosAPI != null && galleryPhotosAPI.Where(x => x != null && x.mediaUrl == ProductDetails.squareImage.src).Any())
                                     {
                                         galleryPhotosAPI?.Remove(galleryPhotosAPI.Where(x => x != null && x.mediaUrl == ProductDetails.squareImage.src).LastOrDefault());
                                     }
@@ -1650,7 +1650,7 @@ namespace DorraLio.ViewModels
                                 }
                                 //------------------------------------------------------For finish--------------
 
-                                availablefinishs = ProductDetails.variation_data.attributes?.pa_finishes?.terms;
+                                availablefinishs = ProductDetails.variation_data?.attributes?.pa_finishes?.terms;
 
                                 if (availablefinishs == null || availablefinishs.Count < 1)
                                 {
@@ -2066,9 +2066,9 @@ namespace DorraLio.ViewModels
                 }
                 else if (type == 1 && IsavailablesizeImageVisible)
                 {
-                    appCard.HeightRequest = type == 2 ? availableStockedtrims[index].Product_Image_hight : type == 1 ? availablecolours[0].Product_Image_hight : availablefinishs[index].Product_Image_hight;
+                    appCard.HeightRequest = type == 2 ? availableStockedtrims[index].Product_Image_hight : type == 1 ? availablesizes[index].Product_Image_Width : availablefinishs[index].Product_Image_hight;
 
-                    appCard.WidthRequest = type == 2 ? availableStockedtrims[index].Product_Image_Width : type == 1 ? availablecolours[0].Product_Image_hight : availablecolours[index].Product_Image_hight;
+                    appCard.WidthRequest = type == 2 ? availableStockedtrims[index].Product_Image_Width : type == 1 ? availablesizes[index].Product_Image_Width : availablecolours[index].Product_Image_hight;
                 }
                 if(type==2 || type==3)
                 {
@@ -2128,8 +2128,8 @@ namespace DorraLio.ViewModels
               
                 var mainDisplayInfo = DeviceDisplay.MainDisplayInfo;
                double width = mainDisplayInfo.Width;
-                productImage.WidthRequest = availablecolours[0].Product_Image_hight;
-                productImage.HeightRequest = availablecolours[0].Product_Image_hight;
+                productImage.WidthRequest = type == 0 ? availablecolours[0].Product_Image_hight : availablesizes[index].Product_Image_Width;
+                productImage.HeightRequest = type == 0 ? availablecolours[0].Product_Image_hight : availablesizes[index].Product_Image_Width;
                 productImage.Margin = width > 800 ?10:8;
                 productImage.HorizontalOptions = LayoutOptions.Center;
                 productImage.VerticalOptions = LayoutOptions.Center;
@@ -2165,7 +2165,7 @@ namespace DorraLio.ViewModels
                 HorizontalTextAlignment = TextAlignment.Center,
                 LineBreakMode = LineBreakMode.TailTruncation,
                 MaxLines = 2,
-                WidthRequest = type == 2 ? availableStockedtrims[index].Product_Image_Width : type == 1 ? availablecolours[0].Product_Image_hight-2 : type == 0 ? availablecolours[index].Product_Image_hight-2 : availablefinishs[index].Product_Image_Width
+                WidthRequest = type == 2 ? availableStockedtrims[index].Product_Image_Width : type == 1 ? availablesizes[index].Product_Image_Width-2 : type == 0 ? availablecolours[index].Product_Image_hight-2 : availablefinishs[index].Product_Image_Width
                 ,
                 TextColor = Color.FromHex("#333333"),
                 VerticalTextAlignment = TextAlignment.Start,

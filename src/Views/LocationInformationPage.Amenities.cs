@@ -4,32 +4,32 @@ namespace DorraLio.Views
 
 	public partial class LocationInformationPage : ContentPage
 	{
-		private sealed partial class ca
+		private sealed partial class AmenityTemplate
 		{
 			internal object[] parentValues;
 
 			internal object LoadDataTemplate()
 			{
-				var __parentView = new ViewCell();
-				var __rootView = new Grid
+				var amenityCell = new ViewCell();
+				var amenityGrid = new Grid
 				{
 					Padding = new Thickness(10.0, 8.0),
 					ColumnSpacing = 8.0,
 				};
-				__rootView.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
-				__rootView.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(17) });
-				__rootView.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+				amenityGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+				amenityGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(17) });
+				amenityGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
 
-				var __rootView1 = new Image
+				var amenityIcon = new Image
 				{
 					Aspect = Aspect.AspectFit,
 					HorizontalOptions = LayoutOptions.StartAndExpand,
 					VerticalOptions = LayoutOptions.CenterAndExpand,
 				};
-				__rootView1.SetBinding(Image.SourceProperty, new Binding("key", converter: (IValueConverter)FindResource("KeyToImage")));
-				__rootView.Children.Add(__rootView1);
+				amenityIcon.SetBinding(Image.SourceProperty, new Binding("key", converter: (IValueConverter)FindResource("KeyToImage")));
+				amenityGrid.Children.Add(amenityIcon);
 
-				var __rootView2 = new Label
+				var amenityName = new Label
 				{
 					FontFamily = (string)FindResource("Arial-Regular"),
 					FontSize = 17.0,
@@ -39,12 +39,12 @@ namespace DorraLio.Views
 					VerticalOptions = LayoutOptions.CenterAndExpand,
 					VerticalTextAlignment = TextAlignment.Start,
 				};
-				Grid.SetColumn(__rootView2, 1);
-				__rootView2.SetBinding(Label.TextProperty, new Binding("displayName"));
-				__rootView.Children.Add(__rootView2);
+				Grid.SetColumn(amenityName, 1);
+				amenityName.SetBinding(Label.TextProperty, new Binding("displayName"));
+				amenityGrid.Children.Add(amenityName);
 
-				__parentView.View = __rootView;
-				return __parentView;
+				amenityCell.View = amenityGrid;
+				return amenityCell;
 			}
 
 			private object FindResource(string key)

@@ -24,7 +24,7 @@ namespace DorraLio.Views
             InitializeComponent();
             ProductDetailBannerCarousel.ItemTemplate = CreateGalleryItemTemplate();
             locationMap.ItemTemplate = CreateLocationPinTemplate();
-            amenitiesList.ItemTemplate = new DataTemplate(() => new ca { parentValues = new object[] { this } }.LoadDataTemplate());
+            amenitiesList.ItemTemplate = new DataTemplate(() => new AmenityTemplate { parentValues = new object[] { this } }.LoadDataTemplate());
             this.BindingContext = locationInformationViewModel = new LocationInformationViewModel(locations, Navigation, locationMaster);
             // the showroom's pin on its map
             locationMap.ItemsSource = new List<YardMarkerModel> { new YardMarkerModel { LocationTitle = locationInformationViewModel.title, MarkerPosition = locationInformationViewModel.MarkerPosition } };

@@ -217,19 +217,19 @@ namespace DorraLio.ViewModels
                     try
                     {
                         var searchlocations = await Geocoding.GetLocationsAsync(searchtext);
-                        Location reverselocation = searchlocations?.FirstOrDefault();
+                        Location searchedLocation = searchlocations?.FirstOrDefault();
 
-                        if (reverselocation != null)
+                        if (searchedLocation != null)
                         {
-                            SearchLocation = new Position(reverselocation.Latitude, reverselocation.Longitude);
-                            List<YardMarkerModel> lstYardLocations = locations.Where(loc => Location.CalculateDistance(loc.latitude, loc.longitude, new Location(reverselocation.Latitude, reverselocation.Longitude), DistanceUnits.Miles) <= 70).Select(x =>
+                            SearchLocation = new Position(searchedLocation.Latitude, searchedLocation.Longitude);
+                            List<YardMarkerModel> lstYardLocations = locations.Where(loc => Location.CalculateDistance(loc.latitude, loc.longitude, new Location(searchedLocation.Latitude, searchedLocation.Longitude), DistanceUnits.Miles) <= 70).Select(x =>
                     new YardMarkerModel()
                     {
                         LocationID = x.locationId,
                         LocationType = x.locationType,
                         MarkerPosition = new Position(x.latitude, x.longitude),
                         LocationTitle = HTMLToText(x.title.ToUpper()),
-                        DistanceFromLocation = Location.CalculateDistance(x.latitude, x.longitude, new Location(reverselocation.Latitude, reverselocation.Longitude), DistanceUnits.Miles),
+                        DistanceFromLocation = Location.CalculateDistance(x.latitude, x.longitude, new Location(searchedLocation.Latitude, searchedLocation.Longitude), DistanceUnits.Miles),
                         LocationAddress = x.streetAddress,
                         LocationContact = x.primaryPhone,
                         LocationImage = x.videoImageThumbnail != null ? App.site_url + x.videoImageThumbnail.src : "dorralio_app_icon",
@@ -250,14 +250,14 @@ namespace DorraLio.ViewModels
                             else
                             {
                                 lstYardLocations = new List<YardMarkerModel>();
-                                lstYardLocations.Add(locations.OrderBy(loc => Location.CalculateDistance(loc.latitude, loc.longitude, new Location(reverselocation.Latitude, reverselocation.Longitude), DistanceUnits.Miles)).Select(x =>
+                                lstYardLocations.Add(locations.OrderBy(loc => Location.CalculateDistance(loc.latitude, loc.longitude, new Location(searchedLocation.Latitude, searchedLocation.Longitude), DistanceUnits.Miles)).Select(x =>
                     new YardMarkerModel()
                     {
                         LocationID = x.locationId,
                         LocationType = x.locationType,
                         MarkerPosition = new Position(x.latitude, x.longitude),
                         LocationTitle = HTMLToText(x.title.ToUpper()),
-                        DistanceFromLocation = Location.CalculateDistance(x.latitude, x.longitude, new Location(reverselocation.Latitude, reverselocation.Longitude), DistanceUnits.Miles),
+                        DistanceFromLocation = Location.CalculateDistance(x.latitude, x.longitude, new Location(searchedLocation.Latitude, searchedLocation.Longitude), DistanceUnits.Miles),
                         LocationAddress = x.streetAddress,
                         LocationContact = x.primaryPhone,
                         LocationImage = x.videoImageThumbnail != null ? App.site_url + x.videoImageThumbnail.src : "dorralio_app_icon",
@@ -271,7 +271,7 @@ namespace DorraLio.ViewModels
                                 YardLocations = new ObservableCollection<YardMarkerModel>(lstYardLocations);
                                 lstPositions.Add(new Position(YardLocations.FirstOrDefault().MarkerPosition.Latitude, YardLocations.FirstOrDefault().MarkerPosition.Longitude));
                             }
-                            lstPositions.Add(new Position(reverselocation.Latitude, reverselocation.Longitude));
+                            lstPositions.Add(new Position(searchedLocation.Latitude, searchedLocation.Longitude));
                             MapCenter = new Position((lstPositions.Max(x => x.Latitude) + lstPositions.Min(x => x.Latitude)) / 2, (lstPositions.Max(x => x.Longitude) + lstPositions.Min(x => x.Longitude)) / 2);
                         }
 

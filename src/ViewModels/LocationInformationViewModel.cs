@@ -72,7 +72,7 @@ namespace DorraLio.ViewModels
                 if (showVideo && !string.IsNullOrWhiteSpace(locations.videoId))
                 {
                     videoId = locations.videoId;
-                    videoImageThumbnail = locations?.videoImageThumbnail;
+                    videoImageThumbnail = locations.videoImageThumbnail;
                 }
 
                 images = locations.images;
@@ -122,7 +122,7 @@ namespace DorraLio.ViewModels
                     serializableTileOrderDeskHours.sun = string.IsNullOrWhiteSpace(serializableTileOrderDeskHours.sun) ? string.Empty : serializableTileOrderDeskHours.sun;
                 }
                 ShouldDisplayOperationalHrs = ShouldDisplayTileOrderdeskHours || ShouldDisplayWarehouseHours || ShouldDisplayShowroomHours || ShouldDisplayHolidayHours || ShouldDisplayHolidayMessage;
-                nearestShowroom = (locations.nearestShowroom);
+                nearestShowroom = locations.nearestShowroom;
                 nearestShowroomText = locations.nearestShowroomText;
                 ShouldDisplayNearestShowroom = locations.nearestShowroom != null;
                 latitude = locations.latitude;

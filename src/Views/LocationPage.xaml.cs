@@ -58,12 +58,12 @@ namespace DorraLio.Views
             }
         }
 
-        private void Pin_MarkerClicked(object sender, Xamarin.Forms.Maps.PinClickedEventArgs e)
+        private void Pin_MarkerClicked(object sender, PinClickedEventArgs e)
         {
             try
             {
                 e.HideInfoWindow = true;
-                currentContext.MarkerSelected((sender as Xamarin.Forms.Maps.Pin).BindingContext as YardMarkerModel);
+                currentContext.MarkerSelected((sender as Pin).BindingContext as YardMarkerModel);
             }
             catch (Exception ex)
             {

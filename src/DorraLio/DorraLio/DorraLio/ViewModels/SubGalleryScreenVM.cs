@@ -901,31 +901,31 @@ namespace DorraLio.ViewModels
                 {
                     ind = 4;
 
-                    IndicatorGRID = IndicatorGrids.GetGrid13200();
+                    IndicatorGRID = IndicatorGrids.GetSubGalleryGrid35777();
                 }
                 else if ((GalleryImages.IndexOf(galleryImage) == (GalleryImages.Count - 2)) && GalleryImages.Count > 5)
                 {
                     ind = 3;
 
-                    IndicatorGRID = IndicatorGrids.GetGrid13201();
+                    IndicatorGRID = IndicatorGrids.GetSubGalleryGrid35775();
                 }
                 else if ((GalleryImages.IndexOf(galleryImage) == (1)) && GalleryImages.Count > 5)
                 {
                     ind = 1;
 
-                    IndicatorGRID = IndicatorGrids.GetGrid13202();
+                    IndicatorGRID = IndicatorGrids.GetSubGalleryGrid57753();
                 }
                 else if ((GalleryImages.IndexOf(galleryImage) == 0) && GalleryImages.Count > 5)
                 {
                     ind = 0;
 
-                    IndicatorGRID = IndicatorGrids.GetGrid13203();
+                    IndicatorGRID = IndicatorGrids.GetSubGalleryGrid77753();
                 }
                 else if (GalleryImages.Count > 5)
                 {
                     ind = 2;
 
-                    IndicatorGRID = IndicatorGrids.GetGrid13204();
+                    IndicatorGRID = IndicatorGrids.GetSubGalleryGrid35753();
                 }
                 else
                 {
@@ -934,14 +934,14 @@ namespace DorraLio.ViewModels
                 if (IndicatorPosition == ind && PreviousPosition > CurrentPosition)
                 {
                     IndicatorPosition -= 1;
-                    IndicatorGRID = IndicatorGrids.GetGrid13202();
+                    IndicatorGRID = IndicatorGrids.GetSubGalleryGrid57753();
                     Task temp = new Task(new Action(() =>
                     {
                         Thread.Sleep(250);
                         Device.BeginInvokeOnMainThread(() =>
                         {
                             IndicatorPosition += 1;
-                            IndicatorGRID = IndicatorGrids.GetGrid13204();
+                            IndicatorGRID = IndicatorGrids.GetSubGalleryGrid35753();
                         });
                     }));
                     temp.Start();
@@ -949,14 +949,14 @@ namespace DorraLio.ViewModels
                 else if (IndicatorPosition == ind && PreviousPosition < CurrentPosition)
                 {
                     IndicatorPosition += 1;
-                    IndicatorGRID = IndicatorGrids.GetGrid13201();
+                    IndicatorGRID = IndicatorGrids.GetSubGalleryGrid35775();
                     Task temp = new Task(new Action(() =>
                     {
                         Thread.Sleep(250);
                         Device.BeginInvokeOnMainThread(() =>
                         {
                             IndicatorPosition -= 1;
-                            IndicatorGRID = IndicatorGrids.GetGrid13204();
+                            IndicatorGRID = IndicatorGrids.GetSubGalleryGrid35753();
                         });
                     }));
                     temp.Start();

@@ -147,10 +147,10 @@ namespace DorraLio.Common
 
                                        else if (node.ParentNode.InnerText.ToLower().Contains("click"))
                                         {
-                                            var lastchild = node.ParentNode.InnerText.ToLower().Replace("additional stocked items:", "").Split(new string[] {"click here" },StringSplitOptions.RemoveEmptyEntries);
+                                            var clickHereParts = node.ParentNode.InnerText.ToLower().Replace("additional stocked items:", "").Split(new string[] {"click here" },StringSplitOptions.RemoveEmptyEntries);
                                             var linkIndex = node.ParentNode.Elements("a").ToList().IndexOf(node);
 
-                                            if (lastchild.Length == 1)
+                                            if (clickHereParts.Length == 1)
                                             {
                                                 if (node.ParentNode.InnerText.ToLower().Contains("here"))
                                                 {
@@ -159,7 +159,7 @@ namespace DorraLio.Common
 
                                                     var NodeSpan = new Span();
                                                     var LinkSpan = new Span();
-                                                    var NodeSpan2 = new Span();
+                                                    var TrailingSpan = new Span();
 
                                                     var tapGestureRecognizer = new TapGestureRecognizer();
                                                     var formattedString = new FormattedString();
@@ -173,7 +173,7 @@ namespace DorraLio.Common
                                                     LinkSpan.Text = "here";
                                                     LinkSpan.TextColor = Color.Blue;
 
-                                                    NodeSpan2.Text = txt[1];
+                                                    TrailingSpan.Text = txt[1];
 
                                                     tapGestureRecognizer.Tapped += async (s, e) =>
                                                     {
@@ -184,7 +184,7 @@ namespace DorraLio.Common
 
                                                     formattedString.Spans.Add(NodeSpan);
                                                     formattedString.Spans.Add(LinkSpan);
-                                                    formattedString.Spans.Add(NodeSpan2);
+                                                    formattedString.Spans.Add(TrailingSpan);
 
                                                     linkNode.FormattedText = formattedString;
 
@@ -228,7 +228,7 @@ namespace DorraLio.Common
 
                                                         var NodeSpan = new Span();
                                                         var LinkSpan = new Span();
-                                                        var NodeSpan2 = new Span();
+                                                        var TrailingSpan = new Span();
 
                                                         var tapGestureRecognizer = new TapGestureRecognizer();
                                                         var formattedString = new FormattedString();
@@ -239,7 +239,7 @@ namespace DorraLio.Common
                                                         LinkSpan.Text = "here";
                                                         LinkSpan.TextColor = Color.Blue;
 
-                                                        NodeSpan2.Text = lastchild[linkIndex].Trim() != "(" ? lastchild[linkIndex] : "";
+                                                        TrailingSpan.Text = clickHereParts[linkIndex].Trim() != "(" ? clickHereParts[linkIndex] : "";
 
                                                         tapGestureRecognizer.Tapped += async (s, e) =>
                                                         {
@@ -250,16 +250,16 @@ namespace DorraLio.Common
 
                                                         formattedString.Spans.Add(NodeSpan);
                                                         formattedString.Spans.Add(LinkSpan);
-                                                        formattedString.Spans.Add(NodeSpan2);
+                                                        formattedString.Spans.Add(TrailingSpan);
 
                                                         linkNode.FormattedText = formattedString;
 
-                                                        if (addedViews.Contains(lastchild[linkIndex]))
+                                                        if (addedViews.Contains(clickHereParts[linkIndex]))
                                                         {
                                                             break;
                                                         }
                                                         returnStack.Children.Add(linkNode);
-                                                        addedViews.Add(lastchild[linkIndex]);
+                                                        addedViews.Add(clickHereParts[linkIndex]);
                                                     }
                                                     else
                                                     {
@@ -446,11 +446,11 @@ namespace DorraLio.Common
                 {
                     if(item is Label)
                     {
-                        var i = (Label)item;
+                        var label = (Label)item;
                         String stripHTMLPattern = @"<.*?>";
-                        if (i != null && i.Text != null && i.Text.Length > 10 )
+                        if (label != null && label.Text != null && label.Text.Length > 10 )
                         {
-                            i.Text = Regex.Replace(i.Text, stripHTMLPattern, "");
+                            label.Text = Regex.Replace(label.Text, stripHTMLPattern, "");
                         }
                     }
                 }
@@ -465,12 +465,12 @@ namespace DorraLio.Common
                     }
                 }
                 
-                foreach (var l in returnStack.Children)
+                foreach (var child in returnStack.Children)
                 {
 
-                    Label element = l as Label;
+                    Label label = child as Label;
 
-                    if (element != null && element.Text != null && element.Text.Contains("IxvaVan location"))
+                    if (label != null && label.Text != null && label.Text.Contains("IxvaVan location"))
                     {
 
                         return HandleLinkBreak(returnStack, "https://tile-dealer.example/locations/");
@@ -506,19 +506,19 @@ namespace DorraLio.Common
         {
             try
             {
-                int index1 = htmlAnchor.IndexOf("href=\"") + "href=\"".Length;
-                int index2 = htmlAnchor.IndexOf("\"", index1);
+                int hrefStart = htmlAnchor.IndexOf("href=\"") + "href=\"".Length;
+                int hrefEnd = htmlAnchor.IndexOf("\"", hrefStart);
 
-                if (index1 != -1 && index2 != -1)
+                if (hrefStart != -1 && hrefEnd != -1)
                 {
-                    string url = htmlAnchor.Substring(index1, index2 - index1);
+                    string url = htmlAnchor.Substring(hrefStart, hrefEnd - hrefStart);
 
-                    int index3 = htmlAnchor.IndexOf(">") + 1;
-                    int index4 = htmlAnchor.IndexOf("</a>", index3);
+                    int textStart = htmlAnchor.IndexOf(">") + 1;
+                    int textEnd = htmlAnchor.IndexOf("</a>", textStart);
 
-                    if (index3 != -1 && index4 != -1)
+                    if (textStart != -1 && textEnd != -1)
                     {
-                        string linkLabel = htmlAnchor.Substring(index3, index4 - index3);
+                        string linkLabel = htmlAnchor.Substring(textStart, textEnd - textStart);
 
                         Label label = new Label
                         {
@@ -534,8 +534,8 @@ namespace DorraLio.Common
                                 await Launcher.OpenAsync(new Uri(new Uri(App.site_url), url));
                             })
                         });
-                        var lastIndex = stackLayout.Children.Count;
-                        var lastChild = lastIndex > 0 ? stackLayout.Children.ElementAt(lastIndex - 1) : null;
+                        var childCount = stackLayout.Children.Count;
+                        var lastChild = childCount > 0 ? stackLayout.Children.ElementAt(childCount - 1) : null;
                         if (lastChild is Label)
                         {
                             label.FontFamily = (string)Application.Current.Resources["Arial-Regular"];
@@ -602,21 +602,21 @@ namespace DorraLio.Common
                 }
                 if (node.ParentNode.Attributes.Any(x => x.Name.Equals("style", StringComparison.OrdinalIgnoreCase)))
                 {
-                    var Attr = node.ParentNode.Attributes.FirstOrDefault(x => x.Name.Equals("style", StringComparison.OrdinalIgnoreCase)).Value.Split(';');
-                    if (Attr.Any(x => x.Trim().ToLower().StartsWith("text-transform")))
+                    var styleRules = node.ParentNode.Attributes.FirstOrDefault(x => x.Name.Equals("style", StringComparison.OrdinalIgnoreCase)).Value.Split(';');
+                    if (styleRules.Any(x => x.Trim().ToLower().StartsWith("text-transform")))
                     {
-                        var AttrFinal = Attr.FirstOrDefault(x => x.Trim().ToLower().StartsWith("text-transform"));
-                        if (AttrFinal.Split(':').Length == 2 && AttrFinal.Split(':')[1].Trim().Equals("uppercase", StringComparison.OrdinalIgnoreCase))
+                        var styleRule = styleRules.FirstOrDefault(x => x.Trim().ToLower().StartsWith("text-transform"));
+                        if (styleRule.Split(':').Length == 2 && styleRule.Split(':')[1].Trim().Equals("uppercase", StringComparison.OrdinalIgnoreCase))
                         {
                             returnLabel.Text = returnLabel.Text.ToUpper();
                         }
                     }
-                    if (Attr.Any(x => x.Trim().ToLower().StartsWith("color")))
+                    if (styleRules.Any(x => x.Trim().ToLower().StartsWith("color")))
                     {
-                        var AttrFinal = Attr.FirstOrDefault(x => x.Trim().ToLower().StartsWith("color"));
-                        if (AttrFinal.Split(':').Length == 2 && AttrFinal.Split(':')[1].Trim().StartsWith("#"))
+                        var styleRule = styleRules.FirstOrDefault(x => x.Trim().ToLower().StartsWith("color"));
+                        if (styleRule.Split(':').Length == 2 && styleRule.Split(':')[1].Trim().StartsWith("#"))
                         {
-                            returnLabel.TextColor = Color.FromHex(AttrFinal.Split(':')[1].Trim());
+                            returnLabel.TextColor = Color.FromHex(styleRule.Split(':')[1].Trim());
                         }
                     }
                 }
@@ -691,12 +691,12 @@ namespace DorraLio.Common
 
 
                         Label prevChild = (Label)stack.Children[i - 1];
-                        Label LastChild = (Label)stack.Children[i + 1];
+                        Label nextChild = (Label)stack.Children[i + 1];
 
 
 
 
-                        if (prevChild.Text.Contains("Please contact your Sales Representative") && centerChild.Text.Contains("IxvaVan location") && LastChild.Text.Contains("for more details"))
+                        if (prevChild.Text.Contains("Please contact your Sales Representative") && centerChild.Text.Contains("IxvaVan location") && nextChild.Text.Contains("for more details"))
                         {
                             Label result = new Label();
                             result.HorizontalOptions = LayoutOptions.Start;
@@ -708,18 +708,18 @@ namespace DorraLio.Common
 
                             stack.Children.Remove(prevChild);
                             stack.Children.Remove(centerChild);
-                            stack.Children.Remove(LastChild);
+                            stack.Children.Remove(nextChild);
                             // Add spans and different colors in FormattedString
 
-                            string text01 = prevChild.Text.Trim();
-                            string text02 = (" " + centerChild.Text.Trim() + " ");
-                            string text03 = LastChild.Text.Trim();
+                            string firstText = prevChild.Text.Trim();
+                            string linkText = (" " + centerChild.Text.Trim() + " ");
+                            string lastText = nextChild.Text.Trim();
  
-                            Console.WriteLine($"Part 1: {text01}, Part 2: {text02}, Part 3: {text03}");
+                            Console.WriteLine($"Part 1: {firstText}, Part 2: {linkText}, Part 3: {lastText}");
 
-                            Span element1 = new Span { Text = text01, FontFamily = "Arial", FontSize = 17 ,TextColor = (Color)App.Current.Resources["az_black_text_color"] };
-                            Span element2 = new Span { Text = text02, FontFamily = "Arial", FontSize = 17 , TextColor = Color.Blue };
-                            Span element3 = new Span { Text = text03, FontFamily = "Arial", FontSize = 17, TextColor = (Color)App.Current.Resources["az_black_text_color"] };
+                            Span firstSpan = new Span { Text = firstText, FontFamily = "Arial", FontSize = 17 ,TextColor = (Color)App.Current.Resources["az_black_text_color"] };
+                            Span linkSpan = new Span { Text = linkText, FontFamily = "Arial", FontSize = 17 , TextColor = Color.Blue };
+                            Span lastSpan = new Span { Text = lastText, FontFamily = "Arial", FontSize = 17, TextColor = (Color)App.Current.Resources["az_black_text_color"] };
 
 
                             var tapGestureRecognizer = new TapGestureRecognizer();
@@ -728,10 +728,10 @@ namespace DorraLio.Common
                             {
                                 await Launcher.OpenAsync(new Uri(hrefAttr));
                             };
-                            element2.GestureRecognizers.Add(tapGestureRecognizer);
-                            formattedString.Spans.Add(element1);
-                            formattedString.Spans.Add(element2);
-                            formattedString.Spans.Add(element3);
+                            linkSpan.GestureRecognizers.Add(tapGestureRecognizer);
+                            formattedString.Spans.Add(firstSpan);
+                            formattedString.Spans.Add(linkSpan);
+                            formattedString.Spans.Add(lastSpan);
 
                             result.FormattedText = formattedString;
 
@@ -739,13 +739,13 @@ namespace DorraLio.Common
 
                         }
 
-                        if (prevChild.Text.Contains("Click") && centerChild.Text.Contains("here") && LastChild.Text.Contains("for more information on Exterior Applications"))
+                        if (prevChild.Text.Contains("Click") && centerChild.Text.Contains("here") && nextChild.Text.Contains("for more information on Exterior Applications"))
                         {
                             // Remove the old views from the StackLayout
                           
                             stack.Children.Remove(prevChild);
                             stack.Children.Remove(centerChild);
-                            stack.Children.Remove(LastChild);
+                            stack.Children.Remove(nextChild);
 
                             Label result = new Label();
                             result.HorizontalOptions = LayoutOptions.Start;
@@ -757,18 +757,18 @@ namespace DorraLio.Common
 
                             stack.Children.Remove(prevChild);
                             stack.Children.Remove(centerChild);
-                            stack.Children.Remove(LastChild);
+                            stack.Children.Remove(nextChild);
                             // Add spans and different colors in FormattedString
 
-                            string text01 = prevChild.Text.Trim();
-                            string text02 = (" " + centerChild.Text.Trim() + " ");
-                            string text03 = LastChild.Text.Trim();
+                            string firstText = prevChild.Text.Trim();
+                            string linkText = (" " + centerChild.Text.Trim() + " ");
+                            string lastText = nextChild.Text.Trim();
 
-                            Console.WriteLine($"Part 1: {text01}, Part 2: {text02}, Part 3: {text03}");
+                            Console.WriteLine($"Part 1: {firstText}, Part 2: {linkText}, Part 3: {lastText}");
 
-                            Span element1 = new Span { Text = text01, FontFamily = "Arial", FontSize = 17, TextColor = (Color)App.Current.Resources["az_black_text_color"]  };
-                            Span element2 = new Span { Text = text02, FontFamily = "Arial", FontSize = 17, TextColor = Color.Blue };
-                            Span element3 = new Span { Text = text03, FontFamily = "Arial", FontSize = 17 , TextColor = (Color)App.Current.Resources["az_black_text_color"] };
+                            Span firstSpan = new Span { Text = firstText, FontFamily = "Arial", FontSize = 17, TextColor = (Color)App.Current.Resources["az_black_text_color"]  };
+                            Span linkSpan = new Span { Text = linkText, FontFamily = "Arial", FontSize = 17, TextColor = Color.Blue };
+                            Span lastSpan = new Span { Text = lastText, FontFamily = "Arial", FontSize = 17 , TextColor = (Color)App.Current.Resources["az_black_text_color"] };
 
 
                             var tapGestureRecognizer = new TapGestureRecognizer();
@@ -777,10 +777,10 @@ namespace DorraLio.Common
                             {
                                 await Launcher.OpenAsync(new Uri(hrefAttr));
                             };
-                            element2.GestureRecognizers.Add(tapGestureRecognizer);
-                            formattedString.Spans.Add(element1);
-                            formattedString.Spans.Add(element2);
-                            formattedString.Spans.Add(element3);
+                            linkSpan.GestureRecognizers.Add(tapGestureRecognizer);
+                            formattedString.Spans.Add(firstSpan);
+                            formattedString.Spans.Add(linkSpan);
+                            formattedString.Spans.Add(lastSpan);
 
                             result.FormattedText = formattedString;
 

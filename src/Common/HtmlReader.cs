@@ -14,10 +14,10 @@ namespace DorraLio.Common
 {
     public class HtmlReader
     {
-        CachedImage flagImage;
+        CachedImage createdImage;
         private StackLayout detailsStack = new StackLayout { Spacing = 0 };
         HtmlNode lastNode;
-        Label la1 = new Label();
+        Label formattedLabel = new Label();
         FormattedString formattedString = new FormattedString();
         Xamarin.Forms.FlexLayout flexLayout;
         private static bool LineBreak = false;
@@ -32,7 +32,7 @@ namespace DorraLio.Common
 
                 string pattern = "<p><iframe.*?>.*?</iframe></p>";
 
-                la1 = new Label
+                formattedLabel = new Label
                 {
                     Margin = new Thickness(0, 0, 0, 0)
                 };
@@ -62,8 +62,8 @@ namespace DorraLio.Common
 
                 if (formattedString.Spans.Count > 0)
                 {
-                    la1.FormattedText = formattedString;
-                    detailsStack.Children.Add(la1);
+                    formattedLabel.FormattedText = formattedString;
+                    detailsStack.Children.Add(formattedLabel);
                 }
                 return (detailsStack, htmlCode);
             }
@@ -164,14 +164,14 @@ namespace DorraLio.Common
         {
             try
             {
-                Xamarin.Forms.Color brandConsoleColor = (Xamarin.Forms.Color)Xamarin.Forms.Application.Current.Resources["az_black_text_color"];
+                Xamarin.Forms.Color defaultTextColor = (Xamarin.Forms.Color)Xamarin.Forms.Application.Current.Resources["az_black_text_color"];
                 if (node == null)
                     return "";
 
                 if (node.NodeType == HtmlNodeType.Text)
                 {
 
-                    Xamarin.Forms.Color colorCode = (node.ParentNode.GetAttributeValue("style", "").ToLower().Contains("color:")) ? Xamarin.Forms.Color.FromHex("#6f7f00") : brandConsoleColor;
+                    Xamarin.Forms.Color colorCode = (node.ParentNode.GetAttributeValue("style", "").ToLower().Contains("color:")) ? Xamarin.Forms.Color.FromHex("#6f7f00") : defaultTextColor;
 
 
                     if ((node.ParentNode.Name == "strong" || node.ParentNode.Name == "b"))
@@ -314,14 +314,14 @@ namespace DorraLio.Common
 
 
 
-                        if (flagImage != null)
+                        if (createdImage != null)
                         {
-                            flexLayout.Children.Add(flagImage);
+                            flexLayout.Children.Add(createdImage);
                         }
-                        flagImage = null;
+                        createdImage = null;
 
-                        HtmlAttribute titleAttribute = node.Attributes["src"];
-                        return titleAttribute != null ? $"img src=\"{titleAttribute.Value}\"" : "";
+                        HtmlAttribute srcAttribute = node.Attributes["src"];
+                        return srcAttribute != null ? $"img src=\"{srcAttribute.Value}\"" : "";
                     }
                 }
                 // Default case: return the plain text contents of the node
@@ -335,7 +335,7 @@ namespace DorraLio.Common
             }
         }
 
-        public static async Task SliceWordsAndAddIntoFlex(string input, Xamarin.Forms.FlexLayout flexLayout, Xamarin.Forms.Color coloCode, bool isBold, TapGestureRecognizer guesture = null)
+        public static async Task SliceWordsAndAddIntoFlex(string input, Xamarin.Forms.FlexLayout flexLayout, Xamarin.Forms.Color colorCode, bool isBold, TapGestureRecognizer gesture = null)
         {
             if (string.IsNullOrEmpty(input))
             {
@@ -354,13 +354,13 @@ namespace DorraLio.Common
                     FontFamily = "Arial",
                     FontSize = 17.5,
                     LineHeight = 1.2,
-                    TextColor = coloCode,
+                    TextColor = colorCode,
                    VerticalOptions = LayoutOptions.Center
                 };
                 label = htmlLabel;
-                if (guesture != null)
+                if (gesture != null)
                 {
-                    label.GestureRecognizers.Add(guesture);
+                    label.GestureRecognizers.Add(gesture);
                 }
                 if (isBold == true)
                 {
@@ -422,11 +422,11 @@ namespace DorraLio.Common
                 }
                 if (node.Attributes.Any(x => x.Name.Equals("width", StringComparison.OrdinalIgnoreCase)))
                 {
-                    double.TryParse(node.Attributes.FirstOrDefault(x => x.Name.Equals("width", StringComparison.OrdinalIgnoreCase)).Value.Replace("px", string.Empty), out var widhtValue);
+                    double.TryParse(node.Attributes.FirstOrDefault(x => x.Name.Equals("width", StringComparison.OrdinalIgnoreCase)).Value.Replace("px", string.Empty), out var widthValue);
 
-                    if (widhtValue != 0)
+                    if (widthValue != 0)
                     {
-                        image.WidthRequest = widhtValue;
+                        image.WidthRequest = widthValue;
                     }
                 }
                 if (node.Attributes.Any(x => x.Name.Equals("src", StringComparison.OrdinalIgnoreCase)))
@@ -437,7 +437,7 @@ namespace DorraLio.Common
                     {
                         src = (src.Contains("http")) ? src.TrimStart('/') : App.site_url + src.TrimStart('/');
                         image.Source = ImageSource.FromUri(new Uri(src));
-                        flagImage = image;
+                        createdImage = image;
                     }
                 }
 
@@ -464,7 +464,7 @@ namespace DorraLio.Common
                             await Launcher.OpenAsync("https://www.showroom.example/");
                         }
                     };
-                    flagImage?.GestureRecognizers.Add(tgr);
+                    createdImage?.GestureRecognizers.Add(tgr);
                 }
             }
             catch (Exception ex)

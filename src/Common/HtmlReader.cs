@@ -107,8 +107,7 @@ namespace DorraLio.Common
                 Regex regex = new Regex(@"&#[0-9]+;");
                 return regex.Replace(input, match =>
                 {
-                    string decoded = ((char)Int32.Parse(match.Value.Substring(2, match.Value.Length - 3))).ToString();
-                    return decoded;
+                    return ((char)Int32.Parse(match.Value.Substring(2, match.Value.Length - 3))).ToString();
                 });
             }
             catch (Exception ex)
@@ -325,8 +324,7 @@ namespace DorraLio.Common
                     }
                 }
                 // Default case: return the plain text contents of the node
-                string contents = string.Join("", await Task.WhenAll(node.ChildNodes.Select(n => GetPlainTextWithImages(n))));
-                return contents;
+                return string.Join("", await Task.WhenAll(node.ChildNodes.Select(n => GetPlainTextWithImages(n))));
             }
             catch (Exception ex)
             {
@@ -347,8 +345,7 @@ namespace DorraLio.Common
             for (int j = 0; j < words.Length; j++)
             {
 
-                Xamarin.Forms.Label label;
-                var htmlLabel = new Xamarin.Forms.Label()
+                var label = new Xamarin.Forms.Label()
                 {
                     Text = (words[j] == "*N") ? words[j].Trim() : words[j].Trim()+" ",
                     FontFamily = "Arial",
@@ -357,7 +354,6 @@ namespace DorraLio.Common
                     TextColor = colorCode,
                    VerticalOptions = LayoutOptions.Center
                 };
-                label = htmlLabel;
                 if (gesture != null)
                 {
                     label.GestureRecognizers.Add(gesture);

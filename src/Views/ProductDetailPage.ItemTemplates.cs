@@ -14,7 +14,7 @@ namespace DorraLio.Views
 		{
 			installation.ItemTemplate = CreateInstallationGalleryTemplate();
 			SimilarProduct.ItemTemplate = new DataTemplate(CreateRelatedProductView);
-			StockedSize.ItemTemplate = new DataTemplate(() => new dk { parentValues = new object[] { this } }.LoadDataTemplate());
+			StockedSize.ItemTemplate = new DataTemplate(() => new AvailableSizeTemplate { parentValues = new object[] { this } }.LoadDataTemplate());
 		}
 
 		private object FindResourceValue(string key)

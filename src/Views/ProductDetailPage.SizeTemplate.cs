@@ -13,7 +13,7 @@ namespace DorraLio.Views
         /// <summary>
         /// Template for one entry of the available sizes list.
         /// </summary>
-        private sealed partial class dk
+        private sealed partial class AvailableSizeTemplate
         {
             internal object[] parentValues;
 

@@ -15,24 +15,24 @@ namespace DorraLio.Views
 		{
 			try
 			{
-				Grid s = (Grid)sender;
+				Grid grid = (Grid)sender;
 
-				if (s != null)
+				if (grid != null)
 				{
-					var x = (RelatedProduct)s.BindingContext;
-					if (x.isFav)
+					var relatedProduct = (RelatedProduct)grid.BindingContext;
+					if (relatedProduct.isFav)
 					{
 						TableCreation tbc = new TableCreation();
-						tbc.DeleteFavItem(x.relatedProductId.TrimStart('{', ' ').TrimEnd('}', ' '));
+						tbc.DeleteFavItem(relatedProduct.relatedProductId.TrimStart('{', ' ').TrimEnd('}', ' '));
 					}
 					else
 					{
 						FavoriteBO fvBo = new FavoriteBO();
-						fvBo.displayName = x.key; fvBo.key = x.key; fvBo.isGallery = false;
-						fvBo.productId = x.relatedProductId; fvBo.productCategory = x.relatedProductType; fvBo.Product_Image_hight = 0;
-						fvBo.newProducts = x.newProduct;
-						fvBo.url = fvBo.Image_url = x.squareImage.imageUrl;
-						fvBo.media_url = x.squareImage.src;
+						fvBo.displayName = relatedProduct.key; fvBo.key = relatedProduct.key; fvBo.isGallery = false;
+						fvBo.productId = relatedProduct.relatedProductId; fvBo.productCategory = relatedProduct.relatedProductType; fvBo.Product_Image_hight = 0;
+						fvBo.newProducts = relatedProduct.newProduct;
+						fvBo.url = fvBo.Image_url = relatedProduct.squareImage.imageUrl;
+						fvBo.media_url = relatedProduct.squareImage.src;
 						TableCreation addfavouriteItems = new TableCreation();
 						addfavouriteItems.DB_storeFavProducts(fvBo);
 
@@ -50,7 +50,7 @@ namespace DorraLio.Views
 			}
 		}
 
-		private async void TapGestureRecognizer_Tapped(object sender, EventArgs e)
+		private async void Video_Tapped(object sender, EventArgs e)
         {
             try
             {

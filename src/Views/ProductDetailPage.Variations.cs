@@ -28,7 +28,7 @@ namespace DorraLio.Views
         {
             LoadProdDetailsCol1(args.detailsStack);
         }
-        private async void Grid_1_tapped(object sender, EventArgs e)
+        private async void VariationImage_Tapped(object sender, EventArgs e)
         {
                 try
                 {
@@ -36,19 +36,19 @@ namespace DorraLio.Views
 
                     if (grid != null)
                     {
-                        var photoobj = (Variation)grid.BindingContext;
-                        if (photoobj.variations == null || photoobj.variations.Count == 0)
+                        var variation = (Variation)grid.BindingContext;
+                        if (variation.variations == null || variation.variations.Count == 0)
                         {
-                            photoobj.variations = new List<Variation>();
-                            photoobj.variations.Add(photoobj);
-                            photoobj.variations.ToList().ForEach(x => x.imageUrl = Convert.ToString(x.squareImage.src).Contains("http") ? x.squareImage?.src : App.site_url + x.squareImage?.src);
+                            variation.variations = new List<Variation>();
+                            variation.variations.Add(variation);
+                            variation.variations.ToList().ForEach(x => x.imageUrl = Convert.ToString(x.squareImage.src).Contains("http") ? x.squareImage?.src : App.site_url + x.squareImage?.src);
                         }
-                        photoobj.variations.ToList().ForEach(x =>
+                        variation.variations.ToList().ForEach(x =>
                          x.imageUrl = Convert.ToString(x.squareImage.src).Contains("http") ? x.squareImage?.src : App.site_url + x.squareImage?.src);
 
                         var photobrowser = new PhotoBrowser
                         {
-                            Photos = photoobj.variations.Select(item => new Photo { Title = item.displayName, URL = item.imageUrl, Subtitle = "" }).ToList(),
+                            Photos = variation.variations.Select(item => new Photo { Title = item.displayName, URL = item.imageUrl, Subtitle = "" }).ToList(),
                             StartIndex = 0,
                             iOS_ZoomPhotosToFill = false,
                             PageTitle = "AVAILABLE COLORS",
@@ -77,7 +77,7 @@ namespace DorraLio.Views
             
         }
 
-        private async void Grid_1_taptedgalleryPhotos(object sender, EventArgs e)
+        private async void GalleryPhoto_Tapped(object sender, EventArgs e)
         {
             try
             {
@@ -89,7 +89,7 @@ namespace DorraLio.Views
                     int CurrentImageIndex = productDetailViewModel.galleryPhotos.IndexOf(currentimg);
                     var photobrowser = new PhotoBrowser
                     {
-                        Photos = (this.BindingContext as ProductDetailViewModel).galleryPhotos.Select(photoobj => new Photo { Title = HTMLToText(!string.IsNullOrWhiteSpace(photoobj.mediaAlt) ? photoobj.mediaAlt : photoobj.mediaTitle), URL = photoobj.imageUrl.Replace("/webp/", "/jpeg/"), Subtitle = "" }).ToList(),
+                        Photos = (this.BindingContext as ProductDetailViewModel).galleryPhotos.Select(photo => new Photo { Title = HTMLToText(!string.IsNullOrWhiteSpace(photo.mediaAlt) ? photo.mediaAlt : photo.mediaTitle), URL = photo.imageUrl.Replace("/webp/", "/jpeg/"), Subtitle = "" }).ToList(),
                         StartIndex = CurrentImageIndex,
                         iOS_ZoomPhotosToFill = false,
                         PageTitle = "PHOTO GALLERY",
@@ -159,7 +159,7 @@ namespace DorraLio.Views
                     int CurrentImageIndex = productDetailViewModel.InstallationGallery.IndexOf(currentimg);
                     var photobrowser = new PhotoBrowser
                     {
-                        Photos = (this.BindingContext as ProductDetailViewModel).InstallationGallery.Select(photoobj => new Photo { Title = HTMLToText(!string.IsNullOrWhiteSpace(photoobj.mediaAlt) ? photoobj.mediaAlt : photoobj.mediaTitle), URL = photoobj.imageUrl.Replace("/webp/", "/jpeg/"), Subtitle = "" }).ToList(),
+                        Photos = (this.BindingContext as ProductDetailViewModel).InstallationGallery.Select(photo => new Photo { Title = HTMLToText(!string.IsNullOrWhiteSpace(photo.mediaAlt) ? photo.mediaAlt : photo.mediaTitle), URL = photo.imageUrl.Replace("/webp/", "/jpeg/"), Subtitle = "" }).ToList(),
                         StartIndex = CurrentImageIndex,
                         iOS_ZoomPhotosToFill = false,
                         PageTitle = "PHOTO GALLERY",

@@ -199,13 +199,13 @@ namespace DorraLio.Views
 
                         if (productDetailViewModel != null && productDetailViewModel.InstallationGallery.Count > 0)
                         {
-                            List<GalleryPhoto> installtioalbum = productDetailViewModel.InstallationGallery;
+                            List<GalleryPhoto> installationAlbum = productDetailViewModel.InstallationGallery;
                             productDetailViewModel.InstallationGallery = null;
-                            installtioalbum.ForEach(x =>
+                            installationAlbum.ForEach(x =>
                             {
                                 x.Product_Image_hight = height * .215;
                             });
-                            productDetailViewModel.InstallationGallery = installtioalbum;
+                            productDetailViewModel.InstallationGallery = installationAlbum;
                         }
 
                         ////Related Product image height set
@@ -243,13 +243,13 @@ namespace DorraLio.Views
                             //installtion Album image height set
                             if (productDetailViewModel != null && productDetailViewModel.InstallationGallery.Count > 0)
                             {
-                                List<GalleryPhoto> installtioalbum = productDetailViewModel.InstallationGallery;
+                                List<GalleryPhoto> installationAlbum = productDetailViewModel.InstallationGallery;
                                 productDetailViewModel.InstallationGallery = null;
-                                installtioalbum.ForEach(x =>
+                                installationAlbum.ForEach(x =>
                                 {
                                     x.Product_Image_hight = (height * .215);
                                 });
-                                productDetailViewModel.InstallationGallery = installtioalbum;
+                                productDetailViewModel.InstallationGallery = installationAlbum;
                             }
 
                             if (productDetailViewModel.relatedProducts != null && productDetailViewModel.relatedProducts.Count > 0)
@@ -296,13 +296,13 @@ namespace DorraLio.Views
 
                             if (productDetailViewModel != null && productDetailViewModel.InstallationGallery.Count > 0)
                             {
-                                List<GalleryPhoto> installtioalbum = productDetailViewModel.InstallationGallery;
+                                List<GalleryPhoto> installationAlbum = productDetailViewModel.InstallationGallery;
                                 productDetailViewModel.InstallationGallery = null;
-                                installtioalbum.ForEach(x =>
+                                installationAlbum.ForEach(x =>
                                 {
                                     x.Product_Image_hight = (height * .215);
                                 });
-                                productDetailViewModel.InstallationGallery = installtioalbum;
+                                productDetailViewModel.InstallationGallery = installationAlbum;
                             }
 
                             if (productDetailViewModel != null && productDetailViewModel.galleryPhotos.Count > 0)
@@ -410,9 +410,9 @@ namespace DorraLio.Views
         {
             try
             {
-                if(sender is Grid sendeItemBO)
+                if(sender is Grid relatedGrid)
                 {
-                    RelatedProduct relatedProductSelected = (RelatedProduct)sendeItemBO.BindingContext;
+                    RelatedProduct relatedProductSelected = (RelatedProduct)relatedGrid.BindingContext;
                     if (Navigation.ModalStack.Count > 0)
                     {
                         await Navigation.PushModalAsync(new ProductDetailPage(relatedProductSelected));

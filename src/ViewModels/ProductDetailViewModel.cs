@@ -1011,7 +1011,7 @@ namespace DorraLio.ViewModels
                         }
                         photolists.AddRange(photos);
 
-                        var galleryPhotos1 = combinedgallery.Select(gallerydetails => new GalleryPhoto()
+                        var firstTrimPhotos = combinedgallery.Select(gallerydetails => new GalleryPhoto()
                         {
                             imageUrl = System.Web.HttpUtility.HtmlDecode(gallerydetails.thumb),
                             mediaUrl = System.Web.HttpUtility.HtmlDecode(gallerydetails.thumb),
@@ -1079,7 +1079,7 @@ namespace DorraLio.ViewModels
                         }
                         photolists.AddRange(photos);
 
-                        var galleryPhotos1 = combinedgallery.Select(gallerydetails => new GalleryPhoto()
+                        var firstTrimPhotos = combinedgallery.Select(gallerydetails => new GalleryPhoto()
                         {
                             imageUrl = System.Web.HttpUtility.HtmlDecode(gallerydetails.thumb),
                             mediaUrl = System.Web.HttpUtility.HtmlDecode(gallerydetails.thumb),
@@ -1908,9 +1908,9 @@ namespace DorraLio.ViewModels
                 for (int j = 0; j < 4; j++)
                 {
 
-                    int assigndata = j == 2 || j == 3 ? j == 2 ? this.availableStockedtrims.Count : this.availablefinishs.Count : j == 0 ? this.availablecolours.Count : this.availablesizes.Count;
+                    int itemCount = j == 2 || j == 3 ? j == 2 ? this.availableStockedtrims.Count : this.availablefinishs.Count : j == 0 ? this.availablecolours.Count : this.availablesizes.Count;
 
-                    if (assigndata > 0)
+                    if (itemCount > 0)
                     {
                         //Implementation for showing four images grid
                         var k = 0;
@@ -1927,8 +1927,8 @@ namespace DorraLio.ViewModels
                             for (m = k; m < k + (j == 2 || j == 3 ? 2 : count); m++)
                             {
                                 //Creating grid which have CardView and label with in it
-                                var grid34 = createProductColorGrid(m, j);
-                                productRow.Children.Add(grid34);
+                                var itemGrid = createProductColorGrid(m, j);
+                                productRow.Children.Add(itemGrid);
                                 if (m == (j == 2 ? this.availableStockedtrims.Count : j == 3 ? this.availablefinishs.Count : j == 0 ?this.availablecolours.Count : this.availablesizes.Count) - 1)
                                     break;
                             }
@@ -1966,11 +1966,11 @@ namespace DorraLio.ViewModels
         /// Creates the m grid view
         /// </summary>
         /// <returns>The m grid view.</returns>
-        /// <param name="j">J.</param>
-        public Grid createProductColorGrid(int j, int type)
+        /// <param name="index">Index.</param>
+        public Grid createProductColorGrid(int index, int type)
         {
             //Grid to keep card and label.
-            var grid28 =  new Grid()
+            var grid =  new Grid()
             {
                 HorizontalOptions = LayoutOptions.Center,
                 VerticalOptions = LayoutOptions.Center,
@@ -1978,36 +1978,36 @@ namespace DorraLio.ViewModels
             };
             if(type==0)
             {
-                grid28.MinimumHeightRequest = 150;
-                grid28.Margin = new Thickness(10, 5);
+                grid.MinimumHeightRequest = 150;
+                grid.Margin = new Thickness(10, 5);
             }
             else
             {
-                grid28.Margin = new Thickness(10, 5);
+                grid.Margin = new Thickness(10, 5);
             }
                  
-            grid28.ColumnDefinitions = new ColumnDefinitionCollection
+            grid.ColumnDefinitions = new ColumnDefinitionCollection
             {
                             new ColumnDefinition { Width = GridLength.Auto }
             };
-            grid28.RowDefinitions = new RowDefinitionCollection
+            grid.RowDefinitions = new RowDefinitionCollection
                         {
                             new RowDefinition { Height = GridLength.Auto },
                             new RowDefinition { Height = GridLength.Auto }
                         };
 
-            var template27 = createCard(j, type);
-            grid28.Children.Add(template27, 0, 0);
+            var card = createCard(index, type);
+            grid.Children.Add(card, 0, 0);
 
 
-            var itemLabel = createProductLabel(j,type);
-            grid28.Children.Add(itemLabel, 0, 1);
+            var itemLabel = createProductLabel(index,type);
+            grid.Children.Add(itemLabel, 0, 1);
 
 
-            var tapGestureRecognizer = createTabGesture(j, type);
-            grid28.GestureRecognizers.Add(tapGestureRecognizer);
+            var tapGestureRecognizer = createTabGesture(index, type);
+            grid.GestureRecognizers.Add(tapGestureRecognizer);
 
-            return grid28;
+            return grid;
         }
 
 

@@ -74,8 +74,6 @@ namespace DorraLio.ViewModels
                 this.product = product;
                 this.galleryPhoto = new GalleryPhoto();
 
-                var _screen_height = App.screen_height;
-                var _screen_width = App.screen_width;
                
                 galleryPhoto.imageUrl = product.squareImage?.src;
                 galleryPhoto.mediaTitle = product.displayName;
@@ -116,7 +114,6 @@ namespace DorraLio.ViewModels
                 AvaliableColortapped = new Command(AvaliableColorTappedEvent);
                 StockedTrimTapped = new Command(AvaliabelStockedTrimTappedEvent);
                 isPresents = true;
-                this.galleryPhoto = this.galleryPhoto;
                 Color_List = _Color_List;
                 SizesList = _SizesList;
                 TrimList = _TrimList;
@@ -1398,12 +1395,10 @@ namespace DorraLio.ViewModels
                                 }
                                 for(int i=0;i<stringlist.Count;i++)
                                 {
-                                    var json = stringlist[i];
-                                    var (stack, content) = await new HtmlReader().StartReading(json);
-                                    var stackLayout = stack;
+                                    var (stack, content) = await new HtmlReader().StartReading(stringlist[i]);
                                     stringOfHTMLContent += content;
 
-                                    ContentStackLayout.Children.Add(stackLayout);
+                                    ContentStackLayout.Children.Add(stack);
                                 }
                                
                                 string pattern = @"<p><iframe.*?>.*?</iframe></p>";
@@ -1565,8 +1560,7 @@ namespace DorraLio.ViewModels
                                 {
                                     for (int i = 0; i < availablecolours.Count; i++)
                                     {
-                                        string decryptedString = HttpUtility.HtmlDecode(availablecolours[i].image);
-                                        availablecolours[i].image = decryptedString;
+                                        availablecolours[i].image = HttpUtility.HtmlDecode(availablecolours[i].image);
                                     }
 
                                 }
@@ -1707,8 +1701,6 @@ namespace DorraLio.ViewModels
 
 
                                 //--------------------category variation-----------
-                                var _screen_height = App.screen_height;
-                                var _screen_width = App.screen_width;
 
                                 #region For setting up color size for isnegative
                                 availablecolours.ForEach(x =>
@@ -2079,13 +2071,11 @@ namespace DorraLio.ViewModels
                 appCard.Margin = 0;
                 if (type == 0 || (type == 1 && IsavailablesizeImageVisible))
                 {
-                    var fragmentimage = CreateFrameImage(index, type);
-                    appCard.Content = fragmentimage;
+                    appCard.Content = CreateFrameImage(index, type);
                 }
                 else
                 {
-                    var innerlabel =  CreateInnerLabel(index, type);
-                    appCard.Content = innerlabel;
+                    appCard.Content = CreateInnerLabel(index, type);
                 }
                 return appCard;
             }

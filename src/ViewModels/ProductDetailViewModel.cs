@@ -702,10 +702,10 @@ namespace DorraLio.ViewModels
                 selectedattributecolour = itemSelectedBO.key;
                 AvaiableStockedfinish();
                 Availablestockedsize();
-                var privartionsdata = ProductDetails.variation_data.variations.Where(X => X.attributes.attribute_pa_color.Equals(selectedattributecolour)).ToList();
+                var colourVariations = ProductDetails.variation_data.variations.Where(X => X.attributes.attribute_pa_color.Equals(selectedattributecolour)).ToList();
                 if (availablefinishs.Count > 0)
                 {
-                    privartionsdata = ProductDetails.variation_data.variations.Where(X => X.attributes.attribute_pa_color.Equals(selectedattributecolour) && X.attributes.attribute_pa_finishes.Equals(selectedattributefinish)).ToList();
+                    colourVariations = ProductDetails.variation_data.variations.Where(X => X.attributes.attribute_pa_color.Equals(selectedattributecolour) && X.attributes.attribute_pa_finishes.Equals(selectedattributefinish)).ToList();
                 }
 
                 if (availablefinishs.Count > 0 || availablesizes.Count > 0)
@@ -722,26 +722,26 @@ namespace DorraLio.ViewModels
 
 
 
-                        if (privartionsdata.Count < 1 && availablefinishs.Count > 0)
+                        if (colourVariations.Count < 1 && availablefinishs.Count > 0)
                         {
                             var finishterms = availablefinishs.Where((x) => x.key != selectedattributefinish).ToList();
                             selectedattributefinish = finishterms.FirstOrDefault().key;
-                            privartionsdata = ProductDetails.variation_data.variations.Where(X => X.attributes.attribute_pa_color.Equals(selectedattributecolour) && X.attributes.attribute_pa_finishes.Equals(selectedattributefinish)).ToList();
+                            colourVariations = ProductDetails.variation_data.variations.Where(X => X.attributes.attribute_pa_color.Equals(selectedattributecolour) && X.attributes.attribute_pa_finishes.Equals(selectedattributefinish)).ToList();
                         }
 
                         if (string.IsNullOrWhiteSpace(selectedattributesize))
                         {
-                            selectedattributesize = privartionsdata.FirstOrDefault().attributes.attribute_pa_size;
+                            selectedattributesize = colourVariations.FirstOrDefault().attributes.attribute_pa_size;
                         }
-                        else if (!privartionsdata.Where(x => x.attributes.attribute_pa_size == selectedattributesize).Any())
+                        else if (!colourVariations.Where(x => x.attributes.attribute_pa_size == selectedattributesize).Any())
                         {
-                            selectedattributesize = privartionsdata.FirstOrDefault().attributes.attribute_pa_size;
+                            selectedattributesize = colourVariations.FirstOrDefault().attributes.attribute_pa_size;
                         }
 
 
                         foreach (var itm in tempeavailablesizes)
                         {
-                            if (privartionsdata.Where(x => x.attributes.attribute_pa_size.Equals(itm.key)).Any())
+                            if (colourVariations.Where(x => x.attributes.attribute_pa_size.Equals(itm.key)).Any())
                             {
                                 itm.isnotpresent = false;
                             }
@@ -762,11 +762,11 @@ namespace DorraLio.ViewModels
 
                         if (string.IsNullOrWhiteSpace(selectedattributefinish))
                         {
-                            selectedattributefinish = privartionsdata.FirstOrDefault().attributes.attribute_pa_finishes;
+                            selectedattributefinish = colourVariations.FirstOrDefault().attributes.attribute_pa_finishes;
                         }
-                        else if (!privartionsdata.Where(x => x.attributes.attribute_pa_finishes == selectedattributefinish).Any())
+                        else if (!colourVariations.Where(x => x.attributes.attribute_pa_finishes == selectedattributefinish).Any())
                         {
-                            selectedattributefinish = privartionsdata.FirstOrDefault().attributes.attribute_pa_finishes;
+                            selectedattributefinish = colourVariations.FirstOrDefault().attributes.attribute_pa_finishes;
                         }
 
 

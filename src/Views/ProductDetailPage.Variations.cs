@@ -18,15 +18,15 @@ namespace DorraLio.Views
     {
         private async void SclPDPVariations_tapped(object sender, DetailMyEventArgs args)
         {
-            LoadProdDetailsCol1(args.detailsStack);
+            AddProductDetails(args.detailsStack);
         }
         private async void Frame_1_Variations_tapped(object sender, DetailMyEventArgs args)
         {
-            LoadProdDetailsCol1(args.detailsStack);
+            AddProductDetails(args.detailsStack);
         }
         private async void fr_Variations_tapped(object sender, DetailMyEventArgs args)
         {
-            LoadProdDetailsCol1(args.detailsStack);
+            AddProductDetails(args.detailsStack);
         }
         private async void VariationImage_Tapped(object sender, EventArgs e)
         {
@@ -116,7 +116,7 @@ namespace DorraLio.Views
             
         }
 
-        private async void LoadProdDetailsCol1(StackLayout stack)
+        private async void AddProductDetails(StackLayout stack)
         {
             try
             {

@@ -57,7 +57,7 @@ namespace DorraLio.Views
                 productDetailViewModel.ScrollEventHandler += ScrollToTopEvent;
                 productDetailViewModel.detailStackEvent += async (sender, args) =>
                 {
-                    LoadProdDetailsCol1(args.detailsStack);
+                    AddProductDetails(args.detailsStack);
                 };
             }
             catch (Exception ex)
@@ -139,7 +139,7 @@ namespace DorraLio.Views
                 productDetailViewModel.ScrollEventHandler += ScrollToTopEvent;
                 productDetailViewModel.detailStackEvent += async (sender, args) =>
                 {
-                    LoadProdDetailsCol1(args.detailsStack);
+                    AddProductDetails(args.detailsStack);
                 };
             }
             catch (Exception ex)
@@ -161,7 +161,7 @@ namespace DorraLio.Views
                 productDetailViewModel.ScrollEventHandler += ScrollToTopEvent;
                 productDetailViewModel.detailStackEvent += async (sender, args) =>
                 {
-                    LoadProdDetailsCol1(args.detailsStack);
+                    AddProductDetails(args.detailsStack);
                 };
 
             }

@@ -74,8 +74,6 @@ namespace DorraLio.ViewModels
                 this.product = product;
                 this.galleryPhoto = new GalleryPhoto();
 
-                var _screen_height = App.screen_height;
-                var _screen_width = App.screen_width;
                
                 galleryPhoto.imageUrl = product.squareImage?.src;
                 galleryPhoto.mediaTitle = product.displayName;
@@ -116,7 +114,6 @@ namespace DorraLio.ViewModels
                 AvaliableColortapped = new Command(AvaliableColorTappedEvent);
                 StockedTrimTapped = new Command(AvaliabelStockedTrimTappedEvent);
                 isPresents = true;
-                this.galleryPhoto = this.galleryPhoto;
                 Color_List = _Color_List;
                 SizesList = _SizesList;
                 TrimList = _TrimList;
@@ -705,10 +702,10 @@ namespace DorraLio.ViewModels
                 selectedattributecolour = itemSelectedBO.key;
                 AvaiableStockedfinish();
                 Availablestockedsize();
-                var privartionsdata = ProductDetails.variation_data.variations.Where(X => X.attributes.attribute_pa_color.Equals(selectedattributecolour)).ToList();
+                var colourVariations = ProductDetails.variation_data.variations.Where(X => X.attributes.attribute_pa_color.Equals(selectedattributecolour)).ToList();
                 if (availablefinishs.Count > 0)
                 {
-                    privartionsdata = ProductDetails.variation_data.variations.Where(X => X.attributes.attribute_pa_color.Equals(selectedattributecolour) && X.attributes.attribute_pa_finishes.Equals(selectedattributefinish)).ToList();
+                    colourVariations = ProductDetails.variation_data.variations.Where(X => X.attributes.attribute_pa_color.Equals(selectedattributecolour) && X.attributes.attribute_pa_finishes.Equals(selectedattributefinish)).ToList();
                 }
 
                 if (availablefinishs.Count > 0 || availablesizes.Count > 0)
@@ -725,26 +722,26 @@ namespace DorraLio.ViewModels
 
 
 
-                        if (privartionsdata.Count < 1 && availablefinishs.Count > 0)
+                        if (colourVariations.Count < 1 && availablefinishs.Count > 0)
                         {
                             var finishterms = availablefinishs.Where((x) => x.key != selectedattributefinish).ToList();
                             selectedattributefinish = finishterms.FirstOrDefault().key;
-                            privartionsdata = ProductDetails.variation_data.variations.Where(X => X.attributes.attribute_pa_color.Equals(selectedattributecolour) && X.attributes.attribute_pa_finishes.Equals(selectedattributefinish)).ToList();
+                            colourVariations = ProductDetails.variation_data.variations.Where(X => X.attributes.attribute_pa_color.Equals(selectedattributecolour) && X.attributes.attribute_pa_finishes.Equals(selectedattributefinish)).ToList();
                         }
 
                         if (string.IsNullOrWhiteSpace(selectedattributesize))
                         {
-                            selectedattributesize = privartionsdata.FirstOrDefault().attributes.attribute_pa_size;
+                            selectedattributesize = colourVariations.FirstOrDefault().attributes.attribute_pa_size;
                         }
-                        else if (!privartionsdata.Where(x => x.attributes.attribute_pa_size == selectedattributesize).Any())
+                        else if (!colourVariations.Where(x => x.attributes.attribute_pa_size == selectedattributesize).Any())
                         {
-                            selectedattributesize = privartionsdata.FirstOrDefault().attributes.attribute_pa_size;
+                            selectedattributesize = colourVariations.FirstOrDefault().attributes.attribute_pa_size;
                         }
 
 
                         foreach (var itm in tempeavailablesizes)
                         {
-                            if (privartionsdata.Where(x => x.attributes.attribute_pa_size.Equals(itm.key)).Any())
+                            if (colourVariations.Where(x => x.attributes.attribute_pa_size.Equals(itm.key)).Any())
                             {
                                 itm.isnotpresent = false;
                             }
@@ -765,11 +762,11 @@ namespace DorraLio.ViewModels
 
                         if (string.IsNullOrWhiteSpace(selectedattributefinish))
                         {
-                            selectedattributefinish = privartionsdata.FirstOrDefault().attributes.attribute_pa_finishes;
+                            selectedattributefinish = colourVariations.FirstOrDefault().attributes.attribute_pa_finishes;
                         }
-                        else if (!privartionsdata.Where(x => x.attributes.attribute_pa_finishes == selectedattributefinish).Any())
+                        else if (!colourVariations.Where(x => x.attributes.attribute_pa_finishes == selectedattributefinish).Any())
                         {
-                            selectedattributefinish = privartionsdata.FirstOrDefault().attributes.attribute_pa_finishes;
+                            selectedattributefinish = colourVariations.FirstOrDefault().attributes.attribute_pa_finishes;
                         }
 
 
@@ -1011,7 +1008,7 @@ namespace DorraLio.ViewModels
                         }
                         photolists.AddRange(photos);
 
-                        var galleryPhotos1 = combinedgallery.Select(gallerydetails => new GalleryPhoto()
+                        var firstTrimPhotos = combinedgallery.Select(gallerydetails => new GalleryPhoto()
                         {
                             imageUrl = System.Web.HttpUtility.HtmlDecode(gallerydetails.thumb),
                             mediaUrl = System.Web.HttpUtility.HtmlDecode(gallerydetails.thumb),
@@ -1079,7 +1076,7 @@ namespace DorraLio.ViewModels
                         }
                         photolists.AddRange(photos);
 
-                        var galleryPhotos1 = combinedgallery.Select(gallerydetails => new GalleryPhoto()
+                        var firstTrimPhotos = combinedgallery.Select(gallerydetails => new GalleryPhoto()
                         {
                             imageUrl = System.Web.HttpUtility.HtmlDecode(gallerydetails.thumb),
                             mediaUrl = System.Web.HttpUtility.HtmlDecode(gallerydetails.thumb),
@@ -1398,12 +1395,10 @@ namespace DorraLio.ViewModels
                                 }
                                 for(int i=0;i<stringlist.Count;i++)
                                 {
-                                    var json = stringlist[i];
-                                    var (stack, content) = await new HtmlReader().StartReading(json);
-                                    var stackLayout = stack;
+                                    var (stack, content) = await new HtmlReader().StartReading(stringlist[i]);
                                     stringOfHTMLContent += content;
 
-                                    ContentStackLayout.Children.Add(stackLayout);
+                                    ContentStackLayout.Children.Add(stack);
                                 }
                                
                                 string pattern = @"<p><iframe.*?>.*?</iframe></p>";
@@ -1565,8 +1560,7 @@ namespace DorraLio.ViewModels
                                 {
                                     for (int i = 0; i < availablecolours.Count; i++)
                                     {
-                                        string decryptedString = HttpUtility.HtmlDecode(availablecolours[i].image);
-                                        availablecolours[i].image = decryptedString;
+                                        availablecolours[i].image = HttpUtility.HtmlDecode(availablecolours[i].image);
                                     }
 
                                 }
@@ -1707,8 +1701,6 @@ namespace DorraLio.ViewModels
 
 
                                 //--------------------category variation-----------
-                                var _screen_height = App.screen_height;
-                                var _screen_width = App.screen_width;
 
                                 #region For setting up color size for isnegative
                                 availablecolours.ForEach(x =>
@@ -1908,9 +1900,9 @@ namespace DorraLio.ViewModels
                 for (int j = 0; j < 4; j++)
                 {
 
-                    int assigndata = j == 2 || j == 3 ? j == 2 ? this.availableStockedtrims.Count : this.availablefinishs.Count : j == 0 ? this.availablecolours.Count : this.availablesizes.Count;
+                    int itemCount = j == 2 || j == 3 ? j == 2 ? this.availableStockedtrims.Count : this.availablefinishs.Count : j == 0 ? this.availablecolours.Count : this.availablesizes.Count;
 
-                    if (assigndata > 0)
+                    if (itemCount > 0)
                     {
                         //Implementation for showing four images grid
                         var k = 0;
@@ -1927,8 +1919,8 @@ namespace DorraLio.ViewModels
                             for (m = k; m < k + (j == 2 || j == 3 ? 2 : count); m++)
                             {
                                 //Creating grid which have CardView and label with in it
-                                var grid34 = createProductColorGrid(m, j);
-                                productRow.Children.Add(grid34);
+                                var itemGrid = createProductColorGrid(m, j);
+                                productRow.Children.Add(itemGrid);
                                 if (m == (j == 2 ? this.availableStockedtrims.Count : j == 3 ? this.availablefinishs.Count : j == 0 ?this.availablecolours.Count : this.availablesizes.Count) - 1)
                                     break;
                             }
@@ -1966,11 +1958,11 @@ namespace DorraLio.ViewModels
         /// Creates the m grid view
         /// </summary>
         /// <returns>The m grid view.</returns>
-        /// <param name="j">J.</param>
-        public Grid createProductColorGrid(int j, int type)
+        /// <param name="index">Index.</param>
+        public Grid createProductColorGrid(int index, int type)
         {
             //Grid to keep card and label.
-            var grid28 =  new Grid()
+            var grid =  new Grid()
             {
                 HorizontalOptions = LayoutOptions.Center,
                 VerticalOptions = LayoutOptions.Center,
@@ -1978,36 +1970,36 @@ namespace DorraLio.ViewModels
             };
             if(type==0)
             {
-                grid28.MinimumHeightRequest = 150;
-                grid28.Margin = new Thickness(10, 5);
+                grid.MinimumHeightRequest = 150;
+                grid.Margin = new Thickness(10, 5);
             }
             else
             {
-                grid28.Margin = new Thickness(10, 5);
+                grid.Margin = new Thickness(10, 5);
             }
                  
-            grid28.ColumnDefinitions = new ColumnDefinitionCollection
+            grid.ColumnDefinitions = new ColumnDefinitionCollection
             {
                             new ColumnDefinition { Width = GridLength.Auto }
             };
-            grid28.RowDefinitions = new RowDefinitionCollection
+            grid.RowDefinitions = new RowDefinitionCollection
                         {
                             new RowDefinition { Height = GridLength.Auto },
                             new RowDefinition { Height = GridLength.Auto }
                         };
 
-            var template27 = createCard(j, type);
-            grid28.Children.Add(template27, 0, 0);
+            var card = createCard(index, type);
+            grid.Children.Add(card, 0, 0);
 
 
-            var itemLabel = createProductLabel(j,type);
-            grid28.Children.Add(itemLabel, 0, 1);
+            var itemLabel = createProductLabel(index,type);
+            grid.Children.Add(itemLabel, 0, 1);
 
 
-            var tapGestureRecognizer = createTabGesture(j, type);
-            grid28.GestureRecognizers.Add(tapGestureRecognizer);
+            var tapGestureRecognizer = createTabGesture(index, type);
+            grid.GestureRecognizers.Add(tapGestureRecognizer);
 
-            return grid28;
+            return grid;
         }
 
 
@@ -2079,13 +2071,11 @@ namespace DorraLio.ViewModels
                 appCard.Margin = 0;
                 if (type == 0 || (type == 1 && IsavailablesizeImageVisible))
                 {
-                    var fragmentimage = CreateFrameImage(index, type);
-                    appCard.Content = fragmentimage;
+                    appCard.Content = CreateFrameImage(index, type);
                 }
                 else
                 {
-                    var innerlabel =  CreateInnerLabel(index, type);
-                    appCard.Content = innerlabel;
+                    appCard.Content = CreateInnerLabel(index, type);
                 }
                 return appCard;
             }

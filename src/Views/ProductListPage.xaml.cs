@@ -1,197 +1,618 @@
 using System;
-using System.Collections.Generic;
-
+using DorraLio.BO;
+using DorraLio.Common;
+using DorraLio.ViewModels;
 using Xamarin.Forms;
-
-using FFImageLoading.Forms;
+using Xamarin.Forms.Internals;
+using Xamarin.Forms.Xaml;
+using DorraLio.DependencyInterface;
+using Label = Xamarin.Forms.Label;
 
 namespace DorraLio.Views
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProductListPage : ContentPage
     {
-        private sealed partial class ProductItemTemplate
+        string _currentState;
+        (string ReadLess, string ReadMore) _states = ("ReadLess", "ReadMore");
+        double width;
+        double height;
+        bool isProductList;
+        bool isGallery;
+        ProductsViewModel viewModel;
+        ProductType productType;
+
+        private ProductListPage productsListPage;
+        private StackLayout bgiOSSafeAreaTop;
+        private StackLayout CloseBtn;
+        private Label lbl_Title;
+        private CollectionView ProductsListView;
+        private StackLayout Cateogry_Details_Stack;
+        private Label lbl_Gategory_Title;
+        private StackLayout CategoryLableStack;
+        private Label ShortDescriptionLabel;
+        private Label FullDescriptionLabel;
+        private Label readmorelabel;
+        private StackLayout FooterSpace;
+        private Frame Productfinder;
+
+        public ProductListPage()
         {
-            internal ProductListPage root;
-            internal object[] parentValues;
-
-            internal object LoadDataTemplate()
+            try
             {
-                TapGestureRecognizer tapGestureRecognizer = new TapGestureRecognizer ();
-                CachedImage cachedImage = new CachedImage ();
-                Image image = new Image ();
-                Label label = new Label ();
-                Grid grid0 = new Grid ();
-                TapGestureRecognizer tapGestureRecognizer0 = new TapGestureRecognizer ();
-                Image image0 = new Image ();
-                Image image1 = new Image ();
-                Label label0 = new Label ();
-                Grid grid = new Grid ();
-                Grid grid1 = new Grid ();
-                Grid grid2 = new Grid ();
-                Label label1 = new Label ();
-                Grid grid3 = new Grid ();
+                InitializeComponent();
+                Constant.Product_List_Page = "true";
+                lbl_Title.Text = "NEW PRODUCTS";
+                isProductList = true;
+                Cateogry_Details_Stack.IsVisible = false;
+                Cateogry_Details_Stack.HeightRequest = 0;
+                BindingContext = viewModel = new ProductsViewModel(isProductList);
+            }
+            catch (Exception exc)
+            {
+                Common.ExceptionHandling.writeExceptionData(exc.ToString());
+            }
+        }
 
-                if (cachedImage.StyleId == null) {
-                    cachedImage.StyleId = "imgitems";
+        public string Text
+        {
+            get { return (string)FullDescriptionLabel.GetValue(Label.TextProperty); }
+            set { FullDescriptionLabel.SetValue(Label.TextProperty, value); }
+        }
+
+        public ProductListPage(string id, bool isGallery, string displayName)
+        {
+            try
+            {
+                InitializeComponent();
+                Constant.Product_List_Page = "true";
+                this.isGallery = isGallery;
+                lbl_Gategory_Title.Text = displayName;
+                isProductList = true;
+                Productfinder.IsVisible = false;
+                FooterSpace.HeightRequest = 0;
+                Cateogry_Details_Stack.IsVisible = false;
+                Cateogry_Details_Stack.HeightRequest = 0;
+                lbl_Title.Text = displayName.ToUpper().Trim();
+                _currentState = _states.ReadLess;
+                ToggleState();
+                BindingContext = viewModel = new ProductsViewModel(id);
+            }
+            catch (Exception ex)
+            {
+                Common.ExceptionHandling.writeExceptionData(ex.ToString());
+            }
+        }
+
+        void ToggleState()
+        {
+            try
+            {
+                VisualStateManager.GoToState(ShortDescriptionLabel, _currentState);
+                VisualStateManager.GoToState(FullDescriptionLabel, _currentState);
+                VisualStateManager.GoToState(readmorelabel, _currentState);
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+        }
+
+        public ProductListPage(ProductType productType, bool isGallery)
+        {
+            try
+            {
+                InitializeComponent();
+                Constant.Product_List_Page = "true";
+                this.productType = productType;
+                this.isGallery = isGallery;
+                lbl_Gategory_Title.Text = productType.displayName.Trim();
+                isProductList = true;
+                _currentState = _states.ReadLess;
+                ToggleState();
+                if (isGallery)
+                {
+                    FooterSpace.HeightRequest = 0;
+                    Productfinder.IsVisible = false;
+                    Cateogry_Details_Stack.IsVisible = false;
+                    Cateogry_Details_Stack.HeightRequest = 0;
+                    lbl_Title.Text = productType.displayName.ToUpper().Trim();
+
+
+                }
+                else
+                {
+                    Productfinder.IsVisible = true;
                 }
 
-                grid3.Padding = new Thickness (3d, 0d);
-                grid3.SetBinding (VisualElement.HeightRequestProperty, new Binding ("BindingContext.CollectionItemHeight", source: root.FindByName ("productsListPage")));
-                grid3.HorizontalOptions = LayoutOptions.FillAndExpand;
-                grid3.MinimumHeightRequest = 150d;
-                grid3.RowSpacing = 6d;
-                grid3.VerticalOptions = LayoutOptions.Start;
-                tapGestureRecognizer.NumberOfTapsRequired = 1;
-                tapGestureRecognizer.Tapped += root.ProductTappedEvent;
-                grid3.GestureRecognizers.Add (tapGestureRecognizer);
-                grid3.RowDefinitions.Add (new RowDefinition { Height = GridLength.Auto });
-                grid3.RowDefinitions.Add (new RowDefinition { Height = GridLength.Auto });
+                BindingContext = viewModel = new ProductsViewModel(productType);
+            }
+            catch (Exception ex)
+            {
+                Common.ExceptionHandling.writeExceptionData(ex.ToString());
+            }
+        }
 
-                Grid.SetRow (grid2, 0);
-                grid2.HorizontalOptions = LayoutOptions.FillAndExpand;
-                grid2.VerticalOptions = LayoutOptions.StartAndExpand;
-                grid2.RowDefinitions.Add (new RowDefinition { Height = GridLength.Auto });
+        double InitialCategoryPanelY;
+        bool IsHeaderTransformed;
 
-                cachedImage.Aspect = Aspect.AspectFit;
-                cachedImage.CacheDuration = TimeSpan.FromDays (14);
-                cachedImage.ErrorPlaceholder = ImageSource.FromFile ("dorralio_app_icon");
-                cachedImage.SetBinding (VisualElement.HeightRequestProperty, new Binding ("Width", source: cachedImage));
-                cachedImage.HorizontalOptions = LayoutOptions.FillAndExpand;
-                cachedImage.LoadingPlaceholder = ImageSource.FromFile ("dorralio_app_icon");
-                cachedImage.SetBinding (CachedImage.SourceProperty, new Binding ("squareImage.imageUrl"));
-                cachedImage.VerticalOptions = LayoutOptions.StartAndExpand;
-                grid2.Children.Add (cachedImage);
+        protected override void OnSizeAllocated(double width, double height)
+        {
+            if (Convert.ToString(Constant.Product_List_Page) == "true")
+            {
+                try
+                {
+                    base.OnSizeAllocated(width, height);
 
-                grid0.HorizontalOptions = LayoutOptions.Start;
-                grid0.SetBinding (VisualElement.IsVisibleProperty, new Binding ("isNew"));
-                grid0.VerticalOptions = LayoutOptions.Start;
-
-                image.Aspect = Aspect.AspectFit;
-                image.SetBinding (VisualElement.HeightRequestProperty, new Binding ("NewicHeight"));
-                image.HorizontalOptions = LayoutOptions.Start;
-                image.Source = ImageSource.FromFile ("ic_new");
-                image.VerticalOptions = LayoutOptions.Start;
-                image.SetBinding (VisualElement.WidthRequestProperty, new Binding ("NewicHeight"));
-                grid0.Children.Add (image);
-
-                if (Device.Idiom == TargetIdiom.Phone) {
-                    label.Margin = new Thickness (4d, 10d, 0d, 0d);
-                } else if (Device.Idiom == TargetIdiom.Tablet) {
-                    label.Margin = new Thickness (6d, 15d, 0d, 0d);
-                }
-                label.FontFamily = (string) StaticResource ("Montserrat-SemiBold");
-                if (Device.Idiom == TargetIdiom.Phone) {
-                    label.FontSize = 9d;
-                } else if (Device.Idiom == TargetIdiom.Tablet) {
-                    label.FontSize = 15d;
-                }
-                label.Text = "NEW";
-                label.TextColor = Color.White;
-                grid0.Children.Add (label);
-                grid2.Children.Add (grid0);
-
-                grid1.SetBinding (VisualElement.HeightRequestProperty, new Binding ("Width", source: cachedImage));
-                grid1.HorizontalOptions = LayoutOptions.FillAndExpand;
-                grid1.VerticalOptions = LayoutOptions.StartAndExpand;
-                grid1.RowDefinitions.Add (new RowDefinition { Height = new GridLength (.22d, GridUnitType.Star) });
-                grid1.RowDefinitions.Add (new RowDefinition { Height = new GridLength (.78d, GridUnitType.Star) });
-
-                Grid.SetRow (grid, 0);
-                grid.Padding = new Thickness (0d, 4d, 4d, 0d);
-                grid.HorizontalOptions = LayoutOptions.EndAndExpand;
-                grid.VerticalOptions = LayoutOptions.Start;
-                tapGestureRecognizer0.Tapped += root.Fav_products_iconTapped;
-                grid.GestureRecognizers.Add (tapGestureRecognizer0);
-
-                image0.HorizontalOptions = LayoutOptions.FillAndExpand;
-                image0.VerticalOptions = LayoutOptions.FillAndExpand;
-                image0.Source = new FontImageSource {
-                    FontFamily = (string) StaticResource ("Font-Awesome-5-Pro-Solid"),
-                    Glyph = "\uF111",
-                    Color = (Color) StaticResource ("dorralio_blue")
-                };
-
-                DataTrigger dataTrigger = new DataTrigger (typeof (Image));
-                dataTrigger.Binding = new Binding ("isFav");
-                dataTrigger.Value = "True";
-                dataTrigger.Setters.Add (new Setter {
-                    Property = Image.SourceProperty,
-                    Value = new FontImageSource {
-                        FontFamily = (string) StaticResource ("Font-Awesome-5-Pro-Solid"),
-                        Glyph = "\uF111",
-                        Color = (Color) StaticResource ("dorralio_blue")
+                    if (this.width != width || this.height != height)
+                    {
+                        this.width = width;
+                        this.height = height;
+                        viewModel?.ProductsList?.ForEach(x => x.isFav = new TableCreation().CheckFavBO(x.productId.TrimStart('{', ' ').TrimEnd('}', ' ')));
+                        if (Device.Idiom == TargetIdiom.Phone)
+                        {
+                            if (viewModel != null)
+                            {
+                                viewModel.CollectionViewMargin = new Thickness(10, 0, 10, 0);
+                                viewModel.SpanValue = 2;
+                            }
+                        }
+                        else
+                        {
+                            if (viewModel != null)
+                            {
+                                viewModel.CollectionViewMargin = new Thickness(10, 0, 10, 0);
+                                CategoryLableStack.Margin = new Thickness(0, 0, 0, 0);
+                                lbl_Gategory_Title.Margin = new Thickness(0, 20, 0, 12);
+                                viewModel.SpanValue = 3;
+                                var dumyList = viewModel.ProductsList;
+                                viewModel.ProductsList = new System.Collections.ObjectModel.ObservableCollection<ProductBO>();
+                                viewModel.ProductsList = dumyList;
+                            }
+                            if (width > height && Device.RuntimePlatform == Device.iOS) //landscape mode
+                            {
+                                viewModel.CollectionViewMargin = new Thickness(0, 10, 0, 10);
+                                CategoryLableStack.Margin = new Thickness(10, 0, 10, 0);
+                                lbl_Gategory_Title.Margin = new Thickness(10, 20, 10, 12);
+                            }
+                        }
                     }
-                });
-                dataTrigger.Setters.Add (new Setter { Property = VisualElement.OpacityProperty, Value = 1d });
-                image0.Triggers.Add (dataTrigger);
 
-                DataTrigger dataTrigger0 = new DataTrigger (typeof (Image));
-                dataTrigger0.Binding = new Binding ("isFav");
-                dataTrigger0.Value = "False";
-                dataTrigger0.Setters.Add (new Setter {
-                    Property = Image.SourceProperty,
-                    Value = new FontImageSource {
-                        FontFamily = (string) StaticResource ("Font-Awesome-5-Pro-Solid"),
-                        Glyph = "\uF111",
-                        Color = Color.FromRgb (155, 155, 155)
+                }
+                catch (Exception exc)
+                {
+                    Common.ExceptionHandling.writeExceptionData(exc.ToString());
+                }
+            }
+        }
+
+        private void SearchTapped(object sender, EventArgs e)
+        {
+            try
+            {
+                Navigation.PushAsync(new SearchPage());
+            }
+            catch (Exception ex)
+            {
+                Common.ExceptionHandling.writeExceptionData(ex.ToString());
+            }
+        }
+
+        private void CloseClick_Tapped(object sender, EventArgs e)
+        {
+            try
+            {
+                Navigation.PopAsync();
+            }
+            catch (Exception ex)
+            {
+                Common.ExceptionHandling.writeExceptionData(ex.ToString());
+            }
+        }
+
+        private async void ProductTappedEvent(object sender, EventArgs e)
+        {
+            try
+            {
+                Grid grid = sender as Grid;
+                if (grid != null)
+                {
+                    ProductBO product = (ProductBO)grid.BindingContext;
+                    if (!isGallery)
+                    await Navigation.PushAsync(new ProductDetailPage(product));
+                    else
+                        await this.Navigation.PushAsync(new GalleryDetailsPage(product));
+                }
+
+            }
+            catch (Exception ex)
+            {
+                Common.ExceptionHandling.writeExceptionData(ex.ToString());
+            }
+        }
+
+        private void ReadMoreButtonTapped(object sender, EventArgs e)
+        {
+            try
+            {
+                if (string.IsNullOrWhiteSpace(ShortDescriptionLabel.Text))
+                {
+                    return;
+                }
+                _currentState = _currentState == _states.ReadLess ? _states.ReadMore : _states.ReadLess;
+                ToggleState();
+            }
+            catch (Exception ex)
+            {
+                Common.ExceptionHandling.writeExceptionData(ex.ToString());
+            }
+        }
+
+        private void ProductFinder_Tapped(object sender, EventArgs e)
+        {
+            try
+            {
+                Navigation.PushAsync(new ProductFinderFilterPage());
+            }
+            catch (Exception ex)
+            {
+                Common.ExceptionHandling.writeExceptionData(ex.ToString());
+            }
+        }
+
+        protected override void OnAppearing()
+        {
+            try
+            {
+                base.OnAppearing();
+                Constant.Product_List_Page = "true";
+
+                if (Device.RuntimePlatform == Device.iOS)
+                {
+                    bgiOSSafeAreaTop.HeightRequest = HomePage.safeAreaInset.Top;
+                    Padding = new Thickness(0, 0, 0, HomePage.safeAreaInset.Bottom);
+                }
+                if (viewModel.ProductsList != null && viewModel.ProductsList.Count > 0)
+                    viewModel.ProductsList.ForEach(x => x.isFav = new TableCreation().CheckFavBO(x.productId.TrimStart('{', ' ').TrimEnd('}', ' ')));
+                if (!string.IsNullOrWhiteSpace(viewModel.description))
+                {
+                    if (viewModel?.description.Length <= 130)
+                        readmorelabel.IsVisible = false;
+                }
+            }
+            catch (Exception ex)
+            {
+                Common.ExceptionHandling.writeExceptionData(ex.ToString());
+            }
+        }
+
+        private void Fav_products_iconTapped(object sender, EventArgs e)
+        {
+            try
+            {
+                Grid v = sender as Grid;
+
+                if (v != null)
+                {
+                    ProductBO product = (ProductBO)v.BindingContext;
+                    if (!product.isFav)
+                    {
+                        FavoriteBO favoriteBO = new FavoriteBO();
+                        favoriteBO.displayName = product.displayName;
+                        favoriteBO.key = product.key;
+                        favoriteBO.productId = product.productId;
+                        if (productType != null && productType.displayName != null)
+                            favoriteBO.productCategory = productType.displayName;
+                        else
+                            favoriteBO.productCategory = product.productcategory;
+                        favoriteBO.Product_Image_hight = 0;
+                        favoriteBO.newProducts = product.isNew;
+                        favoriteBO.url = productType?.url;
+                        favoriteBO.Image_url = product.squareImage.imageUrl;
+                        favoriteBO.media_url = product.squareImage.src;
+                        if (!isGallery)
+                            favoriteBO.isGallery = false;
+                        else
+                            favoriteBO.isGallery = true;
+                        new TableCreation().DB_storeFavProducts(favoriteBO);
                     }
-                });
-                dataTrigger0.Setters.Add (new Setter { Property = VisualElement.OpacityProperty, Value = 0.35 });
-                image0.Triggers.Add (dataTrigger0);
-                grid.Children.Add (image0);
+                    else
+                    {
+                        new TableCreation().DeleteFavItem(product.productId.TrimStart('{', ' ').TrimEnd('}', ' '));
+                    }
 
-                image1.HorizontalOptions = LayoutOptions.FillAndExpand;
-                image1.Opacity = .7;
-                image1.VerticalOptions = LayoutOptions.FillAndExpand;
-                image1.Source = new FontImageSource {
-                    FontFamily = (string) StaticResource ("Font-Awesome-5-Pro-Light"),
-                    Glyph = "\uF111",
-                    Color = Color.White
-                };
-                grid.Children.Add (image1);
-
-                label0.FontFamily = (string) StaticResource ("Font-Awesome-5-Pro-Solid");
-                label0.FontSize = 11d;
-                label0.HorizontalOptions = LayoutOptions.FillAndExpand;
-                label0.HorizontalTextAlignment = TextAlignment.Center;
-                label0.Text = "\uF004";
-                label0.TextColor = Color.White;
-                label0.VerticalOptions = LayoutOptions.FillAndExpand;
-                label0.VerticalTextAlignment = TextAlignment.Center;
-                grid.Children.Add (label0);
-
-                grid1.Children.Add (grid);
-                grid2.Children.Add (grid1);
-                grid3.Children.Add (grid2);
-
-                Grid.SetRow (label1, 1);
-                label1.FontFamily = (string) StaticResource ("Montserrat-SemiBold");
-                label1.FontSize = 14d;
-                label1.HeightRequest = 50d;
-                label1.HorizontalOptions = LayoutOptions.FillAndExpand;
-                label1.LineBreakMode = LineBreakMode.TailTruncation;
-                label1.MaxLines = 2;
-                label1.SetBinding (Label.TextProperty, new Binding ("displayName", converter: (IValueConverter) StaticResource ("LowerToUpper")));
-                label1.TextColor = (Color) StaticResource ("az_black_text_color");
-                label1.VerticalOptions = LayoutOptions.Start;
-                grid3.Children.Add (label1);
-                return grid3;
+                    viewModel.ProductsList.ForEach(x => x.isFav = new TableCreation().CheckFavBO(x.productId.TrimStart('{', ' ').TrimEnd('}', ' ')));
+                }
             }
 
-            private object StaticResource (string key)
+            catch (Exception ex)
             {
-                object value;
-                foreach (object parent in parentValues) {
-                    VisualElement element = parent as VisualElement;
-                    if (element != null && element.Resources != null && element.Resources.TryGetValue (key, out value)) {
-                        return value;
-                    }
-                }
-                if (Application.Current != null && Application.Current.Resources != null && Application.Current.Resources.TryGetValue (key, out value)) {
-                    return value;
-                }
-                throw new KeyNotFoundException ("StaticResource not found for key " + key);
+                Common.ExceptionHandling.writeExceptionData(ex.ToString());
             }
+        }
+
+        private void ProductsListViewScrolled(object sender, ItemsViewScrolledEventArgs e)
+        {
+            try
+            {
+                if (!isGallery && lbl_Title.Text != "NEW PRODUCTS")
+                {
+                    var viewPosition = DependencyService.Get<IPlatformAPIs>().GetCoordinates(CategoryLableStack);
+                    double HeaderPanelY = viewPosition.Y;
+                    if (!IsHeaderTransformed && InitialCategoryPanelY < HeaderPanelY)
+                        InitialCategoryPanelY = HeaderPanelY;
+                    double percentage = (HeaderPanelY / InitialCategoryPanelY) * 100;
+
+                    if (percentage < 60)
+                    {
+                        IsHeaderTransformed = true;
+                        lbl_Title.Text = productType.displayName.ToUpper().Trim();
+                    }
+                    else if (percentage >= 60)
+                    {
+                        IsHeaderTransformed = false;
+                        lbl_Title.Text = "";
+
+                    }
+
+                }
+
+            }
+            catch (Exception ex)
+            {
+                Common.ExceptionHandling.writeExceptionData(ex.ToString());
+            }
+        }
+
+        private void InitializeComponent()
+        {
+            productsListPage = this;
+            BackgroundColor = Color.White;
+            NavigationPage.SetHasNavigationBar(this, false);
+
+            var mainGrid = new Grid
+            {
+                RowSpacing = 0,
+                VerticalOptions = LayoutOptions.FillAndExpand
+            };
+            mainGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            mainGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+            mainGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
+
+            // Top safe area strip, shown on iOS only
+            bgiOSSafeAreaTop = new StackLayout
+            {
+                BackgroundColor = Color.Black,
+                HeightRequest = 15,
+                Orientation = StackOrientation.Horizontal,
+                VerticalOptions = LayoutOptions.Start,
+                IsVisible = Device.RuntimePlatform == Device.iOS
+            };
+            Grid.SetRow(bgiOSSafeAreaTop, 0);
+            mainGrid.Children.Add(bgiOSSafeAreaTop);
+
+            // Title bar
+            var headerGrid = new Grid
+            {
+                BackgroundColor = Color.Black,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.Start
+            };
+            headerGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(54) });
+            Grid.SetRow(headerGrid, 1);
+
+            CloseBtn = new StackLayout
+            {
+                HeightRequest = 44,
+                HorizontalOptions = LayoutOptions.Start,
+                VerticalOptions = LayoutOptions.Center,
+                WidthRequest = 44
+            };
+            var closeTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
+            closeTap.Tapped += CloseClick_Tapped;
+            CloseBtn.GestureRecognizers.Add(closeTap);
+            CloseBtn.Children.Add(new Label
+            {
+                Margin = new Thickness(16, 0, 0, 0),
+                FontFamily = (string)Application.Current.Resources["Font-Awesome-5-Pro-Light"],
+                FontSize = 20,
+                HorizontalOptions = LayoutOptions.Start,
+                Text = (string)Application.Current.Resources["close_icon_font"],
+                TextColor = Color.White,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                VerticalTextAlignment = TextAlignment.Center
+            });
+            headerGrid.Children.Add(CloseBtn);
+
+            lbl_Title = new Label
+            {
+                Margin = new Thickness(44, 0, 44, 0),
+                FontFamily = (string)Application.Current.Resources["Arial-Regular"],
+                FontSize = 17,
+                HorizontalOptions = LayoutOptions.CenterAndExpand,
+                LineBreakMode = LineBreakMode.TailTruncation,
+                MaxLines = 1,
+                Text = "",
+                TextColor = Color.White,
+                VerticalOptions = LayoutOptions.Center
+            };
+            headerGrid.Children.Add(lbl_Title);
+
+            var searchStack = new StackLayout
+            {
+                HeightRequest = 44,
+                HorizontalOptions = LayoutOptions.End,
+                WidthRequest = 44
+            };
+            var searchTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
+            searchTap.Tapped += SearchTapped;
+            searchStack.GestureRecognizers.Add(searchTap);
+            searchStack.Children.Add(new Image
+            {
+                Margin = new Thickness(0, 8, 16, 8),
+                HeightRequest = 18,
+                HorizontalOptions = LayoutOptions.End,
+                Source = "ic_search",
+                VerticalOptions = LayoutOptions.CenterAndExpand,
+                WidthRequest = 18
+            });
+            headerGrid.Children.Add(searchStack);
+            mainGrid.Children.Add(headerGrid);
+
+            // Product list
+            ProductsListView = new CollectionView
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                HorizontalScrollBarVisibility = ScrollBarVisibility.Never,
+                ItemSizingStrategy = ItemSizingStrategy.MeasureAllItems,
+                VerticalOptions = LayoutOptions.FillAndExpand,
+                VerticalScrollBarVisibility = ScrollBarVisibility.Never
+            };
+            Grid.SetRow(ProductsListView, 2);
+            ProductsListView.SetBinding(View.MarginProperty, "CollectionViewMargin");
+            ProductsListView.SetBinding(ItemsView.ItemsSourceProperty, "ProductsList");
+            ProductsListView.Scrolled += ProductsListViewScrolled;
+
+            // Category header with expandable description
+            Cateogry_Details_Stack = new StackLayout
+            {
+                Padding = new Thickness(0, 0, 0, 24),
+                Spacing = 0
+            };
+
+            lbl_Gategory_Title = new Label
+            {
+                Margin = new Thickness(0, 20, 0, 12),
+                CharacterSpacing = -0.2,
+                FontFamily = (string)Application.Current.Resources["Montserrat-Medium"],
+                FontSize = 34,
+                LineHeight = 1.2,
+                TextColor = (Color)Application.Current.Resources["az_black_text_color"]
+            };
+            Cateogry_Details_Stack.Children.Add(lbl_Gategory_Title);
+
+            CategoryLableStack = new StackLayout { Spacing = 0 };
+
+            ShortDescriptionLabel = new Label
+            {
+                FontFamily = (string)Application.Current.Resources["Arial-Regular"],
+                FontSize = 17,
+                LineHeight = 1.2,
+                VerticalOptions = LayoutOptions.FillAndExpand
+            };
+            ShortDescriptionLabel.SetBinding(Label.TextProperty, new Binding("description", converter: (IValueConverter)Application.Current.Resources["SubString"]));
+            VisualStateManager.GetVisualStateGroups(ShortDescriptionLabel).Add(new VisualStateGroup
+            {
+                States =
+                {
+                    new VisualState { Name = "ReadLess", Setters = { new Setter { Property = VisualElement.IsVisibleProperty, Value = true } } },
+                    new VisualState { Name = "ReadMore", Setters = { new Setter { Property = VisualElement.IsVisibleProperty, Value = false } } }
+                }
+            });
+            CategoryLableStack.Children.Add(ShortDescriptionLabel);
+
+            FullDescriptionLabel = new Label
+            {
+                FontFamily = (string)Application.Current.Resources["Arial-Regular"],
+                FontSize = 17,
+                LineHeight = 1.2,
+                VerticalOptions = LayoutOptions.FillAndExpand
+            };
+            FullDescriptionLabel.SetBinding(Label.FormattedTextProperty, new Binding("description", converter: (IValueConverter)Application.Current.Resources["HtmlLabelConverter"]));
+            VisualStateManager.GetVisualStateGroups(FullDescriptionLabel).Add(new VisualStateGroup
+            {
+                States =
+                {
+                    new VisualState { Name = "ReadLess", Setters = { new Setter { Property = VisualElement.IsVisibleProperty, Value = false } } },
+                    new VisualState { Name = "ReadMore", Setters = { new Setter { Property = VisualElement.IsVisibleProperty, Value = true } } }
+                }
+            });
+            CategoryLableStack.Children.Add(FullDescriptionLabel);
+
+            readmorelabel = new Label
+            {
+                Margin = new Thickness(0, 10, 0, 0),
+                FontFamily = (string)Application.Current.Resources["Arial-Bold"],
+                FontSize = 17,
+                HorizontalOptions = LayoutOptions.CenterAndExpand,
+                LineHeight = 1.2,
+                TextColor = (Color)Application.Current.Resources["dorralio_blue"]
+            };
+            var readMoreTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
+            readMoreTap.Tapped += ReadMoreButtonTapped;
+            readmorelabel.GestureRecognizers.Add(readMoreTap);
+            VisualStateManager.GetVisualStateGroups(readmorelabel).Add(new VisualStateGroup
+            {
+                States =
+                {
+                    new VisualState { Name = "ReadLess", Setters = { new Setter { Property = Label.TextProperty, Value = "Read more" } } },
+                    new VisualState { Name = "ReadMore", Setters = { new Setter { Property = Label.TextProperty, Value = "Read less" } } }
+                }
+            });
+            CategoryLableStack.Children.Add(readmorelabel);
+
+            Cateogry_Details_Stack.Children.Add(CategoryLableStack);
+            ProductsListView.Header = Cateogry_Details_Stack;
+
+            var itemsLayout = new GridItemsLayout(ItemsLayoutOrientation.Vertical)
+            {
+                HorizontalItemSpacing = 0,
+                VerticalItemSpacing = 0
+            };
+            itemsLayout.SetBinding(GridItemsLayout.SpanProperty, "SpanValue");
+            ProductsListView.ItemsLayout = itemsLayout;
+
+            ProductsListView.ItemTemplate = new DataTemplate(new ProductItemTemplate { root = this, parentValues = new object[] { this } }.LoadDataTemplate);
+
+            FooterSpace = new StackLayout { HeightRequest = 66 };
+            ProductsListView.Footer = FooterSpace;
+            mainGrid.Children.Add(ProductsListView);
+
+            // Product finder button
+            Productfinder = new Frame
+            {
+                Margin = new Thickness(0, 0, 0, 18),
+                Padding = new Thickness(0),
+                BackgroundColor = Color.White,
+                CornerRadius = 24,
+                HasShadow = true,
+                HeightRequest = 48,
+                HorizontalOptions = LayoutOptions.Center,
+                IsClippedToBounds = true,
+                VerticalOptions = LayoutOptions.End,
+                WidthRequest = 170
+            };
+            Grid.SetRow(Productfinder, 0);
+            Grid.SetRowSpan(Productfinder, 3);
+            var productFinderTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
+            productFinderTap.Tapped += ProductFinder_Tapped;
+            Productfinder.GestureRecognizers.Add(productFinderTap);
+
+            var productFinderStack = new StackLayout
+            {
+                HorizontalOptions = LayoutOptions.Center,
+                Orientation = StackOrientation.Horizontal,
+                Spacing = 10,
+                VerticalOptions = LayoutOptions.Center
+            };
+            productFinderStack.Children.Add(new Image
+            {
+                HeightRequest = 14,
+                Source = "ic_filter",
+                WidthRequest = 12
+            });
+            productFinderStack.Children.Add(new Label
+            {
+                FontFamily = (string)Application.Current.Resources["Montserrat-SemiBold"],
+                FontSize = 12,
+                LineHeight = 1.16,
+                Text = (string)Application.Current.Resources["product_finder"],
+                TextColor = (Color)Application.Current.Resources["dorralio_blue"]
+            });
+            Productfinder.Content = productFinderStack;
+            mainGrid.Children.Add(Productfinder);
+
+            Content = mainGrid;
         }
     }
 }

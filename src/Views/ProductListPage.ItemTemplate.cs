@@ -16,41 +16,41 @@ namespace DorraLio.Views
 
             internal object LoadDataTemplate()
             {
-                TapGestureRecognizer tapGestureRecognizer = new TapGestureRecognizer ();
+                TapGestureRecognizer productTap = new TapGestureRecognizer ();
                 CachedImage cachedImage = new CachedImage ();
-                Image image = new Image ();
-                Label label = new Label ();
-                Grid grid0 = new Grid ();
-                TapGestureRecognizer tapGestureRecognizer0 = new TapGestureRecognizer ();
-                Image image0 = new Image ();
-                Image image1 = new Image ();
-                Label label0 = new Label ();
-                Grid grid = new Grid ();
-                Grid grid1 = new Grid ();
-                Grid grid2 = new Grid ();
-                Label label1 = new Label ();
-                Grid grid3 = new Grid ();
+                Image newIcon = new Image ();
+                Label newLabel = new Label ();
+                Grid newBadgeGrid = new Grid ();
+                TapGestureRecognizer favTap = new TapGestureRecognizer ();
+                Image favCircle = new Image ();
+                Image favCircleOutline = new Image ();
+                Label heartLabel = new Label ();
+                Grid favIconGrid = new Grid ();
+                Grid favRowsGrid = new Grid ();
+                Grid imageGrid = new Grid ();
+                Label nameLabel = new Label ();
+                Grid itemGrid = new Grid ();
 
                 if (cachedImage.StyleId == null) {
                     cachedImage.StyleId = "imgitems";
                 }
 
-                grid3.Padding = new Thickness (3d, 0d);
-                grid3.SetBinding (VisualElement.HeightRequestProperty, new Binding ("BindingContext.CollectionItemHeight", source: root.FindByName ("productsListPage")));
-                grid3.HorizontalOptions = LayoutOptions.FillAndExpand;
-                grid3.MinimumHeightRequest = 150d;
-                grid3.RowSpacing = 6d;
-                grid3.VerticalOptions = LayoutOptions.Start;
-                tapGestureRecognizer.NumberOfTapsRequired = 1;
-                tapGestureRecognizer.Tapped += root.ProductTappedEvent;
-                grid3.GestureRecognizers.Add (tapGestureRecognizer);
-                grid3.RowDefinitions.Add (new RowDefinition { Height = GridLength.Auto });
-                grid3.RowDefinitions.Add (new RowDefinition { Height = GridLength.Auto });
+                itemGrid.Padding = new Thickness (3d, 0d);
+                itemGrid.SetBinding (VisualElement.HeightRequestProperty, new Binding ("BindingContext.CollectionItemHeight", source: root.FindByName ("productsListPage")));
+                itemGrid.HorizontalOptions = LayoutOptions.FillAndExpand;
+                itemGrid.MinimumHeightRequest = 150d;
+                itemGrid.RowSpacing = 6d;
+                itemGrid.VerticalOptions = LayoutOptions.Start;
+                productTap.NumberOfTapsRequired = 1;
+                productTap.Tapped += root.ProductTappedEvent;
+                itemGrid.GestureRecognizers.Add (productTap);
+                itemGrid.RowDefinitions.Add (new RowDefinition { Height = GridLength.Auto });
+                itemGrid.RowDefinitions.Add (new RowDefinition { Height = GridLength.Auto });
 
-                Grid.SetRow (grid2, 0);
-                grid2.HorizontalOptions = LayoutOptions.FillAndExpand;
-                grid2.VerticalOptions = LayoutOptions.StartAndExpand;
-                grid2.RowDefinitions.Add (new RowDefinition { Height = GridLength.Auto });
+                Grid.SetRow (imageGrid, 0);
+                imageGrid.HorizontalOptions = LayoutOptions.FillAndExpand;
+                imageGrid.VerticalOptions = LayoutOptions.StartAndExpand;
+                imageGrid.RowDefinitions.Add (new RowDefinition { Height = GridLength.Auto });
 
                 cachedImage.Aspect = Aspect.AspectFit;
                 cachedImage.CacheDuration = TimeSpan.FromDays (14);
@@ -60,61 +60,61 @@ namespace DorraLio.Views
                 cachedImage.LoadingPlaceholder = ImageSource.FromFile ("dorralio_app_icon");
                 cachedImage.SetBinding (CachedImage.SourceProperty, new Binding ("squareImage.imageUrl"));
                 cachedImage.VerticalOptions = LayoutOptions.StartAndExpand;
-                grid2.Children.Add (cachedImage);
+                imageGrid.Children.Add (cachedImage);
 
-                grid0.HorizontalOptions = LayoutOptions.Start;
-                grid0.SetBinding (VisualElement.IsVisibleProperty, new Binding ("isNew"));
-                grid0.VerticalOptions = LayoutOptions.Start;
+                newBadgeGrid.HorizontalOptions = LayoutOptions.Start;
+                newBadgeGrid.SetBinding (VisualElement.IsVisibleProperty, new Binding ("isNew"));
+                newBadgeGrid.VerticalOptions = LayoutOptions.Start;
 
-                image.Aspect = Aspect.AspectFit;
-                image.SetBinding (VisualElement.HeightRequestProperty, new Binding ("NewicHeight"));
-                image.HorizontalOptions = LayoutOptions.Start;
-                image.Source = ImageSource.FromFile ("ic_new");
-                image.VerticalOptions = LayoutOptions.Start;
-                image.SetBinding (VisualElement.WidthRequestProperty, new Binding ("NewicHeight"));
-                grid0.Children.Add (image);
+                newIcon.Aspect = Aspect.AspectFit;
+                newIcon.SetBinding (VisualElement.HeightRequestProperty, new Binding ("NewicHeight"));
+                newIcon.HorizontalOptions = LayoutOptions.Start;
+                newIcon.Source = ImageSource.FromFile ("ic_new");
+                newIcon.VerticalOptions = LayoutOptions.Start;
+                newIcon.SetBinding (VisualElement.WidthRequestProperty, new Binding ("NewicHeight"));
+                newBadgeGrid.Children.Add (newIcon);
 
                 if (Device.Idiom == TargetIdiom.Phone) {
-                    label.Margin = new Thickness (4d, 10d, 0d, 0d);
+                    newLabel.Margin = new Thickness (4d, 10d, 0d, 0d);
                 } else if (Device.Idiom == TargetIdiom.Tablet) {
-                    label.Margin = new Thickness (6d, 15d, 0d, 0d);
+                    newLabel.Margin = new Thickness (6d, 15d, 0d, 0d);
                 }
-                label.FontFamily = (string) StaticResource ("Montserrat-SemiBold");
+                newLabel.FontFamily = (string) StaticResource ("Montserrat-SemiBold");
                 if (Device.Idiom == TargetIdiom.Phone) {
-                    label.FontSize = 9d;
+                    newLabel.FontSize = 9d;
                 } else if (Device.Idiom == TargetIdiom.Tablet) {
-                    label.FontSize = 15d;
+                    newLabel.FontSize = 15d;
                 }
-                label.Text = "NEW";
-                label.TextColor = Color.White;
-                grid0.Children.Add (label);
-                grid2.Children.Add (grid0);
+                newLabel.Text = "NEW";
+                newLabel.TextColor = Color.White;
+                newBadgeGrid.Children.Add (newLabel);
+                imageGrid.Children.Add (newBadgeGrid);
 
-                grid1.SetBinding (VisualElement.HeightRequestProperty, new Binding ("Width", source: cachedImage));
-                grid1.HorizontalOptions = LayoutOptions.FillAndExpand;
-                grid1.VerticalOptions = LayoutOptions.StartAndExpand;
-                grid1.RowDefinitions.Add (new RowDefinition { Height = new GridLength (.22d, GridUnitType.Star) });
-                grid1.RowDefinitions.Add (new RowDefinition { Height = new GridLength (.78d, GridUnitType.Star) });
+                favRowsGrid.SetBinding (VisualElement.HeightRequestProperty, new Binding ("Width", source: cachedImage));
+                favRowsGrid.HorizontalOptions = LayoutOptions.FillAndExpand;
+                favRowsGrid.VerticalOptions = LayoutOptions.StartAndExpand;
+                favRowsGrid.RowDefinitions.Add (new RowDefinition { Height = new GridLength (.22d, GridUnitType.Star) });
+                favRowsGrid.RowDefinitions.Add (new RowDefinition { Height = new GridLength (.78d, GridUnitType.Star) });
 
-                Grid.SetRow (grid, 0);
-                grid.Padding = new Thickness (0d, 4d, 4d, 0d);
-                grid.HorizontalOptions = LayoutOptions.EndAndExpand;
-                grid.VerticalOptions = LayoutOptions.Start;
-                tapGestureRecognizer0.Tapped += root.Fav_products_iconTapped;
-                grid.GestureRecognizers.Add (tapGestureRecognizer0);
+                Grid.SetRow (favIconGrid, 0);
+                favIconGrid.Padding = new Thickness (0d, 4d, 4d, 0d);
+                favIconGrid.HorizontalOptions = LayoutOptions.EndAndExpand;
+                favIconGrid.VerticalOptions = LayoutOptions.Start;
+                favTap.Tapped += root.Fav_products_iconTapped;
+                favIconGrid.GestureRecognizers.Add (favTap);
 
-                image0.HorizontalOptions = LayoutOptions.FillAndExpand;
-                image0.VerticalOptions = LayoutOptions.FillAndExpand;
-                image0.Source = new FontImageSource {
+                favCircle.HorizontalOptions = LayoutOptions.FillAndExpand;
+                favCircle.VerticalOptions = LayoutOptions.FillAndExpand;
+                favCircle.Source = new FontImageSource {
                     FontFamily = (string) StaticResource ("Font-Awesome-5-Pro-Solid"),
                     Glyph = "\uF111",
                     Color = (Color) StaticResource ("dorralio_blue")
                 };
 
-                DataTrigger dataTrigger = new DataTrigger (typeof (Image));
-                dataTrigger.Binding = new Binding ("isFav");
-                dataTrigger.Value = "True";
-                dataTrigger.Setters.Add (new Setter {
+                DataTrigger isFavTrigger = new DataTrigger (typeof (Image));
+                isFavTrigger.Binding = new Binding ("isFav");
+                isFavTrigger.Value = "True";
+                isFavTrigger.Setters.Add (new Setter {
                     Property = Image.SourceProperty,
                     Value = new FontImageSource {
                         FontFamily = (string) StaticResource ("Font-Awesome-5-Pro-Solid"),
@@ -122,13 +122,13 @@ namespace DorraLio.Views
                         Color = (Color) StaticResource ("dorralio_blue")
                     }
                 });
-                dataTrigger.Setters.Add (new Setter { Property = VisualElement.OpacityProperty, Value = 1d });
-                image0.Triggers.Add (dataTrigger);
+                isFavTrigger.Setters.Add (new Setter { Property = VisualElement.OpacityProperty, Value = 1d });
+                favCircle.Triggers.Add (isFavTrigger);
 
-                DataTrigger dataTrigger0 = new DataTrigger (typeof (Image));
-                dataTrigger0.Binding = new Binding ("isFav");
-                dataTrigger0.Value = "False";
-                dataTrigger0.Setters.Add (new Setter {
+                DataTrigger notFavTrigger = new DataTrigger (typeof (Image));
+                notFavTrigger.Binding = new Binding ("isFav");
+                notFavTrigger.Value = "False";
+                notFavTrigger.Setters.Add (new Setter {
                     Property = Image.SourceProperty,
                     Value = new FontImageSource {
                         FontFamily = (string) StaticResource ("Font-Awesome-5-Pro-Solid"),
@@ -136,46 +136,46 @@ namespace DorraLio.Views
                         Color = Color.FromRgb (155, 155, 155)
                     }
                 });
-                dataTrigger0.Setters.Add (new Setter { Property = VisualElement.OpacityProperty, Value = 0.35 });
-                image0.Triggers.Add (dataTrigger0);
-                grid.Children.Add (image0);
+                notFavTrigger.Setters.Add (new Setter { Property = VisualElement.OpacityProperty, Value = 0.35 });
+                favCircle.Triggers.Add (notFavTrigger);
+                favIconGrid.Children.Add (favCircle);
 
-                image1.HorizontalOptions = LayoutOptions.FillAndExpand;
-                image1.Opacity = .7;
-                image1.VerticalOptions = LayoutOptions.FillAndExpand;
-                image1.Source = new FontImageSource {
+                favCircleOutline.HorizontalOptions = LayoutOptions.FillAndExpand;
+                favCircleOutline.Opacity = .7;
+                favCircleOutline.VerticalOptions = LayoutOptions.FillAndExpand;
+                favCircleOutline.Source = new FontImageSource {
                     FontFamily = (string) StaticResource ("Font-Awesome-5-Pro-Light"),
                     Glyph = "\uF111",
                     Color = Color.White
                 };
-                grid.Children.Add (image1);
+                favIconGrid.Children.Add (favCircleOutline);
 
-                label0.FontFamily = (string) StaticResource ("Font-Awesome-5-Pro-Solid");
-                label0.FontSize = 11d;
-                label0.HorizontalOptions = LayoutOptions.FillAndExpand;
-                label0.HorizontalTextAlignment = TextAlignment.Center;
-                label0.Text = "\uF004";
-                label0.TextColor = Color.White;
-                label0.VerticalOptions = LayoutOptions.FillAndExpand;
-                label0.VerticalTextAlignment = TextAlignment.Center;
-                grid.Children.Add (label0);
+                heartLabel.FontFamily = (string) StaticResource ("Font-Awesome-5-Pro-Solid");
+                heartLabel.FontSize = 11d;
+                heartLabel.HorizontalOptions = LayoutOptions.FillAndExpand;
+                heartLabel.HorizontalTextAlignment = TextAlignment.Center;
+                heartLabel.Text = "\uF004";
+                heartLabel.TextColor = Color.White;
+                heartLabel.VerticalOptions = LayoutOptions.FillAndExpand;
+                heartLabel.VerticalTextAlignment = TextAlignment.Center;
+                favIconGrid.Children.Add (heartLabel);
 
-                grid1.Children.Add (grid);
-                grid2.Children.Add (grid1);
-                grid3.Children.Add (grid2);
+                favRowsGrid.Children.Add (favIconGrid);
+                imageGrid.Children.Add (favRowsGrid);
+                itemGrid.Children.Add (imageGrid);
 
-                Grid.SetRow (label1, 1);
-                label1.FontFamily = (string) StaticResource ("Montserrat-SemiBold");
-                label1.FontSize = 14d;
-                label1.HeightRequest = 50d;
-                label1.HorizontalOptions = LayoutOptions.FillAndExpand;
-                label1.LineBreakMode = LineBreakMode.TailTruncation;
-                label1.MaxLines = 2;
-                label1.SetBinding (Label.TextProperty, new Binding ("displayName", converter: (IValueConverter) StaticResource ("LowerToUpper")));
-                label1.TextColor = (Color) StaticResource ("az_black_text_color");
-                label1.VerticalOptions = LayoutOptions.Start;
-                grid3.Children.Add (label1);
-                return grid3;
+                Grid.SetRow (nameLabel, 1);
+                nameLabel.FontFamily = (string) StaticResource ("Montserrat-SemiBold");
+                nameLabel.FontSize = 14d;
+                nameLabel.HeightRequest = 50d;
+                nameLabel.HorizontalOptions = LayoutOptions.FillAndExpand;
+                nameLabel.LineBreakMode = LineBreakMode.TailTruncation;
+                nameLabel.MaxLines = 2;
+                nameLabel.SetBinding (Label.TextProperty, new Binding ("displayName", converter: (IValueConverter) StaticResource ("LowerToUpper")));
+                nameLabel.TextColor = (Color) StaticResource ("az_black_text_color");
+                nameLabel.VerticalOptions = LayoutOptions.Start;
+                itemGrid.Children.Add (nameLabel);
+                return itemGrid;
             }
 
             private object StaticResource (string key)

@@ -30,12 +30,12 @@ namespace DorraLio.ViewModels
             try
             {
                 DisplayInfo mainDisplayInfo = DeviceDisplay.MainDisplayInfo;
-                var Widtnvalue = mainDisplayInfo.Width;
-                if (Widtnvalue <= 480)
+                var screenWidth = mainDisplayInfo.Width;
+                if (screenWidth <= 480)
                 {
                     ProductCategoryFontSize = 13;
                 }
-                else if (Widtnvalue <= 1080)
+                else if (screenWidth <= 1080)
                 {
                     ProductCategoryFontSize = 14;
                 }
@@ -485,8 +485,8 @@ namespace DorraLio.ViewModels
                         {
                             retrycount = 0;
                             var content = await response.Content.ReadAsStringAsync();
-                            var productTypeList = new System.Collections.ObjectModel.ObservableCollection<ProductBO>(JsonConvert.DeserializeObject<List<ProductBO>>(content));
-                            productTypeList.ForEach(x =>
+                            var products = new System.Collections.ObjectModel.ObservableCollection<ProductBO>(JsonConvert.DeserializeObject<List<ProductBO>>(content));
+                            products.ForEach(x =>
                             {
                                 if (!string.IsNullOrWhiteSpace(x.squareImage?.src))
                                 {
@@ -499,7 +499,7 @@ namespace DorraLio.ViewModels
                             });
 
                             /**************** Removing repetative products from list - START *********************/
-                            var productBOs = productTypeList.Where(p => !string.IsNullOrWhiteSpace(p.displayName)).GroupBy(p => p.displayName)
+                            var productBOs = products.Where(p => !string.IsNullOrWhiteSpace(p.displayName)).GroupBy(p => p.displayName)
                               .Select(g => g.FirstOrDefault())
                               .ToList();
                             /**************** Removing repetative products from list - END *********************/

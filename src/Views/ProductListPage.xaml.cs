@@ -290,11 +290,11 @@ namespace DorraLio.Views
         {
             try
             {
-                Grid v = sender as Grid;
+                Grid grid = sender as Grid;
 
-                if (v != null)
+                if (grid != null)
                 {
-                    ProductBO product = (ProductBO)v.BindingContext;
+                    ProductBO product = (ProductBO)grid.BindingContext;
                     if (!product.isFav)
                     {
                         FavoriteBO favoriteBO = new FavoriteBO();

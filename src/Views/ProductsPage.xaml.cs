@@ -213,24 +213,24 @@ namespace DorraLio.Views
         {
             try
             {
-                Grid frame = sender as Grid;
-                if (frame != null)
+                Grid grid = sender as Grid;
+                if (grid != null)
                 {
-                    var itemSelectedBO = (ProductType)frame.BindingContext;
+                    var itemSelectedBO = (ProductType)grid.BindingContext;
                     if (itemSelectedBO.url.Contains("gallery/browse-by-material")){
                         if (itemSelectedBO.url.Split('/').Length == 4){
                             await this.Navigation.PushAsync(new GalleryDetailsPage(itemSelectedBO.id, isGallery, itemSelectedBO.displayName));
                             Constant.Product_Page = "false";
                         }
                         else{
-                            GalleryBO g = new GalleryBO
+                            GalleryBO gallery = new GalleryBO
                             {
                                 id = itemSelectedBO.id,
                                 category = itemSelectedBO.key,
                                 url = itemSelectedBO.url,
                                 heading = itemSelectedBO.displayName
                             };
-                            await this.Navigation.PushAsync(new ProductsPage(g, isGallery));
+                            await this.Navigation.PushAsync(new ProductsPage(gallery, isGallery));
                             Constant.Product_Page = "false";
                         }
                     }
@@ -238,17 +238,17 @@ namespace DorraLio.Views
                     {
                         if ((viewModel.productSubCategoryList != null && viewModel.productSubCategoryList.Count > 0) && !isGallery && !Is_subCategory)
                         {
-                            List<ProductType> productSub = new List<ProductType>();
-                            productSub = viewModel.productSubCategoryList.Where(x => x.url.Contains(itemSelectedBO.url)).ToList();
-                            if (productSub.Count != 0)
+                            List<ProductType> subCategories = new List<ProductType>();
+                            subCategories = viewModel.productSubCategoryList.Where(x => x.url.Contains(itemSelectedBO.url)).ToList();
+                            if (subCategories.Count != 0)
                             {
-                                if (productSub.Count > 0)
+                                if (subCategories.Count > 0)
                                 {
-                                    productSub = productSub.Where(x => !x.displayName.ToLower().Equals(itemSelectedBO.displayName.ToLower()) && x.url.Split('/').Length != 4).ToList();
+                                    subCategories = subCategories.Where(x => !x.displayName.ToLower().Equals(itemSelectedBO.displayName.ToLower()) && x.url.Split('/').Length != 4).ToList();
                                 }
-                                if (productSub.Count >= 1 && !isGallery)
+                                if (subCategories.Count >= 1 && !isGallery)
                                 {
-                                    await this.Navigation.PushAsync(new ProductsPage(productSub, itemSelectedBO.displayName, true));
+                                    await this.Navigation.PushAsync(new ProductsPage(subCategories, itemSelectedBO.displayName, true));
                                     Constant.Product_Page = "false";
                                 }
                                 else
@@ -305,30 +305,30 @@ namespace DorraLio.Views
         {
             try
             {
-                Grid frame = sender as Grid;
-                if (frame != null)
+                Grid grid = sender as Grid;
+                if (grid != null)
                 {
-                    var itemSelectedBO = (ProductType)frame.BindingContext;
+                    var itemSelectedBO = (ProductType)grid.BindingContext;
                     if (!itemSelectedBO.isFav)
                     {
-                        FavoriteBO productModal = new FavoriteBO();
-                        productModal.displayName = itemSelectedBO.displayName;
-                        productModal.key = itemSelectedBO.key;
-                        productModal.productId = itemSelectedBO.id;
-                        productModal.productCategory = GalleryCategory.category;
-                        productModal.Product_Image_hight = 0.0;
-                        productModal.url = GalleryCategory.url;
-                        productModal.Image_url = itemSelectedBO.squareImage.imageUrl;
-                        productModal.media_url = itemSelectedBO.squareImage.src;
+                        FavoriteBO favoriteBO = new FavoriteBO();
+                        favoriteBO.displayName = itemSelectedBO.displayName;
+                        favoriteBO.key = itemSelectedBO.key;
+                        favoriteBO.productId = itemSelectedBO.id;
+                        favoriteBO.productCategory = GalleryCategory.category;
+                        favoriteBO.Product_Image_hight = 0.0;
+                        favoriteBO.url = GalleryCategory.url;
+                        favoriteBO.Image_url = itemSelectedBO.squareImage.imageUrl;
+                        favoriteBO.media_url = itemSelectedBO.squareImage.src;
                         if (!isGallery)
                         {
-                            productModal.isGallery = false;
+                            favoriteBO.isGallery = false;
                         }
                         else
                         {
-                            productModal.isGallery = true;
+                            favoriteBO.isGallery = true;
                         }
-                        new TableCreation().DB_storeFavProducts(productModal);
+                        new TableCreation().DB_storeFavProducts(favoriteBO);
                     }
                     else
                     {

@@ -75,7 +75,7 @@ namespace DorraLio.Views
 
             lbl_Title.Text = (GlobalVar.GetInstance.ProductsList == "Search" && GlobalVar.GetInstance.ProductListOptions.SearchedName != "") ? "Search Results" :     (GlobalVar.GetInstance.ProductListOptions.SearchedName != null && GlobalVar.GetInstance.ProductListOptions.SearchedName != "" ? GlobalVar.GetInstance.ProductListOptions.SearchedName : GetPageTitle());
 
-            Cateogry_Details_Stack.IsVisible = false;
+            Category_Details_Stack.IsVisible = false;
 
             //if non color search 
             String searchTagOldValue = null;
@@ -357,21 +357,21 @@ namespace DorraLio.Views
                 }
                 ProductsListView.ItemsSource = exceptedlist;
 
-                lbl_Gategory_Title.IsVisible = true;
+                lbl_Category_Title.IsVisible = true;
                 CateogryListView cateogryListView = await new ProductsListViewModel().LoadCategoryName(GlobalVar.GetInstance.ProductListOptions.Category_ii);
                 if (GlobalVar.GetInstance.ProductListOptions.CategoryAZTitle.ToLower() == "accessories" || GlobalVar.GetInstance.ProductListOptions.CategoryAZTitle.ToLower() == "focus areas")
                 {
-                    lbl_Gategory_Title.Text = GlobalVar.GetInstance.ProductListOptions.SubfamilyNameString;
+                    lbl_Category_Title.Text = GlobalVar.GetInstance.ProductListOptions.SubfamilyNameString;
                 }
                 else
                 {
                     if (GlobalVar.GetInstance.ProductListOptions.CategoryAZTitle.ToLower() == "colors & patterns" && GlobalVar.GetInstance.ProductListOptions.SubfamilyNameString.ToLower() == "mosaic (2x2) / hexagon / octagon / penny / a la carte accessories")
                     {
-                        lbl_Gategory_Title.Text = cateogryListView.Subfamily.ToString();
+                        lbl_Category_Title.Text = cateogryListView.Subfamily.ToString();
                     }
                     else if (GlobalVar.GetInstance.ProductListOptions.CategoryAZTitle.ToLower() == "colors & patterns" && GlobalVar.GetInstance.ProductListOptions.SubfamilyNameString.ToLower() == "sample tiles")
                     {
-                        lbl_Gategory_Title.Text = cateogryListView.Subfamily.ToString();
+                        lbl_Category_Title.Text = cateogryListView.Subfamily.ToString();
                     }
 
                 }
@@ -381,7 +381,7 @@ namespace DorraLio.Views
             else
             {
                 lbl_Title.IsVisible = true;
-                lbl_Gategory_Title.IsVisible = false;
+                lbl_Category_Title.IsVisible = false;
             }
 
 

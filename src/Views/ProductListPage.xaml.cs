@@ -27,9 +27,9 @@ namespace DorraLio.Views
         private StackLayout CloseBtn;
         private Label lbl_Title;
         private CollectionView ProductsListView;
-        private StackLayout Cateogry_Details_Stack;
-        private Label lbl_Gategory_Title;
-        private StackLayout CategoryLableStack;
+        private StackLayout Category_Details_Stack;
+        private Label lbl_Category_Title;
+        private StackLayout CategoryLabelStack;
         private Label ShortDescriptionLabel;
         private Label FullDescriptionLabel;
         private Label readmorelabel;
@@ -44,8 +44,8 @@ namespace DorraLio.Views
                 Constant.Product_List_Page = "true";
                 lbl_Title.Text = "NEW PRODUCTS";
                 isProductList = true;
-                Cateogry_Details_Stack.IsVisible = false;
-                Cateogry_Details_Stack.HeightRequest = 0;
+                Category_Details_Stack.IsVisible = false;
+                Category_Details_Stack.HeightRequest = 0;
                 BindingContext = viewModel = new ProductsViewModel(isProductList);
             }
             catch (Exception exc)
@@ -67,12 +67,12 @@ namespace DorraLio.Views
                 InitializeComponent();
                 Constant.Product_List_Page = "true";
                 this.isGallery = isGallery;
-                lbl_Gategory_Title.Text = displayName;
+                lbl_Category_Title.Text = displayName;
                 isProductList = true;
                 Productfinder.IsVisible = false;
                 FooterSpace.HeightRequest = 0;
-                Cateogry_Details_Stack.IsVisible = false;
-                Cateogry_Details_Stack.HeightRequest = 0;
+                Category_Details_Stack.IsVisible = false;
+                Category_Details_Stack.HeightRequest = 0;
                 lbl_Title.Text = displayName.ToUpper().Trim();
                 _currentState = _states.ReadLess;
                 ToggleState();
@@ -106,7 +106,7 @@ namespace DorraLio.Views
                 Constant.Product_List_Page = "true";
                 this.productType = productType;
                 this.isGallery = isGallery;
-                lbl_Gategory_Title.Text = productType.displayName.Trim();
+                lbl_Category_Title.Text = productType.displayName.Trim();
                 isProductList = true;
                 _currentState = _states.ReadLess;
                 ToggleState();
@@ -114,8 +114,8 @@ namespace DorraLio.Views
                 {
                     FooterSpace.HeightRequest = 0;
                     Productfinder.IsVisible = false;
-                    Cateogry_Details_Stack.IsVisible = false;
-                    Cateogry_Details_Stack.HeightRequest = 0;
+                    Category_Details_Stack.IsVisible = false;
+                    Category_Details_Stack.HeightRequest = 0;
                     lbl_Title.Text = productType.displayName.ToUpper().Trim();
 
 
@@ -162,8 +162,8 @@ namespace DorraLio.Views
                             if (viewModel != null)
                             {
                                 viewModel.CollectionViewMargin = new Thickness(10, 0, 10, 0);
-                                CategoryLableStack.Margin = new Thickness(0, 0, 0, 0);
-                                lbl_Gategory_Title.Margin = new Thickness(0, 20, 0, 12);
+                                CategoryLabelStack.Margin = new Thickness(0, 0, 0, 0);
+                                lbl_Category_Title.Margin = new Thickness(0, 20, 0, 12);
                                 viewModel.SpanValue = 3;
                                 var dumyList = viewModel.ProductsList;
                                 viewModel.ProductsList = new System.Collections.ObjectModel.ObservableCollection<ProductBO>();
@@ -172,8 +172,8 @@ namespace DorraLio.Views
                             if (width > height && Device.RuntimePlatform == Device.iOS) //landscape mode
                             {
                                 viewModel.CollectionViewMargin = new Thickness(0, 10, 0, 10);
-                                CategoryLableStack.Margin = new Thickness(10, 0, 10, 0);
-                                lbl_Gategory_Title.Margin = new Thickness(10, 20, 10, 12);
+                                CategoryLabelStack.Margin = new Thickness(10, 0, 10, 0);
+                                lbl_Category_Title.Margin = new Thickness(10, 20, 10, 12);
                             }
                         }
                     }
@@ -337,7 +337,7 @@ namespace DorraLio.Views
             {
                 if (!isGallery && lbl_Title.Text != "NEW PRODUCTS")
                 {
-                    var viewPosition = DependencyService.Get<IPlatformAPIs>().GetCoordinates(CategoryLableStack);
+                    var viewPosition = DependencyService.Get<IPlatformAPIs>().GetCoordinates(CategoryLabelStack);
                     double HeaderPanelY = viewPosition.Y;
                     if (!IsHeaderTransformed && InitialCategoryPanelY < HeaderPanelY)
                         InitialCategoryPanelY = HeaderPanelY;
@@ -474,13 +474,13 @@ namespace DorraLio.Views
             ProductsListView.Scrolled += ProductsListViewScrolled;
 
             // Category header with expandable description
-            Cateogry_Details_Stack = new StackLayout
+            Category_Details_Stack = new StackLayout
             {
                 Padding = new Thickness(0, 0, 0, 24),
                 Spacing = 0
             };
 
-            lbl_Gategory_Title = new Label
+            lbl_Category_Title = new Label
             {
                 Margin = new Thickness(0, 20, 0, 12),
                 CharacterSpacing = -0.2,
@@ -489,9 +489,9 @@ namespace DorraLio.Views
                 LineHeight = 1.2,
                 TextColor = (Color)Application.Current.Resources["az_black_text_color"]
             };
-            Cateogry_Details_Stack.Children.Add(lbl_Gategory_Title);
+            Category_Details_Stack.Children.Add(lbl_Category_Title);
 
-            CategoryLableStack = new StackLayout { Spacing = 0 };
+            CategoryLabelStack = new StackLayout { Spacing = 0 };
 
             ShortDescriptionLabel = new Label
             {
@@ -509,7 +509,7 @@ namespace DorraLio.Views
                     new VisualState { Name = "ReadMore", Setters = { new Setter { Property = VisualElement.IsVisibleProperty, Value = false } } }
                 }
             });
-            CategoryLableStack.Children.Add(ShortDescriptionLabel);
+            CategoryLabelStack.Children.Add(ShortDescriptionLabel);
 
             FullDescriptionLabel = new Label
             {
@@ -527,7 +527,7 @@ namespace DorraLio.Views
                     new VisualState { Name = "ReadMore", Setters = { new Setter { Property = VisualElement.IsVisibleProperty, Value = true } } }
                 }
             });
-            CategoryLableStack.Children.Add(FullDescriptionLabel);
+            CategoryLabelStack.Children.Add(FullDescriptionLabel);
 
             readmorelabel = new Label
             {
@@ -549,10 +549,10 @@ namespace DorraLio.Views
                     new VisualState { Name = "ReadMore", Setters = { new Setter { Property = Label.TextProperty, Value = "Read less" } } }
                 }
             });
-            CategoryLableStack.Children.Add(readmorelabel);
+            CategoryLabelStack.Children.Add(readmorelabel);
 
-            Cateogry_Details_Stack.Children.Add(CategoryLableStack);
-            ProductsListView.Header = Cateogry_Details_Stack;
+            Category_Details_Stack.Children.Add(CategoryLabelStack);
+            ProductsListView.Header = Category_Details_Stack;
 
             var itemsLayout = new GridItemsLayout(ItemsLayoutOrientation.Vertical)
             {

@@ -188,15 +188,15 @@ namespace DorraLio.ViewModels
                         var client = new System.Net.Http.HttpClient();
                         string url;
                         bool isProduct = false;
-                        if (key.ToString().Equals("browse-by-material"))
+                        if (key.Equals("browse-by-material"))
                         {
                             url = Constant.Browse_Material_API_Url;
                         }
-                        else if (key.ToString().Equals("inspiration-by-room"))
+                        else if (key.Equals("inspiration-by-room"))
                         {
                             url = Constant.inspiration_by_room_API_Url;
                         }
-                        else if (key.ToString().Equals("commercial"))
+                        else if (key.Equals("commercial"))
                         {
                             url = Constant.commercial_API_Url;
                         }

@@ -138,7 +138,7 @@ namespace DorraLio.Views
 
         protected override void OnSizeAllocated(double width, double height)
         {
-            if (Convert.ToString(Constant.Product_List_Page) == "true")
+            if (Constant.Product_List_Page == "true")
             {
                 try
                 {

@@ -123,12 +123,11 @@ namespace DorraLio.Views
         {
             try
             {
-                _ = this.Parent;
                 base.OnSizeAllocated(width, height);
                 {
                     if ((Device.RuntimePlatform == "iOS"))
                     {
-                        if (Convert.ToString(Constant.Product_Page) == "true")
+                        if (Constant.Product_Page == "true")
                         {
                             if (this.width != width || this.height != height)
                             {

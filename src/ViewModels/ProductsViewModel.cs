@@ -30,12 +30,12 @@ namespace DorraLio.ViewModels
             try
             {
                 DisplayInfo mainDisplayInfo = DeviceDisplay.MainDisplayInfo;
-                var Widtnvalue = mainDisplayInfo.Width;
-                if (Widtnvalue <= 480)
+                var screenWidth = mainDisplayInfo.Width;
+                if (screenWidth <= 480)
                 {
                     ProductCategoryFontSize = 13;
                 }
-                else if (Widtnvalue <= 1080)
+                else if (screenWidth <= 1080)
                 {
                     ProductCategoryFontSize = 14;
                 }
@@ -188,15 +188,15 @@ namespace DorraLio.ViewModels
                         var client = new System.Net.Http.HttpClient();
                         string url;
                         bool isProduct = false;
-                        if (key.ToString().Equals("browse-by-material"))
+                        if (key.Equals("browse-by-material"))
                         {
                             url = Constant.Browse_Material_API_Url;
                         }
-                        else if (key.ToString().Equals("inspiration-by-room"))
+                        else if (key.Equals("inspiration-by-room"))
                         {
                             url = Constant.inspiration_by_room_API_Url;
                         }
-                        else if (key.ToString().Equals("commercial"))
+                        else if (key.Equals("commercial"))
                         {
                             url = Constant.commercial_API_Url;
                         }
@@ -485,8 +485,8 @@ namespace DorraLio.ViewModels
                         {
                             retrycount = 0;
                             var content = await response.Content.ReadAsStringAsync();
-                            var productTypeList = new System.Collections.ObjectModel.ObservableCollection<ProductBO>(JsonConvert.DeserializeObject<List<ProductBO>>(content));
-                            productTypeList.ForEach(x =>
+                            var products = new System.Collections.ObjectModel.ObservableCollection<ProductBO>(JsonConvert.DeserializeObject<List<ProductBO>>(content));
+                            products.ForEach(x =>
                             {
                                 if (!string.IsNullOrWhiteSpace(x.squareImage?.src))
                                 {
@@ -499,7 +499,7 @@ namespace DorraLio.ViewModels
                             });
 
                             /**************** Removing repetative products from list - START *********************/
-                            var productBOs = productTypeList.Where(p => !string.IsNullOrWhiteSpace(p.displayName)).GroupBy(p => p.displayName)
+                            var productBOs = products.Where(p => !string.IsNullOrWhiteSpace(p.displayName)).GroupBy(p => p.displayName)
                               .Select(g => g.FirstOrDefault())
                               .ToList();
                             /**************** Removing repetative products from list - END *********************/

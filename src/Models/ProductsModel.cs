@@ -682,40 +682,40 @@ namespace DorraLio.Models
                 return _IsOuterLimitSelected;
             }
         }
-        bool _IsBoxView1;
-        public bool IsBoxView1
+        bool _IsTileBorderLineVisible;
+        public bool IsTileBorderLineVisible
         {
             set
             {
-                SetProperty(ref _IsBoxView1, value);
+                SetProperty(ref _IsTileBorderLineVisible, value);
             }
             get
             {
-                return _IsBoxView1;
+                return _IsTileBorderLineVisible;
             }
         }
-        bool _IsBoxView2;
-        public bool IsBoxView2
+        bool _IsSlabBorderLineVisible;
+        public bool IsSlabBorderLineVisible
         {
             set
             {
-                SetProperty(ref _IsBoxView2, value);
+                SetProperty(ref _IsSlabBorderLineVisible, value);
             }
             get
             {
-                return _IsBoxView2;
+                return _IsSlabBorderLineVisible;
             }
         }
-        bool _IsBoxView3;
-        public bool IsBoxView3
+        bool _IsOuterLimitBorderLineVisible;
+        public bool IsOuterLimitBorderLineVisible
         {
             set
             {
-                SetProperty(ref _IsBoxView3, value);
+                SetProperty(ref _IsOuterLimitBorderLineVisible, value);
             }
             get
             {
-                return _IsBoxView3;
+                return _IsOuterLimitBorderLineVisible;
             }
         }
         bool _IsSlabSelected;

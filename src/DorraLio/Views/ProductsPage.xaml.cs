@@ -177,9 +177,9 @@ namespace DorraLio.Views
             tabsGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
             tabsGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
 
-            tabsGrid.Children.Add(CreateTab(0, "TILE", "SelectTileCommand", "TileTabTextColor", "IsTileSelected", "IsBoxView1", LayoutOptions.CenterAndExpand, LineBreakMode.WordWrap));
-            tabsGrid.Children.Add(CreateTab(1, "SLAB", "SelectSlabCommand", "SlabTabtextColor", "IsSlabSelected", "IsBoxView2", LayoutOptions.Center, LineBreakMode.WordWrap));
-            tabsGrid.Children.Add(CreateTab(2, "OUTER LIMITS", "SelectOuterCommand", "OuterLimitTabtextColor", "IsOuterLimitSelected", "IsBoxView3", LayoutOptions.Center, LineBreakMode.TailTruncation));
+            tabsGrid.Children.Add(CreateTab(0, "TILE", "SelectTileCommand", "TileTabTextColor", "IsTileSelected", "IsTileBorderLineVisible", LayoutOptions.CenterAndExpand, LineBreakMode.WordWrap));
+            tabsGrid.Children.Add(CreateTab(1, "SLAB", "SelectSlabCommand", "SlabTabtextColor", "IsSlabSelected", "IsSlabBorderLineVisible", LayoutOptions.Center, LineBreakMode.WordWrap));
+            tabsGrid.Children.Add(CreateTab(2, "OUTER LIMITS", "SelectOuterCommand", "OuterLimitTabtextColor", "IsOuterLimitSelected", "IsOuterLimitBorderLineVisible", LayoutOptions.Center, LineBreakMode.TailTruncation));
 
             tabsFrame.Content = tabsGrid;
             Tabs.Children.Add(tabsFrame);

@@ -268,9 +268,9 @@ namespace DorraLio.ViewModels
                     SlabTabtextColor = Color.Gray;
                     OuterLimitTabtextColor = Color.Gray;
                     IsTileSelected = true;
-                    IsBoxView1 = false;
-                    IsBoxView2 = true;
-                    IsBoxView3 = true;
+                    IsTileBorderLineVisible = false;
+                    IsSlabBorderLineVisible = true;
+                    IsOuterLimitBorderLineVisible = true;
                     await GetProductBanner();
                     await GetOuterLimitProductList();
                     await GetSubCategoryList(GetOuterproductCategoryList());
@@ -305,9 +305,9 @@ namespace DorraLio.ViewModels
                 IsSlabSelected = true;
                 IsTileSelected = false;
                 IsOuterLimitSelected = false;
-                IsBoxView2 = false;
-                IsBoxView1 = true;
-                IsBoxView3 = true;
+                IsSlabBorderLineVisible = false;
+                IsTileBorderLineVisible = true;
+                IsOuterLimitBorderLineVisible = true;
                 productCategoryList = AllproductCategoryList.Where(x => x.isTile == false).ToList();
             }
             catch (Exception ex)
@@ -326,9 +326,9 @@ namespace DorraLio.ViewModels
                 IsTileSelected = true;
                 IsSlabSelected = false;
                 IsOuterLimitSelected = false;
-                IsBoxView1 = false;
-                IsBoxView2 = true;
-                IsBoxView3 = true;
+                IsTileBorderLineVisible = false;
+                IsSlabBorderLineVisible = true;
+                IsOuterLimitBorderLineVisible = true;
                 productCategoryList = AllproductCategoryList.Where(x => x.isTile == true).ToList();
             }
             catch (Exception ex)
@@ -347,9 +347,9 @@ namespace DorraLio.ViewModels
                 IsOuterLimitSelected = true;
                 IsSlabSelected = false;
                 IsTileSelected = false;
-                IsBoxView3 = false;
-                IsBoxView1 = true;
-                IsBoxView2 = true;
+                IsOuterLimitBorderLineVisible = false;
+                IsTileBorderLineVisible = true;
+                IsSlabBorderLineVisible = true;
                 productCategoryList = OuterproductCategoryList.Where(x => x.url.Split('/').Length == 5).ToList();
             }
             catch (Exception ex)

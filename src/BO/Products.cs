@@ -337,7 +337,7 @@ namespace DorraLio.BO
         string _url;
         string _key;
         string _id;
-        SquareImage _squareImag;
+        SquareImage _squareImage;
         string _displayName;
         string _description;
         string _headerText;
@@ -378,8 +378,8 @@ namespace DorraLio.BO
         }
         public SquareImage squareImage
         {
-            get => _squareImag;
-            set => SetProperty(ref _squareImag, value);
+            get => _squareImage;
+            set => SetProperty(ref _squareImage, value);
         }
         public string displayName
         {

@@ -842,10 +842,10 @@ namespace DorraLio.Models
                 SetProperty(ref _spanValue, value);
                 if (value != 0)
                 {
-                    var value1 = 00.0;
-                    value1 = ((DeviceDisplay.MainDisplayInfo.Width / DeviceDisplay.MainDisplayInfo.Density) - (CollectionViewMargin.Right + CollectionViewMargin.Left)) / (Convert.ToInt32(value)) + 50;
-                    CollectionItemHeight = value1;
-                    StockedColourHeight = value1;
+                    var itemHeight = 00.0;
+                    itemHeight = ((DeviceDisplay.MainDisplayInfo.Width / DeviceDisplay.MainDisplayInfo.Density) - (CollectionViewMargin.Right + CollectionViewMargin.Left)) / (Convert.ToInt32(value)) + 50;
+                    CollectionItemHeight = itemHeight;
+                    StockedColourHeight = itemHeight;
                 }
             }
             get

@@ -39,11 +39,9 @@ namespace DorraLio.Models
                 {
 
 
-                    var collectionItemheight =
+                    CollectionItemHeight =
            (((DeviceDisplay.MainDisplayInfo.Width / DeviceDisplay.MainDisplayInfo.Density) -
-           20) / Convert.ToInt32(value)) + 80;
-
-                    CollectionItemHeight = collectionItemheight;
+           20) / value) + 80;
                 }
             }
         }

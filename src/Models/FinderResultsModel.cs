@@ -43,11 +43,9 @@ namespace DorraLio.Models
                 {
 
 
-                    var collectionItemheight =
+                    ResultViewItemHeight =
            (((DeviceDisplay.MainDisplayInfo.Width / DeviceDisplay.MainDisplayInfo.Density) -
-            (CollectionViewMargin.Right + CollectionViewMargin.Left)) / Convert.ToInt32(value)) + 50;
-
-                    ResultViewItemHeight = collectionItemheight;
+            (CollectionViewMargin.Right + CollectionViewMargin.Left)) / value) + 50;
                 }
             }
         }
@@ -73,11 +71,9 @@ namespace DorraLio.Models
                 {
 
 
-                    var collectionItemheight =
+                    CollectionItemHeight =
            (((DeviceDisplay.MainDisplayInfo.Width / DeviceDisplay.MainDisplayInfo.Density) -
-            (CollectionViewMargin.Right + CollectionViewMargin.Left+8)) / Convert.ToInt32(value)) + 50;
-
-                    CollectionItemHeight = collectionItemheight;
+            (CollectionViewMargin.Right + CollectionViewMargin.Left+8)) / value) + 50;
                 }
             }
         }

@@ -842,8 +842,7 @@ namespace DorraLio.Models
                 SetProperty(ref _spanValue, value);
                 if (value != 0)
                 {
-                    var itemHeight = 00.0;
-                    itemHeight = ((DeviceDisplay.MainDisplayInfo.Width / DeviceDisplay.MainDisplayInfo.Density) - (CollectionViewMargin.Right + CollectionViewMargin.Left)) / (Convert.ToInt32(value)) + 50;
+                    var itemHeight = ((DeviceDisplay.MainDisplayInfo.Width / DeviceDisplay.MainDisplayInfo.Density) - (CollectionViewMargin.Right + CollectionViewMargin.Left)) / value + 50;
                     CollectionItemHeight = itemHeight;
                     StockedColourHeight = itemHeight;
                 }

@@ -107,13 +107,13 @@ namespace DorraLio.Views
                             {
                                 CurrentViewModel.showCount = 4;
                                 CurrentViewModel.SpanValue = 4;
-                                List<GroupedProductFinderResults> tempResults = CurrentViewModel.ResultsCollection;
+                                List<GroupedProductFinderResults> groupedResults = CurrentViewModel.ResultsCollection;
                                 CurrentViewModel.ResultsCollection = new List<GroupedProductFinderResults>();
-                                CurrentViewModel.ResultsCollection = tempResults;
+                                CurrentViewModel.ResultsCollection = groupedResults;
                                 CurrentViewModel.ResultviewSpanValue = 4;
-                                List<ProductFinderResultsBO> tempResults2 = CurrentViewModel.ViewMoreItemsCollection;
+                                List<ProductFinderResultsBO> viewMoreItems = CurrentViewModel.ViewMoreItemsCollection;
                                 CurrentViewModel.ViewMoreItemsCollection = new List<ProductFinderResultsBO>();
-                                CurrentViewModel.ViewMoreItemsCollection = tempResults2;
+                                CurrentViewModel.ViewMoreItemsCollection = viewMoreItems;
                             }
                         }
                         else
@@ -122,13 +122,13 @@ namespace DorraLio.Views
                             {
                                 CurrentViewModel.showCount = 3;
                                 CurrentViewModel.SpanValue = 3;
-                                List<GroupedProductFinderResults> tempResults = CurrentViewModel.ResultsCollection;
+                                List<GroupedProductFinderResults> groupedResults = CurrentViewModel.ResultsCollection;
                                 CurrentViewModel.ResultsCollection = new List<GroupedProductFinderResults>();
-                                CurrentViewModel.ResultsCollection = tempResults;
+                                CurrentViewModel.ResultsCollection = groupedResults;
                                 CurrentViewModel.ResultviewSpanValue = 3;
-                                List<ProductFinderResultsBO> tempResults2 = CurrentViewModel.ViewMoreItemsCollection;
+                                List<ProductFinderResultsBO> viewMoreItems = CurrentViewModel.ViewMoreItemsCollection;
                                 CurrentViewModel.ViewMoreItemsCollection = new List<ProductFinderResultsBO>();
-                                CurrentViewModel.ViewMoreItemsCollection = tempResults2;
+                                CurrentViewModel.ViewMoreItemsCollection = viewMoreItems;
                             }
                         }
                     }

@@ -16,10 +16,10 @@ namespace DorraLio.Views
                 NameScope.SetNameScope(this, new NameScope());
                 NameScope.GetNameScope(this).RegisterName("ProductFinderResultPage", ProductFinderResultPage);
             }
-            return new dv { parentValues = new object[] { this } }.LoadDataTemplate();
+            return new ViewMoreItemTemplate { parentValues = new object[] { this } }.LoadDataTemplate();
         }
 
-        private sealed partial class dv
+        private sealed partial class ViewMoreItemTemplate
         {
             internal object[] parentValues;
 

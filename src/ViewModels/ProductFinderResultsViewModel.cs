@@ -67,7 +67,7 @@ namespace DorraLio.ViewModels
                 ProductsTabBgColor = Color.White;
                 ProductsTabTextColor = Color.Black;
 
-                getPredictiveSearchResult(searchkey, IsGalleryKeyword);
+                GetSearchResults(searchkey, IsGalleryKeyword);
 
             }
             catch (Exception ex)
@@ -184,7 +184,7 @@ namespace DorraLio.ViewModels
 				ExceptionHandling.writeExceptionData(ex.ToString());
 			}
         }
-        public async Task getPredictiveSearchResult(string SearchKey, bool IsGalleryKeyword)
+        public async Task GetSearchResults(string SearchKey, bool IsGalleryKeyword)
         {
             try
             {
@@ -309,7 +309,7 @@ namespace DorraLio.ViewModels
                         if (retrycount < 3 && ex.Message.Equals("DorraLio_APIFailed"))
                         {
                             retrycount++;
-                            await getPredictiveSearchResult(SearchKey, IsGalleryKeyword);
+                            await GetSearchResults(SearchKey, IsGalleryKeyword);
                         }
                         else
                         {
@@ -563,15 +563,15 @@ namespace DorraLio.ViewModels
             {
                 //Set fav, Icon
                 product.IsFavourite = !product.IsFavourite;
-                var favItem = new TableCreation();
+                var tableCreation = new TableCreation();
 
-                if (favItem.CheckFavBO((product.id).TrimStart(new[] { '{', ' ' }).TrimEnd(new[] { '}', ' ' })))
+                if (tableCreation.CheckFavBO((product.id).TrimStart(new[] { '{', ' ' }).TrimEnd(new[] { '}', ' ' })))
                 {
-                    favItem.DeleteFavItem((product.id).TrimStart(new[] { '{', ' ' }).TrimEnd(new[] { '}', ' ' }));
+                    tableCreation.DeleteFavItem((product.id).TrimStart(new[] { '{', ' ' }).TrimEnd(new[] { '}', ' ' }));
                 }
                 else
                 {
-                    favItem.DB_storeFavProducts(new FavoriteBO()
+                    tableCreation.DB_storeFavProducts(new FavoriteBO()
                     {
                         displayName = product.displayName,
                         productId = product.id.TrimStart(new[] { '{', ' ' }).TrimEnd(new[] { '}', ' ' }),

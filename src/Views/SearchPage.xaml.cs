@@ -25,7 +25,7 @@ namespace DorraLio.Views
                 BindingContext = searchViewModel = new SearchViewModel();
                 searchViewModel.getPredictiveSearchResult(string.Empty, true);
 
-                PredectiveSearchResultListView.IsVisible = false;
+                PredictiveSearchResultListView.IsVisible = false;
             }
             catch (Exception ex)
             {
@@ -47,19 +47,19 @@ namespace DorraLio.Views
                     searchViewModel.searchkeywordVisiblity = false;
                     await searchViewModel.getPredictiveSearchResult(scrProductSearch.Text.ToLower(), false);
                     RecentSearchItemsListView.IsVisible = false;
-                    PredectiveSearchResultListView.IsVisible = true;
+                    PredictiveSearchResultListView.IsVisible = true;
                 }
                 else
                 {
                         searchViewModel.getRecentSearchKeyWord();
-                    PredectiveSearchResultListView.IsVisible = false;
+                    PredictiveSearchResultListView.IsVisible = false;
                 }
 
                 if (string.IsNullOrWhiteSpace(scrProductSearch.Text))
                 {
                     searchViewModel.getRecentSearchKeyWord();
                     RecentSearchItemsListView.IsVisible = true;
-                    PredectiveSearchResultListView.IsVisible = false;
+                    PredictiveSearchResultListView.IsVisible = false;
                 }
             }
             catch (Exception ex)
@@ -73,10 +73,10 @@ namespace DorraLio.Views
             {
                 if (!string.IsNullOrWhiteSpace(scrProductSearch.Text))
                 {
-                    RecentSearchBO objData = new RecentSearchBO();
-                    objData.Search_Keyword = scrProductSearch.Text;
+                    RecentSearchBO recentSearch = new RecentSearchBO();
+                    recentSearch.Search_Keyword = scrProductSearch.Text;
                     TableCreation table = new TableCreation();
-                    table.DB_storeSearchKeyWord(objData);
+                    table.DB_storeSearchKeyWord(recentSearch);
                     Navigation.PushAsync(new ProductFinderResults(scrProductSearch.Text, searchViewModel.IsProductTabVisible));
                 }
             }
@@ -94,14 +94,14 @@ namespace DorraLio.Views
                 var grid = sender as Grid;
                 if (grid != null)
                 {
-                    Object seletedItem = (Object)grid.BindingContext;
-                    ProductFinderResultsBO productFinder = (ProductFinderResultsBO)seletedItem;
+                    Object selectedItem = (Object)grid.BindingContext;
+                    ProductFinderResultsBO productFinder = (ProductFinderResultsBO)selectedItem;
                     if (!string.IsNullOrWhiteSpace(productFinder.id))
                     {
-                        RecentSearchBO objData = new RecentSearchBO();
-                        objData.Search_Keyword = productFinder.displayName;
+                        RecentSearchBO recentSearch = new RecentSearchBO();
+                        recentSearch.Search_Keyword = productFinder.displayName;
                         TableCreation table = new TableCreation();
-                        table.DB_storeSearchKeyWord(objData);
+                        table.DB_storeSearchKeyWord(recentSearch);
                         if (productFinder.isProduct == true)
                         {
                             Navigation.PushAsync(new ProductDetailPage(productFinder.id));
@@ -130,12 +130,12 @@ namespace DorraLio.Views
                 var stackLayout = sender as StackLayout;
                 if (stackLayout != null)
                 {
-                    Object seletedItem = (Object)stackLayout.BindingContext;
-                    RecentSearchBO productFinder = (RecentSearchBO)seletedItem;
-                    if (!string.IsNullOrWhiteSpace(productFinder.Search_Keyword))
+                    Object selectedItem = (Object)stackLayout.BindingContext;
+                    RecentSearchBO recentSearch = (RecentSearchBO)selectedItem;
+                    if (!string.IsNullOrWhiteSpace(recentSearch.Search_Keyword))
                     {
                        
-                        Navigation.PushAsync(new ProductFinderResults(productFinder.Search_Keyword, true));
+                        Navigation.PushAsync(new ProductFinderResults(recentSearch.Search_Keyword, true));
                     }
                 }
             }
@@ -174,15 +174,15 @@ namespace DorraLio.Views
                 var grid = sender as Grid;
                 if (grid != null)
                 {
-                    string seletedItem =(string) grid.BindingContext;
+                    string selectedItem =(string) grid.BindingContext;
                     //Store searchText in local db
-                    RecentSearchBO objData = new RecentSearchBO();
-                    objData.Search_Keyword = seletedItem;
+                    RecentSearchBO recentSearch = new RecentSearchBO();
+                    recentSearch.Search_Keyword = selectedItem;
                     TableCreation table = new TableCreation();
-                    table.DB_storeSearchKeyWord(objData);
-                    if (!string.IsNullOrWhiteSpace(seletedItem))
+                    table.DB_storeSearchKeyWord(recentSearch);
+                    if (!string.IsNullOrWhiteSpace(selectedItem))
                     {
-                        Navigation.PushAsync(new ProductFinderResults(seletedItem, true));
+                        Navigation.PushAsync(new ProductFinderResults(selectedItem, true));
                     }
                 }
             }

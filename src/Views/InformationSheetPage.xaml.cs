@@ -98,10 +98,10 @@ function myFunction(item, index) {{
         }}
                </script> {productDetails}</body>"; 
 
-                HtmlDetailsLabel.Source = html;
-                HtmlDetailsLabel.Navigating += HtmlDetailsLabel_Navigating;
+                HtmlDetailsWebView.Source = html;
+                HtmlDetailsWebView.Navigating += HtmlDetailsWebView_Navigating;
 
-                 HtmlDetailsLabel.RegisterAction(data =>
+                 HtmlDetailsWebView.RegisterAction(data =>
                 {
                     Device.BeginInvokeOnMainThread(() =>
                     {
@@ -147,7 +147,7 @@ function myFunction(item, index) {{
                     if (!string.IsNullOrWhiteSpace(product_info_sheet))
                     {
                         ProductInfoSheetBtn.IsVisible = true;
-                        HtmlDetailsLabel.Margin = new Thickness(12, 0, 12, 60);
+                        HtmlDetailsWebView.Margin = new Thickness(12, 0, 12, 60);
                     }
                     else
                         ProductInfoSheetBtn.IsVisible = false;
@@ -161,25 +161,25 @@ function myFunction(item, index) {{
             }
         }
 
-        bool tap = false;
-        async void HtmlDetailsLabel_Navigating(object sender, WebNavigatingEventArgs e)
+        bool isOpeningLink = false;
+        async void HtmlDetailsWebView_Navigating(object sender, WebNavigatingEventArgs e)
         {
             try
             {
                 if (!string.IsNullOrWhiteSpace(e.Url) && e.Url.ToLower().StartsWith("http"))
                 {
                     e.Cancel = true;
-                    if (tap == false)
+                    if (isOpeningLink == false)
                     {
-                        tap = true;
+                        isOpeningLink = true;
                         await Launcher.OpenAsync(new Uri(e.Url));
-                        tap = false;
+                        isOpeningLink = false;
                     }
                 }
             }
             catch (Exception ex)
             {
-                tap = false;
+                isOpeningLink = false;
                 Common.ExceptionHandling.writeExceptionData(ex.ToString());
             }
         }

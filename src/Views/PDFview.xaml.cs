@@ -48,11 +48,11 @@ namespace DorraLio.Views
             else if (Device.RuntimePlatform == "Android")
             {
                 pdfView.Source = this.productInfoSheetURL;
-                pdfentity();
+                DownloadInfoSheet();
             }
         }
 
-        public async void pdfentity()
+        public async void DownloadInfoSheet()
         {
             try
             {

@@ -88,7 +88,7 @@ namespace DorraLio.ViewModels
                 if (SearchResults != null && SearchResults.Count > 0)
                 {
                     //map property data
-                    List<GroupedProductFinderResults> SearchCollection = SearchResults.Where(x => x.isProduct).GroupBy(x => x.categoryId).Select(productGroup => new GroupedProductFinderResults((productGroup.Take(showCount)).ToList())
+                    ResultsCollection = SearchResults.Where(x => x.isProduct).GroupBy(x => x.categoryId).Select(productGroup => new GroupedProductFinderResults((productGroup.Take(showCount)).ToList())
                     {
                         CategoryName = productGroup.FirstOrDefault().categoryName,
 
@@ -96,8 +96,6 @@ namespace DorraLio.ViewModels
 
                         viewallVisiblity = (productGroup?.Count() ?? 0) > showCount
                     })?.ToList();
-
-                    ResultsCollection = SearchCollection;
                 }
 
                 if (!string.IsNullOrWhiteSpace(key) && (ResultsCollection == null || ResultsCollection.Count == 0))
@@ -154,7 +152,7 @@ namespace DorraLio.ViewModels
                 if (SearchResults != null && SearchResults.Count > 0)
                 {
                     //map property data
-                    List<GroupedProductFinderResults> SearchCollection = SearchResults.Where(x => x.isGallery).GroupBy(x => x.categoryId).Select(productGroup => new GroupedProductFinderResults((productGroup.Take(showCount)).ToList())
+                    ResultsCollection = SearchResults.Where(x => x.isGallery).GroupBy(x => x.categoryId).Select(productGroup => new GroupedProductFinderResults((productGroup.Take(showCount)).ToList())
                     {
                         CategoryName = productGroup.FirstOrDefault().categoryName,
 
@@ -162,8 +160,6 @@ namespace DorraLio.ViewModels
 
                         viewallVisiblity = (productGroup?.Count() ?? 0) > showCount
                     })?.ToList();
-
-                    ResultsCollection = SearchCollection;
                 }
 
                 if (!string.IsNullOrWhiteSpace(key) && (ResultsCollection == null || ResultsCollection.Count == 0))
@@ -244,7 +240,7 @@ namespace DorraLio.ViewModels
                                 if (GalleryTabBgColor == Color.White) //Gallery's true items
                                 {
                                     //map property data
-                                    List<GroupedProductFinderResults> SearchGalleryCollection = SearchResults.Where(x => x.isGallery).GroupBy(x => x.categoryId).Select(productGroup => new GroupedProductFinderResults((productGroup.Take(showCount)).ToList())
+                                    ResultsCollection = SearchResults.Where(x => x.isGallery).GroupBy(x => x.categoryId).Select(productGroup => new GroupedProductFinderResults((productGroup.Take(showCount)).ToList())
                                     {
                                         CategoryName = productGroup.FirstOrDefault().categoryName,
 
@@ -252,13 +248,11 @@ namespace DorraLio.ViewModels
 
                                         viewallVisiblity = (productGroup?.Count() ?? 0) > showCount
                                     })?.ToList();
-
-                                    ResultsCollection = SearchGalleryCollection;
                                 }
                                 else //Product's true items
                                 {
                                     //map property data
-                                    List<GroupedProductFinderResults> SearchProductsCollection = SearchResults.Where(x => x.isProduct).GroupBy(x => x.categoryId).Select(productGroup => new GroupedProductFinderResults((productGroup.Take(showCount)).ToList())
+                                    ResultsCollection = SearchResults.Where(x => x.isProduct).GroupBy(x => x.categoryId).Select(productGroup => new GroupedProductFinderResults((productGroup.Take(showCount)).ToList())
                                     {
                                         CategoryName = productGroup.FirstOrDefault().categoryName,
 
@@ -266,8 +260,6 @@ namespace DorraLio.ViewModels
 
                                         viewallVisiblity = (productGroup?.Count() ?? 0) > showCount
                                     })?.ToList();
-
-                                    ResultsCollection = SearchProductsCollection;
                                 }
 
                                 if (!string.IsNullOrWhiteSpace(key) && (ResultsCollection == null || ResultsCollection.Count == 0))
@@ -440,7 +432,7 @@ namespace DorraLio.ViewModels
                                 });
 
                                 //map property data
-                                List<GroupedProductFinderResults> CollectionResults = SearchResults.GroupBy(x => x.categoryId).Select(productGroup => new GroupedProductFinderResults((productGroup.Take(showCount)).ToList())
+                                ResultsCollection = SearchResults.GroupBy(x => x.categoryId).Select(productGroup => new GroupedProductFinderResults((productGroup.Take(showCount)).ToList())
                                 {
                                     CategoryName = productGroup.FirstOrDefault().categoryName,
 
@@ -448,8 +440,6 @@ namespace DorraLio.ViewModels
 
                                     viewallVisiblity = (productGroup?.Count() ?? 0) > showCount
                                 })?.ToList();
-
-                                ResultsCollection = CollectionResults;
                             }
                             else
                             {

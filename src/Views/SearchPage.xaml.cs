@@ -94,8 +94,7 @@ namespace DorraLio.Views
                 var grid = sender as Grid;
                 if (grid != null)
                 {
-                    Object selectedItem = (Object)grid.BindingContext;
-                    ProductFinderResultsBO productFinder = (ProductFinderResultsBO)selectedItem;
+                    ProductFinderResultsBO productFinder = (ProductFinderResultsBO)grid.BindingContext;
                     if (!string.IsNullOrWhiteSpace(productFinder.id))
                     {
                         RecentSearchBO recentSearch = new RecentSearchBO();
@@ -130,8 +129,7 @@ namespace DorraLio.Views
                 var stackLayout = sender as StackLayout;
                 if (stackLayout != null)
                 {
-                    Object selectedItem = (Object)stackLayout.BindingContext;
-                    RecentSearchBO recentSearch = (RecentSearchBO)selectedItem;
+                    RecentSearchBO recentSearch = (RecentSearchBO)stackLayout.BindingContext;
                     if (!string.IsNullOrWhiteSpace(recentSearch.Search_Keyword))
                     {
                        

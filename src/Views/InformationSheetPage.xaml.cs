@@ -32,7 +32,7 @@ namespace DorraLio.Views
             {
                 base.OnAppearing();
 
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     bgiOSSafeAreaTop.HeightRequest = HomePage.safeAreaInset.Top;
                     this.Padding = new Thickness(0, 0, 0, HomePage.safeAreaInset.Bottom);

@@ -24,7 +24,7 @@ namespace DorraLio.Views
             {
                 base.OnAppearing();
 
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     bgiOSSafeAreaTop.HeightRequest = HomePage.safeAreaInset.Top;
                     this.Padding = new Thickness(0, 0, 0, HomePage.safeAreaInset.Bottom);
@@ -41,11 +41,11 @@ namespace DorraLio.Views
         {
             InitializeComponent();
             this.productInfoSheetURL = productInfoSheetURL;
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
             {
                 pdfView.Source = this.productInfoSheetURL;
             }
-            else if (Device.RuntimePlatform == "Android")
+            else if (Device.RuntimePlatform == Device.Android)
             {
                 pdfView.Source = this.productInfoSheetURL;
                 DownloadInfoSheet();

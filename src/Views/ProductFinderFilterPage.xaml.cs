@@ -21,7 +21,7 @@ namespace DorraLio.Views
         {
             base.OnAppearing();
             // iOS safe area offset
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
             {
                 bgiOSSafeAreaTop.HeightRequest = HomePage.safeAreaInset.Top;
                 Padding = new Thickness(0, 0, 0, HomePage.safeAreaInset.Bottom);

@@ -67,7 +67,7 @@ namespace DorraLio.ViewModels
                 ProductsTabBgColor = Color.White;
                 ProductsTabTextColor = Color.Black;
 
-                getPredictiveSearchResult(searchkey, IsGalleryKeyword);
+                GetSearchResults(searchkey, IsGalleryKeyword);
 
             }
             catch (Exception ex)
@@ -88,7 +88,7 @@ namespace DorraLio.ViewModels
                 if (SearchResults != null && SearchResults.Count > 0)
                 {
                     //map property data
-                    List<GroupedProductFinderResults> SearchCollection = SearchResults.Where(x => x.isProduct).GroupBy(x => x.categoryId).Select(productGroup => new GroupedProductFinderResults((productGroup.Take(showCount)).ToList())
+                    ResultsCollection = SearchResults.Where(x => x.isProduct).GroupBy(x => x.categoryId).Select(productGroup => new GroupedProductFinderResults((productGroup.Take(showCount)).ToList())
                     {
                         CategoryName = productGroup.FirstOrDefault().categoryName,
 
@@ -96,8 +96,6 @@ namespace DorraLio.ViewModels
 
                         viewallVisiblity = (productGroup?.Count() ?? 0) > showCount
                     })?.ToList();
-
-                    ResultsCollection = SearchCollection;
                 }
 
                 if (!string.IsNullOrWhiteSpace(key) && (ResultsCollection == null || ResultsCollection.Count == 0))
@@ -154,7 +152,7 @@ namespace DorraLio.ViewModels
                 if (SearchResults != null && SearchResults.Count > 0)
                 {
                     //map property data
-                    List<GroupedProductFinderResults> SearchCollection = SearchResults.Where(x => x.isGallery).GroupBy(x => x.categoryId).Select(productGroup => new GroupedProductFinderResults((productGroup.Take(showCount)).ToList())
+                    ResultsCollection = SearchResults.Where(x => x.isGallery).GroupBy(x => x.categoryId).Select(productGroup => new GroupedProductFinderResults((productGroup.Take(showCount)).ToList())
                     {
                         CategoryName = productGroup.FirstOrDefault().categoryName,
 
@@ -162,8 +160,6 @@ namespace DorraLio.ViewModels
 
                         viewallVisiblity = (productGroup?.Count() ?? 0) > showCount
                     })?.ToList();
-
-                    ResultsCollection = SearchCollection;
                 }
 
                 if (!string.IsNullOrWhiteSpace(key) && (ResultsCollection == null || ResultsCollection.Count == 0))
@@ -184,7 +180,7 @@ namespace DorraLio.ViewModels
 				ExceptionHandling.writeExceptionData(ex.ToString());
 			}
         }
-        public async Task getPredictiveSearchResult(string SearchKey, bool IsGalleryKeyword)
+        public async Task GetSearchResults(string SearchKey, bool IsGalleryKeyword)
         {
             try
             {
@@ -244,7 +240,7 @@ namespace DorraLio.ViewModels
                                 if (GalleryTabBgColor == Color.White) //Gallery's true items
                                 {
                                     //map property data
-                                    List<GroupedProductFinderResults> SearchGalleryCollection = SearchResults.Where(x => x.isGallery).GroupBy(x => x.categoryId).Select(productGroup => new GroupedProductFinderResults((productGroup.Take(showCount)).ToList())
+                                    ResultsCollection = SearchResults.Where(x => x.isGallery).GroupBy(x => x.categoryId).Select(productGroup => new GroupedProductFinderResults((productGroup.Take(showCount)).ToList())
                                     {
                                         CategoryName = productGroup.FirstOrDefault().categoryName,
 
@@ -252,13 +248,11 @@ namespace DorraLio.ViewModels
 
                                         viewallVisiblity = (productGroup?.Count() ?? 0) > showCount
                                     })?.ToList();
-
-                                    ResultsCollection = SearchGalleryCollection;
                                 }
                                 else //Product's true items
                                 {
                                     //map property data
-                                    List<GroupedProductFinderResults> SearchProductsCollection = SearchResults.Where(x => x.isProduct).GroupBy(x => x.categoryId).Select(productGroup => new GroupedProductFinderResults((productGroup.Take(showCount)).ToList())
+                                    ResultsCollection = SearchResults.Where(x => x.isProduct).GroupBy(x => x.categoryId).Select(productGroup => new GroupedProductFinderResults((productGroup.Take(showCount)).ToList())
                                     {
                                         CategoryName = productGroup.FirstOrDefault().categoryName,
 
@@ -266,8 +260,6 @@ namespace DorraLio.ViewModels
 
                                         viewallVisiblity = (productGroup?.Count() ?? 0) > showCount
                                     })?.ToList();
-
-                                    ResultsCollection = SearchProductsCollection;
                                 }
 
                                 if (!string.IsNullOrWhiteSpace(key) && (ResultsCollection == null || ResultsCollection.Count == 0))
@@ -309,7 +301,7 @@ namespace DorraLio.ViewModels
                         if (retrycount < 3 && ex.Message.Equals("DorraLio_APIFailed"))
                         {
                             retrycount++;
-                            await getPredictiveSearchResult(SearchKey, IsGalleryKeyword);
+                            await GetSearchResults(SearchKey, IsGalleryKeyword);
                         }
                         else
                         {
@@ -440,7 +432,7 @@ namespace DorraLio.ViewModels
                                 });
 
                                 //map property data
-                                List<GroupedProductFinderResults> CollectionResults = SearchResults.GroupBy(x => x.categoryId).Select(productGroup => new GroupedProductFinderResults((productGroup.Take(showCount)).ToList())
+                                ResultsCollection = SearchResults.GroupBy(x => x.categoryId).Select(productGroup => new GroupedProductFinderResults((productGroup.Take(showCount)).ToList())
                                 {
                                     CategoryName = productGroup.FirstOrDefault().categoryName,
 
@@ -448,8 +440,6 @@ namespace DorraLio.ViewModels
 
                                     viewallVisiblity = (productGroup?.Count() ?? 0) > showCount
                                 })?.ToList();
-
-                                ResultsCollection = CollectionResults;
                             }
                             else
                             {
@@ -563,15 +553,15 @@ namespace DorraLio.ViewModels
             {
                 //Set fav, Icon
                 product.IsFavourite = !product.IsFavourite;
-                var favItem = new TableCreation();
+                var tableCreation = new TableCreation();
 
-                if (favItem.CheckFavBO((product.id).TrimStart(new[] { '{', ' ' }).TrimEnd(new[] { '}', ' ' })))
+                if (tableCreation.CheckFavBO((product.id).TrimStart(new[] { '{', ' ' }).TrimEnd(new[] { '}', ' ' })))
                 {
-                    favItem.DeleteFavItem((product.id).TrimStart(new[] { '{', ' ' }).TrimEnd(new[] { '}', ' ' }));
+                    tableCreation.DeleteFavItem((product.id).TrimStart(new[] { '{', ' ' }).TrimEnd(new[] { '}', ' ' }));
                 }
                 else
                 {
-                    favItem.DB_storeFavProducts(new FavoriteBO()
+                    tableCreation.DB_storeFavProducts(new FavoriteBO()
                     {
                         displayName = product.displayName,
                         productId = product.id.TrimStart(new[] { '{', ' ' }).TrimEnd(new[] { '}', ' ' }),

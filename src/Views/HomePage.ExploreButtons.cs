@@ -12,7 +12,7 @@ namespace DorraLio.Views
 {
     public partial class HomePage : ContentPage
     {
-        private async void Button_Clicked(object sender, EventArgs e)
+        private async void ExploreGalleryClicked(object sender, EventArgs e)
         {
             try
             {
@@ -31,7 +31,7 @@ namespace DorraLio.Views
             }
         }
 
-        private async void Button_Clicked_1(object sender, EventArgs e)
+        private async void ExploreProductsClicked(object sender, EventArgs e)
         {
             try
             {

@@ -56,9 +56,9 @@ namespace DorraLio.Views
 
                 if (grid != null)
                 {
-                    FavoriteBO product_List = (FavoriteBO)grid.BindingContext;
+                    FavoriteBO favorite = (FavoriteBO)grid.BindingContext;
                     TableCreation tableCreation = new TableCreation();
-                    tableCreation.DeleteFavItem(product_List.productId.TrimStart(new char[] { '{', ' ' }).TrimEnd(new char[] { '}', ' ' }));
+                    tableCreation.DeleteFavItem(favorite.productId.TrimStart(new char[] { '{', ' ' }).TrimEnd(new char[] { '}', ' ' }));
                     viewModel.getFavoriteProducts();
                 }
             }
@@ -74,9 +74,9 @@ namespace DorraLio.Views
                 Grid grid = sender as Grid;
                 if (grid != null)
                 {
-                    FavoriteBO product_List = (FavoriteBO)grid.BindingContext;
+                    FavoriteBO favorite = (FavoriteBO)grid.BindingContext;
                     TableCreation tableCreation = new TableCreation();
-                    tableCreation.DeleteFavItem(product_List.productId.TrimStart(new char[] { '{', ' ' }).TrimEnd(new char[] { '}', ' ' }));
+                    tableCreation.DeleteFavItem(favorite.productId.TrimStart(new char[] { '{', ' ' }).TrimEnd(new char[] { '}', ' ' }));
                     viewModel.getFavoriteProducts();
                 }
             }
@@ -92,36 +92,36 @@ namespace DorraLio.Views
                 Grid grid = sender as Grid;
                 if (grid != null)
                 {
-                    ProductsList product_List = (ProductsList)grid.BindingContext;
-                    if (product_List.isFav)
+                    ProductsList product = (ProductsList)grid.BindingContext;
+                    if (product.isFav)
                     {
                         TableCreation tableCreation = new TableCreation();
-                        tableCreation.DeleteFavItem(product_List.id.TrimStart(new char[] { '{', ' ' }).TrimEnd(new char[] { '}', ' ' }));
+                        tableCreation.DeleteFavItem(product.id.TrimStart(new char[] { '{', ' ' }).TrimEnd(new char[] { '}', ' ' }));
                         viewModel.getFavoriteProducts();
                     }
                     else
                     {
-                        FavoriteBO bO = new FavoriteBO();
-                        bO.displayName = product_List.displayName;
-                        var rray = product_List.url.Split('/');
-                        bO.key = rray[rray.Length - 1];
-                        bO.productId = product_List.id;
-                        if (product_List.url.Contains("/products/"))
+                        FavoriteBO favorite = new FavoriteBO();
+                        favorite.displayName = product.displayName;
+                        var urlParts = product.url.Split('/');
+                        favorite.key = urlParts[urlParts.Length - 1];
+                        favorite.productId = product.id;
+                        if (product.url.Contains("/products/"))
                         {
-                            bO.isGallery = false;
+                            favorite.isGallery = false;
                         }
                         else
                         {
-                            bO.isGallery = true;
+                            favorite.isGallery = true;
                         }
-                        bO.url = product_List.url;
-                        bO.Product_Image_hight = 0;
-                        bO.productCategory = product_List.categoryName;
-                        bO.newProducts = product_List.newProduct;
-                        bO.Image_url = product_List.squareImage.imageUrl;
-                        bO.media_url = product_List.squareImage.src;
+                        favorite.url = product.url;
+                        favorite.Product_Image_hight = 0;
+                        favorite.productCategory = product.categoryName;
+                        favorite.newProducts = product.newProduct;
+                        favorite.Image_url = product.squareImage.imageUrl;
+                        favorite.media_url = product.squareImage.src;
                         TableCreation tableCreation = new TableCreation();
-                        tableCreation.DB_storeFavProducts(bO);
+                        tableCreation.DB_storeFavProducts(favorite);
                         viewModel.getFavoriteProducts();
                     }
                 }
@@ -138,29 +138,29 @@ namespace DorraLio.Views
                 Grid grid = sender as Grid;
                 if (grid != null)
                 {
-                    ProductsList product_List = (ProductsList)grid.BindingContext;
-                    if (product_List.isFav)
+                    ProductsList product = (ProductsList)grid.BindingContext;
+                    if (product.isFav)
                     {
                         TableCreation tableCreation = new TableCreation();
-                        tableCreation.DeleteFavItem(product_List.id.TrimStart(new char[] { '{', ' ' }).TrimEnd(new char[] { '}', ' ' }));
+                        tableCreation.DeleteFavItem(product.id.TrimStart(new char[] { '{', ' ' }).TrimEnd(new char[] { '}', ' ' }));
                         viewModel.getFavoriteProducts();
                     }
                     else
                     {
-                        FavoriteBO bO = new FavoriteBO();
-                        bO.displayName = product_List.displayName;
-                        var rray = product_List.url.Split('/');
-                        bO.key = rray[rray.Length - 1];
-                        bO.isGallery = false;
-                        bO.productId = product_List.id;
-                        bO.productCategory = product_List.categoryName;
-                        bO.Product_Image_hight = 0;
-                        bO.newProducts = product_List.newProduct;
-                        bO.Image_url = product_List.squareImage.imageUrl;
-                        bO.media_url = product_List.squareImage.src;
-                        bO.url = product_List.url;
+                        FavoriteBO favorite = new FavoriteBO();
+                        favorite.displayName = product.displayName;
+                        var urlParts = product.url.Split('/');
+                        favorite.key = urlParts[urlParts.Length - 1];
+                        favorite.isGallery = false;
+                        favorite.productId = product.id;
+                        favorite.productCategory = product.categoryName;
+                        favorite.Product_Image_hight = 0;
+                        favorite.newProducts = product.newProduct;
+                        favorite.Image_url = product.squareImage.imageUrl;
+                        favorite.media_url = product.squareImage.src;
+                        favorite.url = product.url;
                         TableCreation tableCreation = new TableCreation();
-                        tableCreation.DB_storeFavProducts(bO);
+                        tableCreation.DB_storeFavProducts(favorite);
                         viewModel.getFavoriteProducts();
                     }
                 }
@@ -191,39 +191,39 @@ namespace DorraLio.Views
 
                 if (button != null)
                 {
-                    var obj = (Banners)button.BindingContext;
-                    if(!string.IsNullOrWhiteSpace(obj.primaryCta.target) && obj.primaryCta.target.Equals("_blank"))
+                    var banner = (Banners)button.BindingContext;
+                    if(!string.IsNullOrWhiteSpace(banner.primaryCta.target) && banner.primaryCta.target.Equals("_blank"))
                     {
-                        Launcher.OpenAsync(obj.primaryCta.url);
+                        Launcher.OpenAsync(banner.primaryCta.url);
                     }
-                    else if (obj.primaryCta.url.ToLower().Contains("gallery"))
+                    else if (banner.primaryCta.url.ToLower().Contains("gallery"))
                     {
                         var parent = (Parent.Parent as TabbedPage);
                         NavPageInitalize(true);
                         parent.Children[2].Navigation.PopToRootAsync();
                         parent.CurrentPage = parent.Children[2];
                         parent.CurrentPage.Focus();
-                        if (obj.primaryCta.url.Contains("gallery/browse-by-material"))
+                        if (banner.primaryCta.url.Contains("gallery/browse-by-material"))
                         {
-                            await parent.CurrentPage.Navigation.PushAsync(new GalleryDetailsPage(obj.id, true, obj.primaryCta.text)); 
+                            await parent.CurrentPage.Navigation.PushAsync(new GalleryDetailsPage(banner.id, true, banner.primaryCta.text)); 
                         }
                         else
                         {
-                            await parent.CurrentPage.Navigation.PushAsync(new GalleryDetailsPage(obj.id)); 
+                            await parent.CurrentPage.Navigation.PushAsync(new GalleryDetailsPage(banner.id)); 
                         }
                     }
-                    else if (obj.primaryCta.url.ToLower().Contains("product"))
+                    else if (banner.primaryCta.url.ToLower().Contains("product"))
                     {
                         var parent = (Parent.Parent as TabbedPage);
                         NavPageInitalize(false);
                         parent.Children[1].Navigation.PopToRootAsync();
                         parent.CurrentPage = parent.Children[1];
                         parent.CurrentPage.Focus();
-                        await parent.CurrentPage.Navigation.PushAsync(new ProductDetailPage(obj.id)); 
+                        await parent.CurrentPage.Navigation.PushAsync(new ProductDetailPage(banner.id)); 
                     }
                     else
                     {
-                        Launcher.OpenAsync(App.site_url + obj.primaryCta.url);
+                        Launcher.OpenAsync(App.site_url + banner.primaryCta.url);
                     }
                 }
             }

@@ -124,7 +124,7 @@ namespace DorraLio.Views
                     HomeBannerCarousel.HeightRequest = height * 0.56;
                     newReleaseCollectionView.HeightRequest = (height * 0.35) + 24;
                     TrendingNowCollectionView.HeightRequest = (height * 0.29) + 24;
-                    TabsCarousel1.HeightRequest = height * 0.29 + 24;
+                    FeaturedProductsCollectionView.HeightRequest = height * 0.29 + 24;
 
                     this.productfinder.HeightRequest = height * 0.25;
 
@@ -166,9 +166,9 @@ namespace DorraLio.Views
                             x.Product_Image_hight = height * 0.215;
                         });
 
-                        var _tmpListFeaturedProduct = viewModel?.FeaturedProductsList;
+                        var featuredProducts = viewModel?.FeaturedProductsList;
                         viewModel.FeaturedProductsList = null;
-                        viewModel.FeaturedProductsList = _tmpListFeaturedProduct;
+                        viewModel.FeaturedProductsList = featuredProducts;
 
                     }
                     else if (width > height)
@@ -196,18 +196,18 @@ namespace DorraLio.Views
                             x.Product_Image_hight = width * 0.215;
                         });
 
-                        var _tmpListFeaturedProduct = viewModel?.FeaturedProductsList;
+                        var featuredProducts = viewModel?.FeaturedProductsList;
                         viewModel.FeaturedProductsList = null;
-                        viewModel.FeaturedProductsList = _tmpListFeaturedProduct;
+                        viewModel.FeaturedProductsList = featuredProducts;
                         this.productfinder.HeightRequest = width * 0.25;
                         this.newReleaseCollectionView.HeightRequest = (width * 0.35) + 24;
                         this.TrendingNowCollectionView.HeightRequest = (width * 0.29) + 24;
-                        TabsCarousel1.HeightRequest = width * 0.29;
+                        FeaturedProductsCollectionView.HeightRequest = width * 0.29;
                         HomeBannerCarousel.HeightRequest = width * 0.56;
 
-                        var _list1 = viewModel?.slides;
+                        var slides = viewModel?.slides;
                         viewModel.slides = new List<Banners>();
-                        viewModel.slides = _list1;
+                        viewModel.slides = slides;
 
                         viewModel.Social_icon_height = width * 0.029; //pintrest icon is min in size
 
@@ -217,9 +217,9 @@ namespace DorraLio.Views
                         //carousels are generated automatically once images aleardy saved (even if no internet)
                         //so we can regenerate them by just calling onpropertychange to trigger event
 
-                        var _list = viewModel?.slides;
+                        var slides = viewModel?.slides;
                         viewModel.slides = new List<Banners>();
-                        viewModel.slides = _list;
+                        viewModel.slides = slides;
 
                         viewModel?.newproductsList?.ForEach(x =>
                         {
@@ -242,9 +242,9 @@ namespace DorraLio.Views
                             x.Product_Image_hight = height * 0.215;
                         });
 
-                        var _tmpListFeaturedProduct = viewModel?.FeaturedProductsList;
+                        var featuredProducts = viewModel?.FeaturedProductsList;
                         viewModel.FeaturedProductsList = null;
-                        viewModel.FeaturedProductsList = _tmpListFeaturedProduct;
+                        viewModel.FeaturedProductsList = featuredProducts;
                     }
 
                 }
@@ -274,11 +274,11 @@ namespace DorraLio.Views
         {
             try
             {
-                FeatureCategoriesList _featProductCategoryName = (FeatureCategoriesList)((StackLayout)sender).BindingContext;
-                if (!_featProductCategoryName.IsSelected)
+                FeatureCategoriesList featuredCategory = (FeatureCategoriesList)((StackLayout)sender).BindingContext;
+                if (!featuredCategory.IsSelected)
                 {
-                    TabsCarousel1.ScrollTo(0, -1, Xamarin.Forms.ScrollToPosition.MakeVisible, true);
-                    viewModel.ReloadProductsType(_featProductCategoryName);
+                    FeaturedProductsCollectionView.ScrollTo(0, -1, Xamarin.Forms.ScrollToPosition.MakeVisible, true);
+                    viewModel.ReloadProductsType(featuredCategory);
                 }
                
             }
@@ -530,8 +530,8 @@ namespace DorraLio.Views
                     else
                     {
 
-                        ProductType gallerType = (ProductType)((Grid)sender).BindingContext;
-                        await this.Navigation.PushAsync(new SubGalleryScreen(gallerType));
+                        ProductType galleryType = (ProductType)((Grid)sender).BindingContext;
+                        await this.Navigation.PushAsync(new SubGalleryScreen(galleryType));
                        
                     }
                 }
@@ -570,7 +570,7 @@ namespace DorraLio.Views
             }
         }
 
-        private async void ic_h_Tapped(object sender, EventArgs e)
+        private async void ic_houzz_Tapped(object sender, EventArgs e)
         {
             try
             {
@@ -582,7 +582,7 @@ namespace DorraLio.Views
             }
         }
 
-        private async void ic_p_Tapped(object sender, EventArgs e)
+        private async void ic_pinterest_Tapped(object sender, EventArgs e)
         {
             try
             {
@@ -613,11 +613,11 @@ namespace DorraLio.Views
         private void LoadTemplates()
         {
             HomeBannerCarousel.ItemTemplate = new DataTemplate(LoadBannerTemplate);
-            TabsCarousel1.ItemTemplate = new DataTemplate(new ProductCategoryTemplate { root = this }.LoadDataTemplate);
+            FeaturedProductsCollectionView.ItemTemplate = new DataTemplate(new ProductCategoryTemplate { root = this }.LoadDataTemplate);
             newReleaseCollectionView.ItemTemplate = new DataTemplate(CreateNewProductItem);
             TrendingNowCollectionView.ItemTemplate = TrendingItemTemplate;
             FavProductsCollectionView.ItemTemplate = new DataTemplate(CreateFavouriteProductTemplate);
-            FavGalleryCollectionView.ItemTemplate = new DataTemplate(CreateProductItemView);
+            FavGalleryCollectionView.ItemTemplate = new DataTemplate(CreateFavouriteGalleryTemplate);
         }
 
         // the list of FeaturedListPage ("view all"): trending now, or the tiles of the selected featured tab
@@ -630,7 +630,7 @@ namespace DorraLio.Views
         }
 
         #region Product template
-        View CreateProductItemView()
+        View CreateFavouriteGalleryTemplate()
         {
             var itemGrid = new Grid
             {

@@ -38,7 +38,7 @@ namespace DorraLio.ViewModels
         {
             try
             {
-                await GetHomePageDeatils();
+                await GetHomePageDetails();
                 getFavoriteProducts();
                 Position = 0;
             }
@@ -48,40 +48,40 @@ namespace DorraLio.ViewModels
             }
         }
 
-        private void findIndicatorPosition(Banners galleryPhoto)
+        private void findIndicatorPosition(Banners slide)
         {
-            int IndicatorPositionT = slides.Count <= 5 ? slides.IndexOf(galleryPhoto) : 2;
-            if (slides.IndexOf(galleryPhoto) == slides.Count - 1 && slides.Count > 5)
+            int newIndicatorPosition = slides.Count <= 5 ? slides.IndexOf(slide) : 2;
+            if (slides.IndexOf(slide) == slides.Count - 1 && slides.Count > 5)
             {
-                IndicatorPositionT = 4;
+                newIndicatorPosition = 4;
                 IndicatorGRID = IndicatorGrids.GetGrid35777();
             }
-            else if (slides.IndexOf(galleryPhoto) == slides.Count - 2 && slides.Count > 5)
+            else if (slides.IndexOf(slide) == slides.Count - 2 && slides.Count > 5)
             {
-                IndicatorPositionT = 3;
+                newIndicatorPosition = 3;
                 IndicatorGRID = IndicatorGrids.GetGrid35775();
             }
-            else if (slides.IndexOf(galleryPhoto) == 1 && slides.Count > 5)
+            else if (slides.IndexOf(slide) == 1 && slides.Count > 5)
             {
-                IndicatorPositionT = 1;
+                newIndicatorPosition = 1;
                 IndicatorGRID = IndicatorGrids.GetGrid57753();
             }
-            else if (slides.IndexOf(galleryPhoto) == 0 && slides.Count > 5)
+            else if (slides.IndexOf(slide) == 0 && slides.Count > 5)
             {
-                IndicatorPositionT = 0;
+                newIndicatorPosition = 0;
                 IndicatorGRID = IndicatorGrids.GetGrid77753();
             }
             else if (slides.Count > 5)
             {
-                IndicatorPositionT = 2;
+                newIndicatorPosition = 2;
                 IndicatorGRID = IndicatorGrids.GetGrid35753();
             }
             else
             {
-                IndicatorGRID = IndicatorGrids.GetGrid77777(slides?.Count ?? 0, IndicatorPositionT);
+                IndicatorGRID = IndicatorGrids.GetGrid77777(slides?.Count ?? 0, newIndicatorPosition);
             }
 
-            if (IndicatorPosition == IndicatorPositionT && PreviousPosition > CurrentPosition)
+            if (IndicatorPosition == newIndicatorPosition && PreviousPosition > CurrentPosition)
             {
                 IndicatorPosition = IndicatorPosition - 1;
                 IndicatorGRID = IndicatorGrids.GetGrid57753();
@@ -96,7 +96,7 @@ namespace DorraLio.ViewModels
                 });
                 t.Start();
             }
-            else if (IndicatorPosition == IndicatorPositionT && PreviousPosition < CurrentPosition)
+            else if (IndicatorPosition == newIndicatorPosition && PreviousPosition < CurrentPosition)
             {
                 IndicatorPosition = IndicatorPosition + 1;
                 IndicatorGRID = IndicatorGrids.GetGrid35775();
@@ -112,23 +112,23 @@ namespace DorraLio.ViewModels
                 t.Start();
             }
 
-            else IndicatorPosition = IndicatorPositionT;
+            else IndicatorPosition = newIndicatorPosition;
         }
 
         public void getFavoriteProducts()
         {
             try
             {
-                string search_Query = Application.Current.Resources["cta_favourite_products"].ToString();
+                string productsTitle = Application.Current.Resources["cta_favourite_products"].ToString();
 
-                var traslationList = new TableCreation().GetFavoriteBO(search_Query);
-                if (traslationList != null && traslationList.Count > 0)
+                var favoriteProducts = new TableCreation().GetFavoriteBO(productsTitle);
+                if (favoriteProducts != null && favoriteProducts.Count > 0)
                 {
                     FavProductHeight = App.screen_height * 0.3;
                     FavProductsCTA = "View all  ";
                     if (App.screen_height > App.screen_width)
                     {
-                        traslationList.ForEach(x =>
+                        favoriteProducts.ForEach(x =>
                         {
                             x.Product_Image_hight = App.screen_height * 0.215;
                             x.FavHeight = x.Product_Image_hight * 0.15;
@@ -139,7 +139,7 @@ namespace DorraLio.ViewModels
                     }
                     else
                     {
-                        traslationList.ForEach(x =>
+                        favoriteProducts.ForEach(x =>
                         {
                             x.Product_Image_hight = App.screen_width * 0.215;
                             x.FavHeight = x.Product_Image_hight * 0.15;
@@ -149,7 +149,7 @@ namespace DorraLio.ViewModels
 
                          FavProductHeight = App.screen_width * 0.3;
                     }
-                    favProductsList = new ObservableCollection<FavoriteBO>(traslationList);
+                    favProductsList = new ObservableCollection<FavoriteBO>(favoriteProducts);
                 }
                 else
                 {
@@ -157,16 +157,16 @@ namespace DorraLio.ViewModels
                     FavProductHeight = 0;
                 }
 
-                string search_Query1 = Application.Current.Resources["cta_favourite_galleries"].ToString();
+                string galleriesTitle = Application.Current.Resources["cta_favourite_galleries"].ToString();
 
-                var traslationList1 = new TableCreation().GetFavoriteBO(search_Query1);
-                if (traslationList1 != null && traslationList1.Count > 0)
+                var favoriteGalleries = new TableCreation().GetFavoriteBO(galleriesTitle);
+                if (favoriteGalleries != null && favoriteGalleries.Count > 0)
                 {
                     FavGalleryCTA = "View all  ";
                     if (App.screen_height > App.screen_width)
                     {
                         FavGalleryHeight = App.screen_height * 0.3;
-                        traslationList1.ForEach(x =>
+                        favoriteGalleries.ForEach(x =>
                         {
                             x.Product_Image_hight = App.screen_height * 0.215;
                             x.FavHeight = x.Product_Image_hight * 0.15;
@@ -177,7 +177,7 @@ namespace DorraLio.ViewModels
                     else
                     {
                         FavGalleryHeight = App.screen_width * 0.3;
-                        traslationList1.ForEach(x =>
+                        favoriteGalleries.ForEach(x =>
                         {
                             x.Product_Image_hight = App.screen_width * 0.215;
                             x.FavHeight = x.Product_Image_hight * 0.15;
@@ -186,7 +186,7 @@ namespace DorraLio.ViewModels
                         });
 
                     }
-                    favGallerylist = new ObservableCollection<FavoriteBO>(traslationList1);                   
+                    favGallerylist = new ObservableCollection<FavoriteBO>(favoriteGalleries);                   
                 } 
                 else
                 {
@@ -210,7 +210,7 @@ namespace DorraLio.ViewModels
             }
         }
 
-        private async Task GetHomePageDeatils()
+        private async Task GetHomePageDetails()
         {
             try
             {
@@ -312,7 +312,7 @@ namespace DorraLio.ViewModels
                         if (retrycount < 3 && ex.Message.Equals("DorraLio_APIFailed"))
                         {
                             retrycount++;
-                            await GetHomePageDeatils();
+                            await GetHomePageDetails();
                         }
                         else
                         {
@@ -335,7 +335,7 @@ namespace DorraLio.ViewModels
                 ExceptionHandling.writeExceptionData(e.ToString());
             }
         }
-        public void ReloadProductsType(FeatureCategoriesList typeObj)
+        public void ReloadProductsType(FeatureCategoriesList category)
         {
             try
             {
@@ -343,12 +343,12 @@ namespace DorraLio.ViewModels
                 {
                     x.IsSelected = false;
                 });
-                FeaturedCategoriesList.Where(x => x.headline == typeObj.headline).ForEach(x =>
+                FeaturedCategoriesList.Where(x => x.headline == category.headline).ForEach(x =>
                 {
                     x.BottomLineHeight = Device.RuntimePlatform == "iOS" ? 3 : 2;
                     x.IsSelected = true;
                 });
-                ReloadProductList(typeObj);
+                ReloadProductList(category);
             }
             catch (Exception e)
             {
@@ -356,15 +356,15 @@ namespace DorraLio.ViewModels
             }
         }
 
-        private void ReloadProductList(FeatureCategoriesList typeObj)
+        private void ReloadProductList(FeatureCategoriesList category)
         {
             try
             {
-                description = typeObj.description;
-                FeaturedProductsList = typeObj?.featuredProductsList;
-                var _FeaturedProductsList = FeaturedProductsList;
+                description = category.description;
+                FeaturedProductsList = category?.featuredProductsList;
+                var featuredProducts = FeaturedProductsList;
                 FeaturedProductsList = null;
-                _FeaturedProductsList?.ForEach(x =>
+                featuredProducts?.ForEach(x =>
                 {
                     if (!string.IsNullOrWhiteSpace(x.squareImage?.src))
                     {
@@ -373,7 +373,7 @@ namespace DorraLio.ViewModels
                     }
                     x.Product_Image_hight = App.screen_height > App.screen_width ? App.screen_height * 0.215 : App.screen_width * 0.215;
                 });
-                FeaturedProductsList = _FeaturedProductsList;
+                FeaturedProductsList = featuredProducts;
             }
             catch (Exception e)
             {

@@ -26,10 +26,10 @@ namespace DorraLio.ViewModels
 
                 remove_text = "Add more";
                 removeTextColor = (Color)Application.Current.Resources["dorralio_blue"];
-                var fav = new Common.TableCreation().GetFavoriteBO(title);
-                if (fav != null)
+                var favorites = new Common.TableCreation().GetFavoriteBO(title);
+                if (favorites != null)
                 {
-                    favoriteBOs = new System.Collections.ObjectModel.ObservableCollection<BO.FavoriteBO>(fav);
+                    favoriteBOs = new System.Collections.ObjectModel.ObservableCollection<BO.FavoriteBO>(favorites);
 
                     favoriteBOs.ForEach(x => { x.Product_Image_hight = App.screen_height > App.screen_width ? App.screen_height * 0.215 : App.screen_width * 0.215; x.NewicHeight = x.Product_Image_hight * 0.35; });
                     if (favoriteBOs.Count != 0)
@@ -45,18 +45,18 @@ namespace DorraLio.ViewModels
                 else { NoFavoritesTextVisibleState = true; }
 
             }
-            catch (Exception EA)
+            catch (Exception ex)
             {
-                Common.ExceptionHandling.writeExceptionData(EA.ToString());
+                Common.ExceptionHandling.writeExceptionData(ex.ToString());
             }
 
         }
 
-        internal void ic_unselected(BO.FavoriteBO itemSelectedBO)
+        internal void SelectFavorite(BO.FavoriteBO favorite)
         {
             try
             {
-                favoriteBOs.Where(x => x.ID == itemSelectedBO.ID).ForEach(x => { x.ic_unselected_visiblity = false; x.ic_selected_visiblity = true; });
+                favoriteBOs.Where(x => x.ID == favorite.ID).ForEach(x => { x.ic_unselected_visiblity = false; x.ic_selected_visiblity = true; });
                 int count = favoriteBOs.Where(x => x.ic_selected_visiblity).Count();
                 if (count > 0)
                 {
@@ -73,17 +73,17 @@ namespace DorraLio.ViewModels
                     ic_blue_bin_visiblity = false;
                 }
             }
-            catch (Exception EA)
+            catch (Exception ex)
             {
-                Common.ExceptionHandling.writeExceptionData(EA.ToString());
+                Common.ExceptionHandling.writeExceptionData(ex.ToString());
             }
         }
 
-        internal void ic_selected(BO.FavoriteBO itemSelectedBO)
+        internal void UnselectFavorite(BO.FavoriteBO favorite)
         {
             try
             {
-                favoriteBOs.Where(x => x.ID == itemSelectedBO.ID).ForEach(x => { x.ic_unselected_visiblity = true; x.ic_selected_visiblity = false; });
+                favoriteBOs.Where(x => x.ID == favorite.ID).ForEach(x => { x.ic_unselected_visiblity = true; x.ic_selected_visiblity = false; });
                 int count = favoriteBOs.Where(x => x.ic_selected_visiblity).Count();
                 if (count > 0)
                 {
@@ -100,9 +100,9 @@ namespace DorraLio.ViewModels
                     removeTextColor = (Color)Application.Current.Resources["az_avaliable_color"];
                 }
             }
-            catch (Exception EA)
+            catch (Exception ex)
             {
-                Common.ExceptionHandling.writeExceptionData(EA.ToString());
+                Common.ExceptionHandling.writeExceptionData(ex.ToString());
             }
         }
 
@@ -115,9 +115,9 @@ namespace DorraLio.ViewModels
                 else
                     favoriteBOs.ForEach(x => { x.ic_unselected_visiblity = false; x.ic_selected_visiblity = false; });
             }
-            catch (Exception EA)
+            catch (Exception ex)
             {
-                Common.ExceptionHandling.writeExceptionData(EA.ToString());
+                Common.ExceptionHandling.writeExceptionData(ex.ToString());
             }
         }
 
@@ -125,8 +125,8 @@ namespace DorraLio.ViewModels
         {
             try
             {
-                var fav_temp = favoriteBOs.Where(x => x.ic_selected_visiblity).ToList();
-                new Common.TableCreation().DeleteFavBO(fav_temp);
+                var selectedFavorites = favoriteBOs.Where(x => x.ic_selected_visiblity).ToList();
+                new Common.TableCreation().DeleteFavBO(selectedFavorites);
                 favoriteBOs = new System.Collections.ObjectModel.ObservableCollection<BO.FavoriteBO>(new Common.TableCreation().GetFavoriteBO(title));
                 favoriteBOs.ForEach(x => { x.Product_Image_hight = App.screen_height > App.screen_width ? App.screen_height * 0.215 : App.screen_width * 0.215; x.NewicHeight = x.Product_Image_hight * 0.35; });
 
@@ -138,9 +138,9 @@ namespace DorraLio.ViewModels
                 }
 
             }
-            catch (Exception EA)
+            catch (Exception ex)
             {
-                Common.ExceptionHandling.writeExceptionData(EA.ToString());
+                Common.ExceptionHandling.writeExceptionData(ex.ToString());
             }
         }
     }

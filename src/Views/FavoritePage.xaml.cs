@@ -46,40 +46,40 @@ namespace DorraLio.Views
         {
             try
             {
-                Grid stack = sender as Grid;
-                if (stack != null)
+                Grid itemGrid = sender as Grid;
+                if (itemGrid != null)
                 {
-                    FavoriteBO tag = (FavoriteBO)stack.BindingContext;
+                    FavoriteBO favorite = (FavoriteBO)itemGrid.BindingContext;
                     TabbedPage tabbedPage = ((ContentPage)this).Parent.Parent as TabbedPage;
-                    if (!tag.isGallery)
+                    if (!favorite.isGallery)
                     {
                         NavPageInitalize(false);
                         await tabbedPage.Children[1].Navigation.PopToRootAsync();
                         tabbedPage.CurrentPage = tabbedPage.Children[1];
                         tabbedPage.CurrentPage.Focus();
-                        await tabbedPage.CurrentPage.Navigation.PushAsync(new ProductDetailPage(tag.productId));
+                        await tabbedPage.CurrentPage.Navigation.PushAsync(new ProductDetailPage(favorite.productId));
                     }
                     else
                     {
                         NavPageInitalize(true);
-                        if (!string.IsNullOrWhiteSpace(tag.url) && tag.url.Contains("gallery/browse-by-material"))
+                        if (!string.IsNullOrWhiteSpace(favorite.url) && favorite.url.Contains("gallery/browse-by-material"))
                         {
                             await tabbedPage.Children[2].Navigation.PopToRootAsync();
                             tabbedPage.CurrentPage = tabbedPage.Children[2];
                             tabbedPage.CurrentPage.Focus();
-                            await tabbedPage.CurrentPage.Navigation.PushAsync(new GalleryDetailsPage(tag.productId, true, tag.displayName));
+                            await tabbedPage.CurrentPage.Navigation.PushAsync(new GalleryDetailsPage(favorite.productId, true, favorite.displayName));
                         }
                         else
                         {
-                            string[] url = tag?.url?.Split('/');
+                            string[] urlParts = favorite?.url?.Split('/');
 
-                            if (url != null && url.Length == 5)
+                            if (urlParts != null && urlParts.Length == 5)
                             {
                                 await tabbedPage.Children[2].Navigation.PopToRootAsync();
                                 tabbedPage.CurrentPage = tabbedPage.Children[2];
                                 tabbedPage.CurrentPage.Focus();
 
-                                await tabbedPage.CurrentPage.Navigation.PushAsync(new ProductListPage(tag.productId, true, tag.displayName));
+                                await tabbedPage.CurrentPage.Navigation.PushAsync(new ProductListPage(favorite.productId, true, favorite.displayName));
                             }
                             else
                             {
@@ -87,8 +87,8 @@ namespace DorraLio.Views
                                 tabbedPage.CurrentPage = tabbedPage.Children[2];
                                 tabbedPage.CurrentPage.Focus();
                                 ProductType productType = new ProductType();
-                                productType.id = tag.productId;
-                                productType.displayName = tag.displayName;
+                                productType.id = favorite.productId;
+                                productType.displayName = favorite.displayName;
                                 await tabbedPage.CurrentPage.Navigation.PushAsync(new SubGalleryScreen(productType));
                             }
                         }
@@ -212,8 +212,8 @@ namespace DorraLio.Views
                 StackLayout stack = sender as StackLayout;
                 if (stack != null)
                 {
-                    FavoriteBO tag = (FavoriteBO)stack.BindingContext;
-                    favoriteViewModel.ic_unselected(tag);
+                    FavoriteBO favorite = (FavoriteBO)stack.BindingContext;
+                    favoriteViewModel.SelectFavorite(favorite);
                 }
             }
             catch (Exception ex)
@@ -229,8 +229,8 @@ namespace DorraLio.Views
                 StackLayout stack = sender as StackLayout;
                 if (stack != null)
                 {
-                    FavoriteBO tag = (FavoriteBO)stack.BindingContext;
-                    favoriteViewModel.ic_selected(tag);
+                    FavoriteBO favorite = (FavoriteBO)stack.BindingContext;
+                    favoriteViewModel.UnselectFavorite(favorite);
                 }
             }
             catch (Exception ex)

@@ -58,7 +58,7 @@ namespace DorraLio.Views
             NavigationHelper.HomeShare(Helpers.AppResource.com_zennovik_obtelor + "/default.aspx?keyword=" + Helpers.AppResource.Instagram + "&TabIndex=0", "Instagram", SuccessInstaUrl, null);
         }
 
-        private async void yotubeTapped(object sender, EventArgs e)
+        private async void youtubeTapped(object sender, EventArgs e)
         {
             NavigationHelper.HomeShare(Helpers.AppResource.com_zennovik_obtelor + "/default.aspx?keyword=" + Helpers.AppResource.YouTube + "&TabIndex=0", "YouTube", SuccessYouTubekUrl, null);
         }

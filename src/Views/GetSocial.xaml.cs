@@ -82,7 +82,7 @@ namespace DorraLio.Views
             socialList.Children.Add(CreateSeparator());
             socialList.Children.Add(CreateSocialRow(19, "insta_icon_font", "instagram", instaTapped));
             socialList.Children.Add(CreateSeparator());
-            socialList.Children.Add(CreateSocialRow(24, "youtube_icon_font", "youtube", yotubeTapped));
+            socialList.Children.Add(CreateSocialRow(24, "youtube_icon_font", "youtube", youtubeTapped));
             socialList.Children.Add(CreateSeparator());
 
             var mainStack = new StackLayout { Spacing = 0 };
@@ -221,7 +221,7 @@ namespace DorraLio.Views
                 ExceptionHandling.writeExceptionData(ex.ToString());
             }
         }
-        async void yotubeTapped(object sender, EventArgs e)
+        async void youtubeTapped(object sender, EventArgs e)
         {
             try
             {

@@ -71,8 +71,8 @@ namespace DorraLio.Views
         {
             try
             {
-                var accText = Application.Current.Resources["cta_favourite_products"].ToString();
-                await Navigation.PushAsync(new FavoritePage(accText));
+                var title = Application.Current.Resources["cta_favourite_products"].ToString();
+                await Navigation.PushAsync(new FavoritePage(title));
             }
             catch (Exception ex)
             {
@@ -83,8 +83,8 @@ namespace DorraLio.Views
         {
             try
             {
-                var accText = Application.Current.Resources["cta_favourite_galleries"].ToString();
-                await Navigation.PushAsync(new FavoritePage(accText));
+                var title = Application.Current.Resources["cta_favourite_galleries"].ToString();
+                await Navigation.PushAsync(new FavoritePage(title));
             }
             catch (Exception ex)
             {
@@ -178,7 +178,7 @@ namespace DorraLio.Views
                 ExceptionHandling.writeExceptionData(ex.ToString());
             }
         }
-        async void AccessbiltyTapped(System.Object sender, System.EventArgs e)
+        async void AccessibilityTapped(System.Object sender, System.EventArgs e)
         {
             try
             {

@@ -276,7 +276,6 @@ namespace DorraLio.ViewModels
                                 }
                                 x.Product_Image_hight = App.screen_height > App.screen_width ? (App.screen_height * 0.29) : App.screen_width * 0.29;
                                 x.secondary_Product_Image_width = App.screen_height > App.screen_width ? (App.screen_height * 0.14) : App.screen_width * 0.14;
-                                x.secondarySquareImage?.src = x.secondarySquareImage.src;
                                 x.secondary_Product_Image_width = App.screen_height * 0.14;
                                 x.FavHeight = x.Product_Image_hight * 0.113;
                                 x.Heart_icon_Height = x.FavHeight * 0.45;

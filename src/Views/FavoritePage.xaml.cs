@@ -50,7 +50,7 @@ namespace DorraLio.Views
                 if (itemGrid != null)
                 {
                     FavoriteBO favorite = (FavoriteBO)itemGrid.BindingContext;
-                    TabbedPage tabbedPage = ((ContentPage)this).Parent.Parent as TabbedPage;
+                    TabbedPage tabbedPage = Parent.Parent as TabbedPage;
                     if (!favorite.isGallery)
                     {
                         NavPageInitalize(false);
@@ -194,8 +194,6 @@ namespace DorraLio.Views
                 else
                 {
                     lbl_Edit.Text = Application.Current.Resources["cancel"].ToString().ToUpper();
-                    FavoriteBO favoriteBO = new FavoriteBO();
-                    favoriteBO.ic_selected_visiblity = true;
                     favoriteViewModel.EditTapped(true);
                 }
             }
@@ -273,7 +271,7 @@ namespace DorraLio.Views
         {
             try
             {
-                TabbedPage tabbedPage = ((ContentPage)this).Parent.Parent as TabbedPage;
+                TabbedPage tabbedPage = Parent.Parent as TabbedPage;
                 if (Device.RuntimePlatform == "iOS")
                 {
                     if (!isGallery && tabbedPage.Children[1] != null && !(tabbedPage.Children[1] is NavigationPage))
@@ -302,7 +300,7 @@ namespace DorraLio.Views
             {
                 if (favoriteViewModel.remove_text.Equals("Add more"))
                 {
-                    TabbedPage tabbedPage = ((ContentPage)this).Parent.Parent as TabbedPage;
+                    TabbedPage tabbedPage = Parent.Parent as TabbedPage;
                     if (Title.Equals(Application.Current.Resources["cta_favourite_products"].ToString()))
                     {
                         NavPageInitalize(false);

@@ -47,26 +47,26 @@ namespace DorraLio.Views
                     global::Xamarin.Forms.Label displayName = new global::Xamarin.Forms.Label();
                     Grid.SetRow(displayName, 1);
                     displayName.Margin = new Thickness(0, 6, 0, 2);
-                    displayName.FontFamily = (System.String)Application.Current.Resources[(string)"Montserrat-SemiBold"];
+                    displayName.FontFamily = (System.String)Application.Current.Resources["Montserrat-SemiBold"];
                     displayName.FontSize = 14;
                     displayName.LineBreakMode = LineBreakMode.TailTruncation;
                     displayName.MaxLines = 2;
                     displayName.SetBinding(Label.TextProperty, new Binding("displayName",
-                        converter: (IValueConverter)Application.Current.Resources[(string)"LowerToUpper"],
+                        converter: (IValueConverter)Application.Current.Resources["LowerToUpper"],
                         converterParameter: "u"));
-                    displayName.TextColor = (Color)Application.Current.Resources[(string)"az_black_text_color"];
+                    displayName.TextColor = (Color)Application.Current.Resources["az_black_text_color"];
                     displayName.SetBinding(VisualElement.WidthRequestProperty, "Product_Image_hight");
                     rootGrid.Children.Add(displayName);
 
                     global::Xamarin.Forms.Label categoryName = new global::Xamarin.Forms.Label();
                     Grid.SetRow(categoryName, 2);
-                    categoryName.FontFamily = (System.String)Application.Current.Resources[(string)"Arial-Regular"];
+                    categoryName.FontFamily = (System.String)Application.Current.Resources["Arial-Regular"];
                     categoryName.FontSize = 10;
                     categoryName.LineBreakMode = LineBreakMode.TailTruncation;
                     categoryName.SetBinding(Label.TextProperty, new Binding("categoryName",
-                        converter: (IValueConverter)Application.Current.Resources[(string)"LowerToUpper"],
+                        converter: (IValueConverter)Application.Current.Resources["LowerToUpper"],
                         converterParameter: "u"));
-                    categoryName.TextColor = (Color)Application.Current.Resources[(string)"az_black_text_color"];
+                    categoryName.TextColor = (Color)Application.Current.Resources["az_black_text_color"];
                     categoryName.SetBinding(VisualElement.WidthRequestProperty, "Product_Image_hight");
                     rootGrid.Children.Add(categoryName);
 
@@ -92,7 +92,7 @@ namespace DorraLio.Views
                                 Phone = new Thickness(4, 8, 0, 0),
                                 Tablet = new Thickness(6, 15, 0, 0),
                             };
-                            NewText.FontFamily = (System.String)Application.Current.Resources[(string)"Montserrat-SemiBold"];
+                            NewText.FontFamily = (System.String)Application.Current.Resources["Montserrat-SemiBold"];
                             NewText.FontSize = new OnIdiom<double>
                             {
                                 Phone = 9,
@@ -128,23 +128,23 @@ namespace DorraLio.Views
                             Fav_WishList.VerticalOptions = Xamarin.Forms.LayoutOptions.FillAndExpand;
                             {
                                 global::Xamarin.Forms.FontImageSource Fav_WishList_NotFav = new global::Xamarin.Forms.FontImageSource();
-                                Fav_WishList_NotFav.FontFamily = (System.String)Application.Current.Resources[(string)"Font-Awesome-5-Pro-Solid"];
-                                Fav_WishList_NotFav.Glyph = ((string)"\uF111");
-                                Fav_WishList_NotFav.Color = ((Xamarin.Forms.Color)Application.Current.Resources[(string)"dorralio_blue"]);
+                                Fav_WishList_NotFav.FontFamily = (System.String)Application.Current.Resources["Font-Awesome-5-Pro-Solid"];
+                                Fav_WishList_NotFav.Glyph = "\uF111";
+                                Fav_WishList_NotFav.Color = ((Xamarin.Forms.Color)Application.Current.Resources["dorralio_blue"]);
                                 Fav_WishList.Source = Fav_WishList_NotFav;
                             }
                             {
                                 global::Xamarin.Forms.DataTrigger DataTrigger = new global::Xamarin.Forms.DataTrigger(typeof(global::Xamarin.Forms.Image));
                                 DataTrigger.Binding = new Binding("isFav");
-                                DataTrigger.Value = ((System.Object)"True");
+                                DataTrigger.Value = "True";
                                 {
                                     global::Xamarin.Forms.Setter Setter = new global::Xamarin.Forms.Setter();
                                     Setter.Property = Xamarin.Forms.Image.SourceProperty;
                                     {
                                         global::Xamarin.Forms.FontImageSource Fav_WishList_IsFav = new global::Xamarin.Forms.FontImageSource();
-                                        Fav_WishList_IsFav.FontFamily = (System.String)Application.Current.Resources[(string)"Font-Awesome-5-Pro-Solid"];
-                                        Fav_WishList_IsFav.Glyph = ((string)"\uF111");
-                                        Fav_WishList_IsFav.Color = ((Xamarin.Forms.Color)Application.Current.Resources[(string)"dorralio_blue"]);
+                                        Fav_WishList_IsFav.FontFamily = (System.String)Application.Current.Resources["Font-Awesome-5-Pro-Solid"];
+                                        Fav_WishList_IsFav.Glyph = "\uF111";
+                                        Fav_WishList_IsFav.Color = ((Xamarin.Forms.Color)Application.Current.Resources["dorralio_blue"]);
                                         Setter.Value = Fav_WishList_IsFav;
                                     }
                                     DataTrigger.Setters.Add(Setter);
@@ -160,14 +160,14 @@ namespace DorraLio.Views
                             {
                                 global::Xamarin.Forms.DataTrigger DataTrigger = new global::Xamarin.Forms.DataTrigger(typeof(global::Xamarin.Forms.Image));
                                 DataTrigger.Binding = new Binding("isFav");
-                                DataTrigger.Value = ((System.Object)"False");
+                                DataTrigger.Value = "False";
                                 {
                                     global::Xamarin.Forms.Setter Setter = new global::Xamarin.Forms.Setter();
                                     Setter.Property = Xamarin.Forms.Image.SourceProperty;
                                     {
                                         global::Xamarin.Forms.FontImageSource Fav_WishList_NotFavGray = new global::Xamarin.Forms.FontImageSource();
-                                        Fav_WishList_NotFavGray.FontFamily = (System.String)Application.Current.Resources[(string)"Font-Awesome-5-Pro-Solid"];
-                                        Fav_WishList_NotFavGray.Glyph = ((string)"\uF111");
+                                        Fav_WishList_NotFavGray.FontFamily = (System.String)Application.Current.Resources["Font-Awesome-5-Pro-Solid"];
+                                        Fav_WishList_NotFavGray.Glyph = "\uF111";
                                         Fav_WishList_NotFavGray.Color = Color.FromHex("#9B9B9B");
                                         Setter.Value = Fav_WishList_NotFavGray;
                                     }
@@ -190,8 +190,8 @@ namespace DorraLio.Views
                             Fav_WishList_Bg.VerticalOptions = Xamarin.Forms.LayoutOptions.FillAndExpand;
                             {
                                 global::Xamarin.Forms.FontImageSource Fav_WishList_Bg1 = new global::Xamarin.Forms.FontImageSource();
-                                Fav_WishList_Bg1.FontFamily = (System.String)Application.Current.Resources[(string)"Font-Awesome-5-Pro-Light"];
-                                Fav_WishList_Bg1.Glyph = ((string)"\uF111");
+                                Fav_WishList_Bg1.FontFamily = (System.String)Application.Current.Resources["Font-Awesome-5-Pro-Light"];
+                                Fav_WishList_Bg1.Glyph = "\uF111";
                                 Fav_WishList_Bg1.Color = Color.White;
                                 Fav_WishList_Bg.Source = Fav_WishList_Bg1;
                             }
@@ -199,7 +199,7 @@ namespace DorraLio.Views
                         }
                         {
                             global::Xamarin.Forms.Label Fav_Tick = new global::Xamarin.Forms.Label();
-                            Fav_Tick.FontFamily = (System.String)Application.Current.Resources[(string)"Font-Awesome-5-Pro-Solid"];
+                            Fav_Tick.FontFamily = (System.String)Application.Current.Resources["Font-Awesome-5-Pro-Solid"];
                             Fav_Tick.FontSize = 11;
                             Fav_Tick.HorizontalOptions = Xamarin.Forms.LayoutOptions.FillAndExpand;
                             Fav_Tick.HorizontalTextAlignment = Xamarin.Forms.TextAlignment.Center;

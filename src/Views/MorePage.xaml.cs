@@ -59,7 +59,6 @@ namespace DorraLio.Views
             try
             {
                 Constant.Product_Page = "false";
-                var accText = Application.Current.Resources["cta_make_a_payment"].ToString();
                 await Launcher.OpenAsync(new Uri(Constant.payment_url));
             }
             catch (Exception ex)
@@ -95,7 +94,6 @@ namespace DorraLio.Views
         {
             try
             {
-                var accText = Application.Current.Resources["cta_online_slab_yard"].ToString();
                 await Launcher.OpenAsync(new Uri(Constant.slab_yard_url));
             }
             catch (Exception ex)
@@ -107,7 +105,6 @@ namespace DorraLio.Views
         {
             try
             {
-                var accText = Application.Current.Resources["cta_just_design"].ToString();
                 await Launcher.OpenAsync(new Uri(Constant.just_design_url));
             }
             catch (Exception ex)
@@ -119,7 +116,6 @@ namespace DorraLio.Views
         {
             try
             {
-                var accText = Application.Current.Resources["cta_just_imagine"].ToString();
                 await Launcher.OpenAsync(new Uri(Constant.just_imagine_url));
             }
             catch (Exception ex)
@@ -142,7 +138,6 @@ namespace DorraLio.Views
         {
             try
             {
-                var accText = Application.Current.Resources["cta_contact_us"].ToString();
                 await Launcher.OpenAsync(new Uri(Constant.contact_us_url));
             }
             catch (Exception ex)
@@ -158,7 +153,6 @@ namespace DorraLio.Views
         {
             try
             {
-                var accText = Application.Current.Resources["cta_privacy_policy"].ToString();
                 await Launcher.OpenAsync(new Uri(Constant.PRIVACY_POLICY_URL));
             }
             catch (Exception ex)
@@ -170,7 +164,6 @@ namespace DorraLio.Views
         {
             try
             {
-                var accText = Application.Current.Resources["cta_terms_of_use"].ToString();
                 await Launcher.OpenAsync(new Uri(Constant.TERMS_OF_USET_URL));
             }
             catch (Exception ex)
@@ -182,7 +175,6 @@ namespace DorraLio.Views
         {
             try
             {
-                var accText = Application.Current.Resources["cta_accessibility"].ToString();
                 await Launcher.OpenAsync(new Uri(Constant.ACCESSIBILITY_URL));
             }
             catch (Exception ex)
@@ -194,7 +186,6 @@ namespace DorraLio.Views
         {
             try
             {
-                var accText = Application.Current.Resources["cta_donotsell"].ToString();
                 await Launcher.OpenAsync(new Uri(Constant.DO_NOT_SELL_URL));
             }
             catch (Exception ex)

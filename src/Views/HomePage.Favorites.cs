@@ -25,7 +25,7 @@ namespace DorraLio.Views
             }
         }
 
-        async void ViewAllFavGallryClicked(object sender, System.EventArgs e)
+        async void ViewAllFavGalleryClicked(object sender, System.EventArgs e)
         {
             try
             {

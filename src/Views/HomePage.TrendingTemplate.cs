@@ -134,52 +134,52 @@ namespace DorraLio.Views
                                 Fav_WishList.Source = Fav_WishList_NotFav;
                             }
                             {
-                                global::Xamarin.Forms.DataTrigger DataTrigger = new global::Xamarin.Forms.DataTrigger(typeof(global::Xamarin.Forms.Image));
-                                DataTrigger.Binding = new Binding("isFav");
-                                DataTrigger.Value = "True";
+                                global::Xamarin.Forms.DataTrigger trigger = new global::Xamarin.Forms.DataTrigger(typeof(global::Xamarin.Forms.Image));
+                                trigger.Binding = new Binding("isFav");
+                                trigger.Value = "True";
                                 {
-                                    global::Xamarin.Forms.Setter Setter = new global::Xamarin.Forms.Setter();
-                                    Setter.Property = Xamarin.Forms.Image.SourceProperty;
+                                    global::Xamarin.Forms.Setter setter = new global::Xamarin.Forms.Setter();
+                                    setter.Property = Xamarin.Forms.Image.SourceProperty;
                                     {
                                         global::Xamarin.Forms.FontImageSource Fav_WishList_IsFav = new global::Xamarin.Forms.FontImageSource();
                                         Fav_WishList_IsFav.FontFamily = (System.String)Application.Current.Resources["Font-Awesome-5-Pro-Solid"];
                                         Fav_WishList_IsFav.Glyph = "\uF111";
                                         Fav_WishList_IsFav.Color = ((Xamarin.Forms.Color)Application.Current.Resources["dorralio_blue"]);
-                                        Setter.Value = Fav_WishList_IsFav;
+                                        setter.Value = Fav_WishList_IsFav;
                                     }
-                                    DataTrigger.Setters.Add(Setter);
+                                    trigger.Setters.Add(setter);
                                 }
                                 {
-                                    global::Xamarin.Forms.Setter Setter = new global::Xamarin.Forms.Setter();
-                                    Setter.Property = Xamarin.Forms.VisualElement.OpacityProperty;
-                                    Setter.Value = 1.0;
-                                    DataTrigger.Setters.Add(Setter);
+                                    global::Xamarin.Forms.Setter setter = new global::Xamarin.Forms.Setter();
+                                    setter.Property = Xamarin.Forms.VisualElement.OpacityProperty;
+                                    setter.Value = 1.0;
+                                    trigger.Setters.Add(setter);
                                 }
-                                Fav_WishList.Triggers.Add(DataTrigger);
+                                Fav_WishList.Triggers.Add(trigger);
                             }
                             {
-                                global::Xamarin.Forms.DataTrigger DataTrigger = new global::Xamarin.Forms.DataTrigger(typeof(global::Xamarin.Forms.Image));
-                                DataTrigger.Binding = new Binding("isFav");
-                                DataTrigger.Value = "False";
+                                global::Xamarin.Forms.DataTrigger trigger = new global::Xamarin.Forms.DataTrigger(typeof(global::Xamarin.Forms.Image));
+                                trigger.Binding = new Binding("isFav");
+                                trigger.Value = "False";
                                 {
-                                    global::Xamarin.Forms.Setter Setter = new global::Xamarin.Forms.Setter();
-                                    Setter.Property = Xamarin.Forms.Image.SourceProperty;
+                                    global::Xamarin.Forms.Setter setter = new global::Xamarin.Forms.Setter();
+                                    setter.Property = Xamarin.Forms.Image.SourceProperty;
                                     {
                                         global::Xamarin.Forms.FontImageSource Fav_WishList_NotFavGray = new global::Xamarin.Forms.FontImageSource();
                                         Fav_WishList_NotFavGray.FontFamily = (System.String)Application.Current.Resources["Font-Awesome-5-Pro-Solid"];
                                         Fav_WishList_NotFavGray.Glyph = "\uF111";
                                         Fav_WishList_NotFavGray.Color = Color.FromHex("#9B9B9B");
-                                        Setter.Value = Fav_WishList_NotFavGray;
+                                        setter.Value = Fav_WishList_NotFavGray;
                                     }
-                                    DataTrigger.Setters.Add(Setter);
+                                    trigger.Setters.Add(setter);
                                 }
                                 {
-                                    global::Xamarin.Forms.Setter Setter = new global::Xamarin.Forms.Setter();
-                                    Setter.Property = Xamarin.Forms.VisualElement.OpacityProperty;
-                                    Setter.Value = 0.35;
-                                    DataTrigger.Setters.Add(Setter);
+                                    global::Xamarin.Forms.Setter setter = new global::Xamarin.Forms.Setter();
+                                    setter.Property = Xamarin.Forms.VisualElement.OpacityProperty;
+                                    setter.Value = 0.35;
+                                    trigger.Setters.Add(setter);
                                 }
-                                Fav_WishList.Triggers.Add(DataTrigger);
+                                Fav_WishList.Triggers.Add(trigger);
                             }
                             Fav_topGrid.Children.Add(Fav_WishList);
                         }
@@ -189,25 +189,25 @@ namespace DorraLio.Views
                             Fav_WishList_Bg.Opacity = 0.9;
                             Fav_WishList_Bg.VerticalOptions = Xamarin.Forms.LayoutOptions.FillAndExpand;
                             {
-                                global::Xamarin.Forms.FontImageSource Fav_WishList_Bg1 = new global::Xamarin.Forms.FontImageSource();
-                                Fav_WishList_Bg1.FontFamily = (System.String)Application.Current.Resources["Font-Awesome-5-Pro-Light"];
-                                Fav_WishList_Bg1.Glyph = "\uF111";
-                                Fav_WishList_Bg1.Color = Color.White;
-                                Fav_WishList_Bg.Source = Fav_WishList_Bg1;
+                                global::Xamarin.Forms.FontImageSource Fav_WishList_BgIcon = new global::Xamarin.Forms.FontImageSource();
+                                Fav_WishList_BgIcon.FontFamily = (System.String)Application.Current.Resources["Font-Awesome-5-Pro-Light"];
+                                Fav_WishList_BgIcon.Glyph = "\uF111";
+                                Fav_WishList_BgIcon.Color = Color.White;
+                                Fav_WishList_Bg.Source = Fav_WishList_BgIcon;
                             }
                             Fav_topGrid.Children.Add(Fav_WishList_Bg);
                         }
                         {
-                            global::Xamarin.Forms.Label Fav_Tick = new global::Xamarin.Forms.Label();
-                            Fav_Tick.FontFamily = (System.String)Application.Current.Resources["Font-Awesome-5-Pro-Solid"];
-                            Fav_Tick.FontSize = 11;
-                            Fav_Tick.HorizontalOptions = Xamarin.Forms.LayoutOptions.FillAndExpand;
-                            Fav_Tick.HorizontalTextAlignment = Xamarin.Forms.TextAlignment.Center;
-                            Fav_Tick.Text = "\uF004";
-                            Fav_Tick.TextColor = Color.White;
-                            Fav_Tick.VerticalOptions = Xamarin.Forms.LayoutOptions.FillAndExpand;
-                            Fav_Tick.VerticalTextAlignment = Xamarin.Forms.TextAlignment.Center;
-                            Fav_topGrid.Children.Add(Fav_Tick);
+                            global::Xamarin.Forms.Label Fav_Heart = new global::Xamarin.Forms.Label();
+                            Fav_Heart.FontFamily = (System.String)Application.Current.Resources["Font-Awesome-5-Pro-Solid"];
+                            Fav_Heart.FontSize = 11;
+                            Fav_Heart.HorizontalOptions = Xamarin.Forms.LayoutOptions.FillAndExpand;
+                            Fav_Heart.HorizontalTextAlignment = Xamarin.Forms.TextAlignment.Center;
+                            Fav_Heart.Text = "\uF004";
+                            Fav_Heart.TextColor = Color.White;
+                            Fav_Heart.VerticalOptions = Xamarin.Forms.LayoutOptions.FillAndExpand;
+                            Fav_Heart.VerticalTextAlignment = Xamarin.Forms.TextAlignment.Center;
+                            Fav_topGrid.Children.Add(Fav_Heart);
                         }
                         Fav_Grid.Children.Add(Fav_topGrid);
                         rootGrid.Children.Add(Fav_Grid);

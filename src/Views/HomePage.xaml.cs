@@ -384,7 +384,7 @@ namespace DorraLio.Views
                 ExceptionHandling.writeExceptionData(ex.ToString());
             }
         }
-        private async void FavGaleryTapped(object sender, System.EventArgs e)
+        private async void FavGalleryTapped(object sender, System.EventArgs e)
         {
             try
             {
@@ -641,7 +641,7 @@ namespace DorraLio.Views
             itemGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
 
             var itemTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
-            itemTap.Tapped += FavGaleryTapped;
+            itemTap.Tapped += FavGalleryTapped;
             itemGrid.GestureRecognizers.Add(itemTap);
 
             var ffimg = new CachedImage

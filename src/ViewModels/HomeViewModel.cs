@@ -344,7 +344,7 @@ namespace DorraLio.ViewModels
                 });
                 FeaturedCategoriesList.Where(x => x.headline == category.headline).ForEach(x =>
                 {
-                    x.BottomLineHeight = Device.RuntimePlatform == "iOS" ? 3 : 2;
+                    x.BottomLineHeight = Device.RuntimePlatform == Device.iOS ? 3 : 2;
                     x.IsSelected = true;
                 });
                 ReloadProductList(category);

@@ -24,7 +24,7 @@ namespace DorraLio.Views
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
             {
                 bgiOSSafeAreaTop.HeightRequest = HomePage.safeAreaInset.Top;
                 this.Padding = new Thickness(0, 0, 0, HomePage.safeAreaInset.Bottom);
@@ -272,7 +272,7 @@ namespace DorraLio.Views
             try
             {
                 TabbedPage tabbedPage = Parent.Parent as TabbedPage;
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     if (!isGallery && tabbedPage.Children[1] != null && !(tabbedPage.Children[1] is NavigationPage))
                     {

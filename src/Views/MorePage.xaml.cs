@@ -32,7 +32,7 @@ namespace DorraLio.Views
             {
                 base.OnAppearing();
                 Constant.Product_Page = "false";
-                if (Device.RuntimePlatform == "iOS")
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     bgiOSSafeAreaTop.HeightRequest = HomePage.safeAreaInset.Top;
                     Padding = new Thickness(0, 0, 0, HomePage.safeAreaInset.Bottom);

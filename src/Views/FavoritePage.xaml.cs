@@ -24,7 +24,7 @@ namespace DorraLio.Views
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            if (Device.RuntimePlatform == "iOS")
+            if (Device.RuntimePlatform == Device.iOS)
             {
                 bgiOSSafeAreaTop.HeightRequest = HomePage.safeAreaInset.Top;
                 this.Padding = new Thickness(0, 0, 0, HomePage.safeAreaInset.Bottom);
@@ -46,40 +46,40 @@ namespace DorraLio.Views
         {
             try
             {
-                Grid stack = sender as Grid;
-                if (stack != null)
+                Grid itemGrid = sender as Grid;
+                if (itemGrid != null)
                 {
-                    FavoriteBO tag = (FavoriteBO)stack.BindingContext;
-                    TabbedPage tabbedPage = ((ContentPage)this).Parent.Parent as TabbedPage;
-                    if (!tag.isGallery)
+                    FavoriteBO favorite = (FavoriteBO)itemGrid.BindingContext;
+                    TabbedPage tabbedPage = Parent.Parent as TabbedPage;
+                    if (!favorite.isGallery)
                     {
                         NavPageInitalize(false);
                         await tabbedPage.Children[1].Navigation.PopToRootAsync();
                         tabbedPage.CurrentPage = tabbedPage.Children[1];
                         tabbedPage.CurrentPage.Focus();
-                        await tabbedPage.CurrentPage.Navigation.PushAsync(new ProductDetailPage(tag.productId));
+                        await tabbedPage.CurrentPage.Navigation.PushAsync(new ProductDetailPage(favorite.productId));
                     }
                     else
                     {
                         NavPageInitalize(true);
-                        if (!string.IsNullOrWhiteSpace(tag.url) && tag.url.Contains("gallery/browse-by-material"))
+                        if (!string.IsNullOrWhiteSpace(favorite.url) && favorite.url.Contains("gallery/browse-by-material"))
                         {
                             await tabbedPage.Children[2].Navigation.PopToRootAsync();
                             tabbedPage.CurrentPage = tabbedPage.Children[2];
                             tabbedPage.CurrentPage.Focus();
-                            await tabbedPage.CurrentPage.Navigation.PushAsync(new GalleryDetailsPage(tag.productId, true, tag.displayName));
+                            await tabbedPage.CurrentPage.Navigation.PushAsync(new GalleryDetailsPage(favorite.productId, true, favorite.displayName));
                         }
                         else
                         {
-                            string[] url = tag?.url?.Split('/');
+                            string[] urlParts = favorite?.url?.Split('/');
 
-                            if (url != null && url.Length == 5)
+                            if (urlParts != null && urlParts.Length == 5)
                             {
                                 await tabbedPage.Children[2].Navigation.PopToRootAsync();
                                 tabbedPage.CurrentPage = tabbedPage.Children[2];
                                 tabbedPage.CurrentPage.Focus();
 
-                                await tabbedPage.CurrentPage.Navigation.PushAsync(new ProductListPage(tag.productId, true, tag.displayName));
+                                await tabbedPage.CurrentPage.Navigation.PushAsync(new ProductListPage(favorite.productId, true, favorite.displayName));
                             }
                             else
                             {
@@ -87,8 +87,8 @@ namespace DorraLio.Views
                                 tabbedPage.CurrentPage = tabbedPage.Children[2];
                                 tabbedPage.CurrentPage.Focus();
                                 ProductType productType = new ProductType();
-                                productType.id = tag.productId;
-                                productType.displayName = tag.displayName;
+                                productType.id = favorite.productId;
+                                productType.displayName = favorite.displayName;
                                 await tabbedPage.CurrentPage.Navigation.PushAsync(new SubGalleryScreen(productType));
                             }
                         }
@@ -194,8 +194,6 @@ namespace DorraLio.Views
                 else
                 {
                     lbl_Edit.Text = Application.Current.Resources["cancel"].ToString().ToUpper();
-                    FavoriteBO favoriteBO = new FavoriteBO();
-                    favoriteBO.ic_selected_visiblity = true;
                     favoriteViewModel.EditTapped(true);
                 }
             }
@@ -212,8 +210,8 @@ namespace DorraLio.Views
                 StackLayout stack = sender as StackLayout;
                 if (stack != null)
                 {
-                    FavoriteBO tag = (FavoriteBO)stack.BindingContext;
-                    favoriteViewModel.ic_unselected(tag);
+                    FavoriteBO favorite = (FavoriteBO)stack.BindingContext;
+                    favoriteViewModel.SelectFavorite(favorite);
                 }
             }
             catch (Exception ex)
@@ -229,8 +227,8 @@ namespace DorraLio.Views
                 StackLayout stack = sender as StackLayout;
                 if (stack != null)
                 {
-                    FavoriteBO tag = (FavoriteBO)stack.BindingContext;
-                    favoriteViewModel.ic_selected(tag);
+                    FavoriteBO favorite = (FavoriteBO)stack.BindingContext;
+                    favoriteViewModel.UnselectFavorite(favorite);
                 }
             }
             catch (Exception ex)
@@ -273,8 +271,8 @@ namespace DorraLio.Views
         {
             try
             {
-                TabbedPage tabbedPage = ((ContentPage)this).Parent.Parent as TabbedPage;
-                if (Device.RuntimePlatform == "iOS")
+                TabbedPage tabbedPage = Parent.Parent as TabbedPage;
+                if (Device.RuntimePlatform == Device.iOS)
                 {
                     if (!isGallery && tabbedPage.Children[1] != null && !(tabbedPage.Children[1] is NavigationPage))
                     {
@@ -302,7 +300,7 @@ namespace DorraLio.Views
             {
                 if (favoriteViewModel.remove_text.Equals("Add more"))
                 {
-                    TabbedPage tabbedPage = ((ContentPage)this).Parent.Parent as TabbedPage;
+                    TabbedPage tabbedPage = Parent.Parent as TabbedPage;
                     if (Title.Equals(Application.Current.Resources["cta_favourite_products"].ToString()))
                     {
                         NavPageInitalize(false);

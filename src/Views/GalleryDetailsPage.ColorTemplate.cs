@@ -7,7 +7,7 @@ namespace DorraLio.Views
 {
     public partial class GalleryDetailsPage : ContentPage
     {
-        private DataTemplate CreateGalleryItemTemplate()
+        private DataTemplate CreateAvailableColorTemplate()
         {
             return new DataTemplate(() =>
             {

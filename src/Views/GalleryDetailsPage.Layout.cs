@@ -195,7 +195,7 @@ namespace DorraLio.Views
             ProductDetailBannerCarousel.SetBinding(ItemsView.ItemsSourceProperty, "galleryPhotos");
             ProductDetailBannerCarousel.SetBinding(CarouselView.PositionProperty, "CarouselImagePosition");
             ProductDetailBannerCarousel.SetBinding(CarouselView.PositionChangedCommandProperty, "CarouselPositionChangedCommand");
-            ProductDetailBannerCarousel.ItemTemplate = getAvailableColorItemTemplate();
+            ProductDetailBannerCarousel.ItemTemplate = CreateBannerPhotoTemplate();
             bannerGrid.Children.Add(ProductDetailBannerCarousel);
 
             var indicatorView = new ContentView
@@ -292,7 +292,7 @@ namespace DorraLio.Views
             colorsLayout.SetBinding(GridItemsLayout.SpanProperty, "SpanValue");
             AvaliableColorList.ItemsLayout = colorsLayout;
 
-            AvaliableColorList.ItemTemplate = CreateGalleryItemTemplate();
+            AvaliableColorList.ItemTemplate = CreateAvailableColorTemplate();
 
             AvaliableColorList.Footer = new StackLayout
             {

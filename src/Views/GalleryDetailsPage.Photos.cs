@@ -42,8 +42,8 @@ namespace DorraLio.Views
         }
         #endregion Dummy Photo Mapper class Object
 
-        #region Available Color item template
-        private DataTemplate getAvailableColorItemTemplate()
+        #region Banner photo template
+        private DataTemplate CreateBannerPhotoTemplate()
         {
             return new DataTemplate(() =>
             {
@@ -56,7 +56,7 @@ namespace DorraLio.Views
                 tapGesture.Tapped += BannerImageCarouselTapped;
                 itemGrid.GestureRecognizers.Add(tapGesture);
 
-                var colorImage = new FFImageLoading.Forms.CachedImage
+                var photoImage = new FFImageLoading.Forms.CachedImage
                 {
                     Margin = new Thickness(-2),
                     Aspect = Aspect.AspectFill,
@@ -67,13 +67,13 @@ namespace DorraLio.Views
                     RetryDelay = 600,
                     VerticalOptions = LayoutOptions.FillAndExpand,
                 };
-                colorImage.SetBinding(FFImageLoading.Forms.CachedImage.SourceProperty, "imageUrl");
-                itemGrid.Children.Add(colorImage);
+                photoImage.SetBinding(FFImageLoading.Forms.CachedImage.SourceProperty, "imageUrl");
+                itemGrid.Children.Add(photoImage);
 
                 return itemGrid;
             });
         }
-        #endregion Available Color item template
+        #endregion Banner photo template
 
         #region Available Color Popup function
         private async void AvaliableColorTappedEvent(object sender, EventArgs e)
@@ -82,22 +82,22 @@ namespace DorraLio.Views
             {
                 if (sender is Grid tappedItem)
                 {
-                    Variation screenshottedPhoto = (Variation)(tappedItem).BindingContext;
+                    Variation tappedVariation = (Variation)(tappedItem).BindingContext;
 
                     // If Image has zero available colors, add it's own image to options.
-                    if (screenshottedPhoto.variations == null || screenshottedPhoto.variations.Count == 0)
+                    if (tappedVariation.variations == null || tappedVariation.variations.Count == 0)
                     {
-                        screenshottedPhoto.variations = new List<Variation>();
-                        screenshottedPhoto.variations.Add(screenshottedPhoto);
-                        screenshottedPhoto.variations.ToList().ForEach(x => x.imageUrl = (Convert.ToString(x.squareImage.src).Contains("http")) ? x.squareImage?.src : App.site_url + x.squareImage?.src);
+                        tappedVariation.variations = new List<Variation>();
+                        tappedVariation.variations.Add(tappedVariation);
+                        tappedVariation.variations.ToList().ForEach(x => x.imageUrl = (Convert.ToString(x.squareImage.src).Contains("http")) ? x.squareImage?.src : App.site_url + x.squareImage?.src);
                     }
 
                     //image url direct fetch from main object
-                    screenshottedPhoto.variations.ToList().ForEach(x => x.imageUrl = (Convert.ToString(x.squareImage.src).Contains("http")) ? x.squareImage?.src : App.site_url + x.squareImage?.src);
+                    tappedVariation.variations.ToList().ForEach(x => x.imageUrl = (Convert.ToString(x.squareImage.src).Contains("http")) ? x.squareImage?.src : App.site_url + x.squareImage?.src);
 
                     var photoBrowser = new Stormlion.PhotoBrowser.PhotoBrowser
                     {
-                        Photos = screenshottedPhoto.variations.Select(getGalleryPhotoMapper).ToList(),
+                        Photos = tappedVariation.variations.Select(getGalleryPhotoMapper).ToList(),
                         StartIndex = 0,
                         iOS_ZoomPhotosToFill = false
                         ,
@@ -135,13 +135,13 @@ namespace DorraLio.Views
             {
                 if (sender is Grid tappedItem)
                 {
-                    var screenshottedPhoto = (GalleryPhoto)(tappedItem).BindingContext;
+                    var tappedPhoto = (GalleryPhoto)(tappedItem).BindingContext;
                     var photoList = (BindingContext as GalleryDetailPageVM).galleryPhotos;
 
                     var photoBrowser = new Stormlion.PhotoBrowser.PhotoBrowser
                     {
                         Photos = photoList.Select(getGalleryPhotoMapperItem).ToList(),
-                        StartIndex = (BindingContext as GalleryDetailPageVM).galleryPhotos.IndexOf(screenshottedPhoto),
+                        StartIndex = (BindingContext as GalleryDetailPageVM).galleryPhotos.IndexOf(tappedPhoto),
                         iOS_ZoomPhotosToFill = false
                         ,
                         PageTitle = "PHOTO GALLERY",

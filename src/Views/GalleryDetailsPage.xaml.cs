@@ -156,10 +156,10 @@ namespace DorraLio.Views
         {
             try
             {
-                TabbedPage TabbedPage = this.Parent.Parent as TabbedPage;
-                if (Device.RuntimePlatform == "iOS" && TabbedPage.Children[1] != null && !(TabbedPage.Children[1] is NavigationPage))
+                TabbedPage tabbedPage = this.Parent.Parent as TabbedPage;
+                if (Device.RuntimePlatform == "iOS" && tabbedPage.Children[1] != null && !(tabbedPage.Children[1] is NavigationPage))
                 {
-                    TabbedPage.Children[1] = new NavigationPage(new ProductsPage())
+                    tabbedPage.Children[1] = new NavigationPage(new ProductsPage())
                     {
                         Title = "Products",
                         IconImageSource = "ic_products"
@@ -182,12 +182,12 @@ namespace DorraLio.Views
                 {
                     if (!string.IsNullOrWhiteSpace(GalleryscreenViewModel?.ProductDetail?.productId))
                     {
-                        TabbedPage TabbedPage = this.Parent.Parent as TabbedPage;
+                        TabbedPage tabbedPage = this.Parent.Parent as TabbedPage;
                         NavPageInitalize();
-                        TabbedPage.Children[1].Navigation.PopToRootAsync();
-                        TabbedPage.CurrentPage = TabbedPage.Children[1];
-                        TabbedPage.CurrentPage.Focus();
-                        await TabbedPage.CurrentPage.Navigation.PushAsync(new ProductDetailPage(GalleryscreenViewModel.ProductDetail.productId));
+                        tabbedPage.Children[1].Navigation.PopToRootAsync();
+                        tabbedPage.CurrentPage = tabbedPage.Children[1];
+                        tabbedPage.CurrentPage.Focus();
+                        await tabbedPage.CurrentPage.Navigation.PushAsync(new ProductDetailPage(GalleryscreenViewModel.ProductDetail.productId));
                     }
                    
                 }

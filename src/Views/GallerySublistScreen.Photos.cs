@@ -49,10 +49,10 @@ namespace DorraLio.Views
                  
                 if (sender as Grid is Grid grid)
                 {
-                    ProductBO photoobj = (ProductBO)grid.BindingContext;
-                    var ProductsList = (BindingContext as GallerySublistScreenVM)?.ProductsList;
-                    var index = viewModel.ProductsList.IndexOf(photoobj);
-                    var photos = ProductsList.Select(product => new Photo()
+                    ProductBO tappedProduct = (ProductBO)grid.BindingContext;
+                    var productsList = (BindingContext as GallerySublistScreenVM)?.ProductsList;
+                    var index = viewModel.ProductsList.IndexOf(tappedProduct);
+                    var photos = productsList.Select(product => new Photo()
                     {
                         Title = product.displayName,
                         URL = product.squareImage.imageUrl,

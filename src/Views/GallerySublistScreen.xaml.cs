@@ -73,9 +73,9 @@ namespace DorraLio.Views
                             if (viewModel != null)
                             {
                                 viewModel.SpanValue = 7;
-                                var variData = viewModel.variations;
+                                var currentVariations = viewModel.variations;
                                 viewModel.variations = new List<Variation>();
-                                viewModel.variations = variData;
+                                viewModel.variations = currentVariations;
                             }
                             ProductsListView.WidthRequest = width * 0.5;
                             ProductsListView.HeightRequest = width * 0.5;
@@ -89,9 +89,9 @@ namespace DorraLio.Views
                             if (viewModel != null)
                             {
                                 viewModel.SpanValue = 5;
-                                var variData = viewModel.variations;
+                                var currentVariations = viewModel.variations;
                                 viewModel.variations = new List<Variation>();
-                                viewModel.variations = variData;
+                                viewModel.variations = currentVariations;
                             }
                             ProductsListView.Margin = new Thickness(0, 0, 0, 0);
                         }

@@ -99,17 +99,17 @@ namespace DorraLio.Views
         {
             try
             {
-                if (sender is Frame fra)
+                if (sender is Frame tappedFrame)
                 {
-                    var productdetails = (fra.BindingContext as ProductDetails);
+                    var productdetails = (tappedFrame.BindingContext as ProductDetails);
                     if (!string.IsNullOrWhiteSpace(productdetails.ID.ToString()))
                     {
-                        var mp = Parent.Parent as TabbedPage;
+                        var tabbedPage = Parent.Parent as TabbedPage;
                         NavPageInitalize();
-                        mp.Children[1].Navigation.PopToRootAsync();
-                        mp.CurrentPage = mp.Children[1];
-                        mp.CurrentPage.Focus();
-                        await mp.CurrentPage.Navigation.PushAsync(new ProductDetailPage(productdetails.ID.ToString()));
+                        tabbedPage.Children[1].Navigation.PopToRootAsync();
+                        tabbedPage.CurrentPage = tabbedPage.Children[1];
+                        tabbedPage.CurrentPage.Focus();
+                        await tabbedPage.CurrentPage.Navigation.PushAsync(new ProductDetailPage(productdetails.ID.ToString()));
                     }
                 }
                 viewModel.GalleryImages[viewModel.CurrentPosition].products.ToList();
@@ -123,10 +123,10 @@ namespace DorraLio.Views
         {
             try
             {
-                var mp = this.Parent.Parent as TabbedPage;
+                var tabbedPage = this.Parent.Parent as TabbedPage;
                 if (Xamarin.Forms.Device.RuntimePlatform == "iOS")
-                    if (mp.Children[1] != null && (!(mp.Children[1] is NavigationPage)))
-                          mp.Children[1] = new NavigationPage(new ProductsPage())
+                    if (tabbedPage.Children[1] != null && (!(tabbedPage.Children[1] is NavigationPage)))
+                          tabbedPage.Children[1] = new NavigationPage(new ProductsPage())
                         { Title = "Products", IconImageSource = "ic_products" };
             }
             catch (Exception ex)
@@ -162,10 +162,10 @@ namespace DorraLio.Views
         {
             try
             {
-                if (sender is Grid fra)
+                if (sender is Grid tappedGrid)
                 {
-                    var sda = fra.BindingContext as GalleryImage;
-                    var index = viewModel.GalleryImages.IndexOf(sda);
+                    var tappedImage = tappedGrid.BindingContext as GalleryImage;
+                    var index = viewModel.GalleryImages.IndexOf(tappedImage);
 
                     new PhotoBrowser
                     {
@@ -290,20 +290,20 @@ namespace DorraLio.Views
                 }
                 if (sender is Frame tappedItem)
                 {
-                    var productsdetailobj = (tappedItem.BindingContext as ProductDetails);
+                    var tappedProduct = (tappedItem.BindingContext as ProductDetails);
                     if (viewModel != null)
                     {
-                        if (!string.IsNullOrWhiteSpace(productsdetailobj.ID.ToString()))
+                        if (!string.IsNullOrWhiteSpace(tappedProduct.ID.ToString()))
                         {
                             FavoriteBO fav = new FavoriteBO();
-                            fav.displayName = productsdetailobj.name;
-                            fav.productId = productsdetailobj.ID.ToString();
+                            fav.displayName = tappedProduct.name;
+                            fav.productId = tappedProduct.ID.ToString();
                             fav.isGallery = false;
-                            fav.media_url = productsdetailobj.options.FirstOrDefault()?.image;
+                            fav.media_url = tappedProduct.options.FirstOrDefault()?.image;
                             fav.Product_Image_hight = 0;
                             fav.Image_url = fav.media_url;
                             new TableCreation().DB_storeFavProducts(fav);
-                            productsdetailobj.add_fav_Isvisible = new TableCreation().CheckFavBO(productsdetailobj.ID.ToString());
+                            tappedProduct.add_fav_Isvisible = new TableCreation().CheckFavBO(tappedProduct.ID.ToString());
                             new SubGalleryScreen(productType);
                         }
                     }                   
@@ -335,9 +335,9 @@ namespace DorraLio.Views
                 }
                 if (sender is Frame tappedItem)
                 {
-                    var productsdetailobj = (tappedItem.BindingContext as ProductDetails);
-                    new TableCreation().DeleteFavItem(productsdetailobj.ID.ToString());
-                    productsdetailobj.add_fav_Isvisible = new TableCreation().CheckFavBO(productsdetailobj.ID.ToString());
+                    var tappedProduct = (tappedItem.BindingContext as ProductDetails);
+                    new TableCreation().DeleteFavItem(tappedProduct.ID.ToString());
+                    tappedProduct.add_fav_Isvisible = new TableCreation().CheckFavBO(tappedProduct.ID.ToString());
                 }
                 if (progressBar.IsProgressBarVisible)
                 {
@@ -365,16 +365,16 @@ namespace DorraLio.Views
                 }
                 if (sender is Button tappedItem)
                 {
-                    var productsdetailobj = (tappedItem.BindingContext as ProductDetails);
+                    var tappedProduct = (tappedItem.BindingContext as ProductDetails);
                     if (viewModel != null)
                     {
-                        if (!string.IsNullOrWhiteSpace(productsdetailobj.ID.ToString()))
+                        if (!string.IsNullOrWhiteSpace(tappedProduct.ID.ToString()))
                         {
                             FavoriteBO fav = new FavoriteBO();
-                            fav.displayName = productsdetailobj.name;
-                            fav.productId = productsdetailobj.ID.ToString();
+                            fav.displayName = tappedProduct.name;
+                            fav.productId = tappedProduct.ID.ToString();
                             fav.isGallery = false;
-                            fav.media_url = productsdetailobj.options.FirstOrDefault()?.image;
+                            fav.media_url = tappedProduct.options.FirstOrDefault()?.image;
                             fav.Product_Image_hight = 0;
                             fav.Image_url = fav.media_url;
                             new TableCreation().DB_storeFavProducts(fav);

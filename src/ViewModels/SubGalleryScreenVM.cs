@@ -73,9 +73,9 @@ namespace DorraLio.ViewModels
         {
             try
             {
-                var view_product = (sender as Frame).BindingContext as ProductDetails;
-                new TableCreation().DeleteFavItem(view_product.ID.ToString());
-                view_product.add_fav_Isvisible = new TableCreation().CheckFavBO(view_product.ID.ToString());
+                var product = (sender as Frame).BindingContext as ProductDetails;
+                new TableCreation().DeleteFavItem(product.ID.ToString());
+                product.add_fav_Isvisible = new TableCreation().CheckFavBO(product.ID.ToString());
                 CreateLayout();
             }
             catch (Exception ex)
@@ -92,21 +92,21 @@ namespace DorraLio.ViewModels
             try
             {
 
-                var view_product = (sender as Frame).BindingContext as ProductDetails;
-                if (!string.IsNullOrWhiteSpace(view_product.ID.ToString()))
+                var product = (sender as Frame).BindingContext as ProductDetails;
+                if (!string.IsNullOrWhiteSpace(product.ID.ToString()))
                 {
                     var fav = new FavoriteBO();
 
-                    fav.displayName = view_product.name;
-                    fav.productId = view_product.ID.ToString();
+                    fav.displayName = product.name;
+                    fav.productId = product.ID.ToString();
                     fav.isGallery = false;
 
-                    fav.media_url = view_product.options.FirstOrDefault()?.image;
+                    fav.media_url = product.options.FirstOrDefault()?.image;
                     fav.Product_Image_hight = 0;
                     fav.Image_url = fav.media_url;
 
                     new TableCreation().DB_storeFavProducts(fav);
-                    view_product.add_fav_Isvisible = new TableCreation().CheckFavBO(view_product.ID.ToString());
+                    product.add_fav_Isvisible = new TableCreation().CheckFavBO(product.ID.ToString());
                     CreateLayout();
                 }
             }
@@ -190,13 +190,13 @@ namespace DorraLio.ViewModels
                         if (response.IsSuccessStatusCode)
                         {
 
-                            var serilaizeddata = JsonConvert.DeserializeObject<GalleryDetails>(await response.Content.ReadAsStringAsync());
-                            var img_product = serilaizeddata.galleryImages.Where(p => !string.IsNullOrWhiteSpace(p.key)).ToList();
+                            var subGallery = JsonConvert.DeserializeObject<GalleryDetails>(await response.Content.ReadAsStringAsync());
+                            var keyedImages = subGallery.galleryImages.Where(p => !string.IsNullOrWhiteSpace(p.key)).ToList();
 
-                            GalleryImages = new List<GalleryImage>(img_product);
-                            if (serilaizeddata != null)
+                            GalleryImages = new List<GalleryImage>(keyedImages);
+                            if (subGallery != null)
                             {
-                                GallerysublistDetails = serilaizeddata;
+                                GallerysublistDetails = subGallery;
                             }
 
                             GalleryImages.ForEach(x =>
@@ -237,24 +237,24 @@ namespace DorraLio.ViewModels
                                     {
                                         x.add_fav_Isvisible = new TableCreation().CheckFavBO(x.ID.ToString());
                                     });
-                                    foreach (var GalleryBO in products)
+                                    foreach (var product in products)
                                     {
                                         if (!landscape && Device.Idiom == TargetIdiom.Phone)
                                         {
 
-                                            GalleryBO.rowbinding = "0";
-                                            GalleryBO.row_binding = "1";
-                                            GalleryBO.columnbinding = "0";
-                                            GalleryBO.column_binding = "0";
-                                            GalleryBO.SpanTile = "3";
+                                            product.rowbinding = "0";
+                                            product.row_binding = "1";
+                                            product.columnbinding = "0";
+                                            product.column_binding = "0";
+                                            product.SpanTile = "3";
                                         }
                                         else
                                         {
-                                            GalleryBO.rowbinding = "0";
-                                            GalleryBO.row_binding = "0";
-                                            GalleryBO.columnbinding = "0";
-                                            GalleryBO.column_binding = "1";
-                                            GalleryBO.SpanTile = "3";
+                                            product.rowbinding = "0";
+                                            product.row_binding = "0";
+                                            product.columnbinding = "0";
+                                            product.column_binding = "1";
+                                            product.SpanTile = "3";
                                         }
 
                                     }
@@ -288,24 +288,24 @@ namespace DorraLio.ViewModels
                             {
                                 x.add_fav_Isvisible = new TableCreation().CheckFavBO(x.ID.ToString());
                             });
-                            foreach (var GalleryBO in products_details)
+                            foreach (var product in products_details)
                             {
                                 if (!landscape && Device.Idiom == TargetIdiom.Phone)
                                 {
 
-                                    GalleryBO.rowbinding = "0";
-                                    GalleryBO.row_binding = "1";
-                                    GalleryBO.columnbinding = "0";
-                                    GalleryBO.column_binding = "0";
-                                    GalleryBO.SpanTile = "3";
+                                    product.rowbinding = "0";
+                                    product.row_binding = "1";
+                                    product.columnbinding = "0";
+                                    product.column_binding = "0";
+                                    product.SpanTile = "3";
                                 }
                                 else
                                 {
-                                    GalleryBO.rowbinding = "0";
-                                    GalleryBO.row_binding = "0";
-                                    GalleryBO.columnbinding = "0";
-                                    GalleryBO.column_binding = "1";
-                                    GalleryBO.SpanTile = "3";
+                                    product.rowbinding = "0";
+                                    product.row_binding = "0";
+                                    product.columnbinding = "0";
+                                    product.column_binding = "1";
+                                    product.SpanTile = "3";
                                 }
 
                             }
@@ -379,7 +379,7 @@ namespace DorraLio.ViewModels
 
             for (int i = 0; i < details.Count; i++)
             {
-                int Cnt_Rows = (int)Math.Ceiling(details[i].options.Count / (Device.Idiom == TargetIdiom.Phone ? 2.0 : 3.0));
+                int rowCount = (int)Math.Ceiling(details[i].options.Count / (Device.Idiom == TargetIdiom.Phone ? 2.0 : 3.0));
 
                 mainLayout = new Frame
                 {
@@ -395,15 +395,15 @@ namespace DorraLio.ViewModels
                     {
                         if (Device.RuntimePlatform == "Android")
                         {
-                            mainLayout.HeightRequest = (details[i].options.FirstOrDefault()?.Product_Image_hight ?? 0) * Cnt_Rows + Cnt_Rows * 50 + 200;
+                            mainLayout.HeightRequest = (details[i].options.FirstOrDefault()?.Product_Image_hight ?? 0) * rowCount + rowCount * 50 + 200;
                         }
                         else
                         {
-                            mainLayout.HeightRequest = (details[i].options.FirstOrDefault()?.Product_Image_hight ?? 0) * Cnt_Rows + Cnt_Rows * 85 + 210;
+                            mainLayout.HeightRequest = (details[i].options.FirstOrDefault()?.Product_Image_hight ?? 0) * rowCount + rowCount * 85 + 210;
                         }
                     }
                     else
-                        mainLayout.HeightRequest = (details[i].options.FirstOrDefault()?.Product_Image_hight ?? 0) * Cnt_Rows + Cnt_Rows * 50 + (Device.RuntimePlatform == "Android" ?
+                        mainLayout.HeightRequest = (details[i].options.FirstOrDefault()?.Product_Image_hight ?? 0) * rowCount + rowCount * 50 + (Device.RuntimePlatform == "Android" ?
                             ((App.screen_height > App.screen_width) ? 80 : 60)
                             : ((App.screen_height > App.screen_width) ? 130 : 60));
                 }
@@ -472,8 +472,8 @@ namespace DorraLio.ViewModels
             StackLayout stackLayout = createHeader(index);
             gridHeaderlabel.Children.Add(stackLayout, 0, 0);
 
-            Grid grid_save = createsave(index);
-            gridHeaderlabel.Children.Add(grid_save, 0, 1);
+            Grid saveGrid = createsave(index);
+            gridHeaderlabel.Children.Add(saveGrid, 0, 1);
             return gridHeaderlabel;
         }
 
@@ -544,8 +544,8 @@ namespace DorraLio.ViewModels
             contentFrame.HorizontalOptions = LayoutOptions.Center;
             contentFrame.WidthRequest = Device.Idiom == TargetIdiom.Phone ? App.screen_width - 80 : (App.screen_width / 2 - 80);
 
-            TapGestureRecognizer tapGestureRecognizer5 = new TapGestureRecognizer();
-            tapGestureRecognizer5.Tapped += async (s, e) =>
+            TapGestureRecognizer productDetailsTap = new TapGestureRecognizer();
+            productDetailsTap.Tapped += async (s, e) =>
             {
                 ProductDetailsCta(s, e);
             };
@@ -568,7 +568,7 @@ namespace DorraLio.ViewModels
                 TextColor = Color.FromHex("#333333"),
             };
 
-            contentFrame.GestureRecognizers.Add(tapGestureRecognizer5);
+            contentFrame.GestureRecognizers.Add(productDetailsTap);
             stackViewProductTxt.Children.Add(labelViewProductTxt);
 
             contentFrame.Content = stackViewProductTxt;
@@ -580,7 +580,7 @@ namespace DorraLio.ViewModels
 
         public Grid createsave(int index)
         {
-            Grid _SaveGrid = new Grid
+            Grid saveGrid = new Grid
             {
                 Margin = new Thickness(20, 0, 20, 10),
                 RowDefinitions =
@@ -590,7 +590,7 @@ namespace DorraLio.ViewModels
                 }
             };
 
-            Frame contentFrame = new Frame
+            Frame addToFavouritesFrame = new Frame
             {
                 Margin = Device.Idiom == TargetIdiom.Phone ? new Thickness(0, 5, 0, 0) : new Thickness(-10, 5, 0, 0),
                 Padding = 0,
@@ -605,14 +605,14 @@ namespace DorraLio.ViewModels
                 WidthRequest = Device.Idiom == TargetIdiom.Phone ? App.screen_width - 80 : (App.screen_width / 2 - 80)
             };
 
-            TapGestureRecognizer tapGestureRecognizer5 = new TapGestureRecognizer();
-            tapGestureRecognizer5.Tapped += async (s, e) =>
+            TapGestureRecognizer addToFavouritesTap = new TapGestureRecognizer();
+            addToFavouritesTap.Tapped += async (s, e) =>
             {
                 AddtofavtappedEvent(s, e); //s-reference of the responsible element
 
             };
 
-            StackLayout stackViewProductTxt = new StackLayout
+            StackLayout addToFavouritesStack = new StackLayout
             {
                 Margin = new Thickness(0, 0, 10, 0),
                 HorizontalOptions = LayoutOptions.Center,
@@ -621,7 +621,7 @@ namespace DorraLio.ViewModels
                 VerticalOptions = LayoutOptions.Center,
             };
 
-            Image starImage = new Image
+            Image addHeartImage = new Image
             {
                 Margin = new Thickness(0, 2, 0, 0),
                 HeightRequest = 10,
@@ -634,7 +634,7 @@ namespace DorraLio.ViewModels
                 },
             };
 
-            Label viewProductlabel = new Label
+            Label addToFavouritesLabel = new Label
             {
                 Margin = new Thickness(0, 1, 0, 0),
                 FontFamily = Device.RuntimePlatform == "Android" ? "fonts/Montserrat-SemiBold.ttf#Montserrat-SemiBold" : "Montserrat-SemiBold",
@@ -645,7 +645,7 @@ namespace DorraLio.ViewModels
             };
 
 
-            Frame contentFrameremove = new Frame
+            Frame removeFromFavouritesFrame = new Frame
             {
                 Margin = Device.Idiom == TargetIdiom.Phone ? new Thickness(0, 5, 0, 0) : new Thickness(-10, 5, 0, 0),
                 Padding = 0,
@@ -660,14 +660,14 @@ namespace DorraLio.ViewModels
                 WidthRequest = Device.Idiom == TargetIdiom.Phone ? App.screen_width - 80 : (App.screen_width / 2 - 80)
             };
 
-            TapGestureRecognizer tapGestureRecognizer6 = new TapGestureRecognizer();
-            tapGestureRecognizer6.Tapped += async (s, e) =>
+            TapGestureRecognizer removeFromFavouritesTap = new TapGestureRecognizer();
+            removeFromFavouritesTap.Tapped += async (s, e) =>
             {
                 RemovefavtappedEvent(s, e);
 
             };
 
-            StackLayout stackViewProductTxtremovefav = new StackLayout
+            StackLayout removeFromFavouritesStack = new StackLayout
             {
                 Margin = new Thickness(20, 0, 10, 0),
                 HorizontalOptions = LayoutOptions.Center,
@@ -677,7 +677,7 @@ namespace DorraLio.ViewModels
             };
 
 
-            Image starImageremove = new Image
+            Image removeHeartImage = new Image
             {
                 Margin = new Thickness(0, 2, 0, 0),
                 HeightRequest = 10,
@@ -690,7 +690,7 @@ namespace DorraLio.ViewModels
                 },
             };
 
-            Label viewProductlabelremove = new Label
+            Label removeFromFavouritesLabel = new Label
             {
                 Margin = new Thickness(0, 1, 0, 0),
                 FontFamily = Device.RuntimePlatform == "Android" ? "fonts/Montserrat-SemiBold.ttf#Montserrat-SemiBold" : "Montserrat-SemiBold",
@@ -700,18 +700,18 @@ namespace DorraLio.ViewModels
                 TextColor = Color.FromHex("#ffffff"),
             };
 
-            contentFrame.GestureRecognizers.Add(tapGestureRecognizer5);
-            stackViewProductTxt.Children.Add(starImage);
-            stackViewProductTxt.Children.Add(viewProductlabel);
-            contentFrame.Content = stackViewProductTxt; ;
+            addToFavouritesFrame.GestureRecognizers.Add(addToFavouritesTap);
+            addToFavouritesStack.Children.Add(addHeartImage);
+            addToFavouritesStack.Children.Add(addToFavouritesLabel);
+            addToFavouritesFrame.Content = addToFavouritesStack; ;
 
-            contentFrameremove.GestureRecognizers.Add(tapGestureRecognizer6);
-            stackViewProductTxtremovefav.Children.Add(starImageremove);
-            stackViewProductTxtremovefav.Children.Add(viewProductlabelremove);
-            contentFrameremove.Content = stackViewProductTxtremovefav;
-            _SaveGrid.Children.Add(contentFrame);
-            _SaveGrid.Children.Add(contentFrameremove);
-            return _SaveGrid;
+            removeFromFavouritesFrame.GestureRecognizers.Add(removeFromFavouritesTap);
+            removeFromFavouritesStack.Children.Add(removeHeartImage);
+            removeFromFavouritesStack.Children.Add(removeFromFavouritesLabel);
+            removeFromFavouritesFrame.Content = removeFromFavouritesStack;
+            saveGrid.Children.Add(addToFavouritesFrame);
+            saveGrid.Children.Add(removeFromFavouritesFrame);
+            return saveGrid;
 
 
         }
@@ -725,7 +725,7 @@ namespace DorraLio.ViewModels
                 Spacing = 0,
             };
 
-            StackLayout labelstack = CraeteLabel(index);
+            StackLayout labelstack = CreateLabel(index);
             stackcolorItem.Children.Add(labelstack);
 
             StackLayout Itemstack = CreateStack(index);
@@ -737,7 +737,7 @@ namespace DorraLio.ViewModels
         /// <summary>
         /// Color List layout
         /// </summary>
-        public StackLayout CraeteLabel(int index)
+        public StackLayout CreateLabel(int index)
         {
             StackLayout stackLabel = new StackLayout
             {
@@ -895,47 +895,47 @@ namespace DorraLio.ViewModels
         {
             try
             {
-                int ind = GalleryImages.Count <= 5 ? GalleryImages.IndexOf(galleryImage) : 2;
+                int position = GalleryImages.Count <= 5 ? GalleryImages.IndexOf(galleryImage) : 2;
 
                 if ((GalleryImages.IndexOf(galleryImage) == (GalleryImages.Count - 1)) && GalleryImages.Count > 5)
                 {
-                    ind = 4;
+                    position = 4;
 
                     IndicatorGRID = IndicatorGrids.GetGrid13200();
                 }
                 else if ((GalleryImages.IndexOf(galleryImage) == (GalleryImages.Count - 2)) && GalleryImages.Count > 5)
                 {
-                    ind = 3;
+                    position = 3;
 
                     IndicatorGRID = IndicatorGrids.GetGrid13201();
                 }
                 else if ((GalleryImages.IndexOf(galleryImage) == (1)) && GalleryImages.Count > 5)
                 {
-                    ind = 1;
+                    position = 1;
 
                     IndicatorGRID = IndicatorGrids.GetGrid13202();
                 }
                 else if ((GalleryImages.IndexOf(galleryImage) == 0) && GalleryImages.Count > 5)
                 {
-                    ind = 0;
+                    position = 0;
 
                     IndicatorGRID = IndicatorGrids.GetGrid13203();
                 }
                 else if (GalleryImages.Count > 5)
                 {
-                    ind = 2;
+                    position = 2;
 
                     IndicatorGRID = IndicatorGrids.GetGrid13204();
                 }
                 else
                 {
-                    IndicatorGRID = IndicatorGrids.GetGrid55555(GalleryImages?.Count ?? 0, ind);
+                    IndicatorGRID = IndicatorGrids.GetGrid55555(GalleryImages?.Count ?? 0, position);
                 }
-                if (IndicatorPosition == ind && PreviousPosition > CurrentPosition)
+                if (IndicatorPosition == position && PreviousPosition > CurrentPosition)
                 {
                     IndicatorPosition -= 1;
                     IndicatorGRID = IndicatorGrids.GetGrid13202();
-                    Task temp = new Task(new Action(() =>
+                    Task task = new Task(new Action(() =>
                     {
                         Thread.Sleep(250);
                         Device.BeginInvokeOnMainThread(() =>
@@ -944,13 +944,13 @@ namespace DorraLio.ViewModels
                             IndicatorGRID = IndicatorGrids.GetGrid13204();
                         });
                     }));
-                    temp.Start();
+                    task.Start();
                 }
-                else if (IndicatorPosition == ind && PreviousPosition < CurrentPosition)
+                else if (IndicatorPosition == position && PreviousPosition < CurrentPosition)
                 {
                     IndicatorPosition += 1;
                     IndicatorGRID = IndicatorGrids.GetGrid13201();
-                    Task temp = new Task(new Action(() =>
+                    Task task = new Task(new Action(() =>
                     {
                         Thread.Sleep(250);
                         Device.BeginInvokeOnMainThread(() =>
@@ -959,11 +959,11 @@ namespace DorraLio.ViewModels
                             IndicatorGRID = IndicatorGrids.GetGrid13204();
                         });
                     }));
-                    temp.Start();
+                    task.Start();
                 }
                 else
                 {
-                    IndicatorPosition = ind;
+                    IndicatorPosition = position;
                 }
             }
             catch (Exception ex)

@@ -33,9 +33,9 @@ namespace DorraLio.ViewModels
 
                 GetProductDetails(product.productId);
             }
-            catch (Exception EA)
+            catch (Exception ex)
             {
-                ExceptionHandling.writeExceptionData(EA.ToString());
+                ExceptionHandling.writeExceptionData(ex.ToString());
             }
         }
 
@@ -64,24 +64,24 @@ namespace DorraLio.ViewModels
                             progressBar.IsProgressBarVisible = true;
                             await PopupNavigation.Instance.PushAsync(progressBar);
                         }
-                        var Client = new System.Net.Http.HttpClient();
+                        var client = new System.Net.Http.HttpClient();
                         string Api_url = Constant.Product_Detailsforsublist_API_Url + productkey.TrimStart('{', ' ').TrimEnd('}', ' ');
-                        var response = await Client.GetAsync(Api_url);
+                        var response = await client.GetAsync(Api_url);
                         if (response.IsSuccessStatusCode)
                         {
                             var result = await response.Content.ReadAsStringAsync();
-                            var products = JsonConvert.DeserializeObject<BO.Product>(result);
-                            if (products != null)
+                            var detail = JsonConvert.DeserializeObject<BO.Product>(result);
+                            if (detail != null)
                             {
 
                                 if (Device.Idiom == TargetIdiom.Tablet)
-                                    ProductDetail = products;
+                                    ProductDetail = detail;
                                 else
                                 {
-                                    var temp = products.productDetailsCol2;
-                                    products.productDetailsCol2 = products.productDetailsCol3;
-                                    products.productDetailsCol3 = temp;
-                                    ProductDetail = products;
+                                    var temp = detail.productDetailsCol2;
+                                    detail.productDetailsCol2 = detail.productDetailsCol3;
+                                    detail.productDetailsCol3 = temp;
+                                    ProductDetail = detail;
                                 }
 
                                 if (!String.IsNullOrWhiteSpace(ProductDetail.description))
@@ -220,7 +220,7 @@ namespace DorraLio.ViewModels
                     }
                 }
             }
-            catch (Exception EA)
+            catch (Exception ex)
             {
                 if (progressBar.IsProgressBarVisible)
                 {
@@ -231,7 +231,7 @@ namespace DorraLio.ViewModels
                         await PopupNavigation.Instance.RemovePageAsync(progressBar);
                     }
                 }
-                ExceptionHandling.writeExceptionData(EA.ToString());
+                ExceptionHandling.writeExceptionData(ex.ToString());
             }
         }
 

@@ -91,17 +91,17 @@ namespace DorraLio.ViewModels
         {
             try
             {
-                ProductType d1 = productType;
+                ProductType gallery = productType;
                 if (isFav == false)
                 {
                     FavoriteBO fav = new FavoriteBO();
-                    fav.displayName = d1.displayName;
-                    fav.key = d1.key;
-                    fav.productId = d1.id;
+                    fav.displayName = gallery.displayName;
+                    fav.key = gallery.key;
+                    fav.productId = gallery.id;
                     fav.Product_Image_hight = 0;
                     fav.url = productType?.url;
-                    fav.Image_url = d1.squareImage.imageUrl;
-                    fav.media_url = d1.squareImage.src;
+                    fav.Image_url = gallery.squareImage.imageUrl;
+                    fav.media_url = gallery.squareImage.src;
                     if (isFav == false)
                     {
                         isFav = true;
@@ -112,12 +112,12 @@ namespace DorraLio.ViewModels
                     }
                     fav.isGallery = true;
                     new TableCreation().DB_storeFavProducts(fav);
-                    isFav = new TableCreation().CheckFavBO(d1.id.TrimStart('{', ' ').TrimEnd('}', ' '));
+                    isFav = new TableCreation().CheckFavBO(gallery.id.TrimStart('{', ' ').TrimEnd('}', ' '));
                 }
                 else
                 {
-                    new TableCreation().DeleteFavItem(d1.id.TrimStart('{', ' ').TrimEnd('}', ' '));
-                    isFav = new TableCreation().CheckFavBO(d1.id.TrimStart('{', ' ').TrimEnd('}', ' '));
+                    new TableCreation().DeleteFavItem(gallery.id.TrimStart('{', ' ').TrimEnd('}', ' '));
+                    isFav = new TableCreation().CheckFavBO(gallery.id.TrimStart('{', ' ').TrimEnd('}', ' '));
 
                 }
             }
@@ -149,14 +149,14 @@ namespace DorraLio.ViewModels
                         if (response.IsSuccessStatusCode)
                         {
                             retrycount = 0;
-                            GallerySubBO g = JsonConvert.DeserializeObject<GallerySubBO>(await response.Content.ReadAsStringAsync());
+                            GallerySubBO subGallery = JsonConvert.DeserializeObject<GallerySubBO>(await response.Content.ReadAsStringAsync());
 
-                            var newSubResult = g.galleryImages
+                            var uniqueProducts = subGallery.galleryImages
                                                  .Where(p => (!string.IsNullOrWhiteSpace(p.productId) && !string.IsNullOrWhiteSpace(p.displayName)))
                                                .GroupBy(p => p.productId)
                                               .Select(group => group.FirstOrDefault())
                                               .ToList();
-                            this.ProductsList = new System.Collections.ObjectModel.ObservableCollection<ProductBO>(newSubResult);
+                            this.ProductsList = new System.Collections.ObjectModel.ObservableCollection<ProductBO>(uniqueProducts);
 
                             ProductsList.ForEach(x =>
                             {
@@ -177,9 +177,9 @@ namespace DorraLio.ViewModels
                                     CurrentPosition = CarouselImagePosition;
                                     findIndicatorPosition(ProductsList[CarouselImagePosition]);
                                     Displayname = true;
-                                    var carousel = ProductsList[CarouselImagePosition];
+                                    var currentProduct = ProductsList[CarouselImagePosition];
 
-                                    await GetProductDetails(carousel.productId);
+                                    await GetProductDetails(currentProduct.productId);
                                 });
                             }
                             if (ProductsList.Count > 0)
@@ -374,15 +374,15 @@ namespace DorraLio.ViewModels
                                     IsavailablecolorVisible = true;
                                     HideAvailableColorVisiblity = false;
 
-                                    int divided3 = variations.Count / 3;
-                                    int remainder4 = (variations.Count % 3);
+                                    int fullRows = variations.Count / 3;
+                                    int remainder = (variations.Count % 3);
                                     if (variations.Count <= 3) {
 
                                         AvailableColorHeight = CollectionItemHeight;
 
                                     } else { 
                                         
-                                         AvailableColorHeight = CollectionItemHeight * ((remainder4 == 0) ? divided3 : (divided3+ 1));
+                                         AvailableColorHeight = CollectionItemHeight * ((remainder == 0) ? fullRows : (fullRows+ 1));
                                      }
                                 }
 

@@ -40,8 +40,8 @@ namespace DorraLio.ViewModels
         {
             try
             {
-                var GalleryCtaPageSelection = obj as ProductType;
-                await this.currentNavigation.PushAsync(new SubGalleryScreen(GalleryCtaPageSelection));
+                var gallery = obj as ProductType;
+                await this.currentNavigation.PushAsync(new SubGalleryScreen(gallery));
             }
             catch (Exception e)
             {
@@ -56,10 +56,10 @@ namespace DorraLio.ViewModels
                 var banner = obj as Banners;
                 List<ProductType> list = new List<ProductType>(inspirationCategory);
                 list.AddRange(CommericalCategory);
-                var gallExit = list.Where(x => x.id == banner.primaryCta.targetId).ToList().FirstOrDefault();
-                if (gallExit != null)
+                var gallery = list.Where(x => x.id == banner.primaryCta.targetId).ToList().FirstOrDefault();
+                if (gallery != null)
                 {
-                    currentNavigation.PushAsync(new SubGalleryScreen(gallExit));
+                    currentNavigation.PushAsync(new SubGalleryScreen(gallery));
                     return;
                 }
                 currentNavigation.PushAsync(new GalleryDetailsPage(banner.primaryCta.targetId));
@@ -228,40 +228,40 @@ namespace DorraLio.ViewModels
             }
         }
 
-        private void findIndicatorPosition(Banners galleryPhoto)
+        private void findIndicatorPosition(Banners slide)
         {
-            int IndicatorPositionT = slides.Count <= 5 ? slides.IndexOf(galleryPhoto) : 2;
-            if (slides.IndexOf(galleryPhoto) == slides.Count - 1 && slides.Count > 5)
+            int position = slides.Count <= 5 ? slides.IndexOf(slide) : 2;
+            if (slides.IndexOf(slide) == slides.Count - 1 && slides.Count > 5)
             {
-                IndicatorPositionT = 4;
+                position = 4;
                 IndicatorGRID = IndicatorGrids.GetGrid35777();
             }
-            else if (slides.IndexOf(galleryPhoto) == slides.Count - 2 && slides.Count > 5)
+            else if (slides.IndexOf(slide) == slides.Count - 2 && slides.Count > 5)
             {
-                IndicatorPositionT = 3;
+                position = 3;
                 IndicatorGRID = IndicatorGrids.GetGrid35775();
             }
-            else if (slides.IndexOf(galleryPhoto) == 1 && slides.Count > 5)
+            else if (slides.IndexOf(slide) == 1 && slides.Count > 5)
             {
-                IndicatorPositionT = 1;
+                position = 1;
                 IndicatorGRID = IndicatorGrids.GetGrid57753();
             }
-            else if (slides.IndexOf(galleryPhoto) == 0 && slides.Count > 5)
+            else if (slides.IndexOf(slide) == 0 && slides.Count > 5)
             {
-                IndicatorPositionT = 0;
+                position = 0;
                 IndicatorGRID = IndicatorGrids.GetGrid77753();
             }
             else if (slides.Count > 5)
             {
-                IndicatorPositionT = 2;
+                position = 2;
                 IndicatorGRID = IndicatorGrids.GetGrid35753();
             }
             else
             {
-                IndicatorGRID = IndicatorGrids.GetGrid77777(slides?.Count ?? 0, IndicatorPositionT);
+                IndicatorGRID = IndicatorGrids.GetGrid77777(slides?.Count ?? 0, position);
             }
 
-            if (IndicatorPosition == IndicatorPositionT && PreviousPosition > CurrentPosition)
+            if (IndicatorPosition == position && PreviousPosition > CurrentPosition)
             {
                 IndicatorPosition = IndicatorPosition - 1;
                 IndicatorGRID = IndicatorGrids.GetGrid57753();
@@ -276,7 +276,7 @@ namespace DorraLio.ViewModels
                 });
                 t.Start();
             }
-            else if (IndicatorPosition == IndicatorPositionT && PreviousPosition < CurrentPosition)
+            else if (IndicatorPosition == position && PreviousPosition < CurrentPosition)
             {
                 IndicatorPosition = IndicatorPosition + 1;
                 IndicatorGRID = IndicatorGrids.GetGrid35775();
@@ -291,7 +291,7 @@ namespace DorraLio.ViewModels
                 });
                 t.Start();
             }
-            else IndicatorPosition = IndicatorPositionT;
+            else IndicatorPosition = position;
         }
 
         public async Task GetGalleryBanner()

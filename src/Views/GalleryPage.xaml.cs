@@ -69,8 +69,8 @@ namespace DorraLio.Views
 
                     GalleryBannerCarousel.HeightRequest = height * 0.34;
 
-                    ProductCategoryListView.HeightRequest = (height * 0.25) + 40;
-                    ProductViews.HeightRequest = (height * 0.25) + 40;
+                    InspirationCategoryListView.HeightRequest = (height * 0.25) + 40;
+                    CommercialCategoryListView.HeightRequest = (height * 0.25) + 40;
 
                     if (Device.Idiom != TargetIdiom.Tablet)
                     {
@@ -88,8 +88,8 @@ namespace DorraLio.Views
 
                             GalleryBannerCarousel.HeightRequest = width * 0.34;
 
-                            ProductCategoryListView.HeightRequest = width * 0.29;
-                            ProductViews.HeightRequest = width * 0.29;
+                            InspirationCategoryListView.HeightRequest = width * 0.29;
+                            CommercialCategoryListView.HeightRequest = width * 0.29;
                             List<Banners> slides = galleryViewModel?.slides;
                             galleryViewModel.slides = new List<Banners>();
 

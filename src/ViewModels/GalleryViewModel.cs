@@ -189,8 +189,7 @@ namespace DorraLio.ViewModels
                 if (response.IsSuccessStatusCode)
                 {
                     string content = await response.Content.ReadAsStringAsync();
-                    ObservableCollection<ProductType> productList = new ObservableCollection<ProductType>();
-                    productList = JsonConvert.DeserializeObject<ObservableCollection<ProductType>>(content);
+                    ObservableCollection<ProductType> productList = JsonConvert.DeserializeObject<ObservableCollection<ProductType>>(content);
 
                     productList.ForEach(x =>
                     {

@@ -327,7 +327,6 @@ namespace DorraLio.ViewModels
 
                             details = products_details;
                             CreateLayout();
-                            var details_gal = details.ToList();
                         }
                         else
                         {
@@ -703,7 +702,7 @@ namespace DorraLio.ViewModels
             addToFavouritesFrame.GestureRecognizers.Add(addToFavouritesTap);
             addToFavouritesStack.Children.Add(addHeartImage);
             addToFavouritesStack.Children.Add(addToFavouritesLabel);
-            addToFavouritesFrame.Content = addToFavouritesStack; ;
+            addToFavouritesFrame.Content = addToFavouritesStack;
 
             removeFromFavouritesFrame.GestureRecognizers.Add(removeFromFavouritesTap);
             removeFromFavouritesStack.Children.Add(removeHeartImage);

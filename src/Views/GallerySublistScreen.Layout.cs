@@ -125,8 +125,7 @@ namespace DorraLio.Views
             carousel.SetBinding(CarouselView.PositionProperty, "CarouselImagePosition");
             carousel.SetBinding(CarouselView.PositionChangedCommandProperty, "CarouselPositionChangedCommand");
             carousel.SetBinding(CarouselView.PositionChangedCommandParameterProperty, ".");
-            var productTemplate = CreateBannerImageTemplate();
-            carousel.ItemTemplate = productTemplate;
+            carousel.ItemTemplate = CreateBannerImageTemplate();
             mediaGrid.Children.Add(carousel);
 
             var favouriteBadge = new Grid
@@ -308,8 +307,7 @@ namespace DorraLio.Views
             colorList.SetBinding(VisualElement.HeightRequestProperty, "AvailableColorHeight");
             colorList.SetBinding(VisualElement.IsVisibleProperty, new Binding("HideAvailableColorVisiblity", converter: (IValueConverter)resources["BooleanInverter"]));
             colorList.SetBinding(ItemsView.ItemsSourceProperty, "variations");
-            var variationTemplate = new DataTemplate(LoadDataTemplate);
-            colorList.ItemTemplate = variationTemplate;
+            colorList.ItemTemplate = new DataTemplate(LoadDataTemplate);
             colorList.Footer = footerSpace;
             contentGrid.Children.Add(colorList);
 

@@ -47,7 +47,7 @@ namespace DorraLio.Views
             try
             {
                  
-                if (sender as Grid is Grid grid)
+                if (sender is Grid grid)
                 {
                     ProductBO tappedProduct = (ProductBO)grid.BindingContext;
                     var productsList = (BindingContext as GallerySublistScreenVM)?.ProductsList;

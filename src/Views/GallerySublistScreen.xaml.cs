@@ -29,7 +29,6 @@ namespace DorraLio.Views
             {
                 InitializeComponent();
                 this.productType = productType;
-                isGallery = isGallery;
                 isProductList = true;
                 lbl_Title.Text = productType.displayName.ToUpper().Trim();
                 BindingContext = viewModel = new GallerySublistScreenVM(productType);

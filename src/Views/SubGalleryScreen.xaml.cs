@@ -49,7 +49,6 @@ namespace DorraLio.Views
                 InitializeComponent();
                 Constant.Product_Page = "false";
                 this.productType = productType;
-                this.isGallery = isGallery;
                 lbl_Title.Text = productType.displayName.ToUpper().Trim();
                 BindingContext = viewModel = new SubGalleryScreenVM(productType, Layout, Parent, Navigation);
                 this.id = productType.id;
@@ -68,7 +67,6 @@ namespace DorraLio.Views
                 InitializeComponent();
                 Constant.Product_Page = "false";
                 this.productType = productType;
-                this.isGallery = isGallery;
                 lbl_Title.Text = productType.displayName.ToUpper().Trim();
                 BindingContext = viewModel = new SubGalleryScreenVM(productType, Layout, Parent, Navigation);
                 this.id = id;

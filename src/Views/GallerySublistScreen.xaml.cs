@@ -29,7 +29,6 @@ namespace DorraLio.Views
             {
                 InitializeComponent();
                 this.productType = productType;
-                isGallery = isGallery;
                 isProductList = true;
                 lbl_Title.Text = productType.displayName.ToUpper().Trim();
                 BindingContext = viewModel = new GallerySublistScreenVM(productType);
@@ -73,9 +72,9 @@ namespace DorraLio.Views
                             if (viewModel != null)
                             {
                                 viewModel.SpanValue = 7;
-                                var variData = viewModel.variations;
+                                var currentVariations = viewModel.variations;
                                 viewModel.variations = new List<Variation>();
-                                viewModel.variations = variData;
+                                viewModel.variations = currentVariations;
                             }
                             ProductsListView.WidthRequest = width * 0.5;
                             ProductsListView.HeightRequest = width * 0.5;
@@ -89,9 +88,9 @@ namespace DorraLio.Views
                             if (viewModel != null)
                             {
                                 viewModel.SpanValue = 5;
-                                var variData = viewModel.variations;
+                                var currentVariations = viewModel.variations;
                                 viewModel.variations = new List<Variation>();
-                                viewModel.variations = variData;
+                                viewModel.variations = currentVariations;
                             }
                             ProductsListView.Margin = new Thickness(0, 0, 0, 0);
                         }

@@ -26,12 +26,6 @@ namespace DorraLio.Common
         // Five items or fewer: one large dot per item.
         public static Grid GetGrid77777(int count, int position) { return Dots(new string('7', Math.Max(count, 0)), position); }
 
-        // The sub-gallery screen's windows: last, before last, second, first, middle item.
-        public static Grid GetSubGalleryGrid35777() { return Dots("35777", 4); }
-        public static Grid GetSubGalleryGrid35775() { return Dots("35775", 3); }
-        public static Grid GetSubGalleryGrid57753() { return Dots("57753", 1); }
-        public static Grid GetSubGalleryGrid77753() { return Dots("77753", 0); }
-        public static Grid GetSubGalleryGrid35753() { return Dots("35753", 2); }
         // Five items or fewer on the sub-gallery screen: one medium dot per item.
         public static Grid GetGrid55555(int count, int position) { return Dots(new string('5', Math.Max(count, 0)), position); }
 

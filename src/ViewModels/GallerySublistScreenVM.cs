@@ -227,27 +227,27 @@ namespace DorraLio.ViewModels
             if (ProductsList.IndexOf(productBO) == ProductsList.Count - 1 && ProductsList.Count > 5)
             {
                 position = 4;
-                IndicatorGRID = IndicatorGrids.GetSubGalleryGrid35777();
+                IndicatorGRID = IndicatorGrids.GetGrid35777();
             }
             else if ((ProductsList.IndexOf(productBO) == ProductsList.Count - 2) && ProductsList.Count > 5)
             {
                 position = 3;
-                IndicatorGRID = IndicatorGrids.GetSubGalleryGrid35775();
+                IndicatorGRID = IndicatorGrids.GetGrid35775();
             }
             else if (ProductsList.IndexOf(productBO) == 1 && ProductsList.Count > 5)
             {
                 position = 1;
-                IndicatorGRID = IndicatorGrids.GetSubGalleryGrid57753();
+                IndicatorGRID = IndicatorGrids.GetGrid57753();
             }
             else if (ProductsList.IndexOf(productBO) == 0 && ProductsList.Count > 5)
             {
                 position = 0;
-                IndicatorGRID = IndicatorGrids.GetSubGalleryGrid77753();
+                IndicatorGRID = IndicatorGrids.GetGrid77753();
             }
             else if (ProductsList.Count > 5)
             {
                 position = 2;
-                IndicatorGRID = IndicatorGrids.GetSubGalleryGrid35753();
+                IndicatorGRID = IndicatorGrids.GetGrid35753();
             }
             else
             {
@@ -257,14 +257,14 @@ namespace DorraLio.ViewModels
             if ((IndicatorPosition == position && PreviousPosition > CurrentPosition))
             {
                 IndicatorPosition -= 1;
-                IndicatorGRID = IndicatorGrids.GetSubGalleryGrid57753();
+                IndicatorGRID = IndicatorGrids.GetGrid57753();
                 Task task = new Task(() =>
                 {
                     System.Threading.Thread.Sleep(250);
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         IndicatorPosition += 1;
-                        IndicatorGRID = IndicatorGrids.GetSubGalleryGrid35753();
+                        IndicatorGRID = IndicatorGrids.GetGrid35753();
                     });
                 });
                 task.Start();
@@ -272,14 +272,14 @@ namespace DorraLio.ViewModels
             else if ((IndicatorPosition == position && PreviousPosition < CurrentPosition))
             {
                 IndicatorPosition += 1;
-                IndicatorGRID = IndicatorGrids.GetSubGalleryGrid35775();
+                IndicatorGRID = IndicatorGrids.GetGrid35775();
                 Task task = new Task(() =>
                 {
                     System.Threading.Thread.Sleep(250);
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         IndicatorPosition -= 1;
-                        IndicatorGRID = IndicatorGrids.GetSubGalleryGrid35753();
+                        IndicatorGRID = IndicatorGrids.GetGrid35753();
                     });
                 });
                 task.Start();

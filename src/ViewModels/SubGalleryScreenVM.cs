@@ -900,31 +900,31 @@ namespace DorraLio.ViewModels
                 {
                     position = 4;
 
-                    IndicatorGRID = IndicatorGrids.GetSubGalleryGrid35777();
+                    IndicatorGRID = IndicatorGrids.GetGrid35777();
                 }
                 else if ((GalleryImages.IndexOf(galleryImage) == (GalleryImages.Count - 2)) && GalleryImages.Count > 5)
                 {
                     position = 3;
 
-                    IndicatorGRID = IndicatorGrids.GetSubGalleryGrid35775();
+                    IndicatorGRID = IndicatorGrids.GetGrid35775();
                 }
                 else if ((GalleryImages.IndexOf(galleryImage) == (1)) && GalleryImages.Count > 5)
                 {
                     position = 1;
 
-                    IndicatorGRID = IndicatorGrids.GetSubGalleryGrid57753();
+                    IndicatorGRID = IndicatorGrids.GetGrid57753();
                 }
                 else if ((GalleryImages.IndexOf(galleryImage) == 0) && GalleryImages.Count > 5)
                 {
                     position = 0;
 
-                    IndicatorGRID = IndicatorGrids.GetSubGalleryGrid77753();
+                    IndicatorGRID = IndicatorGrids.GetGrid77753();
                 }
                 else if (GalleryImages.Count > 5)
                 {
                     position = 2;
 
-                    IndicatorGRID = IndicatorGrids.GetSubGalleryGrid35753();
+                    IndicatorGRID = IndicatorGrids.GetGrid35753();
                 }
                 else
                 {
@@ -933,14 +933,14 @@ namespace DorraLio.ViewModels
                 if (IndicatorPosition == position && PreviousPosition > CurrentPosition)
                 {
                     IndicatorPosition -= 1;
-                    IndicatorGRID = IndicatorGrids.GetSubGalleryGrid57753();
+                    IndicatorGRID = IndicatorGrids.GetGrid57753();
                     Task task = new Task(new Action(() =>
                     {
                         Thread.Sleep(250);
                         Device.BeginInvokeOnMainThread(() =>
                         {
                             IndicatorPosition += 1;
-                            IndicatorGRID = IndicatorGrids.GetSubGalleryGrid35753();
+                            IndicatorGRID = IndicatorGrids.GetGrid35753();
                         });
                     }));
                     task.Start();
@@ -948,14 +948,14 @@ namespace DorraLio.ViewModels
                 else if (IndicatorPosition == position && PreviousPosition < CurrentPosition)
                 {
                     IndicatorPosition += 1;
-                    IndicatorGRID = IndicatorGrids.GetSubGalleryGrid35775();
+                    IndicatorGRID = IndicatorGrids.GetGrid35775();
                     Task task = new Task(new Action(() =>
                     {
                         Thread.Sleep(250);
                         Device.BeginInvokeOnMainThread(() =>
                         {
                             IndicatorPosition -= 1;
-                            IndicatorGRID = IndicatorGrids.GetSubGalleryGrid35753();
+                            IndicatorGRID = IndicatorGrids.GetGrid35753();
                         });
                     }));
                     task.Start();
